@@ -1,0 +1,9 @@
+/// <summary>
+/// None (0) means no panel.
+/// </summary>
+public enum ButtonPanel {
+	None = 0,
+	Center,
+	Top,
+	Bottom
+}

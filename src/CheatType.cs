@@ -1,0 +1,5 @@
+public enum CheatType {
+    None,
+    Cheat,
+    Command
+}

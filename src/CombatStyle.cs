@@ -1,0 +1,5 @@
+public enum CombatStyle {
+    Normal,
+    FastAndDangerous,
+    Blitz
+}

@@ -1,0 +1,7 @@
+public enum CompressionType {
+    None,
+    AlwaysCompressed,
+    AlwaysCompressedUnlessLowCompression,
+    UsuallyCompressed,
+    OptionalCompressed
+}

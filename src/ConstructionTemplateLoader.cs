@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// Stores only the index passed to it.
+/// </summary>
+internal class ConstructionTemplateLoader
+{
+	private readonly int Index;
+
+	public ConstructionTemplateLoader(int index)
+	{
+		Index = index;
+	}
+}

@@ -1,0 +1,7 @@
+public enum DrawFrom
+{
+    UpperLeftScreen,
+    CenterScreen,
+    UpperLeftGameUnits,
+    CenterGameUnits
+}

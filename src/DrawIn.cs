@@ -1,0 +1,5 @@
+public enum DrawIn
+{
+    ScreenUnits,
+    GameUnits
+}

@@ -1,0 +1,7 @@
+public enum EventAttackSubTier {
+    None,
+    Light,
+    Medium,
+    Heavy,
+    Length
+}

@@ -1,0 +1,14 @@
+public enum EventAttackTier {
+    None,
+    Drone,
+    Cutter,
+    Corvette,
+    Frigate,
+    Destroyer,
+    Cruiser,
+    Battleship,
+    Dreadnought,
+    Mauler,
+    Planetoid,
+    Length
+}

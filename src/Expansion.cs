@@ -1,0 +1,10 @@
+public enum Expansion {
+    None,
+    ZenithRemnant,
+    ChildrenOfNeinzul,
+    LightOfTheSpire,
+    AncientShadows,
+    Vengeance,
+    DestroyerOfWorlds,
+    Length
+}

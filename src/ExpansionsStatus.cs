@@ -1,0 +1,8 @@
+public enum ExpansionsStatus
+{
+    Missing,
+    TrialOnly,
+    DisabledTrial,
+    DisabledFull,
+    Available
+}

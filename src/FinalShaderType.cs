@@ -1,0 +1,12 @@
+public enum FinalShaderType
+{
+    DontDrawAtAll,
+    Normal,
+    Additive,
+    AdditiveDouble,
+    Experimental,
+    InverseAdditive,
+    HSV,
+    HSVAdditive,
+    PartialBlend
+}

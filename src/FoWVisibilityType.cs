@@ -1,0 +1,6 @@
+public enum FoWVisibilityType
+{
+    Normal,
+    WormholesOnly,
+    WormholesAndResources
+}

@@ -1,0 +1,6 @@
+public enum FogOfWarType {
+    None,
+    PlanetOwnershipAlwaysVisible,
+    Full,
+    Extra
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+using Zenmevel.Universal;
+
+public delegate double GetDoubleFromAITypeDataDelegate(AITypeData Data);

@@ -1,0 +1,10 @@
+public enum MultiStageProcessType : int
+{
+    /// <summary>
+    /// No explicit numbers, so reordering changes each entry's value.
+    /// </summary>
+    None,
+    GameInit,
+    LoadSavegame,
+    StartGameFromLobby
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the service reply as a raw string.
+/// </summary>
+public delegate void ZenmevelHandleWebServiceResultDelegate( string ResultData );

@@ -1,0 +1,4 @@
+/// <summary>
+/// Plain callback with no arguments or result.
+/// </summary>
+public delegate void ZenmevelProcedureDelegate();
