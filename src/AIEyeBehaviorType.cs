@@ -8,7 +8,9 @@ using System.Linq;
 public enum AIEyeBehaviorType
 {
     None            = 0,
+    StandardSpawning = 1,
     PermaBlockade   = 2,
+    StandsDownWhenNotTriggered = 4,
 
     Any             = ~0, //Bitwise no op
 };

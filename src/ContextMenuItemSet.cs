@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zenmevel.HotM.ExternalVis;
 
 /// <summary>
 /// Base for every context menu variant. Each subclass owns its own explanation buffer and the input

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-public class ForegroundObject {
+public partial class ForegroundObject {
     public void RemovalEventCleanup(bool TriggerEvents) {
         // The flag is set before any other work, so a second call made while this cleanup is still
         // running returns here and does not release or count anything twice.

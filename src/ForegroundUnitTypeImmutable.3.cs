@@ -24,6 +24,9 @@ public partial class ForegroundUnitTypeImmutable
     public ForegroundObjectType Type = ForegroundObjectType.None;
 
     public ForegroundObjectType EnclosureRelatedType = ForegroundObjectType.None;
+    /// <summary>
+    /// Plain string field; it is null until assigned.
+    /// </summary>
     public string TypeName = "";
     public ShipType ShipType = ShipType.None;
     public string ShipTypeName = "";
@@ -32,13 +35,27 @@ public partial class ForegroundUnitTypeImmutable
     public int AttritionDamagePerSecond = 0;
 
     #region COMBAT
+    /// <summary>
+    /// FInt is the fixed-point number type used here instead of float.
+    /// </summary>
     public FInt FeedbackAmplificationMultiplier = Mat.Zero;
     public int BaseAttackPower = 100;
     public int AttackRange = 100;
+    /// <summary>
+    /// Stored separately from AttackRange rather than worked out each time it is read, so it must
+    /// be kept in step with AttackRange whenever that changes.
+    /// </summary>
     public int AttackRangeQuarter = 100;
     public int AttackRangeOuter = 0;
     public int AttackRangeGuardOuter = 0;
+    /// <summary>
+    /// Stored rather than computed on each read, so it must be kept in step with AttackRangeOuter
+    /// and the unit radius.
+    /// </summary>
     public int AttackRangeOuterAndRadius = 0;
+    /// <summary>
+    /// Stored next to AttackRangeOuterAndRadius; the two must change together.
+    /// </summary>
     public int AttackRangeOuterAndRadius5X = 0;
     public int AggregateTargettingInclusionRadius = 0;
     /// <summary>
@@ -99,6 +116,9 @@ public partial class ForegroundUnitTypeImmutable
 
     #region ART
     public bool LoadColorMask = true;
+    /// <summary>
+    /// Must be kept in step with LoneUnitRadius, since this field does not update by itself.
+    /// </summary>
     public Circle LoneUnitRadiusCircle = null;
     public int ClosesAttackDistanceTo = 0;
     public int BaseArmorRating = 0;
@@ -190,6 +210,9 @@ public partial class ForegroundUnitTypeImmutable
     public int AIStrongestAgainstPriority = 0;
     public bool RequiresSupply = false;
     public bool RequiresSupplyToOperate = false;
+    /// <summary>
+    /// An FInt rate, applied per wormhole hop.
+    /// </summary>
     public FInt AttritionRatePerWormholeHopToPlanetOutOfSupply = Mat.Zero;
     #endregion
 
@@ -197,6 +220,9 @@ public partial class ForegroundUnitTypeImmutable
     public bool CanScrap = true;
     public bool ShouldCauseDoubleConfirmationOfScrapping = false;
     public bool ScrapsInefficiently = false;
+    /// <summary>
+    /// Fixed-point FInt value.
+    /// </summary>
     public FInt SalvageEfficiency = Mat.One;
     public bool CanGive = true;
     #endregion
@@ -285,6 +311,9 @@ public partial class ForegroundUnitTypeImmutable
     public bool RegenHappensPerFrameInsteadOfPerSecond = false;
 
     public int BaseRegenPerSecond = 0;
+    /// <summary>
+    /// Stored separately from BaseRegenPerSecond, so the two must change together.
+    /// </summary>
     public int BaseRegenPerSecond10X = 0;
     public int BaseGetsEatenPerSecond = 0;
     public int BaseMunitionsBoostCircularArea = 0;
@@ -315,6 +344,9 @@ public partial class ForegroundUnitTypeImmutable
     public bool RequiresFriendlyPlanetWithSupplyToRegen = false;
     public bool SelfAttritionOnlyHappensWhenNotInLowPower = true;
     public bool SelfAttritionAcceleratesWhenTractorsOrBeamsAreActive = false;
+    /// <summary>
+    /// Private, so other classes must go through this class to reach it.
+    /// </summary>
     public int NumberSecondaryShots = 0;
     public int GainsOneSecondaryShotPerThisManyCarrierListEntries = 0;
     public int GainsOneSecondaryShotPerThisManyTransportedUnits = 0;
@@ -325,8 +357,17 @@ public partial class ForegroundUnitTypeImmutable
     public int NumberTractorBeams = 0;
     public int GravitationalBeamRange = 0;
     public int GravitationalBeamMaxSpeed = 0;
+    /// <summary>
+    /// The flag name states an 18.75% reduction.
+    /// </summary>
     public bool ReducesEnemySpeedByEighteenPointSevenFivePercent = false;
+    /// <summary>
+    /// The flag name states a 37.5% reduction.
+    /// </summary>
     public bool ReducesEnemySpeedByThirtySevenPointFivePercent = false;
+    /// <summary>
+    /// The flag name states a 50% reduction.
+    /// </summary>
     public bool ReducesEnemySpeedByFiftyPercent = false;
     public bool IncreasesAllySpeedByOneHundredPercent = false;
     public bool IncreasesAllySpeedByTwoHundredPercent = false;
@@ -521,7 +562,13 @@ public partial class ForegroundUnitTypeImmutable
     public bool IsImmuneToTranslocation = false;
     public bool CanShootAOEImmuneTargetsDirectly = false;
     public bool IsSelfDamaging = false;
+    /// <summary>
+    /// Only takes effect together with IsSelfDamaging.
+    /// </summary>
     public bool SelfDamageShouldDestroyUnit = false;
+    /// <summary>
+    /// Only takes effect together with IsSelfDamaging.
+    /// </summary>
     public bool SelfDamageShouldDoExactly50PercentPlusOneOfMaxHealthToUnit = false;
     public bool IsGuardedUnit = false;
     public bool CanBeIssuedPlayerCommands = true;
@@ -534,6 +581,9 @@ public partial class ForegroundUnitTypeImmutable
     public bool SpawnsShipsOnDeath = false;
     public bool SpawnsResourcesOnDeath = false;
     public bool ExplosionsEqualsDeath = false;
+    /// <summary>
+    /// A long rather than an int, so this power can go past the int maximum of 2,147,483,647.
+    /// </summary>
     public long ExplosionAfterDeathPower = 0;
     public int ExplosionAfterDeathPerUnitMaximum = 0;
     public bool ExplosionAfterDeathDestroysSalvage = false;
@@ -689,6 +739,10 @@ public partial class ForegroundUnitTypeImmutable
     public TechType[] AvailableTechTypes = null;
     public BuyCategory[] BuyCategories = null;
     public bool CopiesObjectToKillToProducedUnits = false;
+    /// <summary>
+    /// Each entry holds an FInt bonus; the array starts as null and has no length until it is
+    /// assigned.
+    /// </summary>
     public FInt[] AttackAgainstHullTypeBonuses = null;
     public FInt GlobalAttackBonusAgainstThis = Mat.Zero;
     public string ShortName = "";
@@ -721,6 +775,10 @@ public partial class ForegroundUnitTypeImmutable
     public bool ShouldGrantExperienceToPlayerForNearbyKills = false;
     public int WorthThisManyExperiencePoints = 0;
     public int ConstructionModuleChargeBuildPoints = 0;
+    /// <summary>
+    /// Jagged array: each inner array can have its own length, and inner arrays may be null until
+    /// assigned.
+    /// </summary>
     public ChargeModuleResult[] ConstructionModulePossibleResults = null;
     public bool ConstructionModulePreferPlacingNearCommandStation = false;
     public bool AbstractedAutoFactoryUsesHeterogenousProduction = false;
@@ -846,11 +904,21 @@ public partial class ForegroundUnitTypeImmutable
     public bool ShipCapMultipliesByNumberOfChampsIfGreaterThanNumberOfHomeworlds = false;
 
     public ForegroundObjectType[] CannotBeBuiltIfCertainCombinedNumberOfTheseTypesExist = null;
+    /// <summary>
+    /// A plain int array that starts as null until it is assigned.
+    /// </summary>
     public int[] AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier = null;
 
     public ZenmevelDoublePoint[] BuiltUnitPlacementOffsets = null;
 
+    /// <summary>
+    /// Jagged array, with one inner array per entry; each inner array may have its own length or be
+    /// null.
+    /// </summary>
     public ForegroundObjectType[] LocalTypesRequiredForAdvancementByDevelopmentTier = null;
+    /// <summary>
+    /// Same jagged shape as LocalTypesRequiredForAdvancementByDevelopmentTier.
+    /// </summary>
     public ForegroundObjectType[] GalaxyTypesRequiredForeAdvancementByDevelopmentTier = null;
     public int RequiresDevelopmentTier = 0;
 

@@ -3,40 +3,22 @@ using UnityEngine;
 using Lidgren.Network;
 
 
-public class ForegroundUnitTypeImmutable
+public partial class ForegroundUnitTypeImmutable
 {
-	public ForegroundObjectType Type;
-	public ShipType ShipType;
 
-	public int BaseAttackPower;
-	public int BaseAttackRechargeSeconds;
-	private bool LoadColorMask;
-	public int BaseArmorRating;
-	public int BaseMaxHealth;
-	public ForegroundObjectAnimator Animator;
-	public Circle FarZoomCircle;
-	public int BaseEnergyUse;
-    public int BaseMetalCost;
-    public int BaseOtherMetalCost;
-    public int BaseRegenPerSecond;
-    public int BaseGetsEatenPerSecond;
     public int BaseLoneUnitCircularAreaForPurposesOfBoostCapacityCalculation;
-    public int BaseMunitionsBoostCircularArea;
-    public int BaseShieldBoostCircularArea;
-    public int BaseAutoCreateAtBuildPointCount;
-    public int BaseAbstractedAutoFactoryBuildPointsPerShip;
-    public int BaseAbstractedAutoFactoryMaxShipsQuasiStored;
-    public int BaseAbstractedAutoFactoryMinimumShipsForSpawn;
-    public Expansion AssociatedExpansion;
-    public ForegroundObjectType LoadedCloseZoomImageType;
-    public bool InstaKillsLowerShips;
-    public int BaseArmorPiercing;
-    public bool IsHalfHeightFarZoom;
-    public int FarZoomCircleSize;
-    public bool UsesScaledShipCaps;
-    public string BuyText;
+    /// <summary>
+    /// Null until assigned.
+    /// </summary>
     public UnitDataScaledStatisticsSet[] scaleAlternatives;
+    /// <summary>
+    /// Being readonly, this can only be assigned in a field initializer or a constructor of this
+    /// class; later initialization code cannot reassign it.
+    /// </summary>
     public readonly FInt BaseStrength;
+    /// <summary>
+    /// Same readonly rule as BaseStrength: only an initializer or constructor can set it.
+    /// </summary>
     public readonly FInt BaseStrengthIgnoringMark;
     public FInt BaseNumberThatFitInOneStrengthIgnoringMark;
 

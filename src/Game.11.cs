@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 
-public class Game {
+public partial class Game {
 	public void DrawGame () {
 		// Guard against re-entry, since drawing calls out into windows and popups that may trigger
 		// another draw. The finally block at the end always clears the flag, even if drawing

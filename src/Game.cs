@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
+using Zenmevel.HotM.ExternalVis;
 
 public partial class Game
 {
@@ -14,9 +15,9 @@ public partial class Game
     public void OnKeyDownFirst(KeyBind Bind) {
         if (LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame) return; //no keybinds work while the map is loading
 
-        // GeneralInput bindings skip the running-state gate, so they still work at game start, in
+        // AnyTime bindings skip the running-state gate, so they still work at game start, in
         // menus and after the game ends.
-        if (this.GameSettings.Bindings.Bindings[Bind].InputContext != KeyContext.GeneralInput) {
+        if (this.GameSettings.Bindings.Bindings[Bind].InputContext != InputContext.AnyTime) {
             if (!CanDoFullInputCheck || Instance.IsMenuShowing || (Instance.RunStatus != RunStatus.Running && Instance.RunStatus != RunStatus.Paused))
                 return;
         }
@@ -1320,7 +1321,7 @@ public partial class Game
             case KeyBind.Scrap:
             case KeyBind.AliasScrap:
                 string input_message = Language.Input_ScrapUnits;
-                if (InputBindings.ActiveInputContexts[(int)KeyContext.ChampionMovement])
+                if (InputBindings.ActiveInputContexts[(int)InputContext.WithHeroSelected])
                     input_message = Language.Current.GetValue("Input_ScrapUnits_Champion");
 
                 ZenmevelButtonClickDelegate alternateDelegate = null;

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
+using Zenmevel.HotM.ExternalVis;
 
 public class GameButton : IGameButton, IBoundedSelfRenderer {
     #region embedded types

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-public class InGameStatsWindow : AbstractZenmevelWindow
+public partial class InGameStatsWindow : AbstractZenmevelWindow
 {
     protected override void SubclassInit()
     {

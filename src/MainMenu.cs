@@ -167,7 +167,7 @@ public class MainMenu : AbstractZenmevelWindow
         // position is reset there, so the story starts from the top the next time the menu
         // appears.
         if (Game.Instance.InLobby ||
-            Game.Instance.RunStatus != RunType.None ||
+            Game.Instance.RunStatus != RunStatus.GameStart ||
             Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None)
         {
             this.storyScrollProgress = 0f;    //         Back to beginning

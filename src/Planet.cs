@@ -397,38 +397,7 @@ public partial class Planet {
     public List<OtherObject> FgWormholes;
     public List<OtherObject> FgResources;
 
-    public static string[] PlanetNameSyllables;
-    public static string[] BadNameList;
-    private static string[] AllAltPlanetNames;
-    public static List<string> CurrentAltPlanetNames;
 
-    private static Dictionary<ShipType, ShipCountData> WorkingShipCountData;
-    private static List<ShipCountData> WorkingShipCountList;
-    public static Color[] PlanetPriorityColorsInner;
-    private static Dictionary<int, ShipLevelCountData> WorkingShipLevelCountData;
-    private static List<ShipLevelCountData> WorkingShipLevelCountList;
-    public static GameImage GalaxyImage;
-    public static GameImage GalaxyMaskImage;
-    public static GameImage GalaxyHomeImage;
-    public static GameImage GalaxyHomeMaskImage;
-    public static GameImage GalaxySmallImage;
-    public static GameImage GalaxyOffroadImage;
-    public static GameImage GalaxyOffroadSmallImage;
-    public static GameImage GalaxyNomadImage;
-    public static GameImage GalaxyNomadMaskImage;
-    public static GameImage GalaxyNomadSmallImage;
-    public static GameImage GalaxyDestroyedImage;
-    public static GameImage ShipIconImage;
-    public static GameImage ShipIconBorderImage;
-    public static GameImage StarshipIconImage;
-    public static GameImage StarshipIconBorderImage;
-    public static GameImage WarpIconImage;
-    public static GameImage WarpIconBorderImage;
-    public static GameImage WarpAndShipIconImage;
-    public static GameImage WarpAndShipIconBorderImage;
-    public static GameImage WarpAndStarshipIconImage;
-    public static GameImage WarpAndStarshipIconBorderImage;
-    public static int GalaxyRadius;
 
     //methods
     private List<TextLine> planetSummary;

@@ -196,7 +196,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
     public override void PerformPreGUILogic() {
         if (Game.Instance == null
             || Game.Instance.InLobby
-            || Game.Instance.RunStatus == RunType.PreGame) {
+            || Game.Instance.RunStatus == RunStatus.GameStart) {
             ShouldBeDrawnNextGUIFrame = false;
             return;
         }

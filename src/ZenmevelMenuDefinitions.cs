@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zenmevel.HotM.ExternalVis;
 
 /// <summary>
 /// Single shared instance. Its items are built once and kept until a forced refresh, or until the

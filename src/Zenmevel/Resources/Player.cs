@@ -9,8 +9,6 @@ using Zenmevel.Types;
 using Zenmevel.Resources.Essential;
 using Zenmevel.Assets.Planets;
 
-namespace Zenmevel.Resources
-{
     public partial class Player
     {
         #region AI Logic
@@ -900,4 +898,3 @@ namespace Zenmevel.Resources
         }
         #endregion
     }
-}

@@ -5,8 +5,6 @@ using UnityEngine;
 using Zenmevel.Universal;
 using Zenmevel.HotM.ExternalVis;
 
-namespace Zenmevel.HotM.Core
-{
     public partial class Planet
     {
         #region TrimHeapUsageDuringPlay
@@ -764,4 +762,3 @@ namespace Zenmevel.HotM.Core
             return true;
         }
     }
-}

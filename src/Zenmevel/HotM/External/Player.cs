@@ -8,8 +8,6 @@ using Zenmevel.HotM.Core;
 using Zenmevel.HotM.ExternalVis;
 using Zenmevel.Games400BC;
 
-namespace Zenmevel.HotM.External
-{
     public partial class Player
     {
         /// <summary>
@@ -1027,4 +1025,3 @@ namespace Zenmevel.HotM.External
             }
         }
     }
-}
