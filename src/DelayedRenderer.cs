@@ -1700,7 +1700,7 @@ public class DelayedRenderer : ISpriteDrawer
             {
 
                 // Immediate mode draws only the layers after TopmostSprites.
-                if( DrawLayerEnum <= DrawLayer.TopmostSprites )
+                if( DrawLayerEnum <= DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 
                     continue; //we only want to use this with the last one
 
@@ -1712,7 +1712,7 @@ public class DelayedRenderer : ISpriteDrawer
 
                 // Deferred mode stops at TopmostSprites; that layer and the ones after it are left
                 // to the immediate pass.
-                if( DrawLayerEnum >= DrawLayer.TopmostSprites )
+                if( DrawLayerEnum >= DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 
                     return; //we're done with all the layers now, skip those last few, they are only to be done in DrawMeshNow mode
 
@@ -1751,7 +1751,7 @@ public class DelayedRenderer : ISpriteDrawer
 
                 // In deferred mode these draw immediately, before the engine draws the queued
                 // meshes.
-                if( DrawLayerEnum < DrawLayer.TopmostSprites )
+                if( DrawLayerEnum < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 
                     Game.Instance.DebugText = "Sprite9Parts at layer " + DrawLayerEnum + " -- these will flicker!";
 
@@ -1779,7 +1779,7 @@ public class DelayedRenderer : ISpriteDrawer
 
                 // Line batches in deferred layers are drawn right away, outside the engine's
                 // deferred queue.
-                if( DrawLayerEnum < DrawLayer.TopmostSprites )
+                if( DrawLayerEnum < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 
                     Game.Instance.DebugText = "LineBatches at layer " + DrawLayerEnum + " -- these will flicker!";
 

@@ -43,7 +43,7 @@ public class DrawLayerData : ISpriteDrawer
 		this.Layer = Layer;
 		// Layers before Layer_1000_FG_Cluster, and layers named "Unsorted" or "BySeries", are
 		// drawn in the order they were queued.
-		if ( ( int )this.Layer < (int)DrawLayer.Layer_1000_FG_Cluster )
+		if ( ( int )this.Layer < (int)DrawLayer.PreGUI_Popups )
 			SkipSorting = true; //we don't want to sort the stuff done with the original method. Actually, should we? Could really help a lot on FPS.
 		else if ( this.Layer.ToString().EndsWith( "Unsorted" ) )
 			SkipSorting = true; //we'll just give up on the z-index and draw it in the order it was created
@@ -55,7 +55,7 @@ public class DrawLayerData : ISpriteDrawer
 
 		// Layers from Layer_1000_FG_Cluster onward draw immediately with DrawMeshNow instead of
 		// queued DrawMesh calls.
-		UseDrawMeshNow = ( int )this.Layer >= ( int )DrawLayer.Layer_1000_FG_Cluster;
+		UseDrawMeshNow = ( int )this.Layer >= ( int )DrawLayer.PreGUI_Popups;
 	}
 
 	/// <summary>

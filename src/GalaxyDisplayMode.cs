@@ -42,8 +42,9 @@ public enum GalaxyDisplayMode : int
     DetectedAdvancedStarshipConstructors,
     DetectedAIDesignBackupServers,
     DistanceToHiddenExodianBlade,
+    DetectedGuardPosts,
     /// <summary>
-    /// Length is 32, the number of real modes. Keep it last.
+    /// Length is 33, the number of real modes. Keep it last.
     /// </summary>
     Length,
 }

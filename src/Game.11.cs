@@ -256,7 +256,7 @@ public partial class Game {
 
 				#region Power layers - obstacles and resources
 				bool invertWormholeLayers = ActiveKeyBinds[(int)KRef.ToggleBetweenWormholeLinkLinesAndWHJSlowFieldsAndWormholeNamesOnTop];
-				DrawLayer wormholeNameLayer = ActiveKeyBinds[(int)KRef.ToggleBetweenWormholeLinkLinesAndWHJSlowFieldsAndWormholeNamesOnTop] ? DrawLayer.WormholeNamesJustUnderPlanets : DrawLayer.WormholeLimits;
+				DrawLayer wormholeNameLayer = ActiveKeyBinds[(int)KRef.ToggleBetweenWormholeLinkLinesAndWHJSlowFieldsAndWormholeNamesOnTop] ? DrawLayer.WormholesHighBySeries : DrawLayer.WormholesLowBySeries;
 				// The setting inverts what the key binding does. Names drawn on top are handled in
 				// the HUD block after placement.
 				if (GameSettings.AlwaysDisplayWormholeNamesTopmost) invertWormholeLayers = !invertWormholeLayers;
@@ -285,7 +285,7 @@ public partial class Game {
 					if (baseObj.TypeData.Type == ForegroundObjectType.Wormhole)
 						baseObj.Render(renderer, wormholeNameLayer);
 					else
-						baseObj.Render(renderer, renderer.IsFarZoom ? DrawLayer.ResourcesInFarZoom : DrawLayer.ResourceLevels);
+						baseObj.Render(renderer, renderer.IsFarZoom ? DrawLayer.FarZoomResourcesBySeries : DrawLayer.MainResourcesBySeries);
 				}
 				foreach ( ForegroundObject baseObj in LocalCurrentPlanetNonSim.FgAIWormholes ) {
 						if (baseObj.UnitData.Immutable.Animator.FarZoomImage == null) continue;
@@ -325,7 +325,7 @@ public partial class Game {
 					if (baseObj.TypeData.Type == ForegroundObjectType.Wormhole)
 						baseObj.Render(renderer, wormholeNameLayer);
 					else
-						baseObj.Render(renderer, renderer.IsFarZoom ? DrawLayer.ResourcesInFarZoom : DrawLayer.ResourceLevels);
+						baseObj.Render(renderer, renderer.IsFarZoom ? DrawLayer.FarZoomResourcesBySeries : DrawLayer.MainResourcesBySeries);
 				}
 
 				// Text overlays depend on DidRender from the passes above in the same frame.
@@ -615,7 +615,7 @@ public partial class Game {
 					if ( renderer.IsFarZoom ) ApplyNoZoomTransform();
 					else ApplyZoomTransform();
 
-					DrawLayer shipFxBorderLayer = renderer.IsFarZoom ? DrawLayer.ShipFxBordersZoomedOut : DrawLayer.ShipFxBordersZoomedIn;
+					DrawLayer shipFxBorderLayer = renderer.IsFarZoom ? DrawLayer.FarZoomShipUnderlaysBySeries : DrawLayer.MainShipUnderlaysBySeries;
 
 					for ( int j = 0; j < allUnitLists.Length; j++ ) {
 						moveObjs = allUnitLists[j];

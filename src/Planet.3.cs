@@ -401,7 +401,7 @@ public partial class Planet
                                 case GalaxyDisplayFilter.MyFirepower:
                                 case GalaxyDisplayFilter.AlliedFirepower:
                                 case GalaxyDisplayFilter.AllFirepower:
-                                case GalaxyDisplayFilter.MyMobileMilitaryFirepower:
+                                case GalaxyDisplayFilter.MobileMilitaryFirepower:
                                 case GalaxyDisplayFilter.MyAndAlliedFirepower:
                                     isOne = true;
                                     requireStrength = true;
@@ -433,7 +433,7 @@ public partial class Planet
                                     shouldCount = (Player.AreSameTeam(ControllingPlayer, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)));
                                     break;
 
-                                case GalaxyDisplayFilter.MyMobileMilitaryUnits:
+                                case GalaxyDisplayFilter.MobileMilitaryUnits:
                                     isOne = true;
                                     List = rollupForSelf.HumanMyUnofficialMobileMilitary;
                                     listAlt = rollupForAllEnemies.HumanAlliedUnofficialMobileMilitary;
@@ -444,7 +444,7 @@ public partial class Planet
                                     galaxyFilter = GalaxyDisplayFilter.AllUnits;
                                     break;
 
-                                case GalaxyDisplayFilter.MyMobileMilitaryFirepower:
+                                case GalaxyDisplayFilter.MobileMilitaryFirepower:
                                     isOne = true;
                                     List = rollupForSelf.HumanMyUnofficialMobileMilitary;
                                     listAlt = rollupForAllEnemies.HumanAlliedUnofficialMobileMilitary;
@@ -487,7 +487,7 @@ public partial class Planet
 
                             switch (Game.Instance.GalaxyDisplay)
                             {
-                                case GalaxyDisplayMode.Strength:
+                                case GalaxyDisplayMode.My_Ships:
                                     {
                                         // Transport contents never appear in the rollup lists
                                         // above. Each mode walks the transports itself and shows
@@ -531,7 +531,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.StrengthEnemy:
+                                case GalaxyDisplayMode.Allied_Ships:
                                     {
                                         FInt enemyShipsInTransports = Mat.Zero;
                                         foreach (ForegroundObject transport in rollupForAllEnemies.HumanPossiblyContainedInTransports)
@@ -562,7 +562,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.StrengthAll:
+                                case GalaxyDisplayMode.My_And_Allied_Ships:
                                     {
                                         FInt allShipsInTransports = Mat.Zero;
                                         foreach (ForegroundObject transport in rollupForAllEnemies.HumanPossiblyContainedInTransports)
@@ -593,7 +593,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Mine:
+                                case GalaxyDisplayMode.Metal_Used:
                                     // On the viewer's team, harvester and capsule counts show as
                                     // "metal/energy", for example "3/1". Other planets show only
                                     // the capsule count, and only once scouted and when the filter
@@ -621,7 +621,7 @@ public partial class Planet
                                             DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Knowledge:
+                                case GalaxyDisplayMode.Knowledge_Found:
                                     if (IsOffroad == false)
                                     {
                                         int knowledge = Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).GetKnowledgeFromPlanet(PlanetNumber);
@@ -638,7 +638,7 @@ public partial class Planet
                                     }
 
                                     break;
-                                case GalaxyDisplayMode.Science:
+                                case GalaxyDisplayMode.My_Science_Labs:
                                     {
                                         int inTransports = 0;
                                         foreach (ForegroundObject transport in rollupForAllEnemies.HumanPossiblyContainedInTransports)
@@ -669,7 +669,7 @@ public partial class Planet
                                     }
                                     
                                     break;
-                                case GalaxyDisplayMode.Scouts:
+                                case GalaxyDisplayMode.Scouts_And_Missiles:
 
                                     {
                                         int flagshipScouts = 0;
@@ -719,7 +719,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.TimeSinceDetection:
+                                case GalaxyDisplayMode.Last_Scouted:
                                     // Time since the last scout is shown only for planets not on
                                     // the viewer's team that have been scouted at least once.
                                     if (LastScoutedGameSecond > 0 && Player.AreSameTeam(ControllingPlayer, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)) == false)
@@ -735,7 +735,7 @@ public partial class Planet
                                             DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Transports:
+                                case GalaxyDisplayMode.Starships:
                                     {
                                         FInt shipsInTransports = Mat.Zero;
                                         foreach (ForegroundObject transport in rollupForAllEnemies.HumanPossiblyContainedInTransports)
@@ -804,7 +804,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Constructors:
+                                case GalaxyDisplayMode.All_Constructors:
                                     {
                                         // Same adjustment as the Scouts mode, without the listing
                                         // flag: the allied count, the viewer's own count under
@@ -829,7 +829,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Warp:
+                                case GalaxyDisplayMode.Incoming_Waves:
 
                                     // Warp text needs counted waves, fog still active, a planet
                                     // not on the viewer's team, and no detector here. The waves
@@ -850,7 +850,7 @@ public partial class Planet
                                             DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Wormholes:
+                                case GalaxyDisplayMode.Hostile_Wormholes:
                                     {
                                         int mySideValue = Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor);
                                         bool isMySide = Player.AreSameTeam(ControllingPlayer, mySideValue);
@@ -892,7 +892,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.Wormholes_Enemy:
+                                case GalaxyDisplayMode.Unexplored_Wormholes:
                                     if (shouldCount || galaxyFilter == GalaxyDisplayFilter.AllUnits || galaxyFilter == GalaxyDisplayFilter.AllFirepower)
                                     {
                                         int enemyWarpCount = 0;
@@ -915,7 +915,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.Wormholes_Offroad:
+                                case GalaxyDisplayMode.Nebula_Wormholes:
                                     if (shouldCount || galaxyFilter == GalaxyDisplayFilter.AllUnits || galaxyFilter == GalaxyDisplayFilter.AllFirepower)
                                     {
                                         int myOffroadCount = 0;
@@ -938,7 +938,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Hybrids:
+                                case GalaxyDisplayMode.Detected_Hybrids:
                                     {
                                         bool shouldShow = true;
                                         // Under extra fog, when the planet the local view is on
@@ -969,7 +969,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.HybridFacilities:
+                                case GalaxyDisplayMode.Detected_HybridFacilities:
                                     {
                                         bool shouldShow = true;
                                         if (Game.Instance.Options.FowType == FogOfWarType.Extra && !Player.AreSameTeam(Game.Instance.LocalCurrentPlanetNonSim.ControllingPlayer, galaxyPlayerNumber))
@@ -1035,7 +1035,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.AIPReducers:
+                                case GalaxyDisplayMode.DetectedAIPReducers:
                                     if (LastScoutedGameSecond > 0 || Game.Instance.Options.FowType == FogOfWarType.None)
                                     {
                                         ZenmevelCharacterBuffer builder = new ZenmevelCharacterBuffer();
@@ -1109,7 +1109,7 @@ public partial class Planet
                                         Helper_GalaxyFilterRenderStrings(R, point, addedStrings, builder);
                                     }
                                     break;
-                                case GalaxyDisplayMode.DetectedGolems:
+                                case GalaxyDisplayMode.DetectedBrokenGolems:
                                     if (LastScoutedGameSecond > 0 || Game.Instance.Options.FowType == FogOfWarType.None)
                                     {
                                         List<string> addedStrings = new List<string>();
@@ -1131,7 +1131,7 @@ public partial class Planet
                                         Helper_GalaxyFilterRenderStrings(R, point, addedStrings, builder);
                                     }
                                     break;
-                                case GalaxyDisplayMode.Resources:
+                                case GalaxyDisplayMode.DetectedAsteroids:
                                     if (LastScoutedGameSecond > 0 || Game.Instance.Options.FowType == FogOfWarType.None)
                                     {
                                         int reptiteCount = GetCountOfType(ForegroundObjectType.Reptite);
@@ -1215,7 +1215,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.Threat:
+                                case GalaxyDisplayMode.DetectedThreat:
                                     {
                                         bool shouldShow = true;
                                         if (Game.Instance.Options.FowType != FogOfWarType.None)
@@ -1251,7 +1251,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.CoreShieldGenerators:
+                                case GalaxyDisplayMode.DetectedCoreShieldGenerators:
                                     {
                                         bool shouldShow2 = LastScoutedGameSecond > 0 || Game.Instance.Options.FowType == FogOfWarType.None;
                                         if (shouldShow2)
@@ -1381,7 +1381,7 @@ public partial class Planet
                                     }
                                     break;
                                 case GalaxyDisplayMode.Custom:
-                                case GalaxyDisplayMode.CustomMine:
+                                case GalaxyDisplayMode.CustomShipType:
                                     {
                                         // This break leaves the switch, so Custom modes draw
                                         // nothing for planets humans don't know.
@@ -1450,7 +1450,7 @@ public partial class Planet
                                                 DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
                                     }
                                     break;
-                                case GalaxyDisplayMode.RequestedDesignsThere:
+                                case GalaxyDisplayMode.DetectedAIDesignBackupServers:
                                     {
                                         bool shouldShow = LastScoutedGameSecond > 0 || Game.Instance.Options.FowType == FogOfWarType.None;
                                         // Design text needs a scouted planet, or no fog, and at
@@ -1468,7 +1468,7 @@ public partial class Planet
                                         }
                                     }
                                     break;
-                                case GalaxyDisplayMode.HopsToHiddenExodianBlade:
+                                case GalaxyDisplayMode.DistanceToHiddenExodianBlade:
                                     if (DistanceFromHiddenExodianBladeIsKnownToHumans)
                                     {
                                         string toShow;
