@@ -90,7 +90,7 @@ public class AlertsWindow : AbstractZenmevelWindow
         }
 
         // This hides the window only in galaxy view while the hide-all-windows keybind is active.
-        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)GameKeyBindType.UIToggleVisibilityOfAllWindows]);
+        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)KeyBind.UIToggleVisibilityOfAllWindows]);
         if ( this.ShouldBeDrawnNextGUIFrame )
         {
             bool showGalaxyView = Game.Instance.ShowGalaxyView;

@@ -534,7 +534,7 @@ public partial class ForegroundObject
             return false;
 
         bool galaxyDefaultOn = this.UnitData.Player.GalaxySettings.IsShipMovementGrouped;
-        bool shiftKeyIsPressed = Game.Instance.ActiveKeyBinds[(int)ZenmevelHotkeyID.GameSelectionMove];
+        bool shiftKeyIsPressed = Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift];
         if (this.ControlGroup == null)
         {
             return shiftKeyIsPressed ? galaxyDefaultOn == false : galaxyDefaultOn;

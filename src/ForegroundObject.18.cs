@@ -9,7 +9,7 @@ public partial class ForegroundObject {
         if (Game.Instance.IsHUDEnabled)
         {
             R.UseRenderScale = false;
-            if (Game.Instance.ActiveKeyBinds[(int)KeyBindName.ShowTargetingLinesOnAllTurrets] || Game.Instance.ActiveKeyBinds[(int)KeyBindName.ShowTargetingLinesOnSelectedTurrets] && IsSelectedNonSim)
+            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowTargetingLinesOnAllTurrets] || Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowTargetingLinesOnSelectedTurrets] && IsSelectedNonSim)
             {
                 // Lines are drawn for units on the viewer's team, excluding minor faction units
                 // that are not player allies; test mode shows them for everyone.
@@ -53,7 +53,7 @@ public partial class ForegroundObject {
                     }
                 }
             }
-            if (Game.Instance.ActiveKeyBinds[(int)KeyBindName.ShowTargetingLinesOnAllTurrets] || Game.Instance.ActiveKeyBinds[(int)KeyBindName.ShowTargetingLinesOnSelectedTurrets] && IsSelectedNonSim)
+            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowTargetingLinesOnAllTurrets] || Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowTargetingLinesOnSelectedTurrets] && IsSelectedNonSim)
             {
                 if (this.UnitData.MoveSpeed > 0 || (this.UnitData.Immutable.BuyCategories.Length > 0 && this.UnitData.Immutable.HasBuildQueue && !this.UnitData.Immutable.CanNotSetGatherPointDespiteBuyMenu) || (this.UnitData.Immutable.CanSetGatherPoint))
                 {
@@ -444,7 +444,7 @@ public partial class ForegroundObject {
         {
             // While the targeting-lines modifier key is held, the ring follows the mouse's world
             // position instead of the unit.
-            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBindName.ShowTargetingLinesModifier] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
+            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
             int range = this.UnitData.Immutable.CounterShooterRadius;
 
             ZenmevelPoint indicatorPoint = Game.Instance.PointToCursor(center);
@@ -485,7 +485,7 @@ public partial class ForegroundObject {
         }
         else
         {
-            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBindName.ShowTargetingLinesModifier] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
+            ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
             // The primary engineering range wins whenever it is positive; the secondary range is
             // used only when the primary is zero or less.
             FInt offset = (FInt)(this.UnitData.Immutable.EngineeringRange > 0 ? this.UnitData.Immutable.EngineeringRange : this.UnitData.Immutable.SecondaryEngineeringRange) / 512;

@@ -59,7 +59,7 @@ public partial class ForegroundObject
         CloakingLevel EffectiveCloakingLevel = CloakingLevel;
 
         bool ShowCloakAnyway = GetIsOnPlayersTeam(Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor));
-        if (Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBind.TestModeShowAllHiddenObjectRanges])
+        if (Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl])
             ShowCloakAnyway = true;
 
         if (EffectiveCloakingLevel == CloakingLevel.Full)
@@ -74,7 +74,7 @@ public partial class ForegroundObject
 
 
         ZenmevelPoint CenterPoint;
-        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.RangeUsesMouse] )
+        if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] )
             CenterPoint = ZenmevelMouseInput.NonGUIInstance.WorldPoint;
         else
             CenterPoint = LocationCenter;
@@ -294,7 +294,7 @@ public partial class ForegroundObject
         {
             // Control-group badges are shown only for the viewing player's own units and only
             // while the key is held.
-            if (UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && Game.Instance.ActiveKeyBinds[(int)KeyBind.RenderControlledShipsGroups])
+            if (UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowControlGroupAssignments])
             {
                 ShipLevelImagesToDraw.Clear();
                 if (ControlGroup != null)
@@ -325,7 +325,7 @@ public partial class ForegroundObject
             }
 
             // The research overlay hides everything after the badges for every unit.
-            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ResearchOverlayOn])
+            if (Game.Instance.ActiveKeyBinds[(int)KeyBind.HideAllShipTextPopups])
                 return;
             if (Player.AreSameTeam(UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)) && ActionStatus == ActionStatus.Normal)
             {

@@ -134,8 +134,8 @@ public partial class Game {
 			PlanetUnitRollup unitInfo = LocalCurrentPlanetNonSim.TeamUnits[0];
 
 			//draw space stuff under units here
-				bool doRFAndMoveIndicators = ActiveKeyBinds[(int)KRef.RangeAndMoveIndicatorsForVisible];
-				bool doEnemyRangeIndicators = ActiveKeyBinds[(int)KRef.RangeAndMoveIndicatorsForCursorOver];
+				bool doRFAndMoveIndicators = ActiveKeyBinds[(int)KeyBind.ShowRanges];
+				bool doEnemyRangeIndicators = ActiveKeyBinds[(int)KeyBind.RangeAndMoveIndicatorsForCursorOver];
 
 				ForegroundObject.ResetRangeDrawingData();
 
@@ -153,7 +153,7 @@ public partial class Game {
 					for ( int i = 0; i < unitInfo.HumanRenderAlliedCounterShooters.Count; i++ ) {
 						planetCounter = unitInfo.HumanRenderAlliedCounterShooters[i];
 						if ( !isPlacement ) {
-							if (this.ActiveKeyBinds[(int)KRef.RangeAndMoveIndicatorForSelectionType]) {
+							if (this.ActiveKeyBinds[(int)KeyBind.RangeAndMoveIndicatorForSelectionType]) {
 								if ( !planetCounter.IsSelectedNonSim ) {
 									continue;
 								}
@@ -255,8 +255,8 @@ public partial class Game {
 				#endregion
 
 				#region Power layers - obstacles and resources
-				bool invertWormholeLayers = ActiveKeyBinds[(int)KRef.ToggleBetweenWormholeLinkLinesAndWHJSlowFieldsAndWormholeNamesOnTop];
-				DrawLayer wormholeNameLayer = ActiveKeyBinds[(int)KRef.ToggleBetweenWormholeLinkLinesAndWHJSlowFieldsAndWormholeNamesOnTop] ? DrawLayer.WormholesHighBySeries : DrawLayer.WormholesLowBySeries;
+				bool invertWormholeLayers = ActiveKeyBinds[(int)KeyBind.ShowWormholesOnTopOfShips];
+				DrawLayer wormholeNameLayer = ActiveKeyBinds[(int)KeyBind.ShowWormholesOnTopOfShips] ? DrawLayer.WormholesHighBySeries : DrawLayer.WormholesLowBySeries;
 				// The setting inverts what the key binding does. Names drawn on top are handled in
 				// the HUD block after placement.
 				if (GameSettings.AlwaysDisplayWormholeNamesTopmost) invertWormholeLayers = !invertWormholeLayers;
@@ -410,7 +410,7 @@ public partial class Game {
 								// Without the selection-type binding they are also shown for the
 								// hovered unit, and, with the enemy binding held, for enemies and
 								// minor factions.
-								if (ActiveKeyBinds[(int)KRef.RangeAndMoveIndicatorForSelectionType]) {
+								if (ActiveKeyBinds[(int)KeyBind.RangeAndMoveIndicatorForSelectionType]) {
 									if (!obj.IsSelectedNonSim && (obj.ParentShip == null || !obj.ParentShip.IsSelectedNonSim))
 											continue;
 								} else {
@@ -496,7 +496,7 @@ public partial class Game {
 									// path binding, while the non-grouped branch checks the
 									// visible-path binding.
 									if ( !mightShowObj &&
-									  !( ActiveKeyBinds[(int)KRef.PathfindingPathsForCursorOver] &&
+									  !( ActiveKeyBinds[(int)KeyBind.PathfindingPathsForCursorOver] &&
 										obj.DestinationPoint.X >= 0 &&
 										Player.AreSameTeam( obj.UnitData.PlayerNumber,
 															Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) ) ) ) continue;
@@ -590,7 +590,7 @@ public partial class Game {
 												   objBounds.X <= renderVisBorderX &&
 												   !( objBounds.Y > renderVisBorderY );
 									if ( !mightShowObj &&
-									  !( ActiveKeyBinds[(int)KRef.PathfindingPathsForVisible] &&
+									  !( ActiveKeyBinds[(int)KeyBind.ShowAllMyShipPathLines] &&
 										obj.DestinationPoint.X >= 0 &&
 										Player.AreSameTeam( obj.UnitData.PlayerNumber,
 															Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) ) ) ) continue;
@@ -761,7 +761,7 @@ public partial class Game {
 			#endregion
 
 			#region Flares and overlays
-			if ( LocalCurrentPlanetNonSim.Flares.Count > 0 && !ActiveKeyBinds[(int)KRef.HideFlares] ) {
+			if ( LocalCurrentPlanetNonSim.Flares.Count > 0 && !ActiveKeyBinds[(int)KeyBind.HideFlares] ) {
 				ApplyNoZoomTransform();
 				foreach ( Flare flare in LocalCurrentPlanetNonSim.Flares ) {
 					// Only flares from teammates are shown.
@@ -1204,7 +1204,7 @@ public partial class Game {
 
 			// Hover paths are drawn only if every consecutive pair is linked and the link is
 			// visible to humans. One bad hop hides the whole path.
-			if ( HoverPlanetPathNonSim.Count > 0 && !ActiveKeyBinds[(int)KRef.Pathfinding_GalaxyMap] && inputMode != InputMode.FindShips ) {
+			if ( HoverPlanetPathNonSim.Count > 0 && !ActiveKeyBinds[(int)KeyBind.Pathfinding_GalaxyMap] && inputMode != InputMode.FindShips ) {
 				Planet last = null;
 				bool wasValid = true;
 				for ( int i = 0; i < HoverPlanetPathNonSim.Count; i++ ) {
@@ -1235,7 +1235,7 @@ public partial class Game {
 			} else {
 				if ( HoverPlanet != null &&
 					 ( HoverPlanet == LocalCurrentPlanetNonSim ||
-					   ActiveKeyBinds[(int)KRef.Pathfinding_GalaxyMap] ||
+					   ActiveKeyBinds[(int)KeyBind.Pathfinding_GalaxyMap] ||
 					   inputMode == InputMode.FindShips ) ) {
 					foreach ( Planet planet in HoverPlanet.LinkedPlanets ) {
 						if ( HoverPlanet.HumansCanSeeLinkTo( planet ) )
@@ -1247,7 +1247,7 @@ public partial class Game {
 				}
 			}
 
-			if ( ActiveKeyBinds[(int)KRef.Pathfinding_GalaxyMap] && selectedObjs.Count > 0 ) {
+			if ( ActiveKeyBinds[(int)KeyBind.Pathfinding_GalaxyMap] && selectedObjs.Count > 0 ) {
 				if ( lastPlanetPaths == null )
 					lastPlanetPaths = new Dictionary<Planet, List<Planet>>();
 				// Travel paths are rebuilt at most once per game second while running, and every
@@ -1331,7 +1331,7 @@ public partial class Game {
 
 			#region text rending
 			//determine showing planet names
-			bool showAllPlanetNames = ActiveKeyBinds[(int)KRef.ShowPlanetNamesKeyHolder];
+			bool showAllPlanetNames = ActiveKeyBinds[(int)KeyBind.ShowAllPlanetNames];
 			// The setting inverts the meaning of the held key.
 			if (GameSettings.AlwaysShowPlanetNames) showAllPlanetNames = !showAllPlanetNames;
 			// && binds tighter than ||: names are drawn when the popup list is empty, or when all

@@ -340,10 +340,10 @@ public partial class Game
             }
         }
 
-        bool isFreeRoamingDefenderMove = ActiveKeyBinds[(int)KeyBindType.ToggleFreeRoamDefendingMode];
-        int attackOption = ActiveKeyBinds[(int)KeyBindType.AttackRateOfFire] ? 2 :
-                            ( ActiveKeyBinds[(int)KeyBindType.AttackFull] ? 1 : 0 ),
-            shouldForceExitForAllies = ActiveKeyBinds[(int)KeyBindType.ShouldForceExitForAlliedMove] ? 1 : 0;
+        bool isFreeRoamingDefenderMove = ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier];
+        int attackOption = ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 :
+                            ( ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0 ),
+            shouldForceExitForAllies = ActiveKeyBinds[(int)KeyBind.Shift] ? 1 : 0;
         StringBuilder DWTAList         = new StringBuilder(),
                         carrierList      = new StringBuilder(),
                         repairOtherDWTAs = new StringBuilder(),
@@ -761,9 +761,9 @@ public partial class Game
             stringBuilder.Append( objItr.FGObjectNumber );
         }        
 
-        int attackOption = ActiveKeyBinds[(int)KeyBindType.AttackRateOfFire] ? 2 :
-                                (ActiveKeyBinds[(int)KeyBindType.AttackFull] ? 1 : 0);
-        int shouldForceAttackForAllies = ActiveKeyBinds[(int)KeyBindType.ShouldForceAttackForAlliedMove] ? 1 : 0; 
+        int attackOption = ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 :
+                                (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0);
+        int shouldForceAttackForAllies = ActiveKeyBinds[(int)KeyBind.Shift] ? 1 : 0; 
         GameCommand command;
         if (inGroupList.Length > 0)
         {

@@ -539,13 +539,13 @@ public partial class Game
                              !this.GameSettings.DisableHoldShiftToMultiPlace )
                         {
                             if ( this.IsMouseDownLeftOnEmpty &&
-                                 this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift] &&
+                                 this.ActiveKeyBinds[(int)KeyBind.Shift] &&
                                  !this.LastShipPlacementModeRed &&
                                  ( DateTime.Now - this.LastShipPlacementModeTime ).TotalMilliseconds > 300 )
                             {
                                 // The modifier bindings pick the batch size: 5, 10, or 1.
-                                int amount = this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift_225] ? 5 :
-                                             this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift_250] ? 10 : 1;
+                                int amount = this.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 :
+                                             this.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? 10 : 1;
 
                                 ForegroundObjectType fgType = this.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem;
                                 ForegroundUnitType unit = null;
@@ -574,7 +574,7 @@ public partial class Game
                                     this.LastShipPlacementModeTime = DateTime.Now;
                                     // Once Shift is released, placement mode ends and the template
                                     // is cleared.
-                                    if ( !this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift] )
+                                    if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] )
                                     {
                                         this.InputMode = InputMode.Normal;
                                         this.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem = ForegroundObjectType.None;

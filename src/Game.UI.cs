@@ -640,8 +640,8 @@ public partial class Game
         //Zoom in with numpad will either be centered, or your cursor, depending on the options setting
         //Zoom out with numpad is always centered
 
-        bool numberPadUp = ActiveKeyBinds[(int)KeyBind.ZoomInKeypad],
-             numberPadDown = ActiveKeyBinds[(int)KeyBind.ZoomOutKeypad];
+        bool numberPadUp = ActiveKeyBinds[(int)KeyBind.SmoothZoomIn],
+             numberPadDown = ActiveKeyBinds[(int)KeyBind.SmoothZoomOut];
 
         if ( numberPadUp || numberPadDown )
         {
@@ -657,12 +657,12 @@ public partial class Game
             // the base speed. Otherwise shift doubles it.
             if(GameSettings.ReverseZoomSpeed)
             {//Holding down shift doubles the speed
-                if(!ActiveKeyBinds[(int)KeyBind.ShiftModifier])
+                if(!ActiveKeyBinds[(int)KeyBind.Shift])
                     speed*=2;
             }
             else
             {//Holding down shift doubles the speed
-                if(ActiveKeyBinds[(int)KeyBind.ShiftModifier])
+                if(ActiveKeyBinds[(int)KeyBind.Shift])
                     speed*=2;
             }
 

@@ -233,7 +233,7 @@ public partial class Game
                 List<ForegroundObject> ctrlGroup = Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanControlGroups[ctrlID];
                 // Set mode or add mode: gather the selected, living, locally owned units on this
                 // planet, keyed by FGObjectNumber.
-                if (ActiveKeyBinds[(int)KeyBind.ModifierToSetControlGroup] || ActiveKeyBinds[(int)KeyBind.ModifierToAddToControlGroup])
+                if (ActiveKeyBinds[(int)KeyBind.AssignToControlGroup_UKB1] || ActiveKeyBinds[(int)KeyBind.MakeControlGroupAssignmentAdditive])
                 {
                     var selectedUnitsByObjID = new Dictionary<int, ForegroundObject>();
                     List<ForegroundObject> playerUnits = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
@@ -259,7 +259,7 @@ public partial class Game
                     }
                     // Without the add modifier, this is a full set: members no longer selected are
                     // removed from the group, then newly selected units are added.
-                    if (!ActiveKeyBinds[(int)KeyBind.ModifierToAddToControlGroup])
+                    if (!ActiveKeyBinds[(int)KeyBind.MakeControlGroupAssignmentAdditive])
                     {
                         // Unsetting is skipped when the local-only qualifier is held.
                         if (!ActiveKeyBinds[(int)KeyBind.LocalOnlyQualifier])//only do this for the real one, not a local
@@ -357,15 +357,15 @@ public partial class Game
                     // held.
                     if (ctrlGroup.Count > 0)
                     {
-                        if (!ActiveKeyBinds[(int)KeyBind.ModifierToClearControlGroup])
+                        if (!ActiveKeyBinds[(int)KeyBind.RemoveFromControlGroup])
                         {
                             // flag7 picks which side to act on: units omitted from group
                             // selection, or normal units. Only one side is selected per press.
-                            bool flag7 = ActiveKeyBinds[(int)KeyBind.ModifierToOnlySelectTheOmittedOnes];
+                            bool flag7 = ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionUseOmittedUnitsInstead];
                             // Without the union modifier, selected units on this planet that do
                             // not belong to the group's chosen side are deselected. With it, they
                             // stay selected.
-                            if (!ActiveKeyBinds[(int)KeyBind.ModifierToUnionizeControlGroup])
+                            if (!ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionAdditive])
                             {
                                 List<ForegroundObject> list3 = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
                                 foreach (ForegroundObject f in list3)
@@ -458,7 +458,7 @@ public partial class Game
                                         f.IsSelectedNonSim = false;
                                 }
                                 SetCurrentPlanet(p2, GameSettings.RestoreZoomWhenActivatingControlGroup);
-                                if (!ActiveKeyBinds[(int)KeyBind.ModifierToAddToControlGroup])
+                                if (!ActiveKeyBinds[(int)KeyBind.MakeControlGroupAssignmentAdditive])
                                 {
                                     list5 = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
                                     foreach (ForegroundObject f in list5)
@@ -486,7 +486,7 @@ public partial class Game
                     {//on empty control group:
                         // Clear modifier on an empty group: deselects units on this planet whose
                         // own flag still marks this group.
-                        if (ActiveKeyBinds[(int)KeyBind.ModifierToClearControlGroup])
+                        if (ActiveKeyBinds[(int)KeyBind.RemoveFromControlGroup])
                         {
                             List<ForegroundObject> playerUnits = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
                             foreach (ForegroundObject f in playerUnits)

@@ -1345,7 +1345,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                     // capsule for harvesters, or at every harvester for the exo shield. No check
                     // is made here for spots already occupied; the command handler has to reject
                     // those.
-                    if ( unitData.Immutable.CanAutoPlaceAtPlanet && Game.Instance.ActiveKeyBinds[(int)KeyBinds.AutoBuildMetalExtractors] && Game.Instance.LocalCurrentPlanetNonSim != null) {
+                    if ( unitData.Immutable.CanAutoPlaceAtPlanet && Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_AutoPlaceUnitsAtPlanet] && Game.Instance.LocalCurrentPlanetNonSim != null) {
                         List<ForegroundObject> metalExtractors = null;
                         List<OtherObject> energyCapsules = null;
 
@@ -1396,7 +1396,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 else {
                     // 5 wins over 10 when both modifier keys are held. A right click sends the
                     // same amount negated, which removes entries from the queue.
-                    int Multiplier = Game.Instance.ActiveKeyBinds[(int)KeyBinds.BuyMultiple_5] ? 5 : Game.Instance.ActiveKeyBinds[(int)KeyBinds.BuyMultiple_10] ? 10 : 1;
+                    int Multiplier = Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? 10 : 1;
                     if ( IsLeftClick == false )
                         Multiplier *= -1;
 
@@ -1593,7 +1593,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                     // With SetDirectlyToMax held, the amount is 0 and the fourth field carries the
                     // direction (+1 or -1). The other path sends a signed multiplier with the
                     // fourth field at 0.
-                    if ( Game.Instance.ActiveKeyBinds[(int)KeyBinds.SetDirectlyToMax] ) {
+                    if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.SetDirectlyToMax] ) {
                         GameCommand command = GameCommand.Create( GameCommandType.AdjustBuyQueue, false );
                         command.Fill(
                             FgObj.FGObjectNumber,
@@ -1607,7 +1607,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                     else {
                         // With BuyMultiple_10 held, the value used is OmniColumns, which is 10, so
                         // the step matches the buy buttons.
-                        int Multiplier = Game.Instance.ActiveKeyBinds[(int)KeyBinds.BuyMultiple_5] ? 5 : Game.Instance.ActiveKeyBinds[(int)KeyBinds.BuyMultiple_10] ? OmniColumns : 1;
+                        int Multiplier = Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? OmniColumns : 1;
                         if ( IsLeftClick == false )
                             Multiplier *= -1;
                         GameCommand command = GameCommand.Create( GameCommandType.AdjustBuyQueue, false );

@@ -39,7 +39,7 @@ public class GameListboxItem
                 ForegroundObject rObject = (ForegroundObject)RelatedObject;
                 // With the toggle-all key held, the click toggles pause on the unit instead of
                 // jumping to it.
-                if ( Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindType.HotKey_ToggleOnAllThisType] )
+                if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_ToggleOnAllThisType] )
                 {
                     rObject.InputHelper_TogglePauseOnUnit();
                     return false;
@@ -68,7 +68,7 @@ public class GameListboxItem
                 {
                     if (IsLeftClick)
                     {
-                        if (Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindType.HotKey_ToggleOnAllThisType] && rData != null)
+                        if (Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_ToggleOnAllThisType] && rData != null)
                         {
                             if ( unit.IsSelectedNonSim && 
                                  unit.UnitData.Immutable.ShipType != rData.Immutable.ShipType)
@@ -89,7 +89,7 @@ public class GameListboxItem
 
                 // With the toggle key held, the popup is cleared and hidden, and the owning button
                 // in RelatedObject2 is clicked again.
-                if ( Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindType.HotKey_ToggleOnAllThisType]  )
+                if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_ToggleOnAllThisType]  )
                 {
                     Game.Instance.PopupListbox.IsVisible = false;
                     Game.Instance.PopupListbox.Title = "";

@@ -33,7 +33,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
                 {
                     // Holding either chained-selection key keeps the multi-selection; otherwise it
                     // collapses to the clicked item.
-                    bool flag = Game.Instance.ActiveKeyBinds[(int)KeyBindingAction.HToggleSelectionChained] || Game.Instance.ActiveKeyBinds[(int)KeyBindingAction.LCtrlToggleSelectionChained];
+                    bool flag = Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift] || Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl];
                     if (!flag)
                     {
                         saveGameToggleSet.ClearSelection();

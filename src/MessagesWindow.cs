@@ -71,13 +71,13 @@ public class MessagesWindow : AbstractZenmevelWindow
 
     public override void PerformPreGUILogic()
     {
-        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.DayIsTransitioning || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindType.HotKey_HideGeneralInfoText])
+        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.DayIsTransitioning || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_HideGeneralInfoText])
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;
         }
         // The galaxy view hides the log only when the matching hotkey is also active.
-        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)ZenmevelKeyBindType.HotKey_HideTacticalMessagesWhenGalaxyMapIsOpen]);
+        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_HideTacticalMessagesWhenGalaxyMapIsOpen]);
 
         if (!this.ShouldBeDrawnNextGUIFrame) return;
 

@@ -118,7 +118,7 @@ public class MiniMap
     {
         //
         // Using a different planet in a static way. Not optimal, but beats the alternative
-        if ( OverridePlanet != null && !Game.Instance.ActiveKeyBinds[(int)CommandKeyBindingType.ModifyScoreScreen] )
+        if ( OverridePlanet != null && !Game.Instance.ActiveKeyBinds[(int)KeyBind.ModifyScoreScreen] )
             OverridePlanet = null;
 
         Planet showPlanet = OverridePlanet != null 

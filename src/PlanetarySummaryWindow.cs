@@ -155,7 +155,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
 			List<ForegroundObject>[] allUnitLists = Game.Instance.LocalCurrentPlanetNonSim.AllUnitLists;
 			// While the deselect key is held, the click only clears selection on matching units of
 			// any owner and never selects or attacks.
-			if ( Game.Instance.ActiveKeyBinds[ (int)ZenmevelGameInputRebindableKeyBindType.PlanetarySummary_Deselect ] )
+			if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.PlanetarySummary_Deselect ] )
 			{ //deselect the ones
 				foreach ( List<ForegroundObject> list in allUnitLists )
 				{
@@ -200,8 +200,8 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
 
 					//this selects and follows the next one if appropriate			
 					Game.Instance.GotoNextSelectedFromGroup( tempList_clickRelatedObjects, Game.Instance.LocalCurrentPlanetNonSim.FgPlayerUnits, 
-						Game.Instance.ActiveKeyBinds[ (int)ZenmevelGameInputRebindableKeyBindType.PlanetarySummary_AddToSelection ]|| ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != ClickType.Right, 
-						Game.Instance.ActiveKeyBinds[ (int)ZenmevelGameInputRebindableKeyBindType.PlanetarySummary_FollowBehindSelection ] | item.TotalMy == 0, 
+						Game.Instance.ActiveKeyBinds[ (int)KeyBind.SelectionModifier_AddToSelection ]|| ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != ClickType.Right, 
+						Game.Instance.ActiveKeyBinds[ (int)KeyBind.PlanetarySummary_FollowBehindSelection ] | item.TotalMy == 0, 
 						ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() == ClickType.Right, true );
 				}
 

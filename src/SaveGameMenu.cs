@@ -32,7 +32,7 @@ public class SaveGameMenu : AbstractZenmevelWindow
                 {
                     // A plain click while more than one save is selected shrinks the selection to
                     // the clicked item; with Shift or Control held the multi-selection stays.
-                    if ( saveGameToggleSet.SelectedItemCount > 1 && !Game.Instance.ActiveKeyBinds[(int)KeyBindID.Shift] && !Game.Instance.ActiveKeyBinds[(int)KeyBindID.Control] )
+                    if ( saveGameToggleSet.SelectedItemCount > 1 && !Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift] && !Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl] )
                     {
                         saveGameToggleSet.ClearSelection();
 						saveGameToggleSet.AddSelectedItem( Item );

@@ -137,18 +137,18 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
 
         // While ModulePreserveExisting is held, clicks only toggle rows in pendingSelection, which
         // is applied once the key is released. Without it, the selection is narrowed at once.
-        if (Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.ModulePreserveExisting]) {
-            if (!Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.MassSelectKey]) {
+        if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ModulePreserveExisting]) {
+            if (!Game.Instance.ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll]) {
                 // When the shift-within-type key is held, the clicked type is always removed from
                 // the pending rows, even if it was not there.
-                if (!Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.MassSelectShiftWithinShipType]
+                if (!Game.Instance.ActiveKeyBinds[(int)KeyBind.MassSelectShiftWithinShipType]
                     && !pendingSelection.Contains(ClickedItem)) {
                     pendingSelection.Add(ClickedItem);
                 } else {
                     pendingSelection.Remove(ClickedItem);
                 }
             } else {
-                if (!Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.MassSelectShiftWithinShipType]) {
+                if (!Game.Instance.ActiveKeyBinds[(int)KeyBind.MassSelectShiftWithinShipType]) {
                     foreach (ForegroundObject FGO in Game.Instance.selectedObjs) {
                         // If any unit of the clicked ship type is not yet pending, every unit of
                         // that ship type is added and the method returns. Only when all of them
@@ -177,11 +177,11 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
                 // With the shift-within-type key, only the clicked type is dropped. With the
                 // mass-select key, only its ship type is kept. With neither, only the clicked type
                 // is kept.
-                if (Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.MassSelectShiftWithinShipType]) {
+                if (Game.Instance.ActiveKeyBinds[(int)KeyBind.MassSelectShiftWithinShipType]) {
                     if (FGO.UnitData == ClickedItem)
                         FGO.IsSelectedNonSim = false;
                 }
-                else if (Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.MassSelectKey]) {
+                else if (Game.Instance.ActiveKeyBinds[(int)KeyBind.SelectionModifier_SelectAll]) {
                     if (FGO.UnitData.Immutable.ShipType != ClickedItem.Immutable.ShipType)
                         FGO.IsSelectedNonSim = false;
                 }
@@ -217,7 +217,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
         }
 
         if (Game.Instance.ShowGalaxyView
-            && Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.StopShowingSelectionWindowWhenZoomedInOnGalaxy]) {
+            && Game.Instance.ActiveKeyBinds[(int)KeyBind.StopShowingSelectionWindowWhenZoomedInOnGalaxy]) {
             pendingSelection.Clear();
             ShouldBeDrawnNextGUIFrame = false;
             return;
@@ -228,7 +228,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
         // Pending rows are applied only after ModulePreserveExisting is released, by deselecting
         // every unit whose type was not marked.
         if (pendingSelection.Count != 0
-            && !Game.Instance.ActiveKeyBinds[(int)GameInputKeyBindName.ModulePreserveExisting]) {
+            && !Game.Instance.ActiveKeyBinds[(int)KeyBind.ModulePreserveExisting]) {
             foreach (ForegroundObject FGO in Game.Instance.selectedObjs)
             {
                 if (!pendingSelection.Contains(FGO.UnitData)) {

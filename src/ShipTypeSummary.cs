@@ -589,7 +589,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
         string text = "";
         bool Multline = false;
         Color textColor;
-        if (Game.Instance.ActiveKeyBinds[(int)KeyBindType.DisplayMatchupInformation] &&
+        if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowStrongWeakInfo] &&
             Game.Instance.objectWithCursorOver != null) {
             if (!IsControlGroup &&
                 GroupIdentifierNumber != 10 && //indicates cloaked
@@ -598,7 +598,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
                 ForegroundUnitType theirUnitType = Game.Instance.objectWithCursorOver.UnitData;
                 //show matchup information; ctrl uses threat-range scaling, while alt uses squad strength
                 InGameStatsWindow.ReferenceCombatMatchupLineItem route = InGameStatsWindow.ReferenceCombatMatchupLineItem.Create(myUnitType, theirUnitType,
-                    Game.Instance.ActiveKeyBinds[(int)KeyBindType.MatchupInformationIgnoreCount] ? 
+                    Game.Instance.ActiveKeyBinds[(int)KeyBind.MakeStrongWeakInfoUseOneOnOneComparison] ? 
                         InGameStatsWindow.ReferenceComparisonType.Count :
                         InGameStatsWindow.ReferenceComparisonType.ThreatRange
                     );

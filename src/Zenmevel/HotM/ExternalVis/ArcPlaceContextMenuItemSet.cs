@@ -256,9 +256,9 @@ namespace Zenmevel.HotM.ExternalVis
                     // The strong modifier multiplies the step by 10 and the alternative one by 5;
                     // with both the step is 50. The count is kept within 1..9999.
                     int change = 1;
-                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ContextMenu_ModifierKey_Strongly])
+                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10])
                         change *= 10;
-                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.ContextMenu_ModifierKey_Alternative])
+                    if (Game.Instance.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5])
                         change *= 5;
                     if (Bind == KeyBind.ContextMenu_ArcPlace_DecreaseShipsToPlace)
                         change = -change;
