@@ -190,12 +190,12 @@ public sealed class AILoop {
         
         if ( this.IsAIRunning ) {
             //already running... just make sure nothing weird has happened
-            if (!Game.Instance.IsGameHostNonSim || Game.Instance.RunStatus == GameRunStatus.Loading || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0)) {
+            if (!Game.Instance.IsGameHostNonSim || Game.Instance.RunStatus == RunStatus.GameStart || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0)) {
                 this.IsAIRunning = false;
             }
         } else {
             //not running yet; make sure there's nothing that should stop it from running
-            if (!Game.Instance.IsGameHostNonSim || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0) || Game.Instance.RunStatus == GameRunStatus.Loading || Game.Instance.FreezeGameLoop)
+            if (!Game.Instance.IsGameHostNonSim || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0) || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.FreezeGameLoop)
                 return;
 
             //seed it if it hasn't been seeded yet

@@ -70,7 +70,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow {
         if (Game.Instance == null ||
             Game.Instance.InLobby ||
             Game.Instance.IsExportingUnitRelativeChart ||
-            Game.Instance.RunStatus == RunStatusState.NoGame ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             Game.Instance.ShowGalaxyView ||
             (ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() &&
             !InGameStatsWindow.Instance.ShouldBeDrawnNextGUIFrame &&

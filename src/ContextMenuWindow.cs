@@ -99,7 +99,7 @@ public class ContextMenuWindow : AbstractZenmevelWindow
 			lastDrawnMenu = null;
 			ClearMultiStageInputFields();
 		}
-		else if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.NotLoadedYet || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
+		else if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
 		{
 			base.ShouldBeDrawnNextGUIFrame = false;
 		}

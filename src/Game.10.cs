@@ -454,7 +454,7 @@ public partial class Game
                 Starfield.RenderStarfield( renderer, BaseStarfieldStyle, true, false, false, 0, false );
             else
             {
-                if ( Instance.RunStatus == RunStatus.MainMenu && !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame && Instance.CurrentMultiStageProcess == MultiStageProcessType.None && !imgMainMenu.CheckIfNeedsToLoad() )
+                if ( Instance.RunStatus == RunStatus.GameStart && !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame && Instance.CurrentMultiStageProcess == MultiStageProcessType.None && !imgMainMenu.CheckIfNeedsToLoad() )
                 {
                     MainMenuImageAlpha += ( Instance.GameDeltaTime ) * 0.5f;
                     // Centres a 1920x1080 image. On smaller screens the offsets go negative and

@@ -98,7 +98,7 @@ public partial class Game {
 					if ( this.currentMusic.HasFinishedPlaying ) this.HasGameOverMusicFinished = true;
 				}
 			} else {
-				MusicType NewMusicType = this.RunStatus == global::RunStatus.Title ? MusicType.Title : MusicType.Gameplay;
+				MusicType NewMusicType = this.RunStatus == global::RunStatus.GameStart ? MusicType.Title : MusicType.Ingame;
 				if ( this.currentMusic != null && ( this.currentMusic.HasFinishedPlaying || this.currentMusic.MusicType != NewMusicType ) ) {
 					this.currentMusic.Destroy();
 					this.currentMusic = null;
@@ -161,7 +161,7 @@ public partial class Game {
 			UpdateProgress.Instance.ShouldBeDrawnNextGUIFrame = false;
 		}
 
-		if ( Game.Instance.RunStatus == global::RunStatus.Title && !ZenmevelGUIManager.Instance.GetHasOpenWindow( true, true, true ) ) {
+		if ( Game.Instance.RunStatus == global::RunStatus.GameStart && !ZenmevelGUIManager.Instance.GetHasOpenWindow( true, true, true ) ) {
 			
 		}
 	}
@@ -229,7 +229,7 @@ public partial class Game {
 		RunStatus OldStatus = this.RunStatus;
 		this.RunStatus = Status;
 		// Leaving the title or starting a game clears any pending input mode and selection box.
-		if ( OldStatus == RunStatus.Title || Status == RunStatus.GameStart ) {
+		if ( OldStatus == RunStatus.GameStart || Status == RunStatus.GameStart ) {
 			this.InputMode = InputMode.Normal;
 			this.SelectionRectangle = ZenmevelRectangle.Create( -1, -1, -1, -1 );
 		}

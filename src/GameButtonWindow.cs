@@ -61,7 +61,7 @@ public class GameButtonWindow: AbstractZenmevelWindow
         // The galaxy view hides every panel but the Global one; the other conditions hide them
         // all.
         if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart
-            || Game.Instance.RunStatus == RunStatus.Nothing
+            || Game.Instance.RunStatus == RunStatus.GameStart
             || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() == true
             || (Game.Instance.ShowGalaxyView && this.GameButtonCategory != GameButtonCategory.Global) )
             this.ShouldBeDrawnNextGUIFrame = false;

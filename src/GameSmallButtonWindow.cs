@@ -60,7 +60,7 @@ public class GameSmallButtonWindow : AbstractZenmevelWindow
     {
         // Any one of these conditions hides the window for the next GUI frame; it is drawn only
         // when none of them holds.
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == GameRunStatus.None ||
+        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart ||
             ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() ||
             !Game.Instance.ShowGalaxyView )
             ShouldBeDrawnNextGUIFrame = false;

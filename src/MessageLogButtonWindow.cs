@@ -31,7 +31,7 @@ public class MessageLogButtonWindow : AbstractZenmevelWindow
     {
         // The button is hidden when there is no game, while in the lobby, during a chart export,
         // with no run status, or while a HUD-suppressing window is open.
-        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.NA
+        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart
             || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow())
         {
             this.ShouldBeDrawnNextGUIFrame = false;

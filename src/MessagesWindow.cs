@@ -71,7 +71,7 @@ public class MessagesWindow : AbstractZenmevelWindow
 
     public override void PerformPreGUILogic()
     {
-        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.DayIsTransitioning || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_HideGeneralInfoText])
+        if (Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() || Game.Instance.ActiveKeyBinds[(int)KeyBind.HotKey_HideGeneralInfoText])
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;

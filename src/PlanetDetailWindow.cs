@@ -37,7 +37,7 @@ public class PlanetDetailWindow : AbstractZenmevelWindow
         // hides while a HUD-suppressing window is open or the minimap drew last frame.
         if (Game.Instance == null ||
             Game.Instance.InLobby ||
-            Game.Instance.RunStatus == RunStatus.NotInARun ||
+            Game.Instance.RunStatus == RunStatus.GameStart ||
             Game.Instance.IsExportingUnitRelativeChart ||
             !Game.Instance.ShowGalaxyView ||
             Game.Instance.HoverPlanet == null ||

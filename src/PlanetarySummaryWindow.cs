@@ -46,7 +46,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
 		if ( Game.Instance == null ||
 			 Game.Instance.InLobby ||
 			 Game.Instance.IsExportingUnitRelativeChart ||
-			 Game.Instance.RunStatus == RunStatus.Standby ||
+			 Game.Instance.RunStatus == RunStatus.GameStart ||
 			 Game.Instance.LocalCurrentPlanetNonSim == null || 
 			 Game.Instance.ShowGalaxyView ||
 			 Game.planetarySummary == null ||

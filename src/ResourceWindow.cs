@@ -308,7 +308,7 @@ public class ResourceWindow : AbstractZenmevelWindow
         // gate.
         if (Game.Instance == null
             || Game.Instance.InLobby
-            || Game.Instance.RunStatus == RunStatus.NoGame
+            || Game.Instance.RunStatus == RunStatus.GameStart
             || Game.Instance.IsExportingUnitRelativeChart
             || !Game.Instance.IsHUDEnabled)
             this.ShouldBeDrawnNextGUIFrame = false;

@@ -9,5 +9,9 @@ public enum RunStatus : int //give it an int value for save games and network sa
     /// </summary>
     GameStart = 0,
     Running = 1,
-    Paused = 2
+    Paused = 2,
+    /// <summary>
+    /// The local side has lost the game.
+    /// </summary>
+    Lost = 3
 }

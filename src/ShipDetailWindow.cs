@@ -30,7 +30,7 @@ public class ShipDetailWindow : AbstractZenmevelWindow {
   public override void PerformPreGUILogic() {
     if ( Game.Instance == null
          || Game.Instance.InLobby
-         || Game.Instance.RunStatus == GameRunStatus.NotStarted
+         || Game.Instance.RunStatus == RunStatus.GameStart
          || Game.Instance.IsExportingUnitRelativeChart
          || ZenmevelMouseInput.NonGUIInstance.InsideGUIWindow
          || ZenmevelMouseInput.NonGUIInstance.PreviousUpdateWasInsideGUIWindow

@@ -36,7 +36,7 @@ public class TechTypeDetailWindow : AbstractZenmevelWindow {
         this.SetSize( 740, 300 );
     }
     public override void PerformPreGUILogic() {
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == GameRunStatus.Lobby || Game.Instance.ShowGalaxyView ||
+        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.ShowGalaxyView ||
             this.Item == null || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
             this.ShouldBeDrawnNextGUIFrame = false;
         else
