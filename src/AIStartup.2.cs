@@ -2037,7 +2037,7 @@ public static partial class AIStartup
             otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.PlanetaryCloaker);
             otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.AttritionEmitter);
             otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.AITroopAccelerator);
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Core])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
             {
                 otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.RaidEngine);
                 otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.AlarmPost);
@@ -2064,7 +2064,7 @@ public static partial class AIStartup
                 otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.AICoProcessor);
                 otherTypesWeCanSeedRandomly.Add(ForegroundObjectType.AISuperTerminal);
             }
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DefendersRim])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance])
             {
                 // Lairs only for new games, or saves from version 6035 onward. Older saves keep
                 // their lair-free layout.
@@ -2224,7 +2224,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Core] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[12] >= 1 || Game.Instance.Options.AIMinorFactions[13] >= 1 || Game.Instance.Options.AIMinorFactions[14] >= 1))
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[12] >= 1 || Game.Instance.Options.AIMinorFactions[13] >= 1 || Game.Instance.Options.AIMinorFactions[14] >= 1))
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.ArmoredGolemBroken))
                 {
@@ -2335,7 +2335,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Core] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[18] >= 1 || Game.Instance.Options.AIMinorFactions[19] >= 1 || Game.Instance.Options.AIMinorFactions[20] >= 1))
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[18] >= 1 || Game.Instance.Options.AIMinorFactions[19] >= 1 || Game.Instance.Options.AIMinorFactions[20] >= 1))
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.BotnetGolemBroken))
                 {
@@ -2628,7 +2628,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Exodus] && Game.Instance.Options.AIMinorFactions[23] >= 1)
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] && Game.Instance.Options.AIMinorFactions[23] >= 1)
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.NomadBeaconBroken))
                 {
@@ -2659,7 +2659,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Core])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.OrbitalMassDriver))
                 {
@@ -2949,7 +2949,7 @@ public static partial class AIStartup
                 SetAICapture(player, ForegroundObjectType.WormholeAI);
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Core])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
             {
                 if (player.AITypeData.ExtraStructureTypesToSeedInMapgen.Contains(ForegroundObjectType.RaidEngine) && !player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.RaidEngine))
                 {
@@ -3258,7 +3258,7 @@ public static partial class AIStartup
 
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.GatheringStorm])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul])
             {
                 if (Game.Instance.Options.GetPlayerPlotIntensity(player.Number, AIPlot.EXP2_Subroutines) >= 1 && !player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.SubroutineAvatarSpawner))
                 {
@@ -3973,7 +3973,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Spire])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             {
                 if (Game.Instance.Options.AIMinorFactions[15] >= 1 || Game.Instance.Options.AIMinorFactions[16] >= 1 || Game.Instance.Options.AIMinorFactions[17] >= 1)
                 {
@@ -4240,7 +4240,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.FleetCommand])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.DarkSpireVengeanceSpawner))
                 {
@@ -4283,7 +4283,7 @@ public static partial class AIStartup
                     SetAICapture(player, ForegroundObjectType.DarkSpireVengeanceSpawner);
                 }
             }
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DefendersRim])
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance])
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.ShowdownDevice))
                 {
@@ -4341,7 +4341,7 @@ public static partial class AIStartup
             }
 
             bool generateWithExodianBlade = false;
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Exodus] && Game.Instance.Options.AIMinorFactions[24] > 0 && player.Number == 8)
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] && Game.Instance.Options.AIMinorFactions[24] > 0 && player.Number == 8)
                 generateWithExodianBlade = true;
 
             if (generateWithExodianBlade)

@@ -63,7 +63,7 @@ public partial class Buy
                 ForegroundObjectType.RiotControlStarshipII,
                 ForegroundObjectType.RiotControlStarshipIII);
 
-        if (Game.Instance.Options.EnabledExpansions[(int)ExpansionID.Cloaked] && Game.Instance.Options.HasCloaking)
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && Game.Instance.Options.HasCloaking)
         {
             if (bIsForGenericClass)
                 CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.CloakerStarship,
@@ -83,7 +83,7 @@ public partial class Buy
         }
 
         // This line has no fifth entry, so a mark 5 range adds nothing from it.
-        if (Game.Instance.Options.EnabledExpansions[(int)ExpansionID.PillarsOfNeinzul])
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul])
         {
             if (bIsForGenericClass)
                 CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.NeinzulEnclaveStarship,
@@ -91,7 +91,7 @@ public partial class Buy
                     ForegroundObjectType.NeinzulEnclaveStarshipIV);
         }
 
-        if (Game.Instance.Options.EnabledExpansions[(int)ExpansionID.Beacons])
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
         {
             if ( ( IsForModularShipType == ShipType.SpireCorvette || bIsForAllMods ) )
                 CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.SpireCorvette,
@@ -99,7 +99,7 @@ public partial class Buy
                     ForegroundObjectType.CoreSpireCorvette);
         }
 
-        if (Game.Instance.Options.EnabledExpansions[(int)ExpansionID.Devestation])
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
         {
             if (bIsForGenericClass)
                 CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.ZenithDevestator,
@@ -112,7 +112,7 @@ public partial class Buy
                     ForegroundObjectType.CoreProtectorStarship);
         }
 
-        if (Game.Instance.Options.EnabledExpansions[(int)ExpansionID.EnclaveOfNeinzul])
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul])
         {
             if (bIsForGenericClass)
                 CtorHelperAddTypesByMarks(StartingMark, EndingMark, ForegroundObjectType.NeinzulCombatCarrier,

@@ -140,7 +140,7 @@ public class Cheats
             
             // Expansion cheats are only accepted while their expansion is enabled. RunCheat
             // applies the same gating, so the two must agree.
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions] && (Text == Language.Current.GetValue("Cheat_BustedTeensy") ||
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && (Text == Language.Current.GetValue("Cheat_BustedTeensy") ||
                 Text == Language.Current.GetValue("Cheat_Teensy") ||
                 Text == Language.Current.GetValue("Cheat_BustedOhm") ||
                 Text == Language.Current.GetValue("Cheat_Ohm") ||
@@ -160,10 +160,10 @@ public class Cheats
                 Text == Language.Current.GetValue("Cheat_InvokeUnicron")) )
                     handled = true;
             
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion2_TacticalMinorFactions] && (Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn")) )
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] && (Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn")) )
                 handled = true;
                 
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire] &&
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] &&
                 (Text == Language.Current.GetValue("Cheat_SetTestingTimesFlagForFallenSpire") ||
                  Text == Language.Current.GetValue("Cheat_SpawnAsteroids") ||
                  Text == Language.Current.GetValue("Cheat_SpawnAllSpirecraft") ||
@@ -172,7 +172,7 @@ public class Cheats
                 ))
                     handled = true;
             
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4_Scenario] &&
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] &&
                 (Text == Language.Current.GetValue("Cheat_GainXP") ||
                  Text == Language.Current.GetValue("Cheat_GiveAllChampionUnlocks") ||
                  Text == Language.Current.GetValue("Cheat_GiveChampionManyLevels") ||
@@ -222,12 +222,12 @@ public class Cheats
             {
                 // Several checks can apply only when two localized values are identical. Otherwise
                 // exactly one flag is set for the matched text.
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion1")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion2")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion2_TacticalMinorFactions] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion3")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion4")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4_Scenario] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion5")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion5_PostU] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion6")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion6_Diaspora] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion1")) Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion2")) Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion3")) Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion4")) Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion5")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion6")) Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] = true;
                 // Must run after the flags change, so that dependent option state is refreshed
                 // before any save.
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
@@ -269,7 +269,7 @@ public class Cheats
                 // Refused unless the first expansion is on. Also refused if any of the three
                 // broken-golem factions is already at level 1 or higher, so only one of them can
                 // be activated this way.
-                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions])
+                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionExpansionNotEnabled"));
                 }
@@ -298,7 +298,7 @@ public class Cheats
             {
                 // Same rule as the broken golems: at most one of the three Fallen Spire factions
                 // can be activated, and only while that expansion is enabled.
-                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire])
+                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionExpansionNotEnabled"));
                 }
@@ -564,7 +564,7 @@ public class Cheats
                 {
                     // With the first expansion enabled it spawns a different generator type
                     // instead of the base-game collector.
-                    if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions])
+                    if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
                         BuyShip( ForegroundObjectType.ZenithPowerGenerator, PlayerNumber, Planet.PlanetNumber, location );
                     else
                         BuyShip( ForegroundObjectType.EnergyCollector, PlayerNumber, Planet.PlanetNumber, location );
@@ -786,7 +786,7 @@ public class Cheats
                     if ( !DatabaseContent.FgObjectIsPlayerUnit[(int)type] ) continue;
                     ForegroundObject proto = DatabaseContent.FgPrototypes[(int)type];
                     if ( proto == null ) continue;
-                    if ( proto.UnitData.Immutable.AssociatedExpansion != Expansion.BaseGame && !Game.Instance.Options.EnabledExpansions[(int)proto.UnitData.Immutable.AssociatedExpansion]) continue;
+                    if ( proto.UnitData.Immutable.AssociatedExpansion != Expansion.None && !Game.Instance.Options.EnabledExpansions[(int)proto.UnitData.Immutable.AssociatedExpansion]) continue;
                     
                     BuyShip( type, PlayerNumber, Planet.PlanetNumber, location );
                 }
@@ -874,7 +874,7 @@ public class Cheats
             // Each expansion block runs only if nothing earlier matched and its expansion is
             // enabled. The block presets handled to true and sets it back to false when none of
             // its texts match.
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
             {
                 handled = true;//prepping ahead of time
                 if ( Text == Language.Current.GetValue("Cheat_BustedTeensy" ) )
@@ -936,7 +936,7 @@ public class Cheats
             }
             
             
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion2_TacticalMinorFactions])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul])
             {
                 handled = true;//prepping ahead of time
                 if ( Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn" ) )
@@ -946,7 +946,7 @@ public class Cheats
             }
             
             
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             {
                 handled = true;//prepping ahead of time
                 // A toggle, so using it twice restores the normal timing values.
@@ -990,7 +990,7 @@ public class Cheats
                     handled = false;
             }
             
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4_Scenario])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             {
                 handled = true;//prepping ahead of time
                 if (Text == Language.Current.GetValue("Cheat_GainXP"))

@@ -231,7 +231,7 @@ public class CurrentOptions
     public readonly int[] AIMinorFactions = new int[(int)AIMinorFaction.Amount];
 
     // Expansions
-    public readonly bool[] EnabledExpansions = new bool[(int)Expansion.Amount];
+    public readonly bool[] EnabledExpansions = new bool[(int)Expansion.Length];
 
     public string GetDisabledShipTypesString()
     {
@@ -303,7 +303,7 @@ public class CurrentOptions
     {
         string Data = "";
         // Expansion.None is included in the loop, so it is listed if its flag is set.
-        for (Expansion i = Expansion.None; i < Expansion.Amount; i++)
+        for (Expansion i = Expansion.None; i < Expansion.Length; i++)
         {
             if (!EnabledExpansions[(int)i]) continue;
             if (Data != "") Data += ", ";
@@ -733,7 +733,7 @@ public class CurrentOptions
         if (EnabledExpansions != null)
         {
             // The flags are written as '-'-joined indexes, such as "1-3".
-            for (Expansion i = Expansion.None; i < Expansion.Amount; i++)
+            for (Expansion i = Expansion.None; i < Expansion.Length; i++)
             {
                 if (!EnabledExpansions[(int)i]) continue;
                 if (RetVal != "") RetVal += "-";

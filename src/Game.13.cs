@@ -563,7 +563,7 @@ public partial class Game
 					string errorMessage = "";
 					if ( Options.EnabledExpansions != null )
 					{
-						for ( Expansion ex = Expansion.None; ex < Expansion.Later; ex++ )
+						for ( Expansion ex = Expansion.None; ex < Expansion.Length; ex++ )
 						{
 							if ( !Options.EnabledExpansions[(int)ex] )
 								continue;

@@ -681,7 +681,7 @@ public class Language
         OpenLanguageFile(0, true);
         if (!TransOnly)
             OpenLanguageFile(0, false);
-        for (Expansion Cycler = Expansion.ZenithRemnant; Cycler < Expansion.LAST_TYPE; Cycler++)
+        for (Expansion Cycler = Expansion.ZenithRemnant; Cycler < Expansion.Length; Cycler++)
         {
             OpenLanguageFile((int)Cycler, true);
             if (!TransOnly)

@@ -135,7 +135,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         // Computer-controlled slot states are offered only when the NamedAIs expansion is enabled.
         // The same list is reapplied when expansions change.
         List<LobbyHumanPlayerControlSet.LobbyHumanPlayerSlotState> slotStates=LobbyHumanPlayerControlSet.SlotStateListWithout4thExpansion;
-        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.NamedAIs])
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             slotStates = LobbyHumanPlayerControlSet.SlotStateListWith4thExpansion;
         HumanPlayerControlSets[0].SlotStateSelect.SetItems(slotStates);
         HumanPlayerControlSets[0].SlotStateSelect.SetSelectedItem(LobbyHumanPlayerControlSet.LobbyHumanPlayerSlotState.Open);
@@ -185,7 +185,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         AIPlayerControlSets[0].PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
         // A secondary AI type is restored only with EntropyIsGrowing enabled and a second saved
         // type. Otherwise it is cleared and then set to the first item.
-        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.EntropyIsGrowing] 
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] 
             && Game.Instance.GameSettings.LastAI1Type.Count>1 && AITypeData.Dictionary[(int)Game.Instance.GameSettings.LastAI1Type[1]] != null)
             AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)Game.Instance.GameSettings.LastAI1Type[1]]);
         else
@@ -197,7 +197,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         AIPlayerControlSets[0].PlayerHandicapSelect.SetSelectedItem(Game.Instance.GameSettings.LastAI1Handicap);
         AIPlayerControlSets[0].PlayerHandicapSelect.SetSelectionToFirstItemIfCurrentlyNull();
         AIPlayerControlSets[0].PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
-        AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.EntropyIsGrowing];
+        AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance];
         AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsEnabled = AIPlayerControlSets[0].PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim;
         AIPlayerControlSets[0].PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;
         AIPlayerControlSets[0].PlayerColorSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
@@ -211,7 +211,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
             && AITypeData.Dictionary[(int)Game.Instance.GameSettings.LastAI2Type[0]] != null)
             AIPlayerControlSets[1].PlayerAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)Game.Instance.GameSettings.LastAI2Type[0]]);
         AIPlayerControlSets[1].PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
-        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.EntropyIsGrowing]
+        if (Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance]
             && Game.Instance.GameSettings.LastAI2Type.Count > 1
             && AITypeData.Dictionary[(int)Game.Instance.GameSettings.LastAI2Type[1]] != null)
             AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)Game.Instance.GameSettings.LastAI2Type[1]]);
@@ -224,7 +224,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
         AIPlayerControlSets[1].PlayerHandicapSelect.SetSelectedItem(Game.Instance.GameSettings.LastAI2Handicap);
         AIPlayerControlSets[1].PlayerHandicapSelect.SetSelectionToFirstItemIfCurrentlyNull();
         AIPlayerControlSets[1].PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
-        AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.EntropyIsGrowing];
+        AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsVisible = Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance];
         AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsEnabled = AIPlayerControlSets[1].PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim;
         AIPlayerControlSets[1].PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;
         AIPlayerControlSets[1].PlayerColorSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
@@ -755,7 +755,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
             set.RoleSelect.SetSelectionToFirstItemIfCurrentlyNull();
 
             LobbyHumanPlayerControlSet.LobbyHumanPlayerSlotState lhpss = set.SlotStateSelect.GetSelectedItem();
-            if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.NamedAIs])
+            if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
                 set.SlotStateSelect.SetItems(LobbyHumanPlayerControlSet.SlotStateListWithout4thExpansion);
             else
                 set.SlotStateSelect.SetItems(LobbyHumanPlayerControlSet.SlotStateListWith4thExpansion);

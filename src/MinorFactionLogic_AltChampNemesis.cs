@@ -106,7 +106,7 @@ public class MinorFactionLogic_AltChampNemesis
     /// </summary>
     public void PerformPerGameSecondMainThreadLogic()
     {
-        if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.Uprising])
+        if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             return; //no nemesis ships if we don't support 'em
         int intensity = Game.Instance.Options.AIMinorFactions[(int)MinorFaction.AlternateChampionNemesis]; //use this type
         if (intensity <= 0 )

@@ -59,7 +59,7 @@ public class MinorFactionLogic_Spirecraft
 
     public void PerformPerGameSecondMainThreadLogic()
     {
-        if (!Game.Instance.Options.EnabledExpansions[(int)ExpansionType.LimitBreak])
+        if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             return;
 
         if (Game.Instance.Options.AIMinorFactions[MinorFactionID.Spirecraft] <= 0)

@@ -169,7 +169,7 @@ public class OffroadScenarioLogic
     }
     public bool GetDoesGameHaveAnyChampionPlayers()
     {
-        if(!Game.Instance.Options.EnabledExpansions[(int)ExpansionType.AncientShadows])
+        if(!Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             return false;
 
         for ( int i = 0; i < Game.Instance.players.Length; i++ )

@@ -193,7 +193,7 @@ public class PlanetarySummary
                 // Expansion.Length acts as a sentinel and is always skipped; the base game is
                 // always shown; any other expansion shows only when it is enabled.
                 if ( currentZForeground.UnitData.Immutable.AssociatedExpansion == Expansion.Length ||
-                    ( currentZForeground.UnitData.Immutable.AssociatedExpansion != Expansion.Base && Game.Instance.Options.EnabledExpansions[(int)currentZForeground.UnitData.Immutable.AssociatedExpansion] == false ) )
+                    ( currentZForeground.UnitData.Immutable.AssociatedExpansion != Expansion.None && Game.Instance.Options.EnabledExpansions[(int)currentZForeground.UnitData.Immutable.AssociatedExpansion] == false ) )
                     continue;
 
                 ShipTypeSummary fs;

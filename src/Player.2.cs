@@ -132,7 +132,7 @@ public partial class Player {
     // The timestamp is set before any early return, so a disabled expansion or small map still
     // counts as an attempt.
     this.LastMiningGolemGameSecond = Game.Instance.GameSecond;
-    if (!Game.Instance.Options.EnabledExpansions[(int)Expansions.MiningColony])
+    if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
       return;
 
     // Planets that are obstacles or offroad are not counted toward map size.

@@ -254,7 +254,7 @@ public class SpecialLogic_FallenSpire
         // Nothing in the story runs unless the expansion is enabled and the faction's intensity is
         // at least 1. The intensity is also the key used by
         // GetEventAttackStrengthAdjustedByFactionIntensity.
-        if ( !Game.Instance.Options.EnabledExpansions[(int)ExpansionType.ImperialSpire] ) return;
+        if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] ) return;
         if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.FallenSpire] <= 0 ) return;
 
         // The saved-game correction runs at most once, on the first qualifying second after a
