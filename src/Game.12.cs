@@ -134,14 +134,14 @@ public partial class Game
 
                 case NetworkMessageType.S_PingServer:
                     {
-                        NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_Pong, "", FromPlayerNumber);
+                        NetworkServerWrapper.Instance.SendPerPlayerMessage(false, NetworkMessageType.C_PingResponse, "", FromPlayerNumber);
                     }
 				break;
 
 				case NetworkMessageType.S_ReportPause:
 				{
 					NetworkServerWrapper.Instance.SendGlobalMessage(
-						true, NetworkMessageType.C_PauseGame, Message);
+						true, NetworkMessageType.C_ReportPause, Message);
 				}
 				break;
 
@@ -163,7 +163,7 @@ public partial class Game
 				case NetworkMessageType.S_LobbyPlayerConnecting:
 				{
 					NetworkServerWrapper.Instance.SendPerConnectionIndexMessage(false, 
-						NetworkMessageType.C_LobbyVersionAck, GameVersion + "|" 
+						NetworkMessageType.C_LobbyVersionCheck, GameVersion + "|" 
 							+ (LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame ? "" : CurrentOptions.GetStringFromEnabledExpansions(Options.EnabledExpansions)), 
 						ConnectionIndex);
 
@@ -213,7 +213,7 @@ public partial class Game
 					NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_LobbyPlayerUpdate, Message);
 					break;
 				case NetworkMessageType.S_LobbyReadinessUpdate:
-					NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_LobbyReadinessResponse, Message);
+					NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_LobbyReadinessUpdate, Message);
 					break;
 				case NetworkMessageType.S_LobbyChatMessage:
 					SendLobbyChat(Message, true);

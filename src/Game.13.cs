@@ -83,7 +83,7 @@ public partial class Game
 					p.Type = PlayerType.Player;
 					StringBuilder builder = new StringBuilder();
 					this.Options.CreateStateString( builder );
-					NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, NetworkMessageType.C_LobbySlotAssigned, p.Number + "|" + PlayerName + "|" + builder.ToString(), ConnectionIndex );
+					NetworkServerWrapper.Instance.SendPerConnectionIndexMessage( false, NetworkMessageType.C_LobbyPlayerNumberAssigned, p.Number + "|" + PlayerName + "|" + builder.ToString(), ConnectionIndex );
 					return;
 				}
 			}
@@ -128,9 +128,9 @@ public partial class Game
 			{
 				// A negative ToPlayer broadcasts to everyone.
 				if ( ToPlayer >= 0 )
-					NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.S_PlayerUpdate, toSend, ToPlayer );
+					NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.C_LobbyPlayerUpdate, toSend, ToPlayer );
 				else
-					NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_PlayerUpdate, toSend );
+					NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_LobbyPlayerUpdate, toSend );
 			}
 			else
 			{
@@ -149,9 +149,9 @@ public partial class Game
 			if ( this.IsGameHostNonSim )
 			{
 				if ( ToPlayer >= 0 )
-					NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.S_ReadinessUpdate, toSend, ToPlayer );
+					NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.C_LobbyReadinessUpdate, toSend, ToPlayer );
 				else
-					NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_ReadinessUpdate, toSend );
+					NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_LobbyReadinessUpdate, toSend );
 			}
 			else
 			{
@@ -163,9 +163,9 @@ public partial class Game
 	public void SendLobbyMapUpdate( int NumberPlanets, int MapSeed, MapStyle MapStyle, CampaignType CampaignType, int ToPlayer, bool IsFirst )
 	{
 		if ( ToPlayer >= 0 )
-			NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.S_LobbyMapUpdate, NumberPlanets + "|" + MapSeed + "|" + IsFirst + "|" + (int)MapStyle + "|" + (int)CampaignType, ToPlayer );
+			NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.C_LobbyMapUpdate, NumberPlanets + "|" + MapSeed + "|" + IsFirst + "|" + (int)MapStyle + "|" + (int)CampaignType, ToPlayer );
 		else
-			NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.S_LobbyMapUpdate, NumberPlanets + "|" + MapSeed + "|" + IsFirst + "|" + (int)MapStyle + "|" + (int)CampaignType );
+			NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_LobbyMapUpdate, NumberPlanets + "|" + MapSeed + "|" + IsFirst + "|" + (int)MapStyle + "|" + (int)CampaignType );
 	}
 	
 	public void SendLobbyGameOptionsUpdate( int ToPlayer )
@@ -174,9 +174,9 @@ public partial class Game
 		this.Options.CreateStateString( builder );
 		
 		if ( ToPlayer >= 0 )
-			NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.S_LobbyGameOptionsUpdate, builder.ToString(), ToPlayer );
+			NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.C_LobbyGameOptionsUpdate, builder.ToString(), ToPlayer );
 		else
-			NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.S_LobbyGameOptionsUpdate, builder.ToString() );
+			NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_LobbyGameOptionsUpdate, builder.ToString() );
 	}
 	
 	public void AddLobbyMessage( string Message, bool SendToAllPlayers )
@@ -214,7 +214,7 @@ public partial class Game
 	{
 		if ( this.IsGameHostNonSim )
 		{
-			NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.S_Kick, "", PlayerNumber );
+			NetworkServerWrapper.Instance.SendPerPlayerMessage( false, NetworkMessageType.C_ForceDisconnect, "", PlayerNumber );
 			Player p = this.players[PlayerNumber];
 			// Reset happens after the kick message so the slot is freed, then broadcast so all
 			// lobbies see it empty.
@@ -296,7 +296,7 @@ public partial class Game
 		if ( !this.IsGameHostNonSim )
 			return;
 	
-		NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_PlanetControlChangeNotice, PlanetNumber + "|" + ControllingPlayer );
+		NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_LobbyPlanetControlChange, PlanetNumber + "|" + ControllingPlayer );
 	}
 	
 	public void SendPlanetBonusShipChangeRequest( int PlanetNumber, ShipType NewShipType )
@@ -319,7 +319,7 @@ public partial class Game
 		if ( planet == null )
 			return;
 	
-		NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.S_PlanetBonusShipChangeNotice, PlanetNumber + "|" + (int)NewShipType );
+		NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_LobbyPlanetBonusShipChange, PlanetNumber + "|" + (int)NewShipType );
 	}
 	
 	public void QueryAllPlanetControl()

@@ -2151,7 +2151,7 @@ public partial class Game
                             if ( !lastHadDesync && this.HasHadDesync )
                             {
                                 //then send a message to everyone else telling them about the desync
-                                NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.DesyncHappened, "" );
+                                NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_HasHadDesync, "" );
                             }
                         }
 
@@ -2239,7 +2239,7 @@ public partial class Game
                             tempNextTurnDataBuffer.Add( '|' );
                             tempNextTurnDataBuffer.Add( this.AddedNetworkCycles );
                             string str = tempNextTurnDataBuffer.ToString();
-                            NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.StartMessage, str );
+                            NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_TurnTimer, str );
 
                             //also send the score
                             int playerCount = 0;

@@ -183,7 +183,7 @@ public partial class Game
 
                         // Clients are told to load database content. The steps after this one
                         // update that content in stages.
-                        NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.Pleaseloaddatabasecontent, "");
+                        NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_GameBeingGeneratedByHost, "");
 
                         CurrentMultiStageProcessMessage = Language.Current.GetValue("MultiStage_StartGameFromLobby_2");
                         break;

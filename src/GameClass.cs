@@ -399,8 +399,8 @@ public partial class Game {
         if ( !IsForSave ) {
             // The length goes out before the parts, on a separate C_SyncInfo message. It is the
             // length of the compressed string when compression is on.
-            if ( JustForPlayerNumber < 0 ) NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncInfo, finalMessage.Length.ToString() );
-            else NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.C_SyncInfo, finalMessage.Length.ToString(), JustForPlayerNumber );
+            if ( JustForPlayerNumber < 0 ) NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_PreSync, finalMessage.Length.ToString() );
+            else NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.C_PreSync, finalMessage.Length.ToString(), JustForPlayerNumber );
 
             int divisor = 1;
             // The divisor is passed to the send call along with the whole message. A
@@ -420,8 +420,8 @@ public partial class Game {
                 case NetworkSyncSize.NOver800: divisor = finalMessage.Length / 800; if ( divisor < 800 ) divisor = 800; break;
             }
 
-            if ( JustForPlayerNumber < 0 ) NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_SyncSyncPart, finalMessage, divisor );
-            else NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.C_SyncSyncPart, finalMessage, JustForPlayerNumber, divisor );
+            if ( JustForPlayerNumber < 0 ) NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_FullSync, finalMessage, divisor );
+            else NetworkServerWrapper.Instance.SendPerPlayerMessage( true, NetworkMessageType.C_FullSync, finalMessage, JustForPlayerNumber, divisor );
         }
         GC.Collect();
 

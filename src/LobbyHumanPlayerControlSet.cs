@@ -153,7 +153,7 @@ public class LobbyHumanPlayerControlSet
                             // For Open, an occupied slot shows the player's name, with a trial tag
                             // if they or the local trial build apply; an empty slot only shows the
                             // champion hint in the closed view when the 4th expansion is on.
-                            return player.Type == PlayerType.Player ? player.Name + ((player.IsTrialPlayer || (player.Number == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && Game.IsTrialMode)) ? Language.Current.GetValue("TrialPlayer") : "") : ( Game.Instance.Options.EnabledExpansions[(int)ExpansionID.Fourth] && !IsForExpandedList ) ? Language.Current.GetValue( "SlotOpenCanAddChampion" ) : Language.Current.GetValue( "SlotOpen" );
+                            return player.Type == PlayerType.Player ? player.Name + ((player.IsTrialPlayer || (player.Number == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && Game.IsTrialMode)) ? Language.Current.GetValue("TrialPlayer") : "") : ( Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] && !IsForExpandedList ) ? Language.Current.GetValue( "SlotOpenCanAddChampion" ) : Language.Current.GetValue( "SlotOpen" );
                         }
                     default: return "Error: unexpected state";
                 }
