@@ -587,10 +587,10 @@ public class SpecialForcesLogic
 						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Carrier] = FInt.FromParts(0, 90);//this doesn't matter much since there are so few of them
 						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Support] = FInt.FromParts(0, 70);
 						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiSupport] = FInt.FromParts(0, 100);
-						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiGuardian] = FInt.FromParts(0, 70);
+						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.DefenseCracker] = FInt.FromParts(0, 70);
 						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.RiotControl] = FInt.FromParts(0, 50); //since it can reach 2000 strength easy; actually jumped this up for the disassemblers
 						SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Hunter] = FInt.FromParts(0, 147);// increased it for the sake of the the  Hunters, which then don't spawn elsewhere
-						for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.COUNT; role++)
+						for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.Length; role++)
 						{
 							// Zeroing here keeps the random pick below from indexing an empty
 							// list, because only roles with a positive share enter the buy loop.
@@ -598,13 +598,13 @@ public class SpecialForcesLogic
 						}
 						//messy way to make sure we are using all of the strength. The typical problem I'm concerned about is only having a couple of roles, and never tipping over to the role quotas for other specialized roles
 						FInt sumOfWeightedRoleQuotas = Mat.Zero;
-						for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.COUNT; role++) sumOfWeightedRoleQuotas += SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)role];
+						for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.Length; role++) sumOfWeightedRoleQuotas += SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)role];
 						if (sumOfWeightedRoleQuotas > Mat.Zero) //primarily prevents division by zero in an edge case
 						{
 							FInt percentToBeSplitEvenly = Mat.One - sumOfWeightedRoleQuotas;
 							if (percentToBeSplitEvenly > Mat.Zero) //if they've totaled above 100%, don't do this; if that happens, we've probably improperly configured something
 							{
-								for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.COUNT; role++)
+								for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.Length; role++)
 								{
 									//scale it by the proportion of the original value to the wider value
 									FInt upgradeRawAmount = (SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)role] / sumOfWeightedRoleQuotas) * percentToBeSplitEvenly;
@@ -612,7 +612,7 @@ public class SpecialForcesLogic
 									SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)role] += upgradeRawAmount;
 								}
 							}
-							for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.COUNT; role++)
+							for (SpecialForcesShipRole role = SpecialForcesShipRole.None; role < SpecialForcesShipRole.Length; role++)
 							{
 								FInt strengthToSpecfiallySpawnInForThisRole = SpecialForcesLogic.temp_TargetStrengthPercentageByRole[(int)role] * strengthToSpawn;
 								if (Game.Instance.GameSettings.EnableAdvancedLogging)

@@ -13,6 +13,15 @@ public enum SpecialForcesShipRole
 	Reclamator,
 	DefenseCracker,
 	RiotControl,
+	Tactical,
+	Antiship,
+	UtilityTactical,
+	Carrier,
+	Support,
+	AntiSupport,
+	Hunter,
+	Escort,
+	Rusher,
 
 	#region *** SECTION DIVIDER - STATIC CONSTANT VARIABLES [ONLY ADD NEW ENTRIES ABOVE ME] ***
 	/// <summary>Automatically sets itself to the length of this enumerated type.</summary>

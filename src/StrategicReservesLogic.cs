@@ -479,37 +479,37 @@ public class StrategicReservesLogic {
              * chance because those are the most "absorbative" ... meaning we want the stuff to die instead of players' ships*/
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Escort] = FInt.FromParts( 0, 800 );
             // CPA weights sum to 1 (0.8 + 6 * 0.03 + 0.02). The escort share dominates.
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Interdictor] = FInt.FromParts( 0, 30 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Gravity] = FInt.FromParts( 0, 30 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Carrier] = FInt.FromParts( 0, 30 );
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Melee] = FInt.FromParts( 0, 30 );
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Sniper] = FInt.FromParts( 0, 30 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.CopperPlatedBastard] = FInt.FromParts( 0, 30 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.LongRange] = FInt.FromParts( 0, 30 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Rusher] = FInt.FromParts( 0, 30 );
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.PointDefense] = FInt.FromParts( 0, 30 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiBomber] = FInt.FromParts( 0, 30 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Support] = FInt.FromParts( 0, 20 );
         } else {
             /* balance targets per-role for how much we'd like to devote on average; this will get modified on each case to take into
              * account which ship options it has to pick from */
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Interdictor] = FInt.FromParts( 0, 333 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Gravity] = FInt.FromParts( 0, 333 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Carrier] = FInt.FromParts( 0, 110 );
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Melee] = FInt.FromParts( 0, 70 );
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Sniper] = FInt.FromParts( 0, 90 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.CopperPlatedBastard] = FInt.FromParts( 0, 70 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.LongRange] = FInt.FromParts( 0, 90 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Rusher] = FInt.FromParts( 0, 70 );
-            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.PointDefense] = FInt.FromParts( 0, 110 );
+            temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.AntiBomber] = FInt.FromParts( 0, 110 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Escort] = FInt.FromParts( 0, 70 );
             temp_TargetStrengthPercentageByRole[(int)SpecialForcesShipRole.Support] = FInt.FromParts( 0, 157 );
         }
-        for( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.EnumCount; shipRole++ ) {
+        for( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.Length; shipRole++ ) {
             // Roles with no buyable type get a zero weight. This also keeps Next(0, 0) from
             // indexing an empty list below.
             if (temp_BuyableTypesByRole[(int) shipRole].Count <= 0) temp_TargetStrengthPercentageByRole[(int) shipRole] = FInt.Zero;
         }
         FInt strengthPercentageSumSoFar = FInt.Zero;
-        for( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.EnumCount; shipRole++ ) strengthPercentageSumSoFar += temp_TargetStrengthPercentageByRole[(int)shipRole];
+        for( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.Length; shipRole++ ) strengthPercentageSumSoFar += temp_TargetStrengthPercentageByRole[(int)shipRole];
 
         if ( strengthPercentageSumSoFar > FInt.Zero ) {
             FInt spotsRemainingThatSumTo1 = FInt.One - strengthPercentageSumSoFar;
             if (spotsRemainingThatSumTo1 > FInt.Zero) {
-                for ( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.EnumCount; shipRole++ ) {
+                for ( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.Length; shipRole++ ) {
                     // Adding w / sum * (1 - sum) to each weight turns it into w / sum, so the
                     // remaining weights again add up to 1. For example, if Interdictor and Support
                     // have no types, the sum is 0.51 and Carrier goes from 0.11 to about 0.216. A
@@ -520,7 +520,7 @@ public class StrategicReservesLogic {
                 }
             }
 
-            for ( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.EnumCount; shipRole++ ) {
+            for ( SpecialForcesShipRole shipRole = SpecialForcesShipRole.None; shipRole < SpecialForcesShipRole.Length; shipRole++ ) {
                 FInt strengthToSpawnOfThisRole = temp_TargetStrengthPercentageByRole[ (int)shipRole ] * strengthToSpawn;
                 if (Game.Instance.GameSettings.EnableAdvancedLogging) {
                     tempLogging_StrategicReservesBuffer.Add( "allocating " ).Add( temp_TargetStrengthPercentageByRole[ (int)shipRole ].ReadableString ).Add( " out of 1 (" ).Add( strengthToSpawnOfThisRole.ReadableString ).Add( " strength) for role: " ).Add( shipRole.ToString() ).Add( " , eligible types:" );
@@ -718,7 +718,7 @@ public class StrategicReservesLogic {
     private static readonly ZenmevelCharacterBuffer tempLogging_StrategicReservesBuffer = new ZenmevelCharacterBuffer();
     private static readonly ZenmevelSparseLookup<ForegroundObjectType, int> tempLogging_StrategicReservesTypesSpawned = ZenmevelSparseLookup<ForegroundObjectType, int>.Create();
 
-    private static readonly List<ForegroundUnitType>[] temp_BuyableTypesByRole = new List<ForegroundUnitType>[(int)SpecialForcesShipRole.EnumCount];
-    private static readonly FInt[] temp_TargetStrengthPercentageByRole = new FInt[(int)SpecialForcesShipRole.EnumCount];
+    private static readonly List<ForegroundUnitType>[] temp_BuyableTypesByRole = new List<ForegroundUnitType>[(int)SpecialForcesShipRole.Length];
+    private static readonly FInt[] temp_TargetStrengthPercentageByRole = new FInt[(int)SpecialForcesShipRole.Length];
     private static readonly List<ForegroundObjectType> temp_TypesToBuy = new List<ForegroundObjectType>();
 }
