@@ -282,5 +282,16 @@ public enum BuyCategory//MUST REMEMBER TO TRANSLATE RULES TO TECH NAMES (IF ANY 
     AIExtremeRaiderStarshipsIV,
     AIExtremeRaiderStarshipsV, //225
 
-    Length //Must always be last! //226
+    VeryMilitary, //226
+    SpecialBuilding,
+    SpecialUnit,
+    NonMilitary,
+    BorderHive,
+    RoamingEnclave,
+    Consumable,
+    AsteroidsAny,
+    RepositionSubTypes,
+    DeathTolls,
+
+    Length //Must always be last! //236
 };

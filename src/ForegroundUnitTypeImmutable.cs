@@ -209,7 +209,7 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     static readonly BuyCategory[] buyCategoriesEligibleForConstructionTemplates = new BuyCategory[] { 
                 BuyCategory.VeryMilitary, 
-                BuyCategory.Resource, 
+                BuyCategory.Economy, 
                 BuyCategory.SpecialBuilding,
                 BuyCategory.SpecialUnit,
                 BuyCategory.NonMilitary,
@@ -221,7 +221,7 @@ public partial class ForegroundUnitTypeImmutable
     /// Shared static array; since array contents are writable, any code that edits this array
     /// changes the defaults for every type.
     /// </summary>
-    static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.VeryMilitary, BuyCategory.Resource, BuyCategory.SpecialBuilding };
+    static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.VeryMilitary, BuyCategory.Economy, BuyCategory.SpecialBuilding };
     /// <summary>
     /// Static and resolved by name when the class is first initialized, so both names must already
     /// be registered with ForegroundObjectType.Get by then; a failure here surfaces as a type
