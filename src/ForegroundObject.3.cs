@@ -534,7 +534,7 @@ public partial class ForegroundObject //this is the non-sim update file
 
                 // The force field is switched on at load unless the unit is still self-building or
                 // its cloak suppresses the field.
-                if ((UnitData.Immutable.CreatesForceField || UnitData.Immutable.ExoShieldShipType != ShipType.NotASpaceShip)
+                if ((UnitData.Immutable.CreatesForceField || UnitData.Immutable.ExoShieldShipType != ShipType.None)
                     && !IsSelfBuilding && !this.GetEffectiveIsForcefieldSuppressedByCloak())
                     SetIsForceFieldOn(true);
 

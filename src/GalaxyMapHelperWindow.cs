@@ -262,7 +262,7 @@ public class GalaxyMapHelperWindow : AbstractZenmevelWindow
 			{
 				findLabel.SetText( Language.Current.GetValue( "GalaxyMapHelperWindow_Finding" ) + " " + Game.Instance.FindShipType.Immutable.ShortName );
 			}
-			else if ( Game.Instance.FindShipShipType != ShipType.Unknown && ShipTypeData.Dictionary[( int ) Game.Instance.FindShipShipType] != null )
+			else if ( Game.Instance.FindShipShipType != ShipType.None && ShipTypeData.Dictionary[( int ) Game.Instance.FindShipShipType] != null )
 			{
 				findLabel.SetText( Language.Current.GetValue( "GalaxyMapHelperWindow_Finding" ) + " " + ShipTypeData.Dictionary[( int ) Game.Instance.FindShipShipType].Name );
 			}

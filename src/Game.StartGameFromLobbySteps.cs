@@ -573,7 +573,7 @@ public partial class Game
                             Player player = Game.Instance.players[planet.PlayerHomePlanet];
                             // Human players unlock the starting bonus ship type of their home
                             // planet. AI players do not get it here.
-                            if (planet.StartingBonusShipType != ShipType.Null && player.Type != PlayerType.AI)
+                            if (planet.StartingBonusShipType != ShipType.None && player.Type != PlayerType.AI)
                             {
                                 player.UnlockBonusShipType(planet.StartingBonusShipType, false);
                             }

@@ -276,6 +276,9 @@ public enum ShipType
 	/// Length stays last.
 	/// </summary>
 	GravDrone,
+	GuardPost,
+	CoreGuardPost,
+	CoreGuardPostPrime,
 
 #region *** SECTION DIVIDER - STATIC CONSTANT VARIABLES [ONLY ADD NEW ENTRIES ABOVE ME] ***
 	/// <summary>Automatically sets itself to the length of this enumerated type.</summary>
