@@ -609,7 +609,7 @@ public class Cheats
                 // faction logic treats it as present. A higher existing level is left unchanged.
                 if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_RebelColonies] < 1 )
                     Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_RebelColonies] = 1;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnRebelColony( Planet );
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnRebelColony( Planet );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnVagabonds") )
             {
@@ -618,24 +618,24 @@ public class Cheats
                     Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AvgerVagabonds] = 1;
                 // Size 100 is passed both by ref and as a value. 80000 is passed unchanged to the
                 // spawn call.
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnMarauders( Planet, ref size, size, 80000 );
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnMarauders( Planet, ref size, size, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnTheConners") )
             {
                 int size = 100;
                 if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_TheConners] < 1 )
                     Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_TheConners] = 1;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnResistanceFighters( Planet, ref size, size, 80000 );
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnResistanceFighters( Planet, ref size, size, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnCPA") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceCPAOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceCPAOnNextCheck = true;
             }
             else if (Text.StartsWith(Language.Current.GetValue("Cheat_ImmediatelySpawnWave")))
             {
                 // The wave is always forced. The optional ",type,amount" arguments only choose
                 // what it contains.
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveOnNextCheck = true;
                 
                 string[] parts = Text.Split(',');
 
@@ -663,7 +663,7 @@ public class Cheats
                             fgType = (ForegroundObjectType)Enum.Parse(typeof (ForegroundObjectType), type, true);//just going to trust the 'true' there to avoid case weirdness
                             // A type name that parses but has no unit data for the director player
                             // counts as invalid.
-                            ForegroundObjectTypeData prototype = Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].UnitTypes[(int)fgType];
+                            ForegroundObjectTypeData prototype = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].UnitTypes[(int)fgType];
                             if ( prototype != null )
                                 typeValid = true;
                         }
@@ -685,47 +685,47 @@ public class Cheats
                     // reset, so a bad call clears an earlier specific wave instead of reusing it.
                     if ( typeValid && amountValid )
                     {
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveFGObjectType = fgType;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveFGObjectType = fgType;
                         // The wave targets the planet the cheating player is currently on,
                         // according to that player's synced data.
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWavePlanetNumber = Game.Instance.players[PlayerNumber].SyncedLocalDataSim.PlanetNumber;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWavePlanetNumber = Game.Instance.players[PlayerNumber].SyncedLocalDataSim.PlanetNumber;
 
                         //sync it as well
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForGameCommandProcessing_ForceWaveFGObjectType = fgType;
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveAmount = amount;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForGameCommandProcessing_ForceWaveFGObjectType = fgType;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveAmount = amount;
                     }
                     else
                     {
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveFGObjectType = ForegroundObjectType.None;
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWavePlanetNumber = -1;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveFGObjectType = ForegroundObjectType.None;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWavePlanetNumber = -1;
 
                         //sync it as well
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForGameCommandProcessing_ForceWaveFGObjectType = ForegroundObjectType.None;
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveAmount = -1;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForGameCommandProcessing_ForceWaveFGObjectType = ForegroundObjectType.None;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveAmount = -1;
                     }
                 }
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnMassiveCPA") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceCPAOnNextCheck = true;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceMassiveCPA = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceCPAOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceMassiveCPA = true;
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnMassiveWave") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveOnNextCheck = true;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveAmount = 100;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveAmount = 100;
             }
             else if ( Text == Language.Current.GetValue("Cheat_ForceNormalMarauderSpawn") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceMarauderSpawnOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceMarauderSpawnOnNextCheck = true;
             }
             else if ( Text == Language.Current.GetValue("Cheat_ForceNormalResistanceSpawn") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceResistanceSpawnOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceResistanceSpawnOnNextCheck = true;
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnARS") )
             {
-                BuyShip( ForegroundObjectType.AdvancedResearchStation, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                BuyShip( ForegroundObjectType.AdvancedResearchStation, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnMilitaryCommandStation") )
             {
@@ -740,7 +740,7 @@ public class Cheats
                 // alongside the old one.
                 if ( Planet.OrbitalCommandStation != null )
                     Planet.OrbitalCommandStation.Die(DeathCause.Cheat, null);
-                BuyShip( ForegroundObjectType.MilitaryOrbitalCommandStationIII, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                BuyShip( ForegroundObjectType.MilitaryOrbitalCommandStationIII, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
             }
             else if ( Text == Language.Current.GetValue("Cheat_FogOfWarToCompleteVisibility") )
             {
@@ -911,25 +911,25 @@ public class Cheats
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AstralIrregulars] = 1;
                     // Uses the minor-faction variant, which passes a different extra code than the
                     // plain BuyShip.
-                    BuyShipMinorFaction( ForegroundObjectType.ZenithTradeShip, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.ZenithTradeShip, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
                 }
                 else if (Text == Language.Current.GetValue("Cheat_SpawnMiners") )
                 {
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MiningGolems] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MiningGolems] = 1;
-                    Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnMiningGolem( Planet );
+                    Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnMiningGolem( Planet );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_CallingMrMiles") )
                 {
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MrMilesDSL] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MrMilesDSL] = 1;
-                    BuyShipMinorFaction( ForegroundObjectType.DysonSphereGolem, (int)MinorFactionPlayerOrder.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.DysonSphereGolem, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_InvokeUnicron") )
                 {
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_Unicron] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_Unicron] = 1;
-                    BuyShipMinorFaction( ForegroundObjectType.DevourerGolem, (int)MinorFactionPlayerOrder.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.DevourerGolem, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else
                     handled = false;
@@ -940,7 +940,7 @@ public class Cheats
             {
                 handled = true;//prepping ahead of time
                 if ( Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn" ) )
-                    Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceRoamingEnclaveSpawnOnNextCheck = true;
+                    Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceRoamingEnclaveSpawnOnNextCheck = true;
                 else
                     handled = false;
             }
@@ -954,12 +954,12 @@ public class Cheats
                     SpecialLogic_FallenSpire.Instance.UseTestTimingValues = !SpecialLogic_FallenSpire.Instance.UseTestTimingValues;
                 else if (Text == Language.Current.GetValue("Cheat_SpawnAsteroids"))
                 {
-                    BuyShip( ForegroundObjectType.Adamantite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Titanite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Ebonite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Xampite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Pysite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Reptite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Adamantite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Titanite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Ebonite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Xampite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Pysite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Reptite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
                 }
                 else if (Text == Language.Current.GetValue("Cheat_SpawnAllSpirecraft"))
                 {
@@ -1031,7 +1031,7 @@ public class Cheats
                     // spawner is queued either way.
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_DarkSpire] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_DarkSpire] = (int)DarkSpirePlotTypes.Vengance_Hostile;
-                    BuyShipMinorFaction( ForegroundObjectType.DarkSpireVengeanceSpawner, (int)MinorFactionPlayerOrder.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.DarkSpireVengeanceSpawner, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else
                     handled = false;

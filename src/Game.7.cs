@@ -115,7 +115,7 @@ public partial class Game
                         p.IsAIAwareOfPlayerDeepStrike = true;
 
                     //If it is an AI planet with human saboteurs on it...
-                    if (rollup.EnemyHumanSaboteurs.Count > 0 && Player.AreSameTeam(p.ControllingPlayer, (int)PlayerEnum.Neutral))
+                    if (rollup.EnemyHumanSaboteurs.Count > 0 && Player.AreSameTeam(p.ControllingPlayer, (int)PlayerEnum.S0_HumanPlayer))
                     {
                         ForegroundObject humanSaboteur;
                         for (int saboteurIndex = 0; saboteurIndex < rollup.EnemyHumanSaboteurs.Count; saboteurIndex++)

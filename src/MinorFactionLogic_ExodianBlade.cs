@@ -182,8 +182,8 @@ public class MinorFactionLogic_ExodianBlade
                                 // block; the k loop can still run again on this pass.
                                 this.ExodianBladeHasBeenDeployedToWinTheGame = true;
 
-                                Planet humanHomePlanet = Game.Instance.players[(int)PlayerType.S0_HumanPlayer].AIPlayerOnly_GetHomeworld();
-                                Planet neinzulHomePlanet = Game.Instance.players[(int)PlayerType.S1_NeinzulQPlayer].AIPlayerOnly_GetHomeworld();
+                                Planet humanHomePlanet = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].AIPlayerOnly_GetHomeworld();
+                                Planet neinzulHomePlanet = Game.Instance.players[(int)PlayerEnum.S1_NeinzulQPlayer].AIPlayerOnly_GetHomeworld();
                                 if ( humanHomePlanet != null && neinzulHomePlanet != null )
                                 {
                                     humanHomePlanet.DoCompleteDestructionLogic( neinzulHomePlanet );
@@ -298,7 +298,7 @@ public class MinorFactionLogic_ExodianBlade
             List<Planet> AIHQPlanets = new List<Planet>();
             // Assumes S0 and S1 are adjacent enum values; only those two players' homeworlds are
             // candidates.
-            for ( int p = (int)PlayerType.S0_HumanPlayer; p <= (int)PlayerType.S1_NeinzulQPlayer; p++ )
+            for ( int p = (int)PlayerEnum.S0_HumanPlayer; p <= (int)PlayerEnum.S1_NeinzulQPlayer; p++ )
             {
                 Player player = Game.Instance.players[p];
                 Planet planet = player.AIPlayerOnly_GetHomeworld();

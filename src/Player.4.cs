@@ -266,7 +266,7 @@ public partial class Player {
         foreach (ForegroundObject fgObject in localNonSimUnits)
         {
             if (fgObject.IsSelectedNonSim &&
-                (fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) || fgObject.UnitData.Player.Type == PlayerType.Human) &&
+                (fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) || fgObject.UnitData.Player.Type == PlayerType.Player) &&
                 fgObject.Health > 0)
             {
                 fgObjects.Add(fgObject);

@@ -277,7 +277,7 @@ public partial class Player {
                     for (int k = 0; k < skipCount2; k++) twister2.Next();
                     for (int n = 0; n < 3; n++) player.UnlockRandomSpecialType(BuyCategory.DireGuardians, twister2);
                 }
-            } else if (!roleRead && (player.Type == PlayerType.Player || (player.Type == PlayerType.None && player.Score > 0))) {
+            } else if (!roleRead && (player.Type == PlayerType.Player || (player.Type == PlayerType.Closed && player.Score > 0))) {
                 player.HumanPlayerRole = HumanPlayerRole.Normal;
             }
             // Stats are guaranteed non-null even when record "10" is absent.
@@ -373,7 +373,7 @@ public partial class Player {
         if (fields.Length > 37 && fields[37].Length > 0) LastAIScrapWaveGameSecond = Convert.ToInt32(fields[37]);
         // The positional format has no role field, so the role is always derived: Normal for
         // humans and for scored None slots.
-        if (Type == PlayerType.Player || (Type == PlayerType.None && Score > 0)) {
+        if (Type == PlayerType.Player || (Type == PlayerType.Closed && Score > 0)) {
             HumanPlayerRole = HumanPlayerRole.Normal;
         }
         ResetUnitTypes();
@@ -414,7 +414,7 @@ public partial class Player {
             // A None-type slot needs a score above 1, not just above 0. The score of 1 forced at
             // load does not qualify.
             if (Type != PlayerType.Player)
-                return Type == PlayerType.None && Score > 1;
+                return Type == PlayerType.Closed && Score > 1;
             return true;
         }
         case HumanPlayerRole.FreeAgent: return false;
@@ -453,7 +453,7 @@ public partial class Player {
             // Respawn needs a human, or a None slot with score above 1. It also needs no home core
             // or home station left, at least one game second since the last core was created, a
             // running game, and a non-defender campaign.
-            if ((Type == PlayerType.Player || (Type == PlayerType.None && Score > 1)) && CommandStationCores.Count == 0 && CommandStationsHome.Count == 0 && LastHomeCoreCreatedSecond < Game.Instance.GameSecond && !Game.Instance.IsGameOver && !Game.Instance.Options.Campaign.IsDefender) {
+            if ((Type == PlayerType.Player || (Type == PlayerType.Closed && Score > 1)) && CommandStationCores.Count == 0 && CommandStationsHome.Count == 0 && LastHomeCoreCreatedSecond < Game.Instance.GameSecond && !Game.Instance.IsGameOver && !Game.Instance.Options.Campaign.IsDefender) {
                 return true;
             }
             return false;
@@ -484,7 +484,7 @@ public partial class Player {
         case HumanPlayerRole.None: return ForegroundObjectType.None;
         case HumanPlayerRole.Normal:
         case HumanPlayerRole.NormalAndFreeAgent: {
-            if (Type != PlayerType.Player && (Type != PlayerType.None || Score <= 1))
+            if (Type != PlayerType.Player && (Type != PlayerType.Closed || Score <= 1))
                 return ForegroundObjectType.None;
             ForegroundObjectType result = ForegroundObjectType.OrbitalCommandStationHomeCore;
             // The respawned station matches the highest AI tech level, with a minimum of 1.

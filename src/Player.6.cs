@@ -29,7 +29,7 @@ public partial class Player {
                 if ( this.Type == PlayerType.Player ) return true;
                 // Neutral slots count only once their score exceeds 1, which separates occupied
                 // neutral slots from empty ones in these checks.
-                if ( this.Type == PlayerType.Neutral && this.Score > 1 ) return true;
+                if ( this.Type == PlayerType.Closed && this.Score > 1 ) return true;
                 return false;
 
             case HumanPlayerRole.FreeAgent:
@@ -61,7 +61,7 @@ public partial class Player {
 
             case HumanPlayerRole.Normal:
                 if (this.Type == PlayerType.Player) return true;
-                if (this.Type == PlayerType.Neutral && this.Score > 1) return true;
+                if (this.Type == PlayerType.Closed && this.Score > 1) return true;
                 return false;
 
             case HumanPlayerRole.FreeAgent:
@@ -89,7 +89,7 @@ public partial class Player {
 
             case HumanPlayerRole.Normal:
                 if ( this.Type == PlayerType.Player ) return true;
-                if ( this.Type == PlayerType.Neutral && this.Score > 1 ) return true;
+                if ( this.Type == PlayerType.Closed && this.Score > 1 ) return true;
                 return false;
 
             case HumanPlayerRole.FreeAgent:
@@ -119,7 +119,7 @@ public partial class Player {
             case HumanPlayerRole.Normal:
             case HumanPlayerRole.NormalAndFreeAgent:
                 if ( this.Type == PlayerType.Player ) return true;
-                if ( this.Type == PlayerType.Neutral && this.Score > 1 ) return true;
+                if ( this.Type == PlayerType.Closed && this.Score > 1 ) return true;
                 return false;
 
             case HumanPlayerRole.FreeAgent:
@@ -147,7 +147,7 @@ public partial class Player {
             case HumanPlayerRole.Normal:
             case HumanPlayerRole.NormalAndFreeAgent:
                 if ( this.Type == PlayerType.Player ) return true;
-                if ( this.Type == PlayerType.Neutral && this.Score > 1 ) return true;
+                if ( this.Type == PlayerType.Closed && this.Score > 1 ) return true;
                 return false;
 
             case HumanPlayerRole.FreeAgent:
@@ -176,7 +176,7 @@ public partial class Player {
             case HumanPlayerRole.Normal:
             case HumanPlayerRole.NormalAndFreeAgent:
                 if ( this.Type == PlayerType.Player ) return true;
-                if ( this.Type == PlayerType.Neutral && this.Score > 1 ) return true;
+                if ( this.Type == PlayerType.Closed && this.Score > 1 ) return true;
                 return false;
 
             case HumanPlayerRole.FreeAgent:
@@ -264,7 +264,7 @@ public partial class Player {
                 // Every branch here returns true, so Normal and NormalAndFreeAgent get the
                 // overflow allocation whatever their type or score.
                 if ( this.Type == PlayerType.Player ) return true;
-                if ( this.Type == PlayerType.Neutral && this.Score > 1 ) return true;
+                if ( this.Type == PlayerType.Closed && this.Score > 1 ) return true;
                 return true;
 
             case HumanPlayerRole.FreeAgent:
@@ -774,7 +774,7 @@ public partial class Player {
         // control of ships is allowed, the one this process is logged in as, or a Neutral or Open
         // slot.
         if (this.Number == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs)) return true;
-        if (this.Type == PlayerType.Neutral || this.Type == PlayerType.Open) return true;
+        if (this.Type == PlayerType.Closed || this.Type == PlayerType.Open) return true;
         return false;
     }
     #region AIPlayersOnly

@@ -94,7 +94,7 @@ public static class ProceduralJournalGeneration {
                 if ( planet.IsDestroyed )
                     numDestroyedPlanets++;
                 // Counts planets controlled by a player whose number is below the neutral range.
-                if ( planet.ControllingPlayer < (int)PlayerType.MAX_READONLY_VALUE_Neutrals )
+                if ( planet.ControllingPlayer < (int)PlayerEnum.None )
                     numPlanetsWithLifeIntact++;
                 numDevourers += planet.FgDevourers.Count;
                 numMiningGolems += planet.FgMiningGolems.Count;

@@ -619,15 +619,15 @@ public class ResourceWindow : AbstractZenmevelWindow
         }
 
         //AI Progression
-        Player ai = Game.Instance.players[(int)PlayerType.AI_Enemy];
+        Player ai = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer];
 
         // This shows the primary AI's effective progression and tech level. The secondary AI's
         // tech level is added only when it differs.
         this.aiProgressCurrentLabel.Buffer.Add( ai.AIProgressionLevelEffective ).Add( " (" ).Add( ForegroundObject.ShipLevelStrings[ai.AITechLevel] );
         // Both AI slots are read by fixed PlayerType index, so the players array must contain
         // them.
-        if( ai.AITechLevel != Game.Instance.players[(int)PlayerType.AI_Enemy_Secondary].AITechLevel )
-            this.aiProgressCurrentLabel.Buffer.Add( " / " ).Add( ForegroundObject.ShipLevelStrings[Game.Instance.players[(int)PlayerType.AI_Enemy_Secondary].AITechLevel] );
+        if( ai.AITechLevel != Game.Instance.players[(int)PlayerEnum.S1_NeinzulQPlayer].AITechLevel )
+            this.aiProgressCurrentLabel.Buffer.Add( " / " ).Add( ForegroundObject.ShipLevelStrings[Game.Instance.players[(int)PlayerEnum.S1_NeinzulQPlayer].AITechLevel] );
         this.aiProgressCurrentLabel.Buffer.Add( ')' );
 
 
@@ -919,7 +919,7 @@ public class ResourceWindow : AbstractZenmevelWindow
         // A negative hacking resource adds an addendum that shows the enemy AI's effective
         // progression level.
         if (HackingLogic.Instance.GetHackingProgressResourceValue( false ) < Mat.Zero)
-            builder.Append( string.Format( Language.Current.GetValue( "HackingProgressTooltip_Addendum" ), Game.Instance.players[(int)PlayerType.AI_Enemy].AIProgressionLevelEffective ) );
+            builder.Append( string.Format( Language.Current.GetValue( "HackingProgressTooltip_Addendum" ), Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].AIProgressionLevelEffective ) );
         ZenmevelGUIManager.Instance.AddLineToNextTooltip(builder.ToString(), TooltipLinePriorityType.Normal);
     }
 
