@@ -639,7 +639,7 @@ public static partial class AIStartup
       Game.Instance.planets[PlanetNumber],
       BuyType,
       PlayerNumber, false, false, false, false, false, false, false,
-      GuardingObjectNumber == -97 ? ActionStatus.MinorFaction : ActionStatus.Default,
+      GuardingObjectNumber == -97 ? ActionStatus.MinorFaction : ActionStatus.Normal,
       null, -1, false );
 
     if ( spawnedObject != null )

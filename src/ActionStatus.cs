@@ -4,5 +4,6 @@
 public enum ActionStatus {
 	Normal,
 	Zombie,
-	MinorFaction
+	MinorFaction,
+	Launching
 }

@@ -590,7 +590,7 @@ public class Cheats
 
                 // Researches every tech from UnlockSensor up to, but not including, the _LastTech
                 // sentinel.
-                for ( TechType i = TechType.UnlockSensor; i < TechType._LastTech; i++ )
+                for ( TechType i = TechType.UnlockSensor; i < TechType.Length; i++ )
                     player.ResearchTech(i, true, false, false);
                 
                 foreach ( ShipType anyCheckType in DatabaseContent.AllBonusShipTypes )

@@ -619,7 +619,7 @@ public partial class ForegroundObject
             MultiRepairObjects.Clear();
             int repairRange = this.UnitData.Immutable.EngineeringRange;
             toReturn = 1;
-            bool onlyAssistAllies = (this.ActionStatus == ActionStatus.Nothing && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies);
+            bool onlyAssistAllies = (this.ActionStatus == ActionStatus.Normal && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies);
             bool isAI = this.UnitData.Player.Type == PlayerType.AI;
 
             for ( int i = 0; i < allUnits.Count; i++ )
@@ -915,7 +915,7 @@ public partial class ForegroundObject
                     repairRange = 80000;
 
           //targets (priorities)
-      					bool onlyAssistAllies = (this.ActionStatus == ActionStatus.Nothing && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies);
+      					bool onlyAssistAllies = (this.ActionStatus == ActionStatus.Normal && this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistAllies);
       					// Teleporting engineers care less about distance when comparing targets,
       					// unless enemy teleport preventers are present.
       					bool teleporting = this.UnitData.Immutable.UsesTeleportation && Game.Instance.Options.HasTeleporting && this.CurrentRollup.EnemyTeleportPreventers.Count == 0;//not affected by buying mode, because that's too confusing

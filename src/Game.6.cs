@@ -1984,7 +1984,7 @@ public partial class Game
                         ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
                     }
                     if ( gridString.Length > 0 )
-                        AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.WormholeGridChanged, gridString ) );
+                        AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.WormholeGridUpdate, gridString ) );
 
                     MinorFactionLogic_NomadPlanets.Instance.NeedToUpdateAIThreadOnWormholeGrid = false;
                 }
@@ -2273,7 +2273,7 @@ public partial class Game
                             // The AI thread is not updated while paused.
                             if ( Instance.RunStatus != RunStatus.Paused )
                             {
-                                AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.UpdateAIEvent, GameSecond, LastAICommandNonSim, playerCount, humanCount, Instance.HostOnly_PlayerNumberWithLowestScore, Instance.HostOnly_PlayerNumberWithHighestScore, nextTurn, CurrentAISyncCycleNonSim, SpecialForcesLogic.Instance.CurrentTargetPlanetID, ThreatFleetLogic.Instance.CurrentTargetPlanetID ) );
+                                AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.AITurn, GameSecond, LastAICommandNonSim, playerCount, humanCount, Instance.HostOnly_PlayerNumberWithLowestScore, Instance.HostOnly_PlayerNumberWithHighestScore, nextTurn, CurrentAISyncCycleNonSim, SpecialForcesLogic.Instance.CurrentTargetPlanetID, ThreatFleetLogic.Instance.CurrentTargetPlanetID ) );
                             }
                         }
                     }

@@ -2459,8 +2459,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
 
     private static GameButton.GameButtonImage[] buyTypeImages = new GameButton.GameButtonImage[(int)ForegroundObjectType.Count];
     private static GameButton.GameButtonImage[] queueTypeImages = new GameButton.GameButtonImage[(int)ForegroundObjectType.Count];
-    private static GameButton.GameButtonImage[] techTypeImages = new GameButton.GameButtonImage[(int)TechType.Count];
-    private static GameButton.GameButtonImage[] techTypeCheckedImages = new GameButton.GameButtonImage[(int)TechType.Count];
+    private static GameButton.GameButtonImage[] techTypeImages = new GameButton.GameButtonImage[(int)TechType.Length];
+    private static GameButton.GameButtonImage[] techTypeCheckedImages = new GameButton.GameButtonImage[(int)TechType.Length];
     #endregion
     /// <summary>
     /// Render status is recomputed on every draw: first the per-type state, then the enabled/flash

@@ -25,12 +25,12 @@ public partial class Game {
         tempOptionalShipCategoryDatas.AddRange(LO.OptionalShipCategoryToggleSet.GetSelectedItems());
         settings.LastHasCloaking = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Cloaking]);
         settings.LastHasHeavyDefense = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.HeavyDefense]);
-        settings.LastHasMines = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.ExperimentalMines]);
+        settings.LastHasMines = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Mines]);
         settings.LastHasParasites = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Parasites]);
-        settings.LastHasStarships = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Starship]);
-        settings.LastHasTeleporting = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Teleport]);
+        settings.LastHasStarships = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Starships]);
+        settings.LastHasTeleporting = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Teleporting]);
         settings.LastHasTractorBeams = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.TractorBeams]);
-        settings.LastHasTurrets = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Turret]);
+        settings.LastHasTurrets = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Turrets]);
         settings.LastHasCoreShieldGenerators = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.CoreShieldGenerators]);
         settings.LastHasSwallowers = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.Swallowers]);
         settings.LastHasFastDrones = tempOptionalShipCategoryDatas.Contains(OptionalShipCategoryData.Dictionary[OptionalShipCategory.FastDrones]);

@@ -670,7 +670,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
                 // A tech gets a row once, as soon as any of the first 8 players has an unlock time
                 // for it. The break keeps it from being added once per player. Techs with no
                 // prototype are skipped.
-                for (TechType type = TechType.None; type < TechType.COUNT; type++)
+                for (TechType type = TechType.None; type < TechType.Length; type++)
                 {
                     if(DatabaseContent.TechPrototypes[(int)type] == null) continue;
                     for(int j = 0; j < 8; j++)

@@ -966,7 +966,7 @@ public partial class Player
                 // The array index is cast to AIPlot, so plot entries must line up with the enum
                 // order. Entries below 1 queue nothing.
                 if (Game.Instance.Options.FirstAIPlayerPlots[i] >= 1)
-                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AIPlayerStartWithPlot,(int)Number, (AIPlot)i, Game.Instance.Options.FirstAIPlayerPlots[i]));
+                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot,(int)Number, (AIPlot)i, Game.Instance.Options.FirstAIPlayerPlots[i]));
             }
         }
         else if (Number == (int)(PlayerNumber.Exile_Starfinder + 1))
@@ -974,7 +974,7 @@ public partial class Player
             for (int i = 0; i < Game.Instance.Options.SecondAIPlayerPlots.Length; i++)
             {
                 if (Game.Instance.Options.SecondAIPlayerPlots[i] >= 1)
-                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AIPlayerStartWithPlot, (int)Number, (AIPlot)i, Game.Instance.Options.SecondAIPlayerPlots[i]));
+                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot, (int)Number, (AIPlot)i, Game.Instance.Options.SecondAIPlayerPlots[i]));
             }
         }
     }
