@@ -27,6 +27,8 @@ public enum AIMinorFaction : int
         ExodianBlade,
         ChampionAltProgress,
         ChampionNemesis,
+        ParasitesGreatPower,
+        NoetGreatPower,
         /// <summary>
         /// Length must stay last so it equals the number of factions.
         /// </summary>

@@ -14,5 +14,6 @@ public enum AIModifier : int
         /// This entry is kept so that Length and any stored values keep their numbers.
         /// </summary>
         DeprecatedDoNotRemove_NonNebulaChampions,
+        ExtraMajorFactions,
         Length,
 }

@@ -13,6 +13,7 @@ public enum AIPlot : int
         CounterAttackPosts,
         WarpRelays,
         EXP6_Preemption,
+        AggressiveSpread,
         /// <summary>
         /// Length counts the plots and must stay last.
         /// </summary>

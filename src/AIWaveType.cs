@@ -5,5 +5,7 @@ public enum AIWaveType {
 	Normal,
 	Parasite,
 	Bomber,
-	Stealth
+	Stealth,
+	Cargo,
+	Asteroids
 }

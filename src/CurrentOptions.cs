@@ -217,8 +217,8 @@ public class CurrentOptions
     public MapStyle MapStyle = MapStyle.Unknown;
     public bool[] AIMods = new bool[11];
 
-    public readonly int[] FirstAIPlayerPlots = new int[(int)AIPlot.Amount];
-    public readonly int[] SecondAIPlayerPlots = new int[(int)AIPlot.Amount];
+    public readonly int[] FirstAIPlayerPlots = new int[(int)AIPlot.Length];
+    public readonly int[] SecondAIPlayerPlots = new int[(int)AIPlot.Length];
     public int GetPlayerPlotIntensity(int PlayerNumber, AIPlot Plot)
     {
         // Only player numbers 8 and 9 have plot intensities. Every other number reads as 0.
@@ -228,7 +228,7 @@ public class CurrentOptions
         return 0;
     }
 
-    public readonly int[] AIMinorFactions = new int[(int)AIMinorFaction.Amount];
+    public readonly int[] AIMinorFactions = new int[(int)AIMinorFaction.Length];
 
     // Expansions
     public readonly bool[] EnabledExpansions = new bool[(int)Expansion.Length];

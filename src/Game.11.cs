@@ -1695,7 +1695,7 @@ public partial class Game {
 
 				// Disabled buttons also lose their type, so they show nothing.
 				GiveButton.Type = GiveButton.IsEnabled ? GameButtonType.Give : GameButtonType.None;
-				ProductionPlayPauseButton.Type = ProductionPlayPauseButton.IsEnabled ? GameButtonType.CPause : GameButtonType.None;
+				ProductionPlayPauseButton.Type = ProductionPlayPauseButton.IsEnabled ? GameButtonType.ProductionPlayPause : GameButtonType.None;
 				UnloadButton.Type = UnloadButton.IsEnabled ? GameButtonType.Unload : GameButtonType.None;
 				#endregion
 			}

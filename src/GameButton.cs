@@ -2449,8 +2449,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
     /// The image caches are static and indexed by enum value. They are never cleared, so changing
     /// images at runtime has no effect after the first draw.
     /// </summary>
-    private static GameButton.GameButtonImage[] typeImages = new GameButton.GameButtonImage[(int)GameButtonType.Count];
-    private static GameButton.GameButtonImage[] typeAltImages = new GameButton.GameButtonImage[(int)GameButtonType.Count];
+    private static GameButton.GameButtonImage[] typeImages = new GameButton.GameButtonImage[(int)GameButtonType.Length];
+    private static GameButton.GameButtonImage[] typeAltImages = new GameButton.GameButtonImage[(int)GameButtonType.Length];
     private static GameImage imgQueue = null;
     private static GameImage imgBuy = null;
     private static GameImage imgTech = null;

@@ -591,7 +591,7 @@ public struct GameCommand {
               //they have black hole machines in their rollup, that they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_BlackHoleMachine" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -608,7 +608,7 @@ public struct GameCommand {
               //they're not a champion, so they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_ChampionOnlyWormhole" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -757,7 +757,7 @@ public struct GameCommand {
               //they have black hole machines in their rollup, that they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_BlackHoleMachine" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -826,7 +826,7 @@ public struct GameCommand {
               //they're not a champion, so they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_ChampionOnlyWormhole" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -1591,7 +1591,7 @@ public struct GameCommand {
           if ( uType == null )
             continue;
           ActionStatus status;
-          if ( uType.Immutable.MinorFactionStance == MinorFactionStance.Hostile )
+          if ( uType.Immutable.MinorFactionStance == MinorFactionStance.EnemyToAll )
             status = ActionStatus.MinorFaction;
           else
             status = ActionStatus.Normal;

@@ -264,7 +264,7 @@ public class LobbyAIPlayerControlSet
             this.PlayerAITypeSelect.SetSelectedItem( AITypeData.Dictionary[(int)oldAI.AITypes[0]] );
         // If nothing ended up selected, fall back to Technologist.
         if ( this.PlayerAITypeSelect.GetSelectedItem() == null )
-            this.PlayerAITypeSelect.SetSelectedItem( AITypeData.Dictionary[(int)AIType.TECHNOLOGIST] );
+            this.PlayerAITypeSelect.SetSelectedItem( AITypeData.Dictionary[(int)AIType.Technologist_Homeworlder] );
         // Colours are keyed by list position, so they are cleared and rebuilt each time the list
         // is replaced. Random entries are light red, Technologist entries red, and the rest keep
         // the default colour.
@@ -323,7 +323,7 @@ public class LobbyAIPlayerControlSet
         {
             // With no main selection the player becomes Random, and the dropdown is moved back to
             // a real item.
-            player.AITypeData = AITypeData.Dictionary[(int)AIType.RANDOM];
+            player.AITypeData = AITypeData.Dictionary[(int)AIType.Random_All];
             this.PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
         }
         if ( Game.Instance.Options.EnabledExpansions[(int)SpecialSauceType.MoreSymbiants] )

@@ -43,7 +43,7 @@ public static class SpecialAISubroutineLogic
                 // faster, because of the shift by 6. For example, 20 points per tick becomes 1280,
                 // or 40 becomes 2560 in full cold storage. Pulse spawners are left out of this
                 // speed-up.
-                if (PlotDefinition[(int)AIPlot.Plot_BeginAdvancedTraining] >= 1 &&
+                if (PlotDefinition[(int)AIPlot.EXP2_AdvancedSubroutines] >= 1 &&
                     AIPlotLogic_AdvancedHybrids.Instance.ConvertDefendersToAttackersUntilGameSecond > Game.Instance.GameSecond &&
                     !Spawner.UnitData.Immutable.AutoCreatesOutsideInsteadProducesDysonPulse)
                     TickBonus <<= 6;
@@ -305,7 +305,7 @@ public static class SpecialAISubroutineLogic
 
             // During the rally window, any hybrid type that has a rally maturation target switches
             // to it at once, with no experience check.
-            if (PlotDefinition[(int)AIPlot.Plot_BeginAdvancedTraining] >= 1 &&
+            if (PlotDefinition[(int)AIPlot.EXP2_AdvancedSubroutines] >= 1 &&
                 AIPlotLogic_AdvancedHybrids.Instance.ConvertDefendersToAttackersUntilGameSecond > Game.Instance.GameSecond &&
                 Data.GlobalRallyCallMaturesThisIntoType != AISubroutineType.None)
             {
