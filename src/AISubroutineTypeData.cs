@@ -430,7 +430,7 @@ public class AISubroutineTypeData
 		// Every subroutine type is tied to this expansion. As a result, the expansion status
 		// lookup below always runs.
 		AssociatedExpansion = Expansion.ChildrenOfNeinzul;
-		ExpansionsStatus ModAvailability = (AssociatedExpansion == Expansion.None) ? ExpansionsStatus.Purchased : Game.GetExpansionStatus(AssociatedExpansion);
+		ExpansionsStatus ModAvailability = (AssociatedExpansion == Expansion.None) ? ExpansionsStatus.Available : Game.GetExpansionStatus(AssociatedExpansion);
 		// When the expansion is missing, the raw enum name with a trailing "*" is used instead of
 		// the localized name.
 		if (ModAvailability != ExpansionsStatus.Missing)

@@ -227,7 +227,7 @@ public class AlertsWindow : AbstractZenmevelWindow
                             Game.Instance.LocalCurrentPlanetNonSim ) );
                     }
 
-                    for ( HackerType type = HackerType.KnowledgeHacker; type < HackerType.Max; type++ )
+                    for ( HackerType type = HackerType.KnowledgeHacker; type < HackerType.Length; type++ )
                     {
                         if ( !Game.Instance.LocalCurrentPlanetNonSim.GetIsHackingDebuffActive( type ) )
                             continue;

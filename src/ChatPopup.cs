@@ -72,7 +72,7 @@ public class ChatPopup : AbstractZenmevelWindow
             {
                 // Completes only the first not-yet-complete achievement in this range, one per
                 // use.
-                for (AchievementType type = AchievementType.Detrencher_Bronze; type < AchievementType.Chatgrabber; type++)
+                for (AchievementType type = AchievementType.Detrencher_Bronze; type < AchievementType.Length; type++)
                 {
                     if (false == Achievement.GetIsAlreadyComplete(type, true))
                     {

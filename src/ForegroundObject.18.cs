@@ -561,7 +561,7 @@ public partial class ForegroundObject {
             // Only a minor faction unit that can move is reduced, and only when a planet is given;
             // a null planet, an immobile unit or a unit with no splinter faction keeps its full
             // experience value.
-            if (Planet != null && this.UnitData.Immutable.SplinterFactionType != SplinterFactionType.None && this.UnitData.Immutable.BaseMoveSpeed > 0)
+            if (Planet != null && this.UnitData.Immutable.SplinterFactionType != SplinterFactionType.Default && this.UnitData.Immutable.BaseMoveSpeed > 0)
             {//minor faction movable unit
                 if (Planet.IsOffroad)
                 {

@@ -130,7 +130,7 @@ public partial class ForegroundObject
             {
                 if (Game.Instance.DebugOutputOn)
                 {
-                    if (CloakingLevel == CloakingLevel.Visible || Game.Instance.TestMode)
+                    if (CloakingLevel == CloakingLevel.None || Game.Instance.TestMode)
                     {//debug only - show counts
                         ZenmevelPoint ScreenTarget = Game.Instance.PointToCursor(locationCenter.X, locationCenter.Y - UnitData.Immutable.Animator.Image.SpriteHalfHeight);
                         ScreenTarget.X += OLD_TARGET_LIST_THRESHOLD_IN_SECONDS;
@@ -156,7 +156,7 @@ public partial class ForegroundObject
         
         // Cloaked units of other teams stop here, after any debug text above has already been
         // drawn.
-        if (CloakingLevel != CloakingLevel.Visible && !Player.AreSameTeam(UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)))
+        if (CloakingLevel != CloakingLevel.None && !Player.AreSameTeam(UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)))
             return;
 
         if (IsForHealthBarsOnly)
@@ -194,11 +194,11 @@ public partial class ForegroundObject
                     ZenmevelPoint EndPointLevelProductionBar = ZenmevelPoint.Create(ScreenOrWorldTarget.X + lineWidth / 2, yHealthBarLine);
 
                     R.DrawLineHorizontal(StartPointLevelProductionBar.X, EndPointLevelProductionBar.X, StartPointLevelProductionBar.Y, 1.5f, ColorMath.ShipBasedForcefieldStrengthOuter, 
-                        R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.WorldUnits, DrawLayer.ShipLowBarsBySeries);
+                        R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.GameUnits, DrawLayer.ShipLowBarsBySeries);
                     StartPointLevelProductionBar.X++;
                     EndPointLevelProductionBar.X = StartPointLevelProductionBar.X + interiorBarWidth;
                     R.DrawLineHorizontal(StartPointLevelProductionBar.X, EndPointLevelProductionBar.X, StartPointLevelProductionBar.Y, 0.5f, ColorMath.ShipBasedForcefieldStrengthInner,
-                        R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.WorldUnits, DrawLayer.ShipLowBarsBySeries);
+                        R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.GameUnits, DrawLayer.ShipLowBarsBySeries);
                 }
             }
 
@@ -246,7 +246,7 @@ public partial class ForegroundObject
                 if ( !R.IsFarZoom )
                     R.UseRenderScale = true;
 
-                R.DrawImage(ColorMath.GetHealthBarTexture(lineWidth, armorNotches), startX, y, R.IsFarZoom ? DrawFrom.UpperLeftScreen : DrawFrom.TopCenterWorld, DrawLayer.ShipHealthBarsBySeries);
+                R.DrawImage(ColorMath.GetHealthBarTexture(lineWidth, armorNotches), startX, y, R.IsFarZoom ? DrawFrom.UpperLeftScreen : DrawFrom.UpperLeftGameUnits, DrawLayer.ShipHealthBarsBySeries);
 
                 if (!R.IsFarZoom)
                     R.UseRenderScale = false;
@@ -282,12 +282,12 @@ public partial class ForegroundObject
                 ZenmevelPoint EndPointLevelProductionBar = ZenmevelPoint.Create(ScreenOrWorldTarget.X + lineWidth / 2, yHealthBarLine);
                 
                 R.DrawLineHorizontal(StartPointLevelProductionBar.X, EndPointLevelProductionBar.X, StartPointLevelProductionBar.Y, 1.5f, ColorMath.RechargeOuter,
-                    R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.WorldUnits, DrawLayer.ShipLowBarsBySeries);
+                    R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.GameUnits, DrawLayer.ShipLowBarsBySeries);
                 StartPointLevelProductionBar.X++;
                 EndPointLevelProductionBar.X = StartPointLevelProductionBar.X + interiorBarWidth;
                 
                 R.DrawLineHorizontal(StartPointLevelProductionBar.X, EndPointLevelProductionBar.X, StartPointLevelProductionBar.Y, 0.5f, ColorMath.RechargeInner,
-                    R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.WorldUnits, DrawLayer.ShipLowBarsBySeries);
+                    R.IsFarZoom ? DrawIn.ScreenUnits : DrawIn.GameUnits, DrawLayer.ShipLowBarsBySeries);
             }
         }
         else

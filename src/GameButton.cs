@@ -1702,7 +1702,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                         shipsGiven++;
                     }
                     GameListbox listbox2 = Game.Instance.PopupListbox;
-                    ListboxItemType itemType = ListboxItemType.Gift;
+                    ListboxItemType itemType = ListboxItemType.GiftShips;
                     Player gameObject = SubPlayer;
                     string text = SubPlayer.Name;
                     string text2;

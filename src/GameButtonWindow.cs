@@ -14,7 +14,7 @@ public class GameButtonWindow: AbstractZenmevelWindow
         if ( Instances.Count > 0 )
             return; //already inited
         for ( GameButtonCategory category = GameButtonCategory.Global;
-            category < GameButtonCategory.Max;
+            category < GameButtonCategory.Length;
             category++ )
             { Instances.Add( new GameButtonWindow( category ) ); }
     }

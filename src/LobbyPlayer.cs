@@ -712,9 +712,9 @@ public class LobbyPlayer : AbstractZenmevelWindow
                 aiSet.PlayerSecondaryAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)player.AITypeData.AITypes[1]]);
             else
                 aiSet.PlayerSecondaryAITypeSelect.SetSelectedItem(null);
-            aiSet.Accessibility_AIType = player.HideAITypeOnGalaxyStats ? LobbySettingAccessibility.ForceHidden : LobbySettingAccessibility.Normal;
-            aiSet.Accessibility_AIDifficulty = player.HideAIDifficultyOnGalaxyStats ? LobbySettingAccessibility.ForceHidden : LobbySettingAccessibility.Normal;
-            aiSet.Accessibility_AIHandicap = player.HideHandicapOnGalaxyStats ? LobbySettingAccessibility.ForceHidden : LobbySettingAccessibility.Normal;
+            aiSet.Accessibility_AIType = player.HideAITypeOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
+            aiSet.Accessibility_AIDifficulty = player.HideAIDifficultyOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
+            aiSet.Accessibility_AIHandicap = player.HideHandicapOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
             aiSet.PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
             aiSet.PlayerSecondaryAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
             aiSet.PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;

@@ -153,7 +153,7 @@ public class PlayerGameResult
         this.PlayerKillToLossRatio = player.Stats.KillToLossRatio;
 
         //to check for lose
-        bool AIsHaveStations = ( player.CommandStationsHome.Count == 0 && ( InGameOptions.Campaign.Type == CampaignType.None || player.CommandStations.Count == 0 ) );
+        bool AIsHaveStations = ( player.CommandStationsHome.Count == 0 && ( InGameOptions.Campaign.Type == CampaignType.Conquest || player.CommandStations.Count == 0 ) );
 
         this.TotalPlayerKills = player.Stats.TotalShipsKilled;
         foreach ( KeyValuePair<ForegroundObjectType, int> kv in player.Stats.ShipsBuilt )
@@ -191,7 +191,7 @@ public class PlayerGameResult
                 this.TotalTeamScore += P.Score;
                 PlayerNames += ", " + P.Name;
 
-                if ( P.CommandStationsHome.Count > 0 || ( InGameOptions.Campaign.Type != CampaignType.None && P.CommandStations.Count > 0 ) ) AIsHaveStations = false;
+                if ( P.CommandStationsHome.Count > 0 || ( InGameOptions.Campaign.Type != CampaignType.Conquest && P.CommandStations.Count > 0 ) ) AIsHaveStations = false;
             }
             else if ( P.Type == PlayerType.AI )
             {

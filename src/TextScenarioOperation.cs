@@ -938,13 +938,13 @@ public class TextScenarioOperation
 	{
 		//fail out with none if it is not valid at all
 
-		for (TextScenarioOperationType i = TextScenarioOperationType.DeclareAndInitializeVariable; i < TextScenarioOperationType.MAX_TYPES; i++)
+		for (TextScenarioOperationType i = TextScenarioOperationType.DeclareAndInitializeVariable; i < TextScenarioOperationType.Length; i++)
 		{
 			// The match is exact and case-sensitive. Only the two aliases below ignore case.
 			if (i.ToString().Equals(Value))
 				return i; //found it
 		}
-		for (TextScenarioChangeType j = TextScenarioChangeType.SetNumberOfPlanets; j < TextScenarioChangeType.MAX_TYPES; j++)
+		for (TextScenarioChangeType j = TextScenarioChangeType.SetNumberOfPlanets; j < TextScenarioChangeType.Length; j++)
 		{
 			if (j.ToString().Equals(Value))
 			{
@@ -1469,7 +1469,7 @@ public class TextScenarioOperation
                     // symbol in these case lists must be spelled exactly like a
                     // TextScenarioChangeType value, or ChangeType stays None.
                     TextScenarioChangeType candidateChangeType = TextScenarioChangeType.SetNumberOfPlanets;
-                    while (candidateChangeType < TextScenarioChangeType.MAX_TYPES)
+                    while (candidateChangeType < TextScenarioChangeType.Length)
                     {
                         if (candidateChangeType.ToString().Equals(FirstSymbol))
                         {
@@ -1496,7 +1496,7 @@ public class TextScenarioOperation
                     {
                         OperationObject.TypeData = TextScenarioOperationTypeData.Lookup[(int)TextScenarioOperationType.ChangeLobby];
                         TextScenarioChangeType candidateChangeType = TextScenarioChangeType.SetNumberOfPlanets;
-                        while (candidateChangeType < TextScenarioChangeType.MAX_TYPES)
+                        while (candidateChangeType < TextScenarioChangeType.Length)
                         {
                             if (candidateChangeType.ToString().Equals(FirstSymbol))
                             {

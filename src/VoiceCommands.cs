@@ -24,7 +24,7 @@ public class VoiceCommands
     {
         if (AICommandListsFull.Count > 0) return;
 
-        for (AIVoiceCommand av = AIVoiceCommand.HumanPlanetLost; av < AIVoiceCommand.Count; av++)
+        for (AIVoiceCommand av = AIVoiceCommand.HumanPlanetLost; av < AIVoiceCommand.Length; av++)
         {
             AICommandListsFull[av] = new List<VoiceLineItem>();
             AICommandListsPartial[av] = new List<VoiceLineItem>();
@@ -61,7 +61,7 @@ public class VoiceCommands
 
         AICommandsLastPlayed.Clear();
         LastVoiceGameSecond = 0;
-        for (AIVoiceCommand av = AIVoiceCommand.HumanPlanetLost; av < AIVoiceCommand.Count; av++)
+        for (AIVoiceCommand av = AIVoiceCommand.HumanPlanetLost; av < AIVoiceCommand.Length; av++)
         {
             if (AICommandListsPartial.ContainsKey(av))
                 AICommandListsPartial[av].Clear();
