@@ -542,7 +542,7 @@ public class AlertsWindow : AbstractZenmevelWindow
 
 
                 // With the IncreasedWaveTiming AI mod on, no inbound wave alerts are shown at all.
-                if ( !Game.Instance.Options.AIMods[ (int)ModType.IncreasedWaveTiming ] )
+                if ( !Game.Instance.Options.AIMods[ (int)AIModifier.NoWaveWarnings ] )
                 {
                     if ( Game.Instance.InboundWavesSorted == null ) Game.Instance.InboundWavesSorted = new List<InboundWave>();
                     Game.Instance.InboundWavesSorted.Clear();

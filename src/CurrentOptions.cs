@@ -215,7 +215,7 @@ public class CurrentOptions
     }
 
     public MapStyle MapStyle = MapStyle.Unknown;
-    public bool[] AIMods = new bool[11];
+    public bool[] AIMods = new bool[(int)AIModifier.Length];
 
     public readonly int[] FirstAIPlayerPlots = new int[(int)AIPlot.Length];
     public readonly int[] SecondAIPlayerPlots = new int[(int)AIPlot.Length];

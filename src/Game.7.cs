@@ -110,7 +110,7 @@ public partial class Game
                     }
                     rollup.AIAlliedStrength2X = rollup.AIAlliedStrength + rollup.AIAlliedStrength;
                     if (p.DistanceFromOtherPlanet > 4 && rollup.EnemyHumanMilitaryUnits.Count > 0
-                        && !Instance.Options.AIMods[(int)AIModifiersStyle.EnableAlwaysOnSearch]
+                        && !Instance.Options.AIMods[(int)AIModifier.LazyAI]
                         && !p.IsNomad)
                         p.IsAIAwareOfPlayerDeepStrike = true;
 

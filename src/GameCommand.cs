@@ -2343,7 +2343,7 @@ public struct GameCommand {
         if ( wave != null ) {
           wave.ToPlanet.InboundWaves.Add( wave );
           Game.Instance.InboundWaves.Add( wave );
-          if ( !Game.Instance.Options.AIMods[( int )AIMod.MuteStrategicReserves] )
+          if ( !Game.Instance.Options.AIMods[( int )AIModifier.NoWaveWarnings] )
             Game.Instance.PlaySoundIfNotPlaying( "IncomingWaveAdded", SoundType.Interface );
         }
         break;

@@ -7,7 +7,7 @@ public partial class Player {
 	/// reaches the normal-wave minimum.
 	/// </summary>
 	void CheckForSalvageReprisalWave() {
-		if ( Game.Instance.Options.AIMods[(int)ChallengeOptions.AIMod.Defensive_Doesnt_React_To_Salvage] &&
+		if ( Game.Instance.Options.AIMods[(int)AIModifier.LazyAI] &&
              !Game.Instance.Options.Campaign.IsDefender )
 			return; //if ai mods are on and we're a conquest game, ignore this check
 
@@ -278,7 +278,7 @@ public partial class Player {
         // The wave is registered on both the planet and the game. Both lists must receive it.
         wave.ToPlanet.InboundWaves.Add( wave );
         Game.Instance.InboundWaves.Add( wave );
-        if ( !Game.Instance.Options.AIMods[(int)ChallengeOptions.AIMod.Silent_CPA] )
+        if ( !Game.Instance.Options.AIMods[(int)AIModifier.NoWaveWarnings] )
             Game.Instance.PlaySoundIfNotPlaying( "IncomingWaveAdded", SoundType.Interface );
 
 

@@ -715,7 +715,7 @@ public class ResourceWindow : AbstractZenmevelWindow
 
 
         // The wave counter is hidden entirely when the Skipwave AI mod is on.
-        if (Game.Instance.Options.AIMods[(int)AIMod.Skipwave] == false)
+        if (Game.Instance.Options.AIMods[(int)AIModifier.NoWaves] == false)
         {
             this.waveCurrentLabel.IsVisible = true;
             if (Game.Instance.EnemyWaveCountSim > 1000)

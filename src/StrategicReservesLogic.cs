@@ -633,7 +633,7 @@ public class StrategicReservesLogic {
         FInt effectiveAIP;
         // Only with the Lazy AI mod does the max track AI progress, capped at 200. Otherwise the
         // max is always computed at 200.
-        if (Game.Instance.Options.AIMods[ (Int32)AIMod.LazyAI ]) {
+        if (Game.Instance.Options.AIMods[ (Int32)AIModifier.LazyAI ]) {
             effectiveAIP = (FInt)ForPlayer.AIProgressionLevelEffective;
             if (effectiveAIP > MaxEffectiveAIProgress) effectiveAIP = (FInt)MaxEffectiveAIProgress;
             if (LogTarget != null) LogTarget.Add("effectiveAIP = min(AIP,200) = ").Add(effectiveAIP.ReadableString).Add(Environment.NewLine);

@@ -67,13 +67,13 @@ public static class WaveLogic
         {
             // With NoTravel the normal entry-point search is ignored in favour of the nearby
             // fallback.
-            if (allTargets.Count > 0 && !Game.Instance.Options.AIMods[(int)AIModType.NoTravel])
+            if (allTargets.Count > 0 && !Game.Instance.Options.AIMods[(int)AIModifier.CrossPlanetWaves])
             {
                 foreach (Planet p in allTargets.Keys)
                     theFinalKeysList.Add(p);
                 Configuration.Randomize(theFinalKeysList, Configuration.NonSimRandom);
             }
-            else if (player.AIDifficulty >= 6 || Game.Instance.Options.AIMods[(int)AIModType.NoTravel])
+            else if (player.AIDifficulty >= 6 || Game.Instance.Options.AIMods[(int)AIModifier.CrossPlanetWaves])
             {
                 List<Planet> whatIfTheyDidntHaveAnyValidRoutes = FindValidNearbyEnemyPlanetEntryPoints(player, canWarpAnywhere);
                 theFinalKeysList.AddRange(whatIfTheyDidntHaveAnyValidRoutes);
@@ -1356,7 +1356,7 @@ public static class WaveLogic
         wave.ToPlanet.InboundWaves.Add(wave);
         Game.Instance.InboundWaves.Add(wave);
 
-        if(!Game.Instance.Options.AIMods[(int)AIModType.WaveAnnouncementMuting])
+        if(!Game.Instance.Options.AIMods[(int)AIModifier.NoWaveWarnings])
             Game.Instance.PlaySoundIfNotPlaying("IncomingWaveAdded", SoundType.Interface);
     }
 }
