@@ -15,5 +15,6 @@ public enum AIModifier : int
         /// </summary>
         DeprecatedDoNotRemove_NonNebulaChampions,
         ExtraMajorFactions,
+        HuntersHomeworldDefenseExo,
         Length,
 }

@@ -14,6 +14,7 @@ public enum AIPlot : int
         WarpRelays,
         EXP6_Preemption,
         AggressiveSpread,
+        FocusMod,
         /// <summary>
         /// Length counts the plots and must stay last.
         /// </summary>

@@ -244,7 +244,7 @@ public class Cheats
             }
             else if ( Text == Language.Current.GetValue("Cmd_AddPlotAvenger1") )
             {
-                Game.Instance.Options.FirstAIPlayerPlots[0] = (int)PlotType.Avenger;
+                Game.Instance.Options.FirstAIPlayerPlots[0] = (int)AIPlot.Avenger;
                 
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -255,7 +255,7 @@ public class Cheats
             }
             else if ( Text == Language.Current.GetValue("Cmd_AddPlotAvenger2") )
             {
-                Game.Instance.Options.SecondAIPlayerPlots[0] = (int)PlotType.Avenger;
+                Game.Instance.Options.SecondAIPlayerPlots[0] = (int)AIPlot.Avenger;
                 
                 if ( Game.Instance.IsGameHostNonSim )
                 {
@@ -273,18 +273,18 @@ public class Cheats
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionExpansionNotEnabled"));
                 }
-                else if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_BustedTeensyBlackWidowGolems] >= 1
-                    || Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_BustedOhmArmoredGolems] >= 1
-                    || Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_BustedShinraArtilleryGolems] >= 1
+                else if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsEasy] >= 1
+                    || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsModerate] >= 1
+                    || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsHard] >= 1
                     )
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionConflict"));
                 }
                 else
                 {
-                    if (Text == Language.Current.GetValue("Cmd_ActivateBrokenGolems1"))  Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_BustedTeensyBlackWidowGolems] = (int)GolemPlotTypes.Teensy_Hostile;
-                    else if (Text == Language.Current.GetValue("Cmd_ActivateBrokenGolems2"))  Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_BustedOhmArmoredGolems] = (int)GolemPlotTypes.Ohm_Hostile;
-                    else if (Text == Language.Current.GetValue("Cmd_ActivateBrokenGolems3"))  Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_BustedShinraArtilleryGolems] = (int)GolemPlotTypes.Shinra_Hostile;
+                    if (Text == Language.Current.GetValue("Cmd_ActivateBrokenGolems1"))  Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsEasy] = 1;
+                    else if (Text == Language.Current.GetValue("Cmd_ActivateBrokenGolems2"))  Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsModerate] = 1;
+                    else if (Text == Language.Current.GetValue("Cmd_ActivateBrokenGolems3"))  Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsHard] = 1;
                 
                     if ( Game.Instance.IsGameHostNonSim )
                     {
@@ -302,18 +302,18 @@ public class Cheats
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionExpansionNotEnabled"));
                 }
-                else if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_FallenSpire_Imperials] >= 1
-                    || Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_FallenSpire_Scouts] >= 1
-                    || Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_FallenSpire_Legion] >= 1
+                else if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftEasy] >= 1
+                    || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftModerate] >= 1
+                    || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftHard] >= 1
                     )
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionConflict"));
                 }
                 else
                 {
-                    if (Text == Language.Current.GetValue("Cmd_ActivateSpirecraft1"))   Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_FallenSpire_Imperials] = 1;
-                    else if (Text == Language.Current.GetValue("Cmd_ActivateSpirecraft2"))   Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_FallenSpire_Scouts] = 1;
-                    else if (Text == Language.Current.GetValue("Cmd_ActivateSpirecraft3"))   Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_FallenSpire_Legion] = 1;
+                    if (Text == Language.Current.GetValue("Cmd_ActivateSpirecraft1"))   Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftEasy] = 1;
+                    else if (Text == Language.Current.GetValue("Cmd_ActivateSpirecraft2"))   Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftModerate] = 1;
+                    else if (Text == Language.Current.GetValue("Cmd_ActivateSpirecraft3"))   Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftHard] = 1;
                     
                     if ( Game.Instance.IsGameHostNonSim )
                     {
@@ -607,15 +607,15 @@ public class Cheats
             {
                 // The faction's option level is raised to at least 1 before spawning, so the
                 // faction logic treats it as present. A higher existing level is left unchanged.
-                if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_RebelColonies] < 1 )
-                    Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_RebelColonies] = 1;
+                if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanColonyRebellions] < 1 )
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanColonyRebellions] = 1;
                 Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnRebelColony( Planet );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnVagabonds") )
             {
                 int size = 100;
-                if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AvgerVagabonds] < 1 )
-                    Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AvgerVagabonds] = 1;
+                if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanMarauders] < 1 )
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanMarauders] = 1;
                 // Size 100 is passed both by ref and as a value. 80000 is passed unchanged to the
                 // spawn call.
                 Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnMarauders( Planet, ref size, size, 80000 );
@@ -623,8 +623,8 @@ public class Cheats
             else if ( Text == Language.Current.GetValue("Cheat_SpawnTheConners") )
             {
                 int size = 100;
-                if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_TheConners] < 1 )
-                    Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_TheConners] = 1;
+                if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanResistanceFighters] < 1 )
+                    Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanResistanceFighters] = 1;
                 Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnResistanceFighters( Planet, ref size, size, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnCPA") )
@@ -907,28 +907,28 @@ public class Cheats
                     BuyShip( ForegroundObjectType.BotnetGolem, PlayerNumber, Planet.PlanetNumber, location );
                 else if (Text == Language.Current.GetValue("Cheat_GoGoTradePact"))
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AstralIrregulars] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AstralIrregulars] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithTraders] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithTraders] = 1;
                     // Uses the minor-faction variant, which passes a different extra code than the
                     // plain BuyShip.
                     BuyShipMinorFaction( ForegroundObjectType.ZenithTradeShip, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
                 }
                 else if (Text == Language.Current.GetValue("Cheat_SpawnMiners") )
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MiningGolems] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MiningGolems] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithMiners] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithMiners] = 1;
                     Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnMiningGolem( Planet );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_CallingMrMiles") )
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MrMilesDSL] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MrMilesDSL] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDysonSphere] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDysonSphere] = 1;
                     BuyShipMinorFaction( ForegroundObjectType.DysonSphereGolem, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_InvokeUnicron") )
                 {
-                    if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_Unicron] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_Unicron] = 1;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDevourer] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDevourer] = 1;
                     BuyShipMinorFaction( ForegroundObjectType.DevourerGolem, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else
@@ -1029,8 +1029,8 @@ public class Cheats
                 {
                     // Only raised when the faction is absent. An existing level is kept, and the
                     // spawner is queued either way.
-                    if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_DarkSpire] < 1 )
-                        Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_DarkSpire] = (int)DarkSpirePlotTypes.Vengance_Hostile;
+                    if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] < 1 )
+                        Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] = 1;
                     BuyShipMinorFaction( ForegroundObjectType.DarkSpireVengeanceSpawner, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else

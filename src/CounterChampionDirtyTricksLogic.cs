@@ -153,7 +153,7 @@ public class CounterChampionDirtyTricksLogic
 		if (Game.Instance.GameSecond < 3600) //keeping this bit at one hour
 			return;
 
-		if (OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() <= 0 || Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.IrentzisHuntersAtHeart] > 0) 
+		if (OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame() <= 0 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionAltProgress] > 0) 
 			return; //no champion-targeting logic if there are no champions, or if Irentzis is in the player's fleet
 
 		// Spending starts once any scenario has ended, or after 3 hours (10800 seconds), whichever

@@ -108,7 +108,7 @@ public class MinorFactionLogic_AltChampNemesis
     {
         if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             return; //no nemesis ships if we don't support 'em
-        int intensity = Game.Instance.Options.AIMinorFactions[(int)MinorFaction.AlternateChampionNemesis]; //use this type
+        int intensity = Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ChampionNemesis]; //use this type
         if (intensity <= 0 )
             return; //not enabled, bail
         // 60 * 30 = 1800 game seconds.

@@ -310,9 +310,9 @@ public static class ReinforcementLogic
             // Player number 8 reads the first AI's options, and any other number reads the second
             // AI's.
             if ( player.Number == 8 )
-                chosenFocus = Game.Instance.Options.FirstAIPlayerPlots[(int)PlotType.FocusMod];
+                chosenFocus = Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.FocusMod];
             else
-                chosenFocus = Game.Instance.Options.SecondAIPlayerPlots[(int)PlotType.FocusMod];
+                chosenFocus = Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.FocusMod];
 
             FInt modAnalyzeMutationsSpecialFactor;
             // The factor is the fraction of bought units flagged with the special number below.

@@ -175,7 +175,7 @@ public class SpecialLogic_CoreGameShenanigans
 	private void CheckForHomeworldDefenseExos(int PlayerNumber, ref int Timer, ref int NextExoBudget)
 	{
 		// Returns when this AIMods flag is set, without touching the timer.
-		if (Game.Instance.Options.AIMods[(int)MinorFactionType.HuntersHomeworldDefenseExo])
+		if (Game.Instance.Options.AIMods[(int)AIModifier.HuntersHomeworldDefenseExo])
 			return; //nothing to do if this is turned off!
 		if (MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown())
 		{
@@ -231,7 +231,7 @@ public class SpecialLogic_CoreGameShenanigans
 		if (Game.Instance.GameSecond < 3600)
 			return;
 
-		if (Game.Instance.Options.FirstAIPlayerPlots[(int)DifficultyPlot.AI_GoFastWarpGrid] <= 0 && Game.Instance.Options.SecondAIPlayerPlots[(int)DifficultyPlot.AI_GoFastWarpGrid] <= 0)
+		if (Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.WarpRelays] <= 0 && Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.WarpRelays] <= 0)
 			return; //if both are off, then skip this
 
 		for (int i = 0; i < Game.Instance.planets.Count; i++)
@@ -284,7 +284,7 @@ public class SpecialLogic_CoreGameShenanigans
 
 	public void CheckForAlertsToAdd(List<IncomingWaveInfo> AlertList)
 	{
-		if (Game.Instance.Options.FirstAIPlayerPlots[(int)DifficultyPlot.AI_GoFastWarpGrid] > 0 || Game.Instance.Options.SecondAIPlayerPlots[(int)DifficultyPlot.AI_GoFastWarpGrid] > 0)
+		if (Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.WarpRelays] > 0 || Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.WarpRelays] > 0)
 		{
 			for (int i = 0; i < Game.Instance.planets.Count; i++)
 			{

@@ -255,7 +255,7 @@ public class SpecialLogic_FallenSpire
         // at least 1. The intensity is also the key used by
         // GetEventAttackStrengthAdjustedByFactionIntensity.
         if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] ) return;
-        if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.FallenSpire] <= 0 ) return;
+        if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.FallenSpire] <= 0 ) return;
 
         // The saved-game correction runs at most once, on the first qualifying second after a
         // load. It runs here rather than in ReadStateFromString because it needs
@@ -442,7 +442,7 @@ public class SpecialLogic_FallenSpire
     private int GetEventAttackStrengthAdjustedByFactionIntensity( int PreAdjustmentStrength )
     {
         int result = PreAdjustmentStrength;
-        switch ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionType.FallenSpire] )
+        switch ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.FallenSpire] )
         {
             case 1:
                 result /= 4;
