@@ -1152,7 +1152,7 @@ public partial class Game
                     ForegroundObject alreadySelected = null;
                     foreach (ForegroundObject f in playerUnits)
                     {
-                        if (f.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && f.ActionStatus == ForegroundObjectActionStatus.Ready && f.GetEffectiveIsMilitaryUnitForSelection(false) && continueHere == false && f.IsSelectedNonSim)
+                        if (f.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) && f.ActionStatus == ActionStatus.Normal && f.GetEffectiveIsMilitaryUnitForSelection(false) && continueHere == false && f.IsSelectedNonSim)
                             alreadySelected = f;
                         f.IsSelectedNonSim = false;
                     }
