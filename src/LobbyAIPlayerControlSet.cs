@@ -139,7 +139,7 @@ public class LobbyAIPlayerControlSet
         {
             // No tooltip while the secondary select is hidden or the expansion that enables it is
             // off.
-            if ( !this.PlayerSecondaryAITypeSelect.IsVisible || !Game.Instance.Options.EnabledExpansions[(int)SpecialSauceType.MoreSymbiants] )
+            if ( !this.PlayerSecondaryAITypeSelect.IsVisible || !Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] )
                 return;
             else if ( ZenmevelGUIManager.Instance.ExpandedDropdown != null &&
                 ZenmevelGUIManager.Instance.ExpandedDropdown != this.PlayerSecondaryAITypeSelect )
@@ -326,7 +326,7 @@ public class LobbyAIPlayerControlSet
             player.AITypeData = AITypeData.Dictionary[(int)AIType.Random_All];
             this.PlayerAITypeSelect.SetSelectionToFirstItemIfCurrentlyNull();
         }
-        if ( Game.Instance.Options.EnabledExpansions[(int)SpecialSauceType.MoreSymbiants] )
+        if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] )
         {
             selectedAI = this.PlayerSecondaryAITypeSelect.GetSelectedItem();
             if ( selectedAI != null )
@@ -354,7 +354,7 @@ public class LobbyAIPlayerControlSet
 
     public void UpdatePositionForPreRender()
     {
-        bool showSecondary = Game.Instance.Options.EnabledExpansions[(int)SpecialSauceType.MoreSymbiants];
+        bool showSecondary = Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance];
         // Row 9 is placed 2 pixels below row 0's lowest control: the secondary select when it is
         // shown, otherwise the main select. Row 0's bounds are read as they stand, so row 0 should
         // be updated earlier in the same pass.
