@@ -20,16 +20,12 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
-        Log = 3,
-        Exception = 4
+        Log = 3
     }
 
     public enum ThreadPriority
     {
-        Low = 0,
-        BelowNormal = 1,
         Normal = 2,
         High = 4
     }

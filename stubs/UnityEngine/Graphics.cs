@@ -22,7 +22,6 @@ namespace UnityEngine
     public enum TextureFormat
     {
         ARGB32 = 5,
-        RGBA32 = 4,
         DXT1 = 10,
         DXT5 = 12
     }
@@ -44,8 +43,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color[] pixels;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {

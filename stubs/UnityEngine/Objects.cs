@@ -70,8 +70,6 @@ namespace UnityEngine
             all.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public Transform transform { get { return GetComponent<Transform>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
 
@@ -243,10 +241,7 @@ namespace UnityEngine
 
     public enum CameraClearFlags
     {
-        Skybox = 1,
-        Color = 2,
-        Depth = 3,
-        Nothing = 4
+        Color = 2
     }
 
     public class Camera : Behaviour
