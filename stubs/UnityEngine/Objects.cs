@@ -255,7 +255,7 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         /// <summary>Length in seconds.</summary>
-        public float length { get; set; }
+        public float length { get; internal set; }
     }
 
     /// <summary>Plays nothing aloud; a played clip counts as playing for its length of game time.</summary>
