@@ -1,0 +1,103 @@
+// Stands in for the Steamworks.NET handle, result and enum types the game names.
+using System;
+
+namespace Steamworks
+{
+    /// <summary>Handle of an asynchronous API call.</summary>
+    public struct SteamAPICall_t : IEquatable<SteamAPICall_t>
+    {
+        public static readonly SteamAPICall_t Invalid = new SteamAPICall_t(0x0ul);
+        public ulong m_SteamAPICall;
+
+        public SteamAPICall_t(ulong value)
+        {
+            m_SteamAPICall = value;
+        }
+
+        public bool Equals(SteamAPICall_t other) { return m_SteamAPICall == other.m_SteamAPICall; }
+        public override bool Equals(object other) { return other is SteamAPICall_t && Equals((SteamAPICall_t)other); }
+        public override int GetHashCode() { return m_SteamAPICall.GetHashCode(); }
+        public override string ToString() { return m_SteamAPICall.ToString(); }
+        public static bool operator ==(SteamAPICall_t x, SteamAPICall_t y) { return x.m_SteamAPICall == y.m_SteamAPICall; }
+        public static bool operator !=(SteamAPICall_t x, SteamAPICall_t y) { return !(x == y); }
+    }
+
+    /// <summary>Handle of a leaderboard; the default value means none.</summary>
+    public struct SteamLeaderboard_t : IEquatable<SteamLeaderboard_t>
+    {
+        public ulong m_SteamLeaderboard;
+
+        public SteamLeaderboard_t(ulong value)
+        {
+            m_SteamLeaderboard = value;
+        }
+
+        public bool Equals(SteamLeaderboard_t other) { return m_SteamLeaderboard == other.m_SteamLeaderboard; }
+        public override bool Equals(object other) { return other is SteamLeaderboard_t && Equals((SteamLeaderboard_t)other); }
+        public override int GetHashCode() { return m_SteamLeaderboard.GetHashCode(); }
+        public override string ToString() { return m_SteamLeaderboard.ToString(); }
+        public static bool operator ==(SteamLeaderboard_t x, SteamLeaderboard_t y) { return x.m_SteamLeaderboard == y.m_SteamLeaderboard; }
+        public static bool operator !=(SteamLeaderboard_t x, SteamLeaderboard_t y) { return !(x == y); }
+    }
+
+    /// <summary>Handle of a set of downloaded leaderboard entries.</summary>
+    public struct SteamLeaderboardEntries_t
+    {
+        public ulong m_SteamLeaderboardEntries;
+    }
+
+    public struct LeaderboardFindResult_t
+    {
+        public SteamLeaderboard_t m_hSteamLeaderboard;
+        public byte m_bLeaderboardFound;
+    }
+
+    public struct LeaderboardScoresDownloaded_t
+    {
+        public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
+        public int m_cEntryCount;
+    }
+
+    public struct LeaderboardScoreUploaded_t
+    {
+        public byte m_bSuccess;
+        public byte m_bScoreChanged;
+    }
+
+    public struct LeaderboardEntry_t
+    {
+    }
+
+    public struct GameOverlayActivated_t
+    {
+        public byte m_bActive;
+    }
+
+    public enum EResult
+    {
+        k_EResultOK = 1,
+        k_EResultFail = 2,
+        k_EResultBusy = 10,
+        k_EResultIOFailure = 15,
+    }
+
+    public enum ELeaderboardDataRequest
+    {
+        k_ELeaderboardDataRequestGlobalAroundUser = 1,
+    }
+
+    public enum ELeaderboardUploadScoreMethod
+    {
+        k_ELeaderboardUploadScoreMethodKeepBest = 1,
+    }
+
+    public enum ELeaderboardSortMethod
+    {
+        k_ELeaderboardSortMethodDescending = 2,
+    }
+
+    public enum ELeaderboardDisplayType
+    {
+        k_ELeaderboardDisplayTypeNumeric = 1,
+    }
+}
