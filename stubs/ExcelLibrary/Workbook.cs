@@ -33,7 +33,7 @@ namespace ExcelLibrary.SpreadSheet
 
     public class Worksheet
     {
-        public string Name;
+        internal string Name;
         public CellCollection Cells = new CellCollection();
 
         public Worksheet(string name)

@@ -1,39 +1,34 @@
 // Stands in for the Steamworks.NET handle, result and enum types the game names.
-using System;
-
 namespace Steamworks
 {
     /// <summary>Handle of an asynchronous API call.</summary>
-    public struct SteamAPICall_t : IEquatable<SteamAPICall_t>
+    public struct SteamAPICall_t
     {
         public static readonly SteamAPICall_t Invalid = new SteamAPICall_t(0x0ul);
-        public ulong m_SteamAPICall;
+        internal ulong m_SteamAPICall;
 
-        public SteamAPICall_t(ulong value)
+        internal SteamAPICall_t(ulong value)
         {
             m_SteamAPICall = value;
         }
 
-        public bool Equals(SteamAPICall_t other) { return m_SteamAPICall == other.m_SteamAPICall; }
-        public override bool Equals(object other) { return other is SteamAPICall_t && Equals((SteamAPICall_t)other); }
+        public override bool Equals(object other) { return other is SteamAPICall_t && this == (SteamAPICall_t)other; }
         public override int GetHashCode() { return m_SteamAPICall.GetHashCode(); }
-        public override string ToString() { return m_SteamAPICall.ToString(); }
         public static bool operator ==(SteamAPICall_t x, SteamAPICall_t y) { return x.m_SteamAPICall == y.m_SteamAPICall; }
         public static bool operator !=(SteamAPICall_t x, SteamAPICall_t y) { return !(x == y); }
     }
 
     /// <summary>Handle of a leaderboard; the default value means none.</summary>
-    public struct SteamLeaderboard_t : IEquatable<SteamLeaderboard_t>
+    public struct SteamLeaderboard_t
     {
-        public ulong m_SteamLeaderboard;
+        internal ulong m_SteamLeaderboard;
 
         public SteamLeaderboard_t(ulong value)
         {
             m_SteamLeaderboard = value;
         }
 
-        public bool Equals(SteamLeaderboard_t other) { return m_SteamLeaderboard == other.m_SteamLeaderboard; }
-        public override bool Equals(object other) { return other is SteamLeaderboard_t && Equals((SteamLeaderboard_t)other); }
+        public override bool Equals(object other) { return other is SteamLeaderboard_t && this == (SteamLeaderboard_t)other; }
         public override int GetHashCode() { return m_SteamLeaderboard.GetHashCode(); }
         public override string ToString() { return m_SteamLeaderboard.ToString(); }
         public static bool operator ==(SteamLeaderboard_t x, SteamLeaderboard_t y) { return x.m_SteamLeaderboard == y.m_SteamLeaderboard; }
@@ -43,7 +38,6 @@ namespace Steamworks
     /// <summary>Handle of a set of downloaded leaderboard entries.</summary>
     public struct SteamLeaderboardEntries_t
     {
-        public ulong m_SteamLeaderboardEntries;
     }
 
     public struct LeaderboardFindResult_t
