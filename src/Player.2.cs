@@ -47,7 +47,7 @@ public partial class Player {
         // Every machine runs the counting and the random rolls; only the host issues the command.
         // Moving a GameRandomSim call inside this check would make the simulations diverge.
         if (Game.Instance.IsGameHostNonSim) {
-          GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip);
+          GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
           command.Fill(-1, (int)TypeToSpawn, PlayerNumberToSpawnUnder, planet.PlanetNumber, coord.X, coord.Y, -97);
           Game.Instance.RequestGameCommand(command);
         }
@@ -89,7 +89,7 @@ public partial class Player {
       ForegroundObjectType type = marauderCategory.SubTypes[Game.Instance.GameRandomSim.Next(0,marauderCategory.SubTypes.Count)];
       if (Game.Instance.IsGameHostNonSim) {
         //Spawn the actual marauder.
-        GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip);
+        GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
         command.Fill(-1, (int)type, 0, TargetPlanet.PlanetNumber, location.X, location.Y, -97);
         Game.Instance.RequestGameCommand(command);//We have to do this through the command to deal with netcode.
       }
@@ -121,7 +121,7 @@ public partial class Player {
       ForegroundObjectType type = resistanceCategory.SubTypes[i % resistanceCategory.SubTypes.Count];
       if (Game.Instance.IsGameHostNonSim) {
         //Spawn the actual resistance fighter.
-        GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip);
+        GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
         command.Fill(-1, (int)type, 0, TargetPlanet.PlanetNumber, location.X, location.Y, -97);
         Game.Instance.RequestGameCommand(command);//We have to do this through the command to deal with netcode.
       }
@@ -154,7 +154,7 @@ public partial class Player {
     
     if (Game.Instance.IsGameHostNonSim) {
       //Spawn the actual Mining Golem.
-      GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip);
+      GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
       // The golem is issued under player 8, unlike marauders, resistance fighters and rebel
       // colonies, which use player 0.
       command.Fill(-1, (int)ForegroundObjectType.MinerGolem, 8, TargetPlanet.PlanetNumber, location.X, location.Y, -97);
@@ -183,7 +183,7 @@ public partial class Player {
     
     if (Game.Instance.IsGameHostNonSim) {
       //Spawn the actual Rebel Colony.
-      GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip);
+      GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
       command.Fill(-1, (int)ForegroundObjectType.ScionOfStabil, 0, TargetPlanet.PlanetNumber, location.X, location.Y, -97);
       Game.Instance.RequestGameCommand(command);//We have to do this through the command to deal with netcode.
     }

@@ -769,7 +769,7 @@ public partial class Player {
         bool isSelectedPlayer = this.Number == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor);
         
         if (isSelectedPlayer) return true;
-        if (this.AreSameTeam(localPlayerNumber, this.Number) && this.GalaxySettings.AllowTeamControlOfShips) return true;
+        if (AreSameTeam(localPlayerNumber, this.Number) && this.GalaxySettings.AllowTeamControlOfShips) return true;
         // A player is locally controllable if it is the one shown in the UI, a teammate when team
         // control of ships is allowed, the one this process is logged in as, or a Neutral or Open
         // slot.
@@ -853,7 +853,7 @@ public partial class Player {
                 if ( level > 0 )
                 {    //For now, this one doesn't have a location
                     AlertList.Add( new IncomingWaveInfo(
-                        String.Format( Language.Current.GetValue( "ReprisalThreatLevel" ), this.Number - 7, level ), AlertsWindow.WARP_ME, null, new ZenmevelControlMouseoverDelegate( delegate { ZenmevelGUIManager.Instance.AddLineToNextTooltip( Language.Current.GetValue( "ReprisalThreatLevelTooltip" ), TooltipLinePriorityType.Normal ); } ) ) );
+                        String.Format( Language.Current.GetValue( "ReprisalThreatLevel" ), this.Number - 7, level ), AlertsWindow.WARP_ME, (Planet)null, new ZenmevelControlMouseoverDelegate( delegate { ZenmevelGUIManager.Instance.AddLineToNextTooltip( Language.Current.GetValue( "ReprisalThreatLevelTooltip" ), TooltipLinePriorityType.Normal ); } ) ) );
                 }
             }
         }

@@ -252,8 +252,8 @@ public partial class Player {
         foreach ( Planet pCheckForHomeIsHuman in Game.Instance.planets ) {
             // Only planets controlled by this AI's team count. Planets that are a home planet of
             // this team are excluded.
-            if ( !this.AreSameTeam( pCheckForHomeIsHuman.ControllingPlayer, this.Number ) 
-                || this.AreSameTeam( pCheckForHomeIsHuman.PlayerHomePlanet, this.Number ) ) continue;
+            if ( !AreSameTeam( pCheckForHomeIsHuman.ControllingPlayer, this.Number ) 
+                || AreSameTeam( pCheckForHomeIsHuman.PlayerHomePlanet, this.Number ) ) continue;
 
             PlanetUnitRollup planetRollupForPlayerHumanTeamShips =
                 pCheckForHomeIsHuman.TeamUnits[(int)ForegroundFactionType.PlayerHuman];

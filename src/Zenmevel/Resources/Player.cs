@@ -404,7 +404,7 @@ using Zenmevel.Assets.Planets;
                 score = p.TeamUnits[0].EnemyUnits.Count;
                 if ( p.OrbitalCommandStation != null )
                 {
-                    if ( this.AreSameTeam(p.ControllingPlayer, Number ) )
+                    if ( AreSameTeam(p.ControllingPlayer, Number ) )
                     {
                         if ( p.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome )
                         {
@@ -519,7 +519,7 @@ using Zenmevel.Assets.Planets;
                 {
                     if ( p.IsObstacle || p.IsOffroad || p.IsDestroyed ) continue;
                     if ( p.WasOriginallyHomePlanet ) continue;//never spawn golems on the homeworlds
-                    if ( !this.AreSameTeam(this.Number, p.ControllingPlayer) )
+                    if ( !AreSameTeam(this.Number, p.ControllingPlayer) )
                         enemyPlanets.Add( p );
                     bestPlanets.Add( p );
                 }
@@ -610,7 +610,7 @@ using Zenmevel.Assets.Planets;
                     // distance anchors, while candidates must be on this player's team, not a
                     // homeworld or Core AI planet, and of tech level 2 or lower.
                     if ( p.IsObstacle || p.IsOffroad || p.IsDestroyed || p.ControllingPlayer < 0 ) continue;//never spawn on neutral planets
-                    if ( !this.AreSameTeam( this.Number, p.ControllingPlayer ) )
+                    if ( !AreSameTeam( this.Number, p.ControllingPlayer ) )
                         enemyPlanets.Add( p );
                     else
                     {
