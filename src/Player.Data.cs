@@ -119,6 +119,11 @@ public partial class Player
     public int LastExhaustedKnowledge = 0;
     public int LastConstructionEventGameSecond = 0;
     public bool HasHadResourceEvent = false;
+    /// <summary>
+    /// Scratch total for UI summaries (the metal tooltip adds each planet's salvage share here);
+    /// not part of the simulation.
+    /// </summary>
+    public FInt WorkingFInt = Mat.Zero;
 
     public int NetEnergy = 0;
     public int PositiveEnergy = 0;
@@ -269,6 +274,15 @@ public partial class Player
     public bool ForceRoamingEnclaveSpawnOnNextCheck = false;
     public bool ForceWaveOnNextCheck = false;
     public ForegroundObjectType ForceWaveFGObjectType = ForegroundObjectType.None;
+    /// <summary>
+    /// The cheat that forces a wave sets the type under this name as well; it is the same value
+    /// as ForceWaveFGObjectType.
+    /// </summary>
+    public ForegroundObjectType ForGameCommandProcessing_ForceWaveFGObjectType
+    {
+        get { return this.ForceWaveFGObjectType; }
+        set { this.ForceWaveFGObjectType = value; }
+    }
     public int ForceWavePlanetNumber = -1;
     /// <summary>
     /// Strength of the forced wave; -1 when none is requested.
