@@ -72,7 +72,7 @@ public sealed class AILoop {
     /// <summary>
     /// Returns null if the given unit has been marked as removed!
     /// </summary>
-    public AIUnit TryGetAIUnit(int FgObjectNumber, bool AllowGettingRemoved) {
+    public AIUnit TryGetAIUnit(int FgObjectNumber, bool AllowGettingRemoved = false) {
         if (FgObjectNumber < 0) return null;
         // Units logged as removed are hidden unless AllowGettingRemoved is set, even while they
         // are still in globalUnitsInternal.
@@ -229,7 +229,7 @@ public sealed class AILoop {
     /// <summary>
     /// ClearPlayers should usually be true, but might not be for some niche situations
     /// </summary>
-    public void ClearAILoop(bool WillBeVeryFirstRun, bool ClearPlayers, bool StopAIFromRunning) {
+    public void ClearAILoop(bool WillBeVeryFirstRun, bool ClearPlayers = true, bool StopAIFromRunning = false) {
         if (StopAIFromRunning)
             this.IsAIRunning = false;
 

@@ -269,8 +269,8 @@ public static partial class AIStartup
   //returns true if a new population was added
   public static bool SmallChanceToRandomlyAdd( ForegroundObjectType TypeToAdd, List<Planet> myPlanets, List<Planet> humanPlanets,
     MersenneTwister mapRandom, Player player, int ChancesToAdd, int RequiredDistanceFromHumans, int OutOfPercent,
-    AIBuyShipType AIBuyShipType, List<Planet> FilterPlanets, bool FilterToGood, bool DoNotPlaceOnCoreOrHomeAIWorlds,
-    bool RequirePlacement )
+    AIBuyShipType AIBuyShipType, List<Planet> FilterPlanets = null, bool FilterToGood = false, bool DoNotPlaceOnCoreOrHomeAIWorlds = false,
+    bool RequirePlacement = false )
   {
     if ( Game.Instance.Options.Campaign.IsDefender && FilterToGood )
       return false;
@@ -654,7 +654,7 @@ public static partial class AIStartup
     return spawnedObject;
   }
 
-  static void SetAICapture( Player player, ForegroundObjectType Type, AIBuyShipType Unused )
+  static void SetAICapture( Player player, ForegroundObjectType Type )
   {
     if ( !player.AIUnitCapturablePopulation.Contains( Type ) )
       player.AIUnitCapturablePopulation.Add( Type );

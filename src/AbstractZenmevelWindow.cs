@@ -823,7 +823,7 @@ public abstract class AbstractZenmevelWindow
 		AddControl( res, Width, Height );
 		return res;
     }
-	public ZenmevelToggle AddToggle(int Width, int Height, string LabelText, ZenmevelToggleChangedDelegate ChangedDelegate)
+	public ZenmevelToggle AddToggle(int Width, int Height, string LabelText, ZenmevelToggleChangedDelegate ChangedDelegate = null)
 	{
 		ZenmevelToggle res = new ZenmevelToggle();
 		res.SetLabelText( LabelText );
@@ -852,7 +852,7 @@ public abstract class AbstractZenmevelWindow
         return res;
     }
 	
-	public ZenmevelHorizontalSlider<ItemType> AddHorizontalSlider<ItemType>(int Width, int Height, int ValueDisplayWidth, IEnumerable<ItemType> Items, ZenmevelHorizontalSliderSelectionChangedDelegate<ItemType> SelectionChangedDelegate, ZenmevelHorizontalSliderItemDelegate<ItemType> ItemToStringDelegate)
+	public ZenmevelHorizontalSlider<ItemType> AddHorizontalSlider<ItemType>(int Width, int Height, int ValueDisplayWidth, IEnumerable<ItemType> Items, ZenmevelHorizontalSliderSelectionChangedDelegate<ItemType> SelectionChangedDelegate = null, ZenmevelHorizontalSliderItemDelegate<ItemType> ItemToStringDelegate = null)
 	{
 		ZenmevelHorizontalSlider<ItemType> res = new ZenmevelHorizontalSlider<ItemType>();
         res.SetItems( Items );

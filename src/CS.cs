@@ -126,7 +126,7 @@ public sealed class NetworkServerWrapper
     /// Always safe to call repeatedly. It empties connections, clears the running flag and drops
     /// the server object, so a later start builds a new NetServer.
     /// </summary>
-    public void ShutDown( Boolean IsClosingApplication )
+    public void ShutDown( Boolean IsClosingApplication = false )
     {
         // Disconnect may remove the entry itself, so the count is checked again before RemoveAt.
         // Removing from the front until empty avoids skipping entries.
@@ -811,7 +811,7 @@ public sealed class NetworkClientWrapper
     /// <summary>
     /// Also drops any partly rebuilt message, so a reconnect starts reassembly from scratch.
     /// </summary>
-    public void ShutDown( Boolean IsClosingApplication )
+    public void ShutDown( Boolean IsClosingApplication = false )
     {
         client.Disconnect( "" );
         client.Shutdown( "Application exiting" );

@@ -364,7 +364,7 @@ public class ColorMath
 	/// including Color's alpha. Only pixels with alpha exactly 0 keep their original value. A null
 	/// input returns null.
 	/// </summary>
-	public static Texture2D CreateTextureColorMask(Texture2D Original, Color Color, bool Compress)
+	public static Texture2D CreateTextureColorMask(Texture2D Original, Color Color, bool Compress = false)
 	{
 		if (Original == null)
 			return null;
@@ -394,7 +394,7 @@ public class ColorMath
 	/// Fills a Width x Height ARGB32 texture with one color. Width * Height must fit the array, and
 	/// both must be positive.
 	/// </summary>
-	public static Texture2D CreateColoredTexture(int Width, int Height, Color ColorToUse, bool Compress)
+	public static Texture2D CreateColoredTexture(int Width, int Height, Color ColorToUse, bool Compress = false)
 	{
 		Texture2D NewTexture = new Texture2D(Width, Height, TextureFormat.ARGB32, false);
 		NewTexture.filterMode = FilterMode.Point;
@@ -437,7 +437,7 @@ public class ColorMath
 	/// Defaults to a left offset of 0 and a bottom offset equal to the height difference, which
 	/// aligns the source against the far vertical edge of the target.
 	/// </summary>
-	public static void LayerTextureIntoTexture(Texture2D TextureToCopyFrom, Texture2D TextureToCopyOver, TextureLayerType LayerType, float LayerFactor, bool AllowPartialAlpha, bool Compress)
+	public static void LayerTextureIntoTexture(Texture2D TextureToCopyFrom, Texture2D TextureToCopyOver, TextureLayerType LayerType, float LayerFactor = 0, bool AllowPartialAlpha = true, bool Compress = false)
 	{
 		LayerTextureIntoTexture(TextureToCopyFrom, TextureToCopyOver, LayerType, LayerFactor, AllowPartialAlpha, 0, TextureToCopyOver.height - TextureToCopyFrom.height, Compress);
 	}
@@ -447,7 +447,7 @@ public class ColorMath
 	/// alpha above 0 change the target; the rest leave it untouched. Passing null for either
 	/// texture does nothing.
 	/// </summary>
-	public static void LayerTextureIntoTexture(Texture2D TextureToCopyFrom, Texture2D TextureToCopyOver, TextureLayerType LayerType, float LayerFactor, bool AllowPartialAlpha, int OffsetFromLeft, int OffsetFromBottom, bool Compress)
+	public static void LayerTextureIntoTexture(Texture2D TextureToCopyFrom, Texture2D TextureToCopyOver, TextureLayerType LayerType, float LayerFactor, bool AllowPartialAlpha, int OffsetFromLeft, int OffsetFromBottom, bool Compress = false)
 	{
 		if (TextureToCopyFrom == null || TextureToCopyOver == null)
 			return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// Stores everything about a given ship type.
@@ -104,7 +105,7 @@ public partial class ForegroundUnitTypeImmutable
 
     public bool DoesNotPreferMobileTargetsInFRD = false;
 
-    public bool[] AbsolutelyPrefersTheseTargetShipTypesIfAvailable = null;
+    public List<ShipType> AbsolutelyPrefersTheseTargetShipTypesIfAvailable = null;
     #endregion
 
     #region DAMAGE AND HEALTH
@@ -144,14 +145,14 @@ public partial class ForegroundUnitTypeImmutable
     /// How many points does this add for the player you kill it from?
     /// </summary>
     public int KillScore = 0;
-    public short KillNegativeAIProgression = 0;
-    public short PositiveAIProgressionOnDeath = 0;
-    public short PositiveAIProgressionOnDeathAIOnly = 0;
-    public short AIPFloorIncreaseOnDeathIfNonLazyAI = 0;
+    public int KillNegativeAIProgression = 0;
+    public int PositiveAIProgressionOnDeath = 0;
+    public int PositiveAIProgressionOnDeathAIOnly = 0;
+    public int AIPFloorIncreaseOnDeathIfNonLazyAI = 0;
     public int TriggersExoOfThisBudgetOnDeathIfNonLazyAI = 0;
     public int TriggersExoOfThisBudgetTimesAIPOnDeathIfVengefulAI = 0;
     public int OnDeathTriggersExoOfThisBudgetTimesAIPIfSharkPlotIsOn = 0;
-    public short OnDeathAIPIncreaseIfSharkPlotIsOn = 0;
+    public int OnDeathAIPIncreaseIfSharkPlotIsOn = 0;
     public int OnDeathSharkPointIncreaseIfSharkPlotIsOn = 0;
     public int BasePositiveAIProgressionOnMetamorphosis = 0;
     public int AIReinforceBonus = 0;
@@ -183,7 +184,7 @@ public partial class ForegroundUnitTypeImmutable
 
     #region ICONS AND TEXT
 
-    public string NicheImage = null;
+    public GameImage NicheImage = null;
     public int NicheImageYOffsetOnFullsize = 0;
 
     public InvisibleSummaryGroup InvisiblePlanetarySummaryGroup = InvisibleSummaryGroup.None;
@@ -255,7 +256,7 @@ public partial class ForegroundUnitTypeImmutable
     #endregion
 
     #region MISC ART
-    public string Animator = null;
+    public ForegroundObjectAnimator Animator = null;
     public Circle FarZoomCircle = null;
     #endregion
 
@@ -327,9 +328,9 @@ public partial class ForegroundUnitTypeImmutable
     public bool DoesAutoCreationEvenInAbsenceOfEnemyUnits = false;
     public bool OnlyIncrementsBuildPointsWhenOnAlertedPlanet = false;
     public bool PassesTargetListToAutoCreatedUnits = false;
-    public short AutoScrapsAfterThisManySeconds = 0;
+    public int AutoScrapsAfterThisManySeconds = 0;
     public ForegroundObjectType OnScrap_ContributesHealthTo = ForegroundObjectType.None;
-    public short OnDeath_DoesThisManyAutoCreationCyclesImmediately = 0;
+    public int OnDeath_DoesThisManyAutoCreationCyclesImmediately = 0;
     public int BaseAbstractedAutoFactoryBuildPointsPerShip = 0;
     public int BaseAbstractedAutoFactoryMaxShipsQuasiStored = 0;
     public int BaseAbstractedAutoFactoryMinimumShipsForSpawn = 0;
@@ -764,7 +765,7 @@ public partial class ForegroundUnitTypeImmutable
     public List<Pair<TechType, ForegroundObjectType>> AutoCreatesInside = new List<Pair<TechType, ForegroundObjectType>>();
     public List<Pair<TechType, BuyCategory>> AutoCreatesOneFromCategoryInside = new List<Pair<TechType, BuyCategory>>();
     public int AutoCreatesInsideBatchSize = 1;
-    public bool[] AutoCreatesOutsidePossibilities = null;
+    public ForegroundObjectType[] AutoCreatesOutsidePossibilities = null;
     public bool AutoCreatesOutsideSpawningHasPopulationCap = false;
     public bool AutoCreatesOutsideConsumesSelf = false;
     public bool AutoCreatesOutsideInsteadProducesDysonPulse = false;
@@ -779,7 +780,7 @@ public partial class ForegroundUnitTypeImmutable
     /// Jagged array: each inner array can have its own length, and inner arrays may be null until
     /// assigned.
     /// </summary>
-    public ChargeModuleResult[] ConstructionModulePossibleResults = null;
+    public ForegroundObjectType[][] ConstructionModulePossibleResults = null;
     public bool ConstructionModulePreferPlacingNearCommandStation = false;
     public bool AbstractedAutoFactoryUsesHeterogenousProduction = false;
     public bool IsAngeredByScoutProximity = false;
@@ -864,14 +865,14 @@ public partial class ForegroundUnitTypeImmutable
     public bool ShotCanBeCountered = true;
     public FInt ShotImplosionPercent = Mat.Zero;
     public bool ShotUsesKnockbackLogic = false;
-    public int[] ShipAttachmentPoints = null;
-    public short ShipAttachmentPointIndexOfConstructionModuleBay = -1;
+    public ShipAttachmentPoint[] ShipAttachmentPoints = null;
+    public int ShipAttachmentPointIndexOfConstructionModuleBay = -1;
     public bool IgnoresAttachmentPointOffset = false;
     public GameButtonRenderStatus BuyButtonBackgroundColor = GameButtonRenderStatus.Normal;
-    public string[] ModularShipTemplates = null;
-    public ModuleDefaultConfigurationsByDifficulty[] DifficultyLevelToDefaultConfigurationListMappings = null;
+    public ModularShipTemplate[] ModularShipTemplates = null;
+    public Dictionary<FInt, int[]> DifficultyLevelToDefaultConfigurationListMappings = null;
     public bool AIAutoRebuildModules = true;
-    public ColorPoint TemplateTextColor = ColorMath.AlmostBlack;
+    public Color TemplateTextColor = ColorMath.AlmostBlack;
     public bool CanReceiveConstructionAssistanceUnderFire = true;
 
     public bool CannotBePlacedInIconGroup = false;
@@ -884,9 +885,9 @@ public partial class ForegroundUnitTypeImmutable
 
     public bool IsRelatedToFallenSpireSpecialLogic = false;
 
-    public BuyCategory[] CannotBeBuiltInAbsenceOfAnyOfTheseTypes = null;
-    public BuyCategory[] CannotBeBuiltInPresenceOfAnyOfTheseTypes = null;
-    public BuyCategory[] CannotBeBuiltInAbsenceOfAllOfTheseTypes = null;
+    public ForegroundObjectType[] CannotBeBuiltInAbsenceOfAnyOfTheseTypes = null;
+    public ForegroundObjectType[] CannotBeBuiltInPresenceOfAnyOfTheseTypes = null;
+    public ForegroundObjectType[] CannotBeBuiltInAbsenceOfAllOfTheseTypes = null;
     public int CannotBeBuiltIfPlanetHasLessThanThisManyWormholes = 0;
 
     public ForegroundObjectType[] MustBeBuiltWithinCertainDistanceOfOneOfTheseTypes = null;
@@ -909,17 +910,17 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     public int[] AllowedCombinedNumberOfRestrictedTypesByDevelopmentTier = null;
 
-    public ZenmevelDoublePoint[] BuiltUnitPlacementOffsets = null;
+    public ZenmevelPoint[] BuiltUnitPlacementOffsets = null;
 
     /// <summary>
     /// Jagged array, with one inner array per entry; each inner array may have its own length or be
     /// null.
     /// </summary>
-    public ForegroundObjectType[] LocalTypesRequiredForAdvancementByDevelopmentTier = null;
+    public ForegroundObjectType[][] LocalTypesRequiredForAdvancementByDevelopmentTier = null;
     /// <summary>
     /// Same jagged shape as LocalTypesRequiredForAdvancementByDevelopmentTier.
     /// </summary>
-    public ForegroundObjectType[] GalaxyTypesRequiredForeAdvancementByDevelopmentTier = null;
+    public ForegroundObjectType[][] GalaxyTypesRequiredForeAdvancementByDevelopmentTier = null;
     public int RequiresDevelopmentTier = 0;
 
     public bool DisallowMultiPlace = false;

@@ -504,7 +504,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
 
         // AI setup order: clear without restart, make sure the AI is running, then flush queued
         // commands. This must happen before SendTurnStarting.
-        AILoop.Instance.ClearAILoop(doAutoRestart:false);
+        AILoop.Instance.ClearAILoop(false);
         AILoop.Instance.EnsureAIRunning();
         AILoop.Instance.SendAllQueuedAICommands(true);
 

@@ -68,7 +68,7 @@ public class ZenmevelGrid : AbstractZenmevelControl
         NeedsSizeRecheck = true;
         return row;
     }
-    public void ClearRowCellContents(int FirstRowToClear, bool ActuallyRemoveClearedRows)
+    public void ClearRowCellContents(int FirstRowToClear, bool ActuallyRemoveClearedRows = false)
     {
         for (int i = FirstRowToClear; i < Rows.Count; i++)
         {
