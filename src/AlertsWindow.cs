@@ -83,14 +83,14 @@ public class AlertsWindow : AbstractZenmevelWindow
 
     public override void PerformPreGUILogic()
     {
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.MainMenu || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
+        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;
         }
 
         // This hides the window only in galaxy view while the hide-all-windows keybind is active.
-        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)GameKeyBindType.UIToggleVisibilityOfAllWindows]);
+        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)KeyBind.UIToggleVisibilityOfAllWindows]);
         if ( this.ShouldBeDrawnNextGUIFrame )
         {
             bool showGalaxyView = Game.Instance.ShowGalaxyView;
