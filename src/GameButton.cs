@@ -551,7 +551,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                                         // templates and stop at the row's width. Designs that
                                         // don't fit get no button and no log entry.
                                         for ( int i2 = 0; i2 < BuildingPlayer.GalaxySettings.ShipDesigns.Count && Col < Game.Instance.ButtonRows[Row].Length; i2++ ) {
-                                            ShipDesign design = BuildingPlayer.GalaxySettings.ShipDesigns[i2].Design;
+                                            ModularShipTemplate design = BuildingPlayer.GalaxySettings.ShipDesigns[i2].Design;
                                             if ( design.ParentShipType == UnitData.Immutable.Type ) {
                                                 TemplateIndex = -( Offset + SpaceShipOffset );
                                                 Button = Game.Instance.ButtonRows[Row][Col];
