@@ -151,10 +151,10 @@ public class KeyBindData
 	public readonly string Description;
 
 	/// <summary>
-	/// Holds 249 entries; every KeyBind value passed to GetDataForBind must be below 249 or it
+	/// Holds one entry per KeyBind value below Length; a value passed to GetDataForBind must be below
 	/// throws.
 	/// </summary>
-	private static readonly KeyBindData[] internalArray = new KeyBindData[249];
+	private static readonly KeyBindData[] internalArray = new KeyBindData[(int)KeyBind.Length];
 
 	public KeyBindData(KeyBind Bind)
 	{
