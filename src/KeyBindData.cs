@@ -151,8 +151,8 @@ public class KeyBindData
 	public readonly string Description;
 
 	/// <summary>
-	/// Holds one entry per KeyBind value below Length; a value passed to GetDataForBind must be below
-	/// throws.
+	/// Holds one entry per KeyBind value below Length; a value at or above Length throws in
+	/// GetDataForBind.
 	/// </summary>
 	private static readonly KeyBindData[] internalArray = new KeyBindData[(int)KeyBind.Length];
 
