@@ -88,19 +88,19 @@ public partial class ForegroundObject {
                                 ZenmevelPoint commandPoint;
                                 switch (command.Type)
                                 {
-                                    case UnitCommandType.AttackMove:
+                                    case UnitCommandType.Move:
                                         commandPoint = command.TargetPoint;
                                         break;
-                                    case UnitCommandType.Engineer:
-                                    case UnitCommandType.DestroyObject:
-                                    case UnitCommandType.AssistSpecificUnit:
+                                    case UnitCommandType.GetInTransport:
+                                    case UnitCommandType.Attack:
+                                    case UnitCommandType.Assist:
                                         if (command.TargetObject == null)
                                         {
                                             continue;
                                         }
                                         commandPoint = command.TargetObject.LocationCenter;
                                         break;
-                                    case UnitCommandType.AutopilotToPlanet:
+                                    case UnitCommandType.Wormhole:
                                         // Set before the null checks, so even an autopilot command
                                         // with no planet or no wormhole still ends the path; later
                                         // commands are never drawn.

@@ -2063,7 +2063,7 @@ public struct GameCommand {
 
                 #region AddAttackTargetCommand
                 UnitCommand attackTargetCommand = UnitCommand.Create();
-                attackTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+                attackTargetCommand.Fill( UnitCommandType.Attack,
                     targetObject.FGObjectNumber,
                     attackMove,
                     slowestBoostGroupMoveSpeed,
@@ -2102,7 +2102,7 @@ public struct GameCommand {
             foreach (ForegroundObject targetObject in overrideBetterTargets) {
               #region AddAttackTargetCommand
               UnitCommand attackTargetCommand = UnitCommand.Create();
-              attackTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+              attackTargetCommand.Fill( UnitCommandType.Attack,
                   targetObject.FGObjectNumber,
                   attackMove,
                   slowestBoostGroupMoveSpeed,
@@ -2169,7 +2169,7 @@ public struct GameCommand {
               fgObject.ClearCommands( true, true, AICommand > 0, true );
 
               UnitCommand div2PreferredTargetCommand = UnitCommand.Create();
-              div2PreferredTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+              div2PreferredTargetCommand.Fill( UnitCommandType.Attack,
                   targetMCLSObject.FGObjectNumber,
                   0,
                   0,
@@ -2199,7 +2199,7 @@ public struct GameCommand {
               moduleObject.ClearCommands( true, true, AICommand > 0, true );
 
               UnitCommand div2PreferredTargetCommand = UnitCommand.Create();
-              div2PreferredTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+              div2PreferredTargetCommand.Fill( UnitCommandType.Attack,
                   targetMCLSObject.FGObjectNumber,
                   0,
                   0,
@@ -2240,7 +2240,7 @@ public struct GameCommand {
 
           #region AddAssistTargetCommand
           UnitCommand assistTargetCommand = UnitCommand.Create();
-          assistTargetCommand.Fill( UnitCommandType.SetSupportTarget,
+          assistTargetCommand.Fill( UnitCommandType.Assist,
               supportObject.FGObjectNumber,
               attackMove,
               slowestBoostMove,
@@ -2285,7 +2285,7 @@ public struct GameCommand {
 
           #region AddTransportTargetCommand
           UnitCommand transportTargetCommand = UnitCommand.Create();
-          transportTargetCommand.Fill( UnitCommandType.SetTransportTarget,
+          transportTargetCommand.Fill( UnitCommandType.GetInTransport,
               targetTransport.FGObjectNumber,
               attackMove,
               slowestBoostMove,

@@ -1585,7 +1585,7 @@ public class SpecialLogic_FallenSpire
                     {
                         Obj.ClearCommands( true );
                         UnitCommand comm = UnitCommand.Create();
-                        comm.Fill( UnitCommandType.AttackLockOn, closestEnemy.FGObjectNumber, 0, 0, 0, 0 );
+                        comm.Fill( UnitCommandType.Attack, closestEnemy.FGObjectNumber, 0, 0, 0, 0 );
                         Obj.AddCommand( comm );
 
                         if ( Obj.CoordinatedShips != null )
@@ -1594,7 +1594,7 @@ public class SpecialLogic_FallenSpire
                             {
                                 Obj.CoordinatedShips[j].ClearCommands( true );
                                 comm = UnitCommand.Create();
-                                comm.Fill( UnitCommandType.AttackLockOn, closestEnemy.FGObjectNumber, 0, 0, 0, 0 );
+                                comm.Fill( UnitCommandType.Attack, closestEnemy.FGObjectNumber, 0, 0, 0, 0 );
                                 Obj.CoordinatedShips[j].AddCommand( comm );
                             }
                         }
