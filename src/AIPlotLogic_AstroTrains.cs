@@ -73,8 +73,8 @@ public class AIPlotLogic_AstroTrains
     {
         tempLogging_AstroTrainBuffer.Clear();
 
-        int FirstPlayerIntensity = Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlotAttribute.TrainIntensity];
-        int SecondPlayerIntensity = Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlotAttribute.TrainIntensity];
+        int FirstPlayerIntensity = Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains];
+        int SecondPlayerIntensity = Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains];
         if ( FirstPlayerIntensity + SecondPlayerIntensity <= 0 )
             return;
 
@@ -201,12 +201,12 @@ public class AIPlotLogic_AstroTrains
                             int counter;
                             if ( playerToCommandVia.Number == 8 )
                             {
-                                intensity = Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlotAttribute.TrainIntensity];
+                                intensity = Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains];
                                 counter = FirstPlayerCargoTrainDeliveryCounter;
                             }
                             else
                             {
-                                intensity = Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlotAttribute.TrainIntensity];
+                                intensity = Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains];
                                 counter = SecondPlayerCargoTrainDeliveryCounter;
                             }
                             int thresholdNeeded = Helper_GetCargoThresholdForIntensity( intensity );
@@ -340,7 +340,7 @@ public class AIPlotLogic_AstroTrains
                         for ( int i = 0; i < IntensityToCheck >> 1; i++ )
                             ThreatsToSpawn.Add( ForegroundObjectType.CoreStarship );
                     }
-                    if ( Game.Instance.Options.EnabledExpansions[(int)AIUpgrade.Nemesis] )
+                    if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] )
                     {
                         List<ForegroundObjectType> golemTypes = new List<ForegroundObjectType>();
                         golemTypes.Add( ForegroundObjectType.ArmoredGolemAIAdvanced );
@@ -519,8 +519,8 @@ public class AIPlotLogic_AstroTrains
 
     public void CheckForAlertsToAdd( List<IncomingWaveInfo> AlertList )
     {
-        Helper_CheckForAlertsToAddForPlayer( AlertList, Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlotAttribute.TrainIntensity], 8, this.FirstPlayerCargoTrainDeliveryCounter );
-        Helper_CheckForAlertsToAddForPlayer( AlertList, Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlotAttribute.TrainIntensity], 9, this.SecondPlayerCargoTrainDeliveryCounter );
+        Helper_CheckForAlertsToAddForPlayer( AlertList, Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.AstroTrains], 8, this.FirstPlayerCargoTrainDeliveryCounter );
+        Helper_CheckForAlertsToAddForPlayer( AlertList, Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.AstroTrains], 9, this.SecondPlayerCargoTrainDeliveryCounter );
     }
 
     private static void Helper_CheckForAlertsToAddForPlayer( List<IncomingWaveInfo> AlertList, int IntensityToCheck, int PlayerNumberToCheck, int CounterToCheck )

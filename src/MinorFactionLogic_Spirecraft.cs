@@ -62,7 +62,7 @@ public class MinorFactionLogic_Spirecraft
         if (!Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             return;
 
-        if (Game.Instance.Options.AIMinorFactions[MinorFactionID.Spirecraft] <= 0)
+        if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftHard] <= 0)
             return;
 
         if (Game.Instance.GameSecond < 120) //don't start the timer until a couple of minutes in
@@ -130,7 +130,7 @@ public class MinorFactionLogic_Spirecraft
                 AccumulatedEventWaveCounter -= SizeToUse; //remove what it cost
 
                 //modify based on the AI wave target sim difficulty
-                switch (Game.Instance.Options.AIMinorFactions[MinorFactionID.Spirecraft])
+                switch (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftHard])
                 {
                     case 1:
                         SizeToUse = SizeToUse >> 2;
