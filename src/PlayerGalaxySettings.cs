@@ -164,4 +164,50 @@ public class PlayerGalaxySettings
             copy.ShipDesigns.Add( PlayerShipDesign.Create( this.ShipDesigns[i].Design.GetCopy() ) );
         return copy;
     }
+
+    /// <summary>
+    /// True when any setting other than the ship designs differs; designs are saved separately.
+    /// </summary>
+    public bool GetHasNonShipDesignDifferencesWith( PlayerGalaxySettings Other )
+    {
+        if ( this.AutoBuildEngineerI != Other.AutoBuildEngineerI ) return true;
+        if ( this.AutoBuildEngineerII != Other.AutoBuildEngineerII ) return true;
+        if ( this.AutoBuildEngineerIII != Other.AutoBuildEngineerIII ) return true;
+        if ( this.AutoBuildRebuilder != Other.AutoBuildRebuilder ) return true;
+        if ( this.UseAutoRetreatBehaviorForShipsWithAtLeastThisRange != Other.UseAutoRetreatBehaviorForShipsWithAtLeastThisRange ) return true;
+        if ( this.AutoBuildMatterConverter != Other.AutoBuildMatterConverter ) return true;
+        if ( this.EnergyBufferToMaintain != Other.EnergyBufferToMaintain ) return true;
+        if ( this.EngineersDoNotAutoAssistSelfBuildingProjectsThisLarge != Other.EngineersDoNotAutoAssistSelfBuildingProjectsThisLarge ) return true;
+        if ( this.IsShipMovementGrouped != Other.IsShipMovementGrouped ) return true;
+        if ( this.PauseAllConstructors != Other.PauseAllConstructors ) return true;
+        if ( this.AllowTeamControlOfShips != Other.AllowTeamControlOfShips ) return true;
+        if ( this.AutoFRDMilitary != Other.AutoFRDMilitary ) return true;
+        if ( this.AutoFRDEngineers != Other.AutoFRDEngineers ) return true;
+        if ( this.AutoFRDRebuilders != Other.AutoFRDRebuilders ) return true;
+        if ( this.FRDLimitedTo80000 != Other.FRDLimitedTo80000 ) return true;
+        if ( this.EngineersDoNotAutoAssistAllies != Other.EngineersDoNotAutoAssistAllies ) return true;
+        if ( this.EngineersDoNotAutoAssistQueues != Other.EngineersDoNotAutoAssistQueues ) return true;
+        if ( this.MakeFormationOffsetsSticky != Other.MakeFormationOffsetsSticky ) return true;
+        if ( this.NoEvadeBehaviorOnFriendlyPlanets != Other.NoEvadeBehaviorOnFriendlyPlanets ) return true;
+        if ( this.MRSRepairedShipsStayAtMRS != Other.MRSRepairedShipsStayAtMRS ) return true;
+        if ( this.EngineersPreferNonMilitary != Other.EngineersPreferNonMilitary ) return true;
+        if ( this.SniperFocusFire != Other.SniperFocusFire ) return true;
+        if ( this.NonSniperFocusFire != Other.NonSniperFocusFire ) return true;
+        if ( this.NoRallyingToAlliedRallyPost != Other.NoRallyingToAlliedRallyPost ) return true;
+        if ( this.ReclaimedShipsRallyToRallyPost != Other.ReclaimedShipsRallyToRallyPost ) return true;
+        if ( this.EngineersDoNotAutoAssistLowPowerShips != Other.EngineersDoNotAutoAssistLowPowerShips ) return true;
+        if ( this.NonMilitaryDoesNotRallyToRallyPost != Other.NonMilitaryDoesNotRallyToRallyPost ) return true;
+        if ( this.AutoBuildEnergyCollector != Other.AutoBuildEnergyCollector ) return true;
+        if ( this.MobileTractorsRally != Other.MobileTractorsRally ) return true;
+        if ( this.PreventWarheadFRD != Other.PreventWarheadFRD ) return true;
+        if ( this.AllowAllyRebuildersToRebuildMyRemains != Other.AllowAllyRebuildersToRebuildMyRemains ) return true;
+        if ( this.PreventGalaxyAutoBuildOnAllyPlanets != Other.PreventGalaxyAutoBuildOnAllyPlanets ) return true;
+        if ( this.MakeMultiPlanetFRDPatrol != Other.MakeMultiPlanetFRDPatrol ) return true;
+        if ( this.MakeScoutsBrave != Other.MakeScoutsBrave ) return true;
+        if ( this.MakeCloakerStarshipsBrave != Other.MakeCloakerStarshipsBrave ) return true;
+        if ( this.HarvesterAutobuildIgnoresCloakedShips != Other.HarvesterAutobuildIgnoresCloakedShips ) return true;
+        if ( this.MakeEnclaveStarshipsBrave != Other.MakeEnclaveStarshipsBrave ) return true;
+        if ( this.MakeMobileSpaceDocksBrave != Other.MakeMobileSpaceDocksBrave ) return true;
+        return false;
+    }
 }
