@@ -61,7 +61,7 @@ public partial class Player {
   }
 
   public void SpawnMarauders(Planet TargetPlanet, ref int PointsToSpend, int DesiredNumber, int DeepSpaceDistanceUsed) { //caller is responsible for checking tech availability; here we'll pick randomly
-    Buy marauderCategory = this.AIBuyCategoriesBase[(int)BuyType.DropMarauders];
+    Buy marauderCategory = this.AIBuyCategoriesBase[(int)BuyCategory.Marauders];
     if (marauderCategory.SubTypes.Count == 0) //shouldn't happen since that's in debug sites, but just for safety
       return;
     if (TargetPlanet == null) //shouldn't happen
@@ -97,7 +97,7 @@ public partial class Player {
   }
 
   public void SpawnResistanceFighters(Planet TargetPlanet, ref int PointsToSpend, int DesiredNumber, int DeepSpaceDistanceUsed) { //caller is responsible for checking tech availability; here we'll pick randomly
-    Buy resistanceCategory = this.AIBuyCategoriesBase[(int)BuyType.ResistanceUnits];
+    Buy resistanceCategory = this.AIBuyCategoriesBase[(int)BuyCategory.ResistanceFighters];
     if (resistanceCategory.SubTypes.Count == 0) //shouldn't happen since that's in debug sites, but just for safety
       return;
     if (TargetPlanet == null) //shouldn't happen

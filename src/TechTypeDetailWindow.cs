@@ -98,7 +98,7 @@ public class TechTypeDetailWindow : AbstractZenmevelWindow {
             TextLine realLine = line;
             // Cost lines draw their own cost graphic at the current Y and then still get their
             // text drawn over it.
-            bool hasCostLine = realLine.UnitTypePurposeID == UnitTypePurpose.Cost && realLine.UnitType != null && realLine.UnitType.GetEffectiveHasCostLine();
+            bool hasCostLine = realLine.UnitTypePurposeID == 1 && realLine.UnitType != null && realLine.UnitType.GetEffectiveHasCostLine();
             if ( hasCostLine ) realLine.UnitType.RenderCostLine( Game.Instance.renderer, WindowLeftX + 5, WindowTopY + tooltipY, Game.Instance.selectedObjs );
 
             string drawnText = realLine.DrawnText + realLine.AddedText;

@@ -649,7 +649,7 @@ public class UnitCommand
                               && this.TargetPlanet.LastAIMilitaryStrengthSim < this.TargetPlanet.LastHumanMilitaryStrengthSim >> 1
                               && Object.UnitData.Immutable.AIWaitsForOtherShips
                               && Object.CoordinatingShip == null
-                              && Object.SubroutineType == SpecialAISubroutineType.None
+                              && Object.SubroutineType == AISubroutineType.None
                               && Object.TargetOfGalaxyWideChase == null
                               && Object.AIBehaviorType != AIBehaviorType.SpecialForces )
                             { //AIs have a clever method of dealing with huge player armies, which is to wait for their defensive units to arrive
