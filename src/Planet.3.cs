@@ -103,7 +103,7 @@ public partial class Planet
                 // With fog of war disabled through the AI mod, no waves are counted, so
                 // incomingShipCount stays 0 and neither the red or black border nor the Warp-mode
                 // text can come from waves.
-                if (Game.Instance.Options.AIMods[OptionAIModType.DisableFogOfWar] == false)
+                if (Game.Instance.Options.FowType != FogOfWarType.None)
                 {
                     foreach (InboundWave wave in InboundWaves)
                     {
@@ -834,7 +834,7 @@ public partial class Planet
                                     // Warp text needs counted waves, fog still active, a planet
                                     // not on the viewer's team, and no detector here. The waves
                                     // above were counted only when a detector was present.
-                                    if (incomingShipCount > 0 && Game.Instance.Options.AIMods[OptionAIModType.DisableFogOfWar] == false
+                                    if (incomingShipCount > 0 && Game.Instance.Options.FowType != FogOfWarType.None
                                         && !Player.AreSameTeam(ControllingPlayer, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                                         && DoesHumanTeamHaveWarpDetectorHere() == false)
                                     {
