@@ -81,8 +81,8 @@ public class AIPlotLogic_AdvancedHybrids
         if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
             return;
 
-        if ( Game.Instance.Options.FirstAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] <= 0
-            && Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] <= 0 )
+        if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] <= 0
+            && Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] <= 0 )
             return;
     }
 
@@ -106,8 +106,8 @@ public class AIPlotLogic_AdvancedHybrids
         if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
             return;
 
-        if ( Game.Instance.Options.FirstAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] <= 0
-            && Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] <= 0 )
+        if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] <= 0
+            && Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] <= 0 )
             return;
     }
 

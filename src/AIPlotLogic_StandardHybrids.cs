@@ -99,8 +99,8 @@ public class AIPlotLogic_StandardHybrids
         if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
             return;
 
-        if ( Game.Instance.Options.FirstAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.StandardHybrids] <= 0
-            && Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.StandardHybrids] <= 0 )
+        if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_Subroutines] <= 0
+            && Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_Subroutines] <= 0 )
             return;
     }
 
@@ -117,17 +117,17 @@ public class AIPlotLogic_StandardHybrids
         if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
             return;
 
-        if ( Game.Instance.Options.FirstAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.StandardHybrids] <= 0
-            && Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.StandardHybrids] <= 0 )
+        if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_Subroutines] <= 0
+            && Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_Subroutines] <= 0 )
             return;
 
         // Only when both AIs have Advanced Hybrids set is the amount scaled by 1 + 0.25 x the
         // higher stage, so at stage 2 an amount of 100 becomes 150.
-        if ( Game.Instance.Options.FirstAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] > 0 && Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] > 0 )
+        if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] > 0 && Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] > 0 )
         { //Advanced hybrids get a boost
-            int Stage = Game.Instance.Options.FirstAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids];
-            if ( Stage < Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids] )
-                Stage = Game.Instance.Options.SecondAIPlayerPlots[AIPlotIndex_Expansion_RevengeOfTheHybrids.AdvancedHybrids];
+            int Stage = Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines];
+            if ( Stage < Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] )
+                Stage = Game.Instance.Options.SecondAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines];
 
             AmountToAdd = ( ( FInt )AmountToAdd * ( ( Mat.One + FInt.FromParts( 0, 250 ) * Stage ) ) ).IntValue;
         }
