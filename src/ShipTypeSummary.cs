@@ -599,8 +599,8 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
                 //show matchup information; ctrl uses threat-range scaling, while alt uses squad strength
                 InGameStatsWindow.ReferenceCombatMatchupLineItem route = InGameStatsWindow.ReferenceCombatMatchupLineItem.Create(myUnitType, theirUnitType,
                     Game.Instance.ActiveKeyBinds[(int)KeyBind.MakeStrongWeakInfoUseOneOnOneComparison] ? 
-                        InGameStatsWindow.ReferenceComparisonType.Count :
-                        InGameStatsWindow.ReferenceComparisonType.ThreatRange
+                        InGameStatsWindow.ReferenceComparisonType.OneVsOne :
+                        InGameStatsWindow.ReferenceComparisonType.CapVsCap
                     );
                 text = Language.Current.GetValue("ReferenceComparisonResultType_" + route.ResultType);
                 if (route.ResultMagnitude != Mat.NegativeOne) {
