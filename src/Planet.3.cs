@@ -300,7 +300,7 @@ public partial class Planet
                                 point.X - 16, point.Y - 16,
                                 1000, AnchorLocation.DownLeft,
                                 PlanetPriorityColorsInner[pri], FontType.TinyBold,
-                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                DrawIn.ScreenUnits, -1);
                         }
 
                         // The tech-level badge shows for AI-owned planets (owner 8 or higher), or
@@ -364,7 +364,7 @@ public partial class Planet
                                     point.X, point.Y + DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS,
                                     1000, AnchorLocation.Down,
                                     ColorMath.LightRed, FontType.SmallInfo,
-                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                    DrawIn.ScreenUnits, -1);
                         }
 
 
@@ -380,7 +380,7 @@ public partial class Planet
                                     point.X - 3, point.Y - 16,
                                     1000, AnchorLocation.DownLeft,
                                     (IsFindSelected) ? (Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.White) : (Circle.UseAltColorForBuilding ? ColorMath.White : ColorMath.LightOrange), FontType.SmallInfo,
-                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                    DrawIn.ScreenUnits, -1);
                             }
                         }
                         else
@@ -528,7 +528,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.YouBlue, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Allied_Ships:
@@ -559,7 +559,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.AlliesYellow, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.My_And_Allied_Ships:
@@ -590,7 +590,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 (mineInt != 0 ? ColorMath.YouBlue : ColorMath.AlliesYellow), FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Metal_Used:
@@ -608,7 +608,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightGreen, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     else if (LastScoutedGameSecond > 0 && galaxyFilter != GalaxyDisplayFilter.AllUnits && galaxyFilter != GalaxyDisplayFilter.AllFirepower)
@@ -618,7 +618,7 @@ public partial class Planet
                                             point.X - 3, point.Y - 16,
                                             1000, AnchorLocation.DownLeft,
                                             ColorMath.LightOrange, FontType.SmallInfo,
-                                            DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                            DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Knowledge_Found:
@@ -634,7 +634,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightSkyBlue, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
 
                                     break;
@@ -665,7 +665,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     
                                     break;
@@ -716,7 +716,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Last_Scouted:
@@ -732,7 +732,7 @@ public partial class Planet
                                             point.X - 3, point.Y - 16,
                                             1000, AnchorLocation.DownLeft,
                                             (time < 30) ? ColorMath.LightGreen : ((time < 300) ? ColorMath.LightOrange : ColorMath.LightOrange), FontType.SmallInfo,
-                                            DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                            DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Starships:
@@ -801,7 +801,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.All_Constructors:
@@ -826,7 +826,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Incoming_Waves:
@@ -847,7 +847,7 @@ public partial class Planet
                                             point.X - 3, point.Y - 16,
                                             1000, AnchorLocation.DownLeft,
                                             ColorMath.LightOrange, FontType.SmallInfo,
-                                            DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                            DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Hostile_Wormholes:
@@ -888,7 +888,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     (isMySide) ? ColorMath.Red : ColorMath.LightGreen, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -911,7 +911,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.LightGreen, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -935,7 +935,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightGreen, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Detected_Hybrids:
@@ -965,7 +965,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -994,7 +994,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1031,7 +1031,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1077,7 +1077,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.DetectedGuardPosts:
@@ -1192,10 +1192,10 @@ public partial class Planet
                                             int textY = point.Y - 16;
                                             // The whole string is drawn first in black, sized to
                                             // fit every part. The coloured parts are then drawn
-                                            // one by one at the same y on DrawLayer.None.
+                                            // one by one at the same y in the default style.
                                             R.DrawDelayedGUIText(fullText, textX, textY, fullSize.Width, fullSize.Height,
                                                 ColorMath.Black, font,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
 
                                             for (int i = 0; i < parts.Length; i++)
                                             {
@@ -1206,7 +1206,7 @@ public partial class Planet
                                                     textX, textY,
                                                     1000, AnchorLocation.DownLeft,
                                                     partColors[i], font,
-                                                    DrawIn.ScreenUnits, DrawLayer.None, true);
+                                                    DrawIn.ScreenUnits, -1, true);
                                                 // x moves on by the part's own measured width plus
                                                 // one spacer, so the parts line up across the black
                                                 // text.
@@ -1247,7 +1247,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1294,7 +1294,7 @@ public partial class Planet
                                                         point.X - 3, point.Y - 16,
                                                         1000, AnchorLocation.DownLeft,
                                                         color, FontType.SmallInfo,
-                                                        DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                        DrawIn.ScreenUnits, -1);
                                             }
                                         }
                                     }
@@ -1363,7 +1363,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Champions:
@@ -1376,7 +1376,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.LightGreen, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1447,7 +1447,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.DetectedAIDesignBackupServers:
@@ -1464,7 +1464,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1485,7 +1485,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightGreen, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                             }
