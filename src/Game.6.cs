@@ -826,7 +826,7 @@ public partial class Game
                     #region FG Part: Moving the sims
                     planet.FindCount = 0;
                     planet.TransportFindCount = 0;
-                    PlanetUnitRollup rollup = planet.TeamUnits[(int)QueryRelationshipType.Enemy];
+                    PlanetUnitRollup rollup = planet.TeamUnits[(int)PlanetTeamType.Enemy];
                     bool simmed = false;
                     // A planet currently viewed by any human player is never fully cold-stored, so
                     // the player sees it simulated live.

@@ -256,7 +256,7 @@ public partial class Player {
                 || AreSameTeam( pCheckForHomeIsHuman.PlayerHomePlanet, this.Number ) ) continue;
 
             PlanetUnitRollup planetRollupForPlayerHumanTeamShips =
-                pCheckForHomeIsHuman.TeamUnits[(int)ForegroundFactionType.PlayerHuman];
+                pCheckForHomeIsHuman.TeamUnits[(int)PlanetTeamType.Enemy];
             // Using >= means that on ties the later planet in the list wins. The null check
             // guarantees the first eligible planet is taken even if it has zero units.
             if ( planetRollupForPlayerHumanTeamShips.AlliedUnits.Count >= powerOfPlanetAIChooses 
@@ -580,7 +580,7 @@ public partial class Player {
                         if ( p.PlayerHomePlanet >= 0 || p.IsCoreAIPlanet ) {
 							continue;
 						}
-                        PlanetUnitRollup rollFresh = p.TeamUnits[(int)ForegroundFactionType.OpportunityForTheCurrentAIToCondemn];
+                        PlanetUnitRollup rollFresh = p.TeamUnits[(int)PlanetTeamType.AI];
                         // For planets on this AI's team, at least 100 enemy human military units
                         // are needed. For other planets, at least 10 allied military units.
                         if ( p.ControllingPlayer >= 0 && AreSameTeam( p.ControllingPlayer, this.Number ) ) {
@@ -719,7 +719,7 @@ public partial class Player {
                         if ( p.IsObstacle || p.IsOffroad ) continue;
                         if ( p.WasOriginallyHomePlanet || p.IsCoreAIPlanet ) continue; //no spawning on either player or AI original homeworlds
                         
-                        PlanetUnitRollup rollFresh = p.TeamUnits[(int)ForegroundFactionType.OpportunityForTheCurrentAIToCondemn];
+                        PlanetUnitRollup rollFresh = p.TeamUnits[(int)PlanetTeamType.AI];
                         int countOfAllies = rollFresh.AlliedMilitary.Count;
                         int countOfEnemies = rollFresh.EnemyMilitary.Count;
                         if ( countOfEnemies < minimumEnemies ) continue; //must have enough enemies
@@ -901,19 +901,19 @@ public partial class Player {
                             this.Helper_SpawnRoamingEnclave(
                                 MinorFactionStance.EnemyToAll,
                                 ForegroundObjectType.NeinzulRoamingEnclaveEnemyToAll,
-                                (int)ForegroundFactionType.NEUTRAL_Unowned_Planet
+                                (int)PlayerEnum.FreeAgentRoamingMinorFactions_0
                             ); //enemy to all
                             this.Helper_SpawnRoamingEnclave(
                                 MinorFactionStance.AIAlly,
                                 ForegroundObjectType.NeinzulRoamingEnclaveAIAlly,
-                                (int)ForegroundFactionType.AI_Player_2
+                                (int)PlayerEnum.S1_NeinzulQPlayer
                             ); //enemy to humans, protect AI
 						}
 						if ( capAllowsMoreFriendlyEnclaves )
                             this.Helper_SpawnRoamingEnclave(
                                 MinorFactionStance.PlayerAlly,
                                 ForegroundObjectType.NeinzulRoamingEnclaveHumanAlly,
-                                (int)ForegroundFactionType.NEUTRAL_Unowned_Planet ); //enemy to AI, protect humans
+                                (int)PlayerEnum.FreeAgentRoamingMinorFactions_0 ); //enemy to AI, protect humans
                     }
                 }
             }

@@ -300,7 +300,7 @@ public class PlayerStats
                 snapShot.PlanetsHeld++;
             // A planet counts as explored once it has been scouted, or whenever its owner resolves
             // to the neutral side.
-            if (planet.LastScoutedGameSecond >= 0 || Player.PlayerToTeam(planet.ControllingPlayer, true) == SideType.Neutrals)
+            if (planet.LastScoutedGameSecond >= 0 || Player.PlayerToTeam(planet.ControllingPlayer, true) == (int)PlanetTeamType.Neutrals)
                 snapShot.TotalExploredPlanets++;
         }
         snapShots.Add( snapShot );

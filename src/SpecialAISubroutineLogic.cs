@@ -547,7 +547,7 @@ public static class SpecialAISubroutineLogic
         for (int i = 0; i < AILoop.Instance.globalPlanetsList.Count; i++)
         {
             AIPlanet Planet = AILoop.Instance.globalPlanetsList[i];
-            AIUnitRollup Rollup = Planet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+            AIUnitRollup Rollup = Planet.TeamUnits[(int)PlanetTeamType.AI];
             if (Rollup != null)
                 BuildCurrentOngoingMissionData_Inner(Rollup);
         }
@@ -608,7 +608,7 @@ public static class SpecialAISubroutineLogic
         if (SubroutineControlledUnit.CurrentPlanet == null)
             return;
 
-        AIUnitRollup Rollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+        AIUnitRollup Rollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlanetTeamType.AI];
 
         if (Rollup == null)
             return;
@@ -1096,7 +1096,7 @@ public static class SpecialAISubroutineLogic
                                     //calculate our drone strength
                                     //NOTE: this is all based on strength, because that gets us a little less complicated than attributes in terms of
                                     //doing this comparison
-                                    AIUnitRollup CurrentPlanetRollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+                                    AIUnitRollup CurrentPlanetRollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlanetTeamType.AI];
 
                                     for (int i = 0; i < CurrentPlanetRollup.AlliedUnits.Count; i++)
                                     {
@@ -1981,7 +1981,7 @@ public static class SpecialAISubroutineLogic
         if (Planet.ControllingPlayer >= 0)
             EnemyPlayerTeamUnits = Planet.TeamUnits[AIPlayer.PlayerToTeam(Planet.ControllingPlayer)];
 
-        AIUnitRollup HybridTeamUnits = Planet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+        AIUnitRollup HybridTeamUnits = Planet.TeamUnits[(int)PlanetTeamType.AI];
 
         // For a planet with no owner, or one whose owner's team has no rollup, the hybrid team's
         // own units are scored instead.
