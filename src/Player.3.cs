@@ -1064,7 +1064,7 @@ public partial class Player
             if (AnySetToRandom)
                 this.AITypeData = new AITypeData(FullListOfSetTypes);
 
-            if (Game.Instance.Options.AIMods[(int)AITypeModification.AllowIntraGuildTraitorsNotJustClearOnes])
+            if (Game.Instance.Options.AIMods[(int)AIModifier.RevealRandomAITypes])
             {
                 InitializeAIType(false);
             }
