@@ -76,7 +76,7 @@ public class AlertsWindow : AbstractZenmevelWindow
         this.buttonSet.CenterTextHorizontally = false;
         this.buttonSet.SetGetGUIStyleForItemDelegate( delegate( IncomingWaveInfo ForSellItem )
         {
-            return MainCameraLogic.Instance.CurrentSkin.customStyles[(int)GameSkin.CustomGUIStyle.ListBoxItem];
+            return MainCameraLogic.Instance.CurrentSkin.customStyles[1];
         } );
         SetFromControls();
     }

@@ -47,7 +47,7 @@ public class InputBindingsMenu: AbstractZenmevelWindow {
 
             this.currentTab = NewTab;
             this.tabButtons[ (int)this.currentTab ].TextColor = ColorMath.Yellow;
-            this.tabButtons[ (int)this.currentTab ].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[ (int)SkinCustomStyle.ButtonThatFlashesForNewThings ];
+            this.tabButtons[ (int)this.currentTab ].Style = MainCameraLogic.Instance.CurrentSkin.customStyles[8];
             //set the text color to gold for the tab we are on
 
             this.HideAllTabSpecificElements();
