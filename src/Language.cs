@@ -653,7 +653,7 @@ public class Language
         // The results are discarded. Looking up every mode from Normal to LAST is done only so
         // that any mode without a text is logged as missing at startup, not the first time it is
         // shown.
-        for (GalaxyDisplayMode Cycler = GalaxyDisplayMode.Normal; Cycler <= GalaxyDisplayMode.DistanceToHiddenExodianBlade; Cycler++)
+        for (GalaxyDisplayMode Cycler = GalaxyDisplayMode.Normal; Cycler <= GalaxyDisplayMode.DetectedGuardPosts; Cycler++)
         {
             CurrentGalaxyDisplay.GetValue(Cycler.ToString());
         }
