@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// How Game starts: MainCameraLogic.StartInternal calls DoFirstUpdateInitialization, sets the
+/// shaders, sound objects and camera, and then calls LoadFirstCriticalData. Settings and language
+/// are loaded there; the rest of the start runs as the GameInit multi-stage process (InitializeGame,
+/// ContinueInitializeGame).
+/// </summary>
+public partial class Game
+{
+    #region Sound, music and shaders
+    /// <summary>Pooled sources for instant sounds; MainCameraLogic fills each slot with a copy of the "audio" object.</summary>
+    public GameObject[] soundObjs = new GameObject[16];
+    /// <summary>The "audio" object of the scene, which plays the music.</summary>
+    public GameObject musicObj = null;
+    /// <summary>Further audio objects that follow the camera centre.</summary>
+    public readonly List<GameObject> audioObjects = new List<GameObject>();
+    /// <summary>Instant sounds by file name; a null entry marks a clip that was not found.</summary>
+    private readonly Dictionary<string, RefPair<AudioClip, DateTime>> InstantSounds = new Dictionary<string, RefPair<AudioClip, DateTime>>();
+    public GameMusic currentMusic = null;
+    private readonly List<string> ingameMusicList = new List<string>();
+    private readonly List<string> ingameMusicRemainingList = new List<string>();
+    private readonly List<string> titleMusicList = new List<string>();
+    private readonly List<string> titleMusicRemainingList = new List<string>();
+    private string victoryMusic = "";
+    private string defeatMusic = "";
+    public Shader ssNormal = null;
+    public Shader ssAdditive = null;
+    public Shader ssPartialBlend = null;
+    public Shader ssMultiplicative = null;
+    public Shader ssInverseAdditive = null;
+    public Shader ssAdditiveDouble = null;
+    public Shader ssExperimental = null;
+    public Shader ssHSV = null;
+    public Shader ssHSVAdditive = null;
+    public Camera MainCameraCamera = null;
+    #endregion
+
+    #region DoFirstUpdateInitialization
+    /// <summary>
+    /// Runs once, on the first Update, before the shaders and sound objects are looked up: notes
+    /// the main thread, the starting folder and UI-less mode, and makes the renderer.
+    /// </summary>
+    public void DoFirstUpdateInitialization()
+    {
+        this.MainThread = Thread.CurrentThread;
+        if ( StartingDirectory == "" )
+            StartingDirectory = Environment.CurrentDirectory;
+        // A batch-mode run has no screen to draw to.
+        foreach ( string arg in Environment.GetCommandLineArgs() )
+        {
+            if ( arg.Equals( "-batchmode", StringComparison.OrdinalIgnoreCase ) )
+                IsUILess = true;
+        }
+        if ( this.renderer == null )
+            this.renderer = new UnityRenderer();
+        this.CircularShipPostionOffsets = BuildCircularShipPositionOffsets();
+    }
+
+    /// <summary>
+    /// Offsets for placing a group of ships around one point: the point itself, then rings of six,
+    /// twelve, eighteen ... positions on a hexagonal grid. Integer arithmetic only, so every
+    /// peer builds the same table.
+    /// </summary>
+    private static ZenmevelPoint[] BuildCircularShipPositionOffsets()
+    {
+        const int rings = 8;
+        const int spacing = 60;
+        List<ZenmevelPoint> offsets = new List<ZenmevelPoint>();
+        offsets.Add( ZenmevelPoint.Create( 0, 0 ) );
+        // Axial hex directions, walked in turn around each ring.
+        int[] dq = { 1, 0, -1, -1, 0, 1 };
+        int[] dr = { 0, 1, 1, 0, -1, -1 };
+        for ( int ring = 1; ring <= rings; ring++ )
+        {
+            int q = -ring, r = ring; // start at direction 4 scaled by ring
+            for ( int side = 0; side < 6; side++ )
+            {
+                for ( int step = 0; step < ring; step++ )
+                {
+                    // Axial to pixel: x = spacing * (q + r / 2), y = spacing * r * sqrt(3) / 2.
+                    int x = spacing * ( 2 * q + r ) / 2;
+                    int y = spacing * r * 866 / 1000;
+                    offsets.Add( ZenmevelPoint.Create( x, y ) );
+                    q += dq[side];
+                    r += dr[side];
+                }
+            }
+        }
+        return offsets.ToArray();
+    }
+    #endregion
+
+    #region LoadFirstCriticalData
+    /// <summary>
+    /// Loads what must exist before anything is drawn: the settings (OnGUI draws nothing while
+    /// they are null), the language, and the expansion and trial statuses.
+    /// </summary>
+    public void LoadFirstCriticalData()
+    {
+        try
+        {
+            this.GameSettings = GameSettings.LoadFromDisk();
+            Language.Initialize( GetLanguageSetToUse( this.GameSettings.Language ) );
+            if ( this.Options == null )
+                this.Options = new CurrentOptions();
+            this.DetermineExpansionStatuses();
+            this.GalaxyDisplay = this.GameSettings.LastGalaxyDisplay;
+            this.GalaxyFilter = this.GameSettings.LastGalaxyFilter;
+        }
+        catch ( Exception e )
+        {
+            MainCameraLogic.Instance.LogWritten( "LoadFirstCriticalData: " + e.ToString(), e.StackTrace, LogType.Error, e );
+        }
+    }
+
+    /// <summary>
+    /// The saved language set, or English when none is saved, or else the first language folder
+    /// there is ("trans" holds overrides, not a language).
+    /// </summary>
+    private static string GetLanguageSetToUse( string Saved )
+    {
+        if ( Saved != null && Saved != "" )
+            return Saved;
+        string folder = Configuration.CurrentDirectory + "/Language/";
+        if ( Directory.Exists( folder + "English" ) || !Directory.Exists( folder ) )
+            return "English";
+        foreach ( string dir in Directory.GetDirectories( folder ) )
+        {
+            string name = Path.GetFileName( dir );
+            if ( name != "trans" )
+                return name;
+        }
+        return "English";
+    }
+
+    /// <summary>
+    /// Works out each expansion's status the way the licence window does: missing when its folder
+    /// is absent; otherwise full when owned (proof outside keys, or a valid key below Vengeance)
+    /// and trial when not; each of them off when the player disabled it. Then sets the trial flags.
+    /// </summary>
+    private void DetermineExpansionStatuses()
+    {
+        ExpansionStatusesInternal[(int)Expansion.None] = ExpansionsStatus.Available;
+        for ( Expansion i = Expansion.ZenithRemnant; i < Expansion.Length; i++ )
+        {
+            if ( !Directory.Exists( Configuration.CurrentDirectory + "Expansions/" + (int)i ) )
+            {
+                ExpansionStatusesInternal[(int)i] = ExpansionsStatus.Missing;
+                continue;
+            }
+            bool trialOnly = !CheckForNonLicenseKeyProofOfExpansionOwnership( (int)i );
+            if ( trialOnly && i < Expansion.Vengeance )
+            {
+                string key = this.GameSettings.ExpansionLicenseKeys[(int)i];
+                trialOnly = key == null || key == "" || !this.IsValidExpansionKey( key, i, true );
+            }
+            bool isOn = !this.GameSettings.ExpansionsDisabled[(int)i];
+            if ( trialOnly )
+                ExpansionStatusesInternal[(int)i] = isOn ? ExpansionsStatus.TrialOnly : ExpansionsStatus.DisabledTrial;
+            else
+                ExpansionStatusesInternal[(int)i] = isOn ? ExpansionsStatus.Available : ExpansionsStatus.DisabledFull;
+        }
+
+        this.IsTrialModeBaseGame = !this.IsValidLicenseKey( this.GameSettings.LicenseKey );
+        bool isExpansionTrial = false;
+        for ( int i = 0; i < ExpansionStatusesInternal.Length; i++ )
+        {
+            if ( ExpansionStatusesInternal[i] == ExpansionsStatus.TrialOnly )
+                isExpansionTrial = true;
+        }
+        IsExpansionTrial = isExpansionTrial;
+        IsTrialMode = this.IsTrialModeBaseGame || isExpansionTrial;
+    }
+
+    /// <summary>
+    /// The status of one expansion as worked out at start (and changed by the licence window).
+    /// </summary>
+    public static ExpansionsStatus GetExpansionStatus( Expansion Expansion )
+    {
+        if ( Expansion == Expansion.None )
+            return ExpansionsStatus.Available;
+        int index = (int)Expansion;
+        if ( index < 0 || index >= ExpansionStatusesInternal.Length )
+            return ExpansionsStatus.Missing;
+        return ExpansionStatusesInternal[index];
+    }
+
+    /// <summary>
+    /// Ownership shown some way other than a licence key. Only the store build counts: there the
+    /// store installs an expansion's content only for an owner, so the content being present
+    /// while the store client runs proves ownership.
+    /// </summary>
+    public static bool CheckForNonLicenseKeyProofOfExpansionOwnership( int ExpansionNumber )
+    {
+        if ( Instance == null || !( Instance.IsSteamVersion || IS_STEAM_VERSION ) || !SteamworksController.IsRunning )
+            return false;
+        return Directory.Exists( Configuration.CurrentDirectory + "Expansions/" + ExpansionNumber );
+    }
+    #endregion
+
+    #region LoadImages
+    /// <summary>
+    /// Queues the images every screen needs: the logos, the resource icons, and the animated
+    /// energy and gather-point frames used by energyImage and gatherPointImage.
+    /// </summary>
+    private void LoadImages()
+    {
+        gameLogo = LoadImage( "Logo", false, CompressionType.None, TextureWrapMode.Clamp );
+        zenmevelLogo = LoadImage( "ZenmevelLogo", false, CompressionType.None, TextureWrapMode.Clamp );
+        if ( VendorCode != "" )
+            vendorLogo = LoadImage( "Vendor/" + VendorCode, false, CompressionType.None, TextureWrapMode.Clamp );
+        knowledgeImageSmall = LoadImage( "Resources/KnowledgeSmall", false, CompressionType.None, TextureWrapMode.Clamp );
+        hackingImageSmall = LoadImage( "Resources/HackingSmall", false, CompressionType.None, TextureWrapMode.Clamp );
+        metalImageSmall = LoadImage( "Resources/MetalSmall", false, CompressionType.None, TextureWrapMode.Clamp );
+        aiLevelImageSmall = LoadImage( "Resources/AILevelSmall", false, CompressionType.None, TextureWrapMode.Clamp );
+        energyImages = new GameImage[4];
+        for ( int i = 0; i < energyImages.Length; i++ )
+            energyImages[i] = LoadImage( "Resources/Energy" + i, false, CompressionType.None, TextureWrapMode.Clamp );
+        gatherPointImages = new GameImage[5];
+        for ( int i = 0; i < gatherPointImages.Length; i++ )
+            gatherPointImages[i] = LoadImage( "GatherPoint/" + i, false, CompressionType.None, TextureWrapMode.Clamp );
+        for ( int i = 1; i < ExpansionLogos.Length; i++ )
+        {
+            switch ( ExpansionStatusesInternal[i] )
+            {
+                case ExpansionsStatus.Missing:
+                    break;
+                default:
+                    ExpansionLogos[i] = LoadImage( "ExpansionLogo" + i, false, CompressionType.None, TextureWrapMode.Clamp );
+                    break;
+            }
+        }
+    }
+    #endregion
+
+    #region Popups
+    /// <summary>A notice that does not hold the rest of the interface while it shows.</summary>
+    public void ShowModelessPopup( string Header, string Text )
+    {
+        Popup.Instance.IsPopupAndShouldPreventOtherInput = false;
+        this.ShowInternalPopup( Header, Text );
+    }
+
+    /// <summary>A notice that takes all input until it is closed.</summary>
+    public void ShowPopup( string Header, string Text )
+    {
+        Popup.Instance.IsPopupAndShouldPreventOtherInput = true;
+        this.ShowInternalPopup( Header, Text );
+    }
+    #endregion
+
+    #region Game result and shutdown
+    /// <summary>
+    /// Records the end of the game in the current profile: seed, options, players, the local
+    /// player, the end second and whether it is over.
+    /// </summary>
+    private void LogGameResult()
+    {
+        if ( this.GameSettings == null || this.GameSettings.CurrentProfile == null || this.CurrentTutorial != null )
+            return;
+        PlayerGameResult result = new PlayerGameResult( this.MapRandomSeed, this.Options, this.players,
+            this.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ), this.GameSecondDisplay, this.IsGameOver );
+        this.GameSettings.CurrentProfile.LogGameResult( result );
+        this.GameSettings.SaveToDisk();
+    }
+
+    /// <summary>
+    /// Leaves the game in progress: stops the network (the server too when hosting), clears the
+    /// galaxy and returns to the main menu when ShowMainMenu is set; quits the program when
+    /// ExitProgram is set.
+    /// </summary>
+    public void ShutdownGame( bool ExitProgram, bool ShowMainMenu )
+    {
+        NetworkClientWrapper.Instance.ShutDown( ExitProgram );
+        if ( NetworkServerWrapper.Instance.IsServerRunning )
+            NetworkServerWrapper.Instance.ShutDown( ExitProgram );
+        this.FreezeGameLoop = false;
+        this.DisconnectedFromServer = false;
+        this.InLobby = false;
+        this.ClearEntireGame( true, true );
+        this.SetRunStatus( RunStatus.GameStart, ShowMainMenu );
+        if ( ExitProgram )
+        {
+            this.ForceClose();
+            return;
+        }
+        this.HideAllWindows();
+        if ( ShowMainMenu )
+            MainMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+    }
+    #endregion
+
+    #region Focus
+    [DllImport( "user32.dll" )]
+    private static extern IntPtr GetForegroundWindow();
+    [DllImport( "user32.dll" )]
+    private static extern uint GetWindowThreadProcessId( IntPtr hWnd, out uint lpdwProcessId );
+
+    /// <summary>
+    /// The id of the process owning the foreground window (Windows only; elsewhere the call
+    /// throws DllNotFoundException, which GetProcessHasFocus catches).
+    /// </summary>
+    public static uint GetProcessIDThatHasFocusInternal()
+    {
+        uint processId;
+        GetWindowThreadProcessId( GetForegroundWindow(), out processId );
+        return processId;
+    }
+    #endregion
+}
