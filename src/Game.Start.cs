@@ -41,6 +41,11 @@ public partial class Game
     public Camera MainCameraCamera = null;
     #endregion
 
+    #region Group placement
+    /// <summary>Where each ship of a group goes around a shared destination; see BuildCircularShipPositionOffsets.</summary>
+    public readonly ZenmevelPoint[] CircularShipPostionOffsets = BuildCircularShipPositionOffsets();
+    #endregion
+
     #region DoFirstUpdateInitialization
     /// <summary>
     /// Runs once, on the first Update, before the shaders and sound objects are looked up: notes
@@ -59,7 +64,6 @@ public partial class Game
         }
         if ( this.renderer == null )
             this.renderer = new UnityRenderer();
-        this.CircularShipPostionOffsets = BuildCircularShipPositionOffsets();
     }
 
     /// <summary>
@@ -74,11 +78,12 @@ public partial class Game
         List<ZenmevelPoint> offsets = new List<ZenmevelPoint>();
         offsets.Add( ZenmevelPoint.Create( 0, 0 ) );
         // Axial hex directions, walked in turn around each ring.
-        int[] dq = { 1, 0, -1, -1, 0, 1 };
-        int[] dr = { 0, 1, 1, 0, -1, -1 };
+        int[] dq = { 1, 1, 0, -1, -1, 0 };
+        int[] dr = { 0, -1, -1, 0, 1, 1 };
         for ( int ring = 1; ring <= rings; ring++ )
         {
-            int q = -ring, r = ring; // start at direction 4 scaled by ring
+            // Each ring starts at (-ring, ring) and walks its six sides back round to there.
+            int q = -ring, r = ring;
             for ( int side = 0; side < 6; side++ )
             {
                 for ( int step = 0; step < ring; step++ )
