@@ -1204,7 +1204,7 @@ public partial class Game {
 
 			// Hover paths are drawn only if every consecutive pair is linked and the link is
 			// visible to humans. One bad hop hides the whole path.
-			if ( HoverPlanetPathNonSim.Count > 0 && !ActiveKeyBinds[(int)KRef.Pathfinding_GalaxyMap] && inputMode != InputMode.FindShips ) {
+			if ( HoverPlanetPathNonSim.Count > 0 && !ActiveKeyBinds[(int)KRef.Pathfinding_GalaxyMap] && InputMode != InputMode.FindShips ) {
 				Planet last = null;
 				bool wasValid = true;
 				for ( int i = 0; i < HoverPlanetPathNonSim.Count; i++ ) {
@@ -1236,7 +1236,7 @@ public partial class Game {
 				if ( HoverPlanet != null &&
 					 ( HoverPlanet == LocalCurrentPlanetNonSim ||
 					   ActiveKeyBinds[(int)KRef.Pathfinding_GalaxyMap] ||
-					   inputMode == InputMode.FindShips ) ) {
+					   InputMode == InputMode.FindShips ) ) {
 					foreach ( Planet planet in HoverPlanet.LinkedPlanets ) {
 						if ( HoverPlanet.HumansCanSeeLinkTo( planet ) )
 							renderer.DrawLineAngled( HoverPlanet.DisplayOnly_EffectiveGalaxyLocationCenter.X, HoverPlanet.DisplayOnly_EffectiveGalaxyLocationCenter.Y,
@@ -1764,7 +1764,7 @@ public partial class Game {
 			}
 
 			if (ShowGalaxyView) {
-				if ( inputMode == InputMode.FindShips ) {
+				if ( InputMode == InputMode.FindShips ) {
 					renderer.DrawDelayedGUIText( Language.FindInstructions, 40 * 1 + 14, BaseInfoY-12, Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.LightRed, FontType.TinyBold, DrawIn.ScreenUnits );
 				}
 				else {

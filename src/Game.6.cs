@@ -1786,7 +1786,7 @@ public partial class Game
                                 removingFG.Add( fg );
                             #endregion
                             #region FG Part: Find Ships
-                            if ( inputMode == InputMode.FindShips )
+                            if ( InputMode == InputMode.FindShips )
                             {
                                 if ( IsFindByShipShipType )
                                 {

@@ -310,17 +310,17 @@ public partial class Game
                 {
                     string vendorFile = Configuration.GetLocalApplicationDataFolder() + "vendor.dat";
                     if (System.IO.File.Exists(vendorFile))
-                        this.VendorLines = System.IO.File.ReadAllLines(vendorFile);
+                        VendorLines = System.IO.File.ReadAllLines(vendorFile);
                 }
                 catch { }//do nothing -- it's just a courtesy thing for our partnerships
                 try //but the lines themselves...
                 {
-                    if (this.VendorLines != null)
+                    if (VendorLines != null)
                     {
-                        foreach (string s in this.VendorLines)
+                        foreach (string s in VendorLines)
                         {
                             if (s.StartsWith("http"))
-                                this.VendorURL = s;
+                                VendorURL = s;
                             else if (s.StartsWith("Steamworks"))
                                 Instance.IsSteamVersion = true;
                         }
@@ -361,15 +361,15 @@ public partial class Game
                     MainCameraLogic.Instance.LogWritten("Load error: " + e.ToString(),
                         e.StackTrace, LogType.Error, e);
                 }
-                this.ContinueInitializeGame_DatabaseUpdateStep = 1;
+                ContinueInitializeGame_DatabaseUpdateStep = 1;
                 break;
             case 5:
                 //delay this until after the other major deserialization...
-                if (this.ContinueInitializeGame_DatabaseUpdateStep > DatabaseContent.NUMBER_OF_STEPS_IN_UPDATE)
+                if (ContinueInitializeGame_DatabaseUpdateStep > DatabaseContent.NUMBER_OF_STEPS_IN_UPDATE)
                     return true;
 
-                DatabaseContent.Update(this.ContinueInitializeGame_DatabaseUpdateStep);
-                this.ContinueInitializeGame_DatabaseUpdateStep++;
+                DatabaseContent.Update(ContinueInitializeGame_DatabaseUpdateStep);
+                ContinueInitializeGame_DatabaseUpdateStep++;
                 this.CurrentMultiStageProcessStep--; //this ensures we do this step again
                 break;
             case 6:
@@ -565,7 +565,7 @@ public partial class Game
     private void GameForm_Load()
     {
         //Do this first...but not in UI-less
-        if (!this.IsUILess)
+        if (!IsUILess)
         {
             String RunningCheckResult = SteamworksController.RunningCheck();
             if (RunningCheckResult != "")
@@ -645,7 +645,7 @@ public partial class Game
         }
 
         //not in UI-less
-        if (!this.IsUILess)
+        if (!IsUILess)
         {
             NetworkSyncSizeData.Initialize();
             MapStyleEntry.Initialize();
@@ -671,7 +671,7 @@ public partial class Game
 
         Circle.Initialize(IsUILess);
 
-        if (!this.IsUILess)
+        if (!IsUILess)
         {
             PopulateMusicLists();
         }
@@ -679,7 +679,7 @@ public partial class Game
         LoadImages();
 
         //not in UI-less
-        if (!this.IsUILess)
+        if (!IsUILess)
         {
             PopupListbox = new GameListbox();
 

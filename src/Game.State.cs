@@ -263,6 +263,19 @@ public partial class Game
     private bool hasExternalImporterBeenRun = false;
     #endregion
 
+    #region Starting a game from the lobby
+    /// <summary>The map's random stream while StartGameFromLobby builds the galaxy, seeded from MapRandomSeed.</summary>
+    private MersenneTwister StartGameFromLobby_mapRandom = null;
+    /// <summary>The home planets chosen for the two AI players (8 and 9) during the start steps.</summary>
+    private Planet StartGameFromLobby_firstAIHomePlanet = null;
+    private Planet StartGameFromLobby_secondAIHomePlanet = null;
+    #endregion
+
+    #region Sprites
+    /// <summary>The one sprite list every loaded image draws through.</summary>
+    private readonly SpriteObjectList spriteObjectList = new SpriteObjectList();
+    #endregion
+
     #region Threads
     /// <summary>The Unity main thread; set by DoFirstUpdateInitialization.</summary>
     private Thread MainThread = null;

@@ -237,12 +237,12 @@ public partial class Game {
             if ( DoCompression ) Configuration.AppendTextToFile( Filename, "COMP " + Game.GameVersionString + "\n" );
             Configuration.AppendTextToFile( Filename, message );
         } catch ( Exception e ) {
-            Game.ShowModelessPopup( Language.Current.GetValue( "SaveFailedT" ), Language.Current.GetValue( "SaveFailed1" ) + "\n" + e );
+            Game.Instance.ShowModelessPopup( Language.Current.GetValue( "SaveFailedT" ), Language.Current.GetValue( "SaveFailed1" ) + "\n" + e );
         }
         message = null; //not hopeful, but maybe this'll let it get GC'd quicker
         
         if ( ShowDialogs ) {
-            Game.SendIngameChat( Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ) + "|" + Language.Current.GetValue( "Saving1" ) + Path.GetFileName( Filename ) + Language.Current.GetValue( "Saving2" ), true );
+            Game.Instance.SendIngameChat( Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ) + "|" + Language.Current.GetValue( "Saving1" ) + Path.GetFileName( Filename ) + Language.Current.GetValue( "Saving2" ), true );
         }
         InGameMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
         SaveGameMenu.Instance.ShouldBeDrawnNextGUIFrame = false;
