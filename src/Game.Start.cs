@@ -49,18 +49,22 @@ public partial class Game
     #region DoFirstUpdateInitialization
     /// <summary>
     /// Runs once, on the first Update, before the shaders and sound objects are looked up: notes
-    /// the main thread, the starting folder and UI-less mode, and makes the renderer.
+    /// the main thread, the starting folder, UI-less mode and the export switches, and makes the
+    /// renderer.
     /// </summary>
     public void DoFirstUpdateInitialization()
     {
         this.MainThread = Thread.CurrentThread;
         if ( StartingDirectory == "" )
             StartingDirectory = Environment.CurrentDirectory;
-        // A batch-mode run has no screen to draw to.
+        // A batch-mode run has no screen to draw to. The unit relative chart export is also
+        // asked for on the command line.
         foreach ( string arg in Environment.GetCommandLineArgs() )
         {
             if ( arg.Equals( "-batchmode", StringComparison.OrdinalIgnoreCase ) )
                 IsUILess = true;
+            else
+                this.ReadUnitRelativeChartCommandLine( arg );
         }
         if ( this.renderer == null )
             this.renderer = new UnityRenderer();

@@ -202,8 +202,8 @@ public partial class Game
     public int NumberOfHumanControlledExtractors = 0;
     /// <summary>NumberOfHumanControlledExtractors as it stood at the last resource second.</summary>
     public int LastNumberOfHumanControlledExtractors = 0;
-    public List<ForegroundObject> LastAIProtectingCoreAIGuardPostsSim = new List<ForegroundObject>();
-    public List<ForegroundObject> NextAIProtectingCoreAIGuardPostsSim = new List<ForegroundObject>();
+    public readonly List<ForegroundObject> LastAIProtectingCoreAIGuardPostsSim = new List<ForegroundObject>();
+    public readonly List<ForegroundObject> NextAIProtectingCoreAIGuardPostsSim = new List<ForegroundObject>();
     #endregion
 
     #region Galaxy contents
