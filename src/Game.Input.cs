@@ -16,6 +16,8 @@ public partial class Game
     private readonly bool[] previousActiveKeyBinds = new bool[(int)KeyBind.Length];
     /// <summary>Held state of every keyboard key this frame, indexed by KeyCode value.</summary>
     public readonly bool[] ActiveKeyboardKeyCodes = new bool[(int)KeyCode.Mouse0];
+    /// <summary>Every keyboard key code (those below the mouse buttons).</summary>
+    private static readonly KeyCode[] KeyboardKeyCodes = GetKeyboardKeyCodes();
     /// <summary>Bindings pressed through a GUI alias (a button standing in for the key) since the last CheckInput.</summary>
     public readonly List<KeyBind> KeyBindsActivatedByGUIAliasLastFrame = new List<KeyBind>();
     /// <summary>Set by MainCameraLogic once the focus delay has passed; key actions wait for it.</summary>
@@ -109,8 +111,9 @@ public partial class Game
         if ( IsUILess || this.GameSettings == null )
             return;
 
-        for ( int i = 0; i < this.ActiveKeyboardKeyCodes.Length; i++ )
-            this.ActiveKeyboardKeyCodes[i] = Input.GetKey( (KeyCode)i );
+        // Only named key codes are asked about; the numbers between them are not keys.
+        for ( int i = 0; i < KeyboardKeyCodes.Length; i++ )
+            this.ActiveKeyboardKeyCodes[(int)KeyboardKeyCodes[i]] = Input.GetKey( KeyboardKeyCodes[i] );
 
         // Keys typed into a text box belong to it, not to the bindings.
         bool isTyping = GUIUtility.keyboardControl != 0;
@@ -142,6 +145,17 @@ public partial class Game
 
         this.CheckMouseButtons();
         this.CheckZoom();
+    }
+
+    private static KeyCode[] GetKeyboardKeyCodes()
+    {
+        List<KeyCode> codes = new List<KeyCode>();
+        foreach ( KeyCode code in Enum.GetValues( typeof( KeyCode ) ) )
+        {
+            if ( code > KeyCode.None && code < KeyCode.Mouse0 && !codes.Contains( code ) )
+                codes.Add( code );
+        }
+        return codes.ToArray();
     }
 
     /// <summary>

@@ -69,4 +69,22 @@ public partial class Game
     {
         return this.FindShortestPathBetweenPlanetsSimOrNonSim( StartPlanet, DestPlanet, PlayerToCheckFriendlinessFor, false, false, false, false, false );
     }
+
+    /// <summary>Adds an object with no module slot chosen and no cancel on collision.</summary>
+    public ForegroundObject AddFgObject( int FGObjectNumber, int X, int Y, Planet Planet, ForegroundObjectType Type, int PlayerNumber,
+        bool OffsetFromPlanetAreaCenter, bool IsPlayerBuying, bool PlaySound, bool ScheduleCollisionDetection, bool SkipCollisionDetection,
+        bool IgnoreCaps, bool IgnoreDisabled, ActionStatus AStatus, ForegroundObject OverrideParentShipForModule )
+    {
+        return this.AddFgObject( FGObjectNumber, X, Y, Planet, Type, PlayerNumber, OffsetFromPlanetAreaCenter, IsPlayerBuying, PlaySound,
+            ScheduleCollisionDetection, SkipCollisionDetection, IgnoreCaps, IgnoreDisabled, AStatus, OverrideParentShipForModule, -1 );
+    }
+
+    /// <summary>Adds an object that is not cancelled when it collides.</summary>
+    public ForegroundObject AddFgObject( int FGObjectNumber, int X, int Y, Planet Planet, ForegroundObjectType Type, int PlayerNumber,
+        bool OffsetFromPlanetAreaCenter, bool IsPlayerBuying, bool PlaySound, bool ScheduleCollisionDetection, bool SkipCollisionDetection,
+        bool IgnoreCaps, bool IgnoreDisabled, ActionStatus AStatus, ForegroundObject OverrideParentShipForModule, int OverrideSlotIndexForModule )
+    {
+        return this.AddFgObject( FGObjectNumber, X, Y, Planet, Type, PlayerNumber, OffsetFromPlanetAreaCenter, IsPlayerBuying, PlaySound,
+            ScheduleCollisionDetection, SkipCollisionDetection, IgnoreCaps, IgnoreDisabled, AStatus, OverrideParentShipForModule, OverrideSlotIndexForModule, false );
+    }
 }
