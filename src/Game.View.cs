@@ -267,7 +267,7 @@ public partial class Game
         if ( this.ActiveKeyBinds[(int)KeyBind.ShiftModifier] != this.GameSettings.ReversePanSpeed )
             speed *= 2;
         speed /= zoom.ToFloatNonSim();
-        int step = Mathf.Max( 1, Mathf.RoundToInt( speed ) );
+        int step = Math.Max( 1, Mathf.RoundToInt( speed ) );
         this.SetViewportCenter( viewportCenterX + dx * step, viewportCenterY + dy * step );
     }
     #endregion
