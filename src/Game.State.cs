@@ -279,5 +279,7 @@ public partial class Game
     #region Threads
     /// <summary>The Unity main thread; set by DoFirstUpdateInitialization.</summary>
     private Thread MainThread = null;
+    /// <summary>Work other threads (the AI) hand to the main thread; run once a cycle by the simulation.</summary>
+    private readonly ProducerConsumerQueue QueueToMainThread = new ProducerConsumerQueue();
     #endregion
 }
