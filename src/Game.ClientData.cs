@@ -26,7 +26,7 @@ public partial class Game
                     // The host's version comes first; a different version cannot play together.
                     parts = Message.Split( '|' );
                     if ( Convert.ToInt32( parts[0] ) != GameVersion )
-                        this.ClientDisconnectedFromServer( Language.Current.GetValue( "LoadFailed2" ) + parts[0] + Language.Current.GetValue( "LoadFailed3" ) + GameVersion );
+                        this.ClientDisconnectedFromServer( "GameVersion " + parts[0] + " / " + GameVersion );
                     break;
                 case NetworkMessageType.C_LobbySlotAssigned:
                     {

@@ -215,36 +215,13 @@ public partial class Game
 
     #region LoadImages
     /// <summary>
-    /// Queues the images every screen needs: the logos, the resource icons, and the animated
-    /// energy and gather-point frames used by energyImage and gatherPointImage.
+    /// Queues the images the lobby and connection windows show from the start (the game logo).
+    /// The resource icons are InitializeImages' and the rest load when first asked for.
     /// </summary>
     private void LoadImages()
     {
-        gameLogo = LoadImage( "Logo", false, CompressionType.None, TextureWrapMode.Clamp );
-        zenmevelLogo = LoadImage( "ZenmevelLogo", false, CompressionType.None, TextureWrapMode.Clamp );
-        if ( VendorCode != "" )
-            vendorLogo = LoadImage( "Vendor/" + VendorCode, false, CompressionType.None, TextureWrapMode.Clamp );
-        knowledgeImageSmall = LoadImage( "Resources/KnowledgeSmall", false, CompressionType.None, TextureWrapMode.Clamp );
-        hackingImageSmall = LoadImage( "Resources/HackingSmall", false, CompressionType.None, TextureWrapMode.Clamp );
-        metalImageSmall = LoadImage( "Resources/MetalSmall", false, CompressionType.None, TextureWrapMode.Clamp );
-        aiLevelImageSmall = LoadImage( "Resources/AILevelSmall", false, CompressionType.None, TextureWrapMode.Clamp );
-        energyImages = new GameImage[4];
-        for ( int i = 0; i < energyImages.Length; i++ )
-            energyImages[i] = LoadImage( "Resources/Energy" + i, false, CompressionType.None, TextureWrapMode.Clamp );
-        gatherPointImages = new GameImage[5];
-        for ( int i = 0; i < gatherPointImages.Length; i++ )
-            gatherPointImages[i] = LoadImage( "GatherPoint/" + i, false, CompressionType.None, TextureWrapMode.Clamp );
-        for ( int i = 1; i < ExpansionLogos.Length; i++ )
-        {
-            switch ( ExpansionStatusesInternal[i] )
-            {
-                case ExpansionsStatus.Missing:
-                    break;
-                default:
-                    ExpansionLogos[i] = LoadImage( "ExpansionLogo" + i, false, CompressionType.None, TextureWrapMode.Clamp );
-                    break;
-            }
-        }
+        if ( gameLogo == null )
+            gameLogo = LoadImage( "Logo", true, CompressionType.None, TextureWrapMode.Clamp );
     }
     #endregion
 
