@@ -207,7 +207,7 @@ public partial class Game
     /// </summary>
     public static bool CheckForNonLicenseKeyProofOfExpansionOwnership( int ExpansionNumber )
     {
-        if ( Instance == null || !( Instance.IsSteamVersion || IS_STEAM_VERSION ) || !SteamworksController.IsRunning )
+        if ( !IS_STEAM_VERSION || !SteamworksController.IsRunning )
             return false;
         return Directory.Exists( Configuration.CurrentDirectory + "Expansions/" + ExpansionNumber );
     }

@@ -50,7 +50,12 @@ public partial class Game
     public bool IsGameOver = false;
     public bool HasGameOverMusicFinished = false;
     public bool HasStartedInit = false;
-    public bool IsSteamVersion = false;
+    /// <summary>The store build, as set from vendor.dat; the same flag as IS_STEAM_VERSION.</summary>
+    public bool IsSteamVersion
+    {
+        get { return IS_STEAM_VERSION; }
+        set { IS_STEAM_VERSION = value; }
+    }
     public bool IsTrialModeBaseGame = false;
     public bool TestMode = false;
     public bool DebugOutputOn = false;
