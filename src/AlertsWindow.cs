@@ -352,8 +352,8 @@ public class AlertsWindow : AbstractZenmevelWindow
                         }
                     }
 
-                    Arcenstein.GameImage sideImage;
-                    Arcenstein.GameImage borderImage;
+                    GameImage sideImage;
+                    GameImage borderImage;
                     if ( planet.ControllingPlayer == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) )
                     {
                         sideImage = ScoreDisplay.playerMeImage;
@@ -558,8 +558,8 @@ public class AlertsWindow : AbstractZenmevelWindow
                         return ret;
                     } );
 
-                    Arcenstein.GameImage sideImage;
-                    Arcenstein.GameImage borderImage;
+                    GameImage sideImage;
+                    GameImage borderImage;
 
                     for ( int i = 0; i < Game.Instance.InboundWavesSorted.Count; i++ )
                     {

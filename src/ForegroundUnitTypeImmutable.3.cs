@@ -871,7 +871,7 @@ public partial class ForegroundUnitTypeImmutable
     public string[] ModularShipTemplates = null;
     public ModuleDefaultConfigurationsByDifficulty[] DifficultyLevelToDefaultConfigurationListMappings = null;
     public bool AIAutoRebuildModules = true;
-    public ColorPoint TemplateTextColor = ColorMath.AlmostBlack;
+    public UnityEngine.Color TemplateTextColor = ColorMath.AlmostBlack;
     public bool CanReceiveConstructionAssistanceUnderFire = true;
 
     public bool CannotBePlacedInIconGroup = false;
