@@ -183,7 +183,7 @@ public partial class Game
 
                         // Clients are told to load database content. The steps after this one
                         // update that content in stages.
-                        NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.Pleaseloaddatabasecontent, "");
+                        NetworkServerWrapper.Instance.SendGlobalMessage(true, NetworkMessageType.C_GameBeingGeneratedByHost, "");
 
                         CurrentMultiStageProcessMessage = Language.Current.GetValue("MultiStage_StartGameFromLobby_2");
                         break;
@@ -573,7 +573,7 @@ public partial class Game
                             Player player = Game.Instance.players[planet.PlayerHomePlanet];
                             // Human players unlock the starting bonus ship type of their home
                             // planet. AI players do not get it here.
-                            if (planet.StartingBonusShipType != ShipType.Null && player.Type != PlayerType.AI)
+                            if (planet.StartingBonusShipType != ShipType.None && player.Type != PlayerType.AI)
                             {
                                 player.UnlockBonusShipType(planet.StartingBonusShipType, false);
                             }
