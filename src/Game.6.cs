@@ -539,13 +539,13 @@ public partial class Game
                              !this.GameSettings.DisableHoldShiftToMultiPlace )
                         {
                             if ( this.IsMouseDownLeftOnEmpty &&
-                                 this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift] &&
+                                 this.ActiveKeyBinds[(int)KeyBind.Shift] &&
                                  !this.LastShipPlacementModeRed &&
                                  ( DateTime.Now - this.LastShipPlacementModeTime ).TotalMilliseconds > 300 )
                             {
                                 // The modifier bindings pick the batch size: 5, 10, or 1.
-                                int amount = this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift_225] ? 5 :
-                                             this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift_250] ? 10 : 1;
+                                int amount = this.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 :
+                                             this.ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? 10 : 1;
 
                                 ForegroundObjectType fgType = this.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem;
                                 ForegroundUnitType unit = null;
@@ -574,7 +574,7 @@ public partial class Game
                                     this.LastShipPlacementModeTime = DateTime.Now;
                                     // Once Shift is released, placement mode ends and the template
                                     // is cleared.
-                                    if ( !this.ActiveKeyBinds[(int)ZenmevelVirtualKeyBind.Shift] )
+                                    if ( !this.ActiveKeyBinds[(int)KeyBind.Shift] )
                                     {
                                         this.InputMode = InputMode.Normal;
                                         this.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem = ForegroundObjectType.None;
@@ -1984,7 +1984,7 @@ public partial class Game
                         ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
                     }
                     if ( gridString.Length > 0 )
-                        AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.WormholeGridChanged, gridString ) );
+                        AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.WormholeGridUpdate, gridString ) );
 
                     MinorFactionLogic_NomadPlanets.Instance.NeedToUpdateAIThreadOnWormholeGrid = false;
                 }
@@ -2151,7 +2151,7 @@ public partial class Game
                             if ( !lastHadDesync && this.HasHadDesync )
                             {
                                 //then send a message to everyone else telling them about the desync
-                                NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.DesyncHappened, "" );
+                                NetworkServerWrapper.Instance.SendGlobalMessage( false, NetworkMessageType.C_HasHadDesync, "" );
                             }
                         }
 
@@ -2239,7 +2239,7 @@ public partial class Game
                             tempNextTurnDataBuffer.Add( '|' );
                             tempNextTurnDataBuffer.Add( this.AddedNetworkCycles );
                             string str = tempNextTurnDataBuffer.ToString();
-                            NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.StartMessage, str );
+                            NetworkServerWrapper.Instance.SendGlobalMessage( true, NetworkMessageType.C_TurnTimer, str );
 
                             //also send the score
                             int playerCount = 0;
@@ -2273,7 +2273,7 @@ public partial class Game
                             // The AI thread is not updated while paused.
                             if ( Instance.RunStatus != RunStatus.Paused )
                             {
-                                AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.UpdateAIEvent, GameSecond, LastAICommandNonSim, playerCount, humanCount, Instance.HostOnly_PlayerNumberWithLowestScore, Instance.HostOnly_PlayerNumberWithHighestScore, nextTurn, CurrentAISyncCycleNonSim, SpecialForcesLogic.Instance.CurrentTargetPlanetID, ThreatFleetLogic.Instance.CurrentTargetPlanetID ) );
+                                AILoop.Instance.QueueAICommand( AICommand.Create( AICommandType.AITurn, GameSecond, LastAICommandNonSim, playerCount, humanCount, Instance.HostOnly_PlayerNumberWithLowestScore, Instance.HostOnly_PlayerNumberWithHighestScore, nextTurn, CurrentAISyncCycleNonSim, SpecialForcesLogic.Instance.CurrentTargetPlanetID, ThreatFleetLogic.Instance.CurrentTargetPlanetID ) );
                             }
                         }
                     }

@@ -653,7 +653,7 @@ public class Language
         // The results are discarded. Looking up every mode from Normal to LAST is done only so
         // that any mode without a text is logged as missing at startup, not the first time it is
         // shown.
-        for (GalaxyDisplayMode Cycler = GalaxyDisplayMode.Normal; Cycler <= GalaxyDisplayMode.LAST; Cycler++)
+        for (GalaxyDisplayMode Cycler = GalaxyDisplayMode.Normal; Cycler <= GalaxyDisplayMode.DistanceToHiddenExodianBlade; Cycler++)
         {
             CurrentGalaxyDisplay.GetValue(Cycler.ToString());
         }
@@ -681,7 +681,7 @@ public class Language
         OpenLanguageFile(0, true);
         if (!TransOnly)
             OpenLanguageFile(0, false);
-        for (Expansion Cycler = Expansion.ZenithRemnant; Cycler < Expansion.LAST_TYPE; Cycler++)
+        for (Expansion Cycler = Expansion.ZenithRemnant; Cycler < Expansion.Length; Cycler++)
         {
             OpenLanguageFile((int)Cycler, true);
             if (!TransOnly)
