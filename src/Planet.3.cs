@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UnityColor = UnityEngine.Color;
 public partial class Planet
 {
     /// <summary>
