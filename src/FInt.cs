@@ -200,11 +200,6 @@ public struct FInt : IComparable<FInt>
         return Value.IntValue;
     }
 
-    public static explicit operator long( FInt Value )
-    {
-        return Value.RawValue >> SHIFT_AMOUNT;
-    }
-
     public static explicit operator float( FInt Value )
     {
         return Value.ToFloatNonSim();
@@ -314,19 +309,6 @@ public struct FInt : IComparable<FInt>
         return toReturn;
     }
 
-    public static FInt operator %( FInt One, FInt Other )
-    {
-        FInt toReturn;
-        toReturn.RawValue = One.RawValue % Other.RawValue;
-        return toReturn;
-    }
-
-    public static FInt operator %( FInt One, int Divisor )
-    {
-        FInt toReturn;
-        toReturn.RawValue = One.RawValue % ( (long)Divisor << SHIFT_AMOUNT );
-        return toReturn;
-    }
     /// <summary>
     /// Shifts the raw value: halving or doubling per step, like the integer shifts they replace.
     /// Example: 6 &gt;&gt; 1 is 3, 1.5 &lt;&lt; 2 is 6.

@@ -307,11 +307,6 @@ public static class Mat
         return FInt.Create( ( Degrees.RawValue * HP_PI ) / divisor, false );
     }
 
-    public static FInt DegreesToRadiansF( int Degrees )
-    {
-        return DegreesToRadiansF( FInt.Create( Degrees ) );
-    }
-
     public static FInt RadiansToDegrees( FInt Radians )
     {
         // π with 20 fractional bits keeps the product inside a long for any sensible angle.
@@ -323,11 +318,6 @@ public static class Mat
     /// Adds Degrees to Angle and wraps the sum into [0, 360). Example: 350 + 20 is 10, 10 - 90 is
     /// 280.
     /// </summary>
-    public static FInt SafeAngleAddDegrees( FInt Angle, int Degrees )
-    {
-        return SafeAngleAddDegrees( Angle, FInt.Create( Degrees ) );
-    }
-
     public static FInt SafeAngleAddDegrees( FInt Angle, FInt Degrees )
     {
         long fullCircle = 360 * FInt.One_Raw;
@@ -434,16 +424,6 @@ public static class Mat
         FInt radians = DegreesToRadiansF( AngleDegrees );
         return ZenmevelPoint.Create( Center.X + ( Radius * Cos( radians ) ).GetNearestIntPreferringHigher(),
             Center.Y + ( Radius * Sin( radians ) ).GetNearestIntPreferringHigher() );
-    }
-
-    public static ZenmevelPoint GetPointFromCircleCenter( ZenmevelPoint Center, int Radius, FInt AngleDegrees )
-    {
-        return GetPointFromCircleCenter( Center, FInt.Create( Radius ), AngleDegrees );
-    }
-
-    public static ZenmevelPoint GetPointFromCircleCenter( ZenmevelPoint Center, int Radius, int AngleDegrees )
-    {
-        return GetPointFromCircleCenter( Center, FInt.Create( Radius ), FInt.Create( AngleDegrees ) );
     }
 
     /// <summary>
