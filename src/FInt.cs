@@ -162,6 +162,9 @@ public struct FInt : IComparable<FInt>
                 raw = -raw;
             long whole = raw >> SHIFT_AMOUNT;
             long thousandths = ( ( raw & ( One_Raw - 1 ) ) * 1000 ) >> SHIFT_AMOUNT;
+            // A value too small to show (like -0.0002) is written without its minus sign.
+            if ( whole == 0 && thousandths == 0 )
+                isNegative = false;
             return ( isNegative ? "-" : "" ) + whole.ToString() + "." + thousandths.ToString( "000" );
         }
     }
