@@ -27,7 +27,7 @@ public class LoadGameMenu : AbstractZenmevelWindow
         {
             // A plain click, a non-actual click or a multi-selection only adjusts selection; a
             // double actual click with at most one item selected loads that save.
-            if (!IsDoubleClick || ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != MouseClickType.ActualClick || saveGameToggleSet.SelectedItemCount > 1)
+            if (!IsDoubleClick || ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != ClickType.Left || saveGameToggleSet.SelectedItemCount > 1)
             {
                 if (saveGameToggleSet.SelectedItemCount > 1)
                 {

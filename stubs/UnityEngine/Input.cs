@@ -340,6 +340,9 @@ namespace UnityEngine
         /// <summary>Whether the key is held down now.</summary>
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
+        /// <summary>Whether the mouse button (0 left, 1 right, 2 middle) is held down now.</summary>
+        public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
+
         /// <summary>Follows each key and mouse event the host hands to Event.current.</summary>
         internal static void Observe(Event e)
         {
