@@ -27,13 +27,13 @@ public class LoadGameMenu : AbstractZenmevelWindow
         {
             // A plain click, a non-actual click or a multi-selection only adjusts selection; a
             // double actual click with at most one item selected loads that save.
-            if (!IsDoubleClick || ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != MouseClickType.ActualClick || saveGameToggleSet.SelectedItemCount > 1)
+            if (!IsDoubleClick || ZenmevelMouseInput.NonGUIInstance.ForGUI_GetClickType() != ClickType.Left || saveGameToggleSet.SelectedItemCount > 1)
             {
                 if (saveGameToggleSet.SelectedItemCount > 1)
                 {
                     // Holding either chained-selection key keeps the multi-selection; otherwise it
                     // collapses to the clicked item.
-                    bool flag = Game.Instance.ActiveKeyBinds[(int)KeyBindingAction.HToggleSelectionChained] || Game.Instance.ActiveKeyBinds[(int)KeyBindingAction.LCtrlToggleSelectionChained];
+                    bool flag = Game.Instance.ActiveKeyBinds[(int)KeyBind.Shift] || Game.Instance.ActiveKeyBinds[(int)KeyBind.Ctrl];
                     if (!flag)
                     {
                         saveGameToggleSet.ClearSelection();
