@@ -114,7 +114,6 @@ public class GameMusic
         if ( source.clip != this.clip )
         {
             source.clip = this.clip;
-            source.loop = false;
             this.fadeLevel = 0f;
             this.hasStartedPlaying = false;
         }
@@ -174,7 +173,7 @@ public class GameMusic
     private void UpdateVolume( AudioSource Source )
     {
         // Fade by real time elapsed since the last update; a long gap finishes the fade at once.
-        float now = Time.realtimeSinceStartup;
+        float now = Time.time;
         float elapsed = now - this.lastUpdateTime;
         this.lastUpdateTime = now;
         float step = this.currentFadeSeconds <= 0f ? 1f : elapsed / this.currentFadeSeconds;
