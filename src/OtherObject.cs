@@ -4,11 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A map object that is not a unit: shots, explosions and shields, energy capsules, wormholes, and
-/// the junk and rocks scattered over a planet. Objects are pooled: Initialize readies one for a
-/// type and position and files it into its planet's lists, RemoveFromPlanetLists takes it out
-/// again. Which lists it goes to follows its type data: wormholes and resources in FgResources
-/// (plus FgWormholes or FgEnergyCapsules), shots and explosions in FgOtherShotsExplosions, other
-/// objects that move or turn in FgOtherMoving, and the rest in FgOther.
+/// the junk and rocks scattered over a planet. Objects are pooled per type by DatabaseContent,
+/// which readies them with Initialize and files them into the planet's lists.
 /// </summary>
 public class OtherObject
 {
@@ -44,83 +41,49 @@ public class OtherObject
 
     #region Life cycle
     /// <summary>
-    /// Readies this (new or reused) object as the given type at the given point, and files it into
-    /// the planet's lists.
+    /// Objects are pooled per type, so the type is fixed here; Initialize readies the object each
+    /// time it is handed out.
     /// </summary>
-    public void Initialize( int X, int Y, Planet Planet, ForegroundObjectType Type )
+    public OtherObject( ForegroundObjectType Type )
     {
         if ( OtherObjectTypeData.List[(int)Type] == null )
             OtherObjectTypeData.List[(int)Type] = new OtherObjectTypeData( Type );
         this.TypeData = OtherObjectTypeData.List[(int)Type];
-        this.Animator = this.TypeData.GetAnimatorForUse();
+        this.Animator = this.TypeData.BaseAnimator;
+        if ( this.TypeData.NeedsMobileData )
+        {
+            this.MobileData = new OtherObjectMobileData();
+            if ( this.TypeData.NeedsShotData )
+                this.MobileData.ShotData = new OtherObjectShotData();
+            if ( this.TypeData.NeedsWormholeData )
+                this.MobileData.WormholeData = new OtherObjectWormholeData();
+        }
+    }
+
+    /// <summary>
+    /// Readies this (new or reused) object at the given point on the planet, with its state as
+    /// for a new object. Filing it into the planet's lists is up to the caller.
+    /// </summary>
+    public void Initialize( int X, int Y, Planet Planet )
+    {
+        // Explosions and shields get a fresh animator each time, so they play from their first
+        // frame; without a UI there are no frames to play and the type's animator is kept.
+        if ( !Game.IsUILess )
+            this.Animator = this.TypeData.GetAnimatorForUse();
         this.CurrentPlanet = Planet;
         this.LocationCenter = ZenmevelPoint.Create( X, Y );
         this.RotationRadians = Mat.Zero;
         this.ToBeRemoved = false;
         this.DidRender = false;
 
-        if ( this.TypeData.NeedsMobileData )
+        if ( this.MobileData != null )
         {
-            if ( this.MobileData == null )
-                this.MobileData = new OtherObjectMobileData();
-            // The extra data is made before Reset, so Reset clears it along with the rest.
-            if ( this.TypeData.NeedsShotData && this.MobileData.ShotData == null )
-                this.MobileData.ShotData = new OtherObjectShotData();
-            if ( this.TypeData.NeedsWormholeData && this.MobileData.WormholeData == null )
-                this.MobileData.WormholeData = new OtherObjectWormholeData();
             this.MobileData.Reset( this );
-            if ( !this.TypeData.NeedsShotData )
-                this.MobileData.ShotData = null;
-            if ( !this.TypeData.NeedsWormholeData )
-                this.MobileData.WormholeData = null;
             this.MobileData.ExistedSinceGameSecond = Game.Instance.GameSecond;
             this.MobileData.DestinationPoint = this.LocationCenter;
             if ( this.TypeData.StartingRemainingSecondsNonSim > 0 )
                 this.MobileData.RemainingSecondsNonSim = this.TypeData.StartingRemainingSecondsNonSim;
         }
-        else
-            this.MobileData = null;
-
-        this.AddToPlanetLists();
-    }
-
-    private void AddToPlanetLists()
-    {
-        Planet planet = this.CurrentPlanet;
-        if ( planet == null ) return;
-        if ( this.TypeData.IsWormhole || this.TypeData.IsResource )
-        {
-            planet.FgResources.Add( this );
-            if ( this.TypeData.IsWormhole )
-                planet.FgWormholes.Add( this );
-            else if ( this.TypeData.Type == ForegroundObjectType.EnergyCapsule )
-                planet.FgEnergyCapsules.Add( this );
-        }
-        else if ( this.TypeData.IsShot || this.TypeData.IsExplosion )
-            planet.FgOtherShotsExplosions.Add( this );
-        else if ( this.TypeData.MoveSpeed > 0 || this.TypeData.MovesNonSim || this.TypeData.OtherRotationSpeed != Mat.Zero )
-            planet.FgOtherMoving.Add( this );
-        else
-            planet.FgOther.Add( this );
-    }
-
-    /// <summary>
-    /// Takes the object out of every planet list it is in and drops any shot target, so the object
-    /// can go back to the pool.
-    /// </summary>
-    public void RemoveFromPlanetLists()
-    {
-        if ( this.MobileData != null && this.MobileData.ShotData != null &&
-             ( this.MobileData.ShotData.FGObjectToKill != null || this.MobileData.ShotData.OtherObjectToKill != null || this.MobileData.ShotData.ShotBlockedForceField != null ) )
-            this.SetShotObjectToKill( null, null, false, 0, 0, null );
-        Planet planet = this.CurrentPlanet;
-        if ( planet == null ) return;
-        planet.FgResources.Remove( this );
-        planet.FgWormholes.Remove( this );
-        planet.FgEnergyCapsules.Remove( this );
-        planet.FgOtherShotsExplosions.Remove( this );
-        planet.FgOtherMoving.Remove( this );
-        planet.FgOther.Remove( this );
     }
     #endregion
 
