@@ -371,7 +371,8 @@ public class OtherObject
                 mobile.DestinationPoint = target.LocationCenter;
         }
 
-        int speed = MoveInstantly ? int.MaxValue / 4 : this.TypeData.MoveSpeed;
+        // A shot type without a speed lands at once.
+        int speed = MoveInstantly || this.TypeData.MoveSpeed <= 0 ? int.MaxValue / 4 : this.TypeData.MoveSpeed;
         bool arrived = false;
         int distance = Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, mobile.DestinationPoint, -1 );
         if ( distance <= speed )

@@ -50,7 +50,7 @@ public class SpriteText
 
     public bool SetFont( BitmapFontType FontType, bool ShouldLayoutNow )
     {
-        if ( this.fontType == FontType && this.fontImage != null )
+        if ( this.fontType == FontType && ( this.fontImage != null || FontType == BitmapFontType.None ) )
             return false;
         this.fontType = FontType;
         this.fontImage = FontType == BitmapFontType.None ? null :
