@@ -274,6 +274,24 @@ namespace UnityEngine
         public AudioSource() { playStartedAt = -1f; volume = 1f; }
 
         public void Play() { playStartedAt = Time.time; }
+
+        private float pausedAfter = -1f;
+
+        public void Pause()
+        {
+            if (isPlaying)
+                pausedAfter = Time.time - playStartedAt;
+            playStartedAt = -1f;
+        }
+
+        public void UnPause()
+        {
+            if (pausedAfter >= 0f)
+                playStartedAt = Time.time - pausedAfter;
+            pausedAfter = -1f;
+        }
+
+        public void Stop() { playStartedAt = -1f; pausedAfter = -1f; }
     }
 
     /// <summary>The stand-in has no packed resources: every look-up finds nothing.</summary>

@@ -82,6 +82,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The fetched sound. The stand-in decodes no audio, so the clip is silent and has no length.</summary>
+        public AudioClip GetAudioClip(bool threeD, bool stream) { return new AudioClip(); }
+
         public void Dispose() { }
 
         private void Fetch(string address, byte[] postData)
