@@ -222,12 +222,6 @@ public partial class ForegroundUnitTypeImmutable
     /// changes the defaults for every type.
     /// </summary>
     static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.VeryMilitary, BuyCategory.Resource, BuyCategory.SpecialBuilding };
-    /// <summary>
-    /// Static and resolved by name when the class is first initialized, so both names must already
-    /// be registered with ForegroundObjectType.Get by then; a failure here surfaces as a type
-    /// initialization error on first use of this class.
-    /// </summary>
-    static readonly ForegroundObjectType[] commandStationTypesForProximityBuildingPurposes = new ForegroundObjectType[] { ForegroundObjectType.Get("CommandStation"), ForegroundObjectType.Get("HumanOrbitedCentralCommand") };
     #endregion
 
     /// <summary>
