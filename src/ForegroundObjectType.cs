@@ -1443,7 +1443,6 @@ public enum ForegroundObjectType
     NomadBeacon,
     NomadBeaconBroken,
     NomadBeaconHacker,
-    NONE,
     NuclearEye,
     NuclearMissile,
     NuclearMissileII,
@@ -2028,6 +2027,7 @@ public enum ForegroundObjectType
     /// Other spellings of None used by some callers for "no type".
     /// </summary>
     Nothing = None,
+    NONE = None,
     Undefined = None,
     Unknown = None,
 }

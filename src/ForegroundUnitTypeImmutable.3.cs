@@ -764,7 +764,7 @@ public partial class ForegroundUnitTypeImmutable
     public List<Pair<TechType, ForegroundObjectType>> AutoCreatesInside = new List<Pair<TechType, ForegroundObjectType>>();
     public List<Pair<TechType, BuyCategory>> AutoCreatesOneFromCategoryInside = new List<Pair<TechType, BuyCategory>>();
     public int AutoCreatesInsideBatchSize = 1;
-    public bool[] AutoCreatesOutsidePossibilities = null;
+    public ForegroundObjectType[] AutoCreatesOutsidePossibilities = null;
     public bool AutoCreatesOutsideSpawningHasPopulationCap = false;
     public bool AutoCreatesOutsideConsumesSelf = false;
     public bool AutoCreatesOutsideInsteadProducesDysonPulse = false;
