@@ -239,7 +239,5 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     private string attackHullBonusesString;
 
-    public RelativeStrengths RelativeStrengths;
-    public RelativeWeaknesses RelativeWeaknesses;
     public RelativeStrengthComputationType StrengthComputationType;
 }

@@ -1,0 +1,546 @@
+using System;
+using System.Collections.Generic;
+
+public partial class ForegroundUnitTypeImmutable
+{
+    /// <summary>
+    /// The broad families of unit types; each one has its own base values, which the mark then
+    /// scales (higher marks stronger and dearer).
+    /// </summary>
+    private enum InitializeTypeFamily
+    {
+        FleetShip,
+        Starship,
+        Turret,
+        GuardPost,
+        CommandStation,
+        ForceField,
+        HeavyDefense,
+        Guardian,
+        Golem,
+        Spirecraft,
+        Module,
+        Mine,
+        Warhead,
+        AstroTrain,
+        Structure,
+        MobileSupport,
+        Remains,
+        Scenery,
+    }
+
+    /// <summary>
+    /// Fleet and starship family names that do not spell their ShipType; every other family name
+    /// (without a "Core" or "AI" prefix and without its mark) is tried as a ShipType name first.
+    /// </summary>
+    private static readonly Dictionary<string, ShipType> shipTypeByFamilyName = new Dictionary<string, ShipType> {
+        { "MissileShip", ShipType.Cruiser }, { "AntiArmorShip", ShipType.Anti_Armor }, { "ArmorShip", ShipType.Armored },
+        { "AutocannonMinipod", ShipType.Autocannon }, { "BulletproofFighter", ShipType.Bulletproof }, { "DeflectorDrone", ShipType.Deflector },
+        { "ElectricShuttle", ShipType.Electric_Shuttle }, { "EyeBot", ShipType.Eye_Bot }, { "LazerGatling", ShipType.Lazer_Gatling },
+        { "MunitionsBooster", ShipType.Munitions }, { "SpacePlane", ShipType.Plane }, { "SpaceTank", ShipType.Tank },
+        { "TeleportBattleStation", ShipType.Teleport_Station }, { "TeleportRaider", ShipType.Teleport_Raider }, { "VampireClaw", ShipType.Vampire },
+        { "VorticularCutlass", ShipType.Cutlass }, { "ShieldBearer", ShipType.Shield }, { "ScoutStarship", ShipType.Scout_Starship },
+        { "BomberStarship", ShipType.Bomber_Starship }, { "RaidStarship", ShipType.Raid_Starship }, { "LeechStarship", ShipType.Leech_Starship },
+        { "CloakerStarship", ShipType.Cloaker_Starship }, { "Flagship", ShipType.Fleet_Starship }, { "LeadershipStarship", ShipType.Fleet_Starship },
+        { "NeinzulEnclaveStarship", ShipType.EnclaveStarship }, { "RiotControlStarship", ShipType.RiotStarship }, { "BeamStarship", ShipType.ExperimentalStarship },
+        { "LightStarship", ShipType.Starship_All }, { "WarbirdStarship", ShipType.Alien_Starship }, { "ZinthStarship", ShipType.Alien_Starship },
+        { "Turret", ShipType.Basic_Turret }, { "LaserTurret", ShipType.Laser_Turret }, { "LazerTurret", ShipType.Laser_Turret },
+        { "MissileTurret", ShipType.Missile_Turret }, { "MLRSTurret", ShipType.MLRS_Turret }, { "LightningTurret", ShipType.Lightning_Turret },
+        { "SniperTurret", ShipType.Sniper_Turret }, { "SpiderTurret", ShipType.Turret_All }, { "GravitationalTurret", ShipType.Grav_Turret },
+        { "FlakTurret", ShipType.Flak_Turret }, { "TractorBeamTurret", ShipType.Tractor_Beam }, { "CounterMissileTurret", ShipType.Counter_Turret },
+        { "CounterNegativeEnergyTurret", ShipType.Counter_Turret }, { "CounterSniperTurret", ShipType.Counter_Turret }, { "Destroyer", ShipType.Fleet_Starship },
+        { "Dreadnaught1", ShipType.Dreadnought },
+    };
+
+    /// <summary>
+    /// Sets this type's own values. Names decide the family, the ShipType and the expansion; the
+    /// mark comes from the name's II..V suffix, and the family's base values are scaled by it. A
+    /// family's bare name that only exists beside its "...I" mark is a description anchor and is
+    /// left uninitialized.
+    /// </summary>
+    private void InitializeType()
+    {
+        string name = Type.ToString();
+        string family = GetFamilyName(name);
+        if (family == name && !name.EndsWith("I") && Enum.IsDefined(typeof(ForegroundObjectType), name + "I"))
+            return;
+
+        if (family != name)
+            SetShipLevelAndLoadedDescriptionTypeFromTypeString();
+        else
+            ShipLevel = 1;
+
+        bool isCore = name.StartsWith("Core") || name.Contains("HomeCore") || name.StartsWith("AICore");
+        if (isCore)
+            ShipLevel = 5;
+        InitializeTypeFamily kind = GetFamily(name);
+        ShipType = GetShipTypeForName(name, family, kind);
+        AssociatedExpansion = GetExpansionForName(name);
+        if (ShipType == ShipType.Fighter || ShipType == ShipType.Bomber || ShipType == ShipType.Cruiser)
+            AssociatedExpansion = Expansion.None;
+
+        int mark = ShipLevel;
+        LoneUnitRadius = 20;
+        BaseAttackRechargeSeconds = 2;
+        ShotType = GetShotTypeForName(name);
+        switch (kind)
+        {
+            case InitializeTypeFamily.FleetShip:
+                // Fleet ships take their numbers from a whole ship cap, so a cap's worth of any
+                // fleet class is of like value.
+                BaseShipCap = isCore ? 8 : NewStandardShipCap / 2;
+                UsingCapHealthBalanceComputation = true;
+                BaseMoveSpeed = 300;
+                AttackRange = 3000 + (name.Contains("Sniper") ? 9000 : 0);
+                SetBaseHealthByMkICapHealth(isCore ? 4000000 : 8000000);
+                SetBaseAttackPowerByMkICapDPS(isCore ? 200000 : 400000);
+                SetMetalCostFromMkICapCosts(isCore ? 20000 : 400000, isCore ? 10000 : 200000);
+                SetEnergyCostFromCapCosts(isCore ? 8000 : 19200);
+                BaseArmorRating = 100 * mark;
+                SelfBuildTime = 0;
+                EventAttackTier = mark <= 1 ? EventAttackTier.Corvette : mark == 2 ? EventAttackTier.Frigate : mark == 3 ? EventAttackTier.Destroyer : mark == 4 ? EventAttackTier.Cruiser : EventAttackTier.Battleship;
+                EventAttackSubTier = EventAttackSubTier.Medium;
+                CanGuard = true;
+                break;
+            case InitializeTypeFamily.Starship:
+                BaseShipCap = isCore ? 2 : 5;
+                BaseMoveSpeed = 200;
+                AttackRange = 6000;
+                BaseMaxHealth = 5000000 * mark;
+                BaseAttackPower = 50000 * mark;
+                BaseArmorRating = 500 * mark;
+                SetMetalCost(20000, 10000, mark);
+                BaseEnergyUse = 2000 * mark;
+                LoneUnitRadius = 60;
+                EventAttackTier = mark <= 2 ? EventAttackTier.Battleship : EventAttackTier.Dreadnought;
+                EventAttackSubTier = EventAttackSubTier.Heavy;
+                break;
+            case InitializeTypeFamily.Turret:
+                BaseShipCap = NewStandardShipCap / 4;
+                AttackRange = name.Contains("Sniper") ? 20000 : 6000;
+                SetBaseHealthByMkICapHealth(4800000);
+                SetBaseAttackPowerByMkICapDPS(400000);
+                SetMetalCostFromMkICapCosts(240000, 120000);
+                SetEnergyCostFromCapCosts(24000);
+                BaseArmorRating = 200 * mark;
+                LoneUnitRadius = 20;
+                Helper_SetMainCombatTurretStuff();
+                break;
+            case InitializeTypeFamily.GuardPost:
+                BaseMaxHealth = 10000000 * mark;
+                BaseAttackPower = name.Contains("Passive") ? 0 : 20000 * mark;
+                AttackRange = 8000;
+                BaseArmorRating = 1000 * mark;
+                LoneUnitRadius = 80;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.CommandStation:
+                BaseMaxHealth = 40000000 * mark;
+                BaseAttackPower = 30000 * mark;
+                AttackRange = 8000;
+                BaseArmorRating = 1500 * mark;
+                BaseEnergyProduction = isCore ? 0 : 40000 * mark;
+                SetMetalCost(4000, 2000, mark);
+                BaseEnergyUse = 0;
+                LoneUnitRadius = 120;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.ForceField:
+                BaseMaxHealth = 20000000 * mark;
+                BaseAttackPower = 0;
+                CreatesForceField = true;
+                MaxForceFieldRadius = 2000 + 500 * mark;
+                SetMetalCost(8000, 4000, mark);
+                BaseEnergyUse = 2000 * mark;
+                LoneUnitRadius = 80;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.HeavyDefense:
+                BaseMaxHealth = 30000000 * mark;
+                BaseAttackPower = 40000 * mark;
+                AttackRange = name.Contains("Ion") ? 15000 : 9000;
+                BaseArmorRating = 2000 * mark;
+                SetMetalCost(10000, 5000, mark);
+                BaseEnergyUse = 4000 * mark;
+                LoneUnitRadius = 120;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.Guardian:
+                BaseMoveSpeed = 120;
+                BaseMaxHealth = 6000000 * mark;
+                BaseAttackPower = 30000 * mark;
+                AttackRange = 7000;
+                BaseArmorRating = 800 * mark;
+                LoneUnitRadius = 60;
+                UsesShipCap = false;
+                EventAttackTier = EventAttackTier.Mauler;
+                EventAttackSubTier = EventAttackSubTier.Light;
+                break;
+            case InitializeTypeFamily.Golem:
+                BaseMoveSpeed = ShipType == ShipType.BrokenGolem ? 0 : 60;
+                BaseMaxHealth = 500000000;
+                BaseAttackPower = ShipType == ShipType.BrokenGolem ? 0 : 500000;
+                AttackRange = 9000;
+                BaseArmorRating = 5000;
+                SetMetalCost(100000, 50000, 1);
+                BaseEnergyUse = 0;
+                LoneUnitRadius = 120;
+                UsesShipCap = false;
+                EventAttackTier = EventAttackTier.Planetoid;
+                EventAttackSubTier = EventAttackSubTier.Heavy;
+                break;
+            case InitializeTypeFamily.Spirecraft:
+                BaseMoveSpeed = 160;
+                BaseMaxHealth = 50000000 * mark;
+                BaseAttackPower = 200000 * mark;
+                AttackRange = 7000;
+                BaseArmorRating = 3000 * mark;
+                SetMetalCost(40000, 20000, mark);
+                BaseEnergyUse = 0;
+                LoneUnitRadius = 80;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.Module:
+                ModuleTechLevel = mark;
+                BaseMaxHealth = 1000000 * mark;
+                BaseAttackPower = name.Contains("Shield") || name.Contains("Forcefield") || name.Contains("Construction") || name.Contains("Colonizer") ? 0 : 20000 * mark;
+                AttackRange = 6000;
+                SetMetalCost(2000, 1000, mark);
+                BaseEnergyUse = 200 * mark;
+                IsStackedOnPriorBuyEntry = mark > 1;
+                if (name.Contains("Forcefield") || name.Contains("ShieldModule") || name.Contains("ShieldGenerator"))
+                {
+                    CreatesForceField = true;
+                    MaxForceFieldRadius = 600 + 100 * mark;
+                }
+                if (name.StartsWith("Hero"))
+                    SpecialModuleType = name.Contains("HeavyBeam") || name.Contains("PlasmaSiege") || name.Contains("DoomAccelerator") ? SpecialModuleType.HeroLarge : SpecialModuleType.HeroSmall;
+                else if (name.StartsWith("Corvette"))
+                    SpecialModuleType = name.Contains("HeavyBeam") || name.Contains("PlasmaSiege") ? SpecialModuleType.CorvetteLarge : SpecialModuleType.CorvetteSmall;
+                break;
+            case InitializeTypeFamily.Mine:
+                BaseMaxHealth = 100000;
+                BaseAttackPower = 0;
+                MineDamage = 500000;
+                SetMetalCost(500, 250, 1);
+                BaseEnergyUse = 50;
+                LoneUnitRadius = 10;
+                break;
+            case InitializeTypeFamily.Warhead:
+                BaseMoveSpeed = 400;
+                BaseMaxHealth = 2000000 * mark;
+                BaseAttackPower = 0;
+                NuclearExplosionLevelOnDeath = name.Contains("Nuclear") ? mark : 0;
+                EMPSecondsOnDeath = name.Contains("EMP") ? 30 * mark : 0;
+                SetMetalCost(50000, 25000, mark);
+                BaseEnergyUse = 0;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.AstroTrain:
+                BaseMoveSpeed = name.Contains("Station") ? 0 : 100;
+                BaseMaxHealth = 20000000 * mark;
+                BaseAttackPower = 0;
+                LoneUnitRadius = 40;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.MobileSupport:
+                BaseMoveSpeed = 240;
+                BaseMaxHealth = 600000 * mark;
+                BaseAttackPower = 0;
+                SetMetalCost(2000, 1000, mark);
+                BaseEnergyUse = 200 * mark;
+                BaseShipCap = 25;
+                break;
+            case InitializeTypeFamily.Structure:
+                BaseMaxHealth = 5000000 * mark;
+                BaseAttackPower = 0;
+                SetMetalCost(3000, 1500, mark);
+                BaseEnergyUse = 500 * mark;
+                LoneUnitRadius = 80;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.Remains:
+                BaseMaxHealth = 100000;
+                BaseAttackPower = 0;
+                BaseEnergyUse = 0;
+                BaseCanBeRepaired = false;
+                UsesShipCap = false;
+                break;
+            case InitializeTypeFamily.Scenery:
+                BaseMaxHealth = 1000000000;
+                BaseAttackPower = 0;
+                BaseEnergyUse = 0;
+                LoneUnitRadius = 120;
+                IsInvincible = true;
+                CanScrap = false;
+                UsesShipCap = false;
+                break;
+        }
+        if (isCore)
+            IsImmuneToReclamation = true;
+        if (name.Contains("Broken") || name.EndsWith("Remains"))
+            BaseAttackPower = 0;
+        if (name.Contains("Cloak") || name.StartsWith("Stealth"))
+            HasCloaking = true;
+        if (name.Contains("Tractor"))
+        {
+            NumberTractorBeams = 2 * mark;
+            TractorBeamRange = 3000;
+        }
+        if (name.Contains("Tachyon"))
+            TachyonBeamRange = 4000 + 1000 * mark;
+        if (name.Contains("Gravit"))
+        {
+            GravitationalBeamRange = 6000;
+            GravitationalBeamMaxSpeed = 40;
+        }
+        if (name.Contains("Teleport") || name.Contains("Translocat"))
+            UsesTeleportation = true;
+        if (name.StartsWith("Hero") && !name.Contains("Module"))
+            IsHeroShip = true;
+        if (name.Contains("Mercenary"))
+            IsMercenaryShip = true;
+        if (BaseMoveSpeed <= 0)
+            CanGoThroughWormholes = true;
+        if (BaseShipCap <= 0 && kind != InitializeTypeFamily.Turret)
+            UsesShipCap = false;
+
+        InitializePlayerTypeAnimator("GalaxyView/" + GetFarZoomIconName(kind), 1, 0);
+        IsInitialized = true;
+    }
+
+    /// <summary>
+    /// The family name: the type name without its II..V mark suffix, when that base name exists.
+    /// </summary>
+    private static string GetFamilyName(string Name)
+    {
+        string[] suffixes = { "IV", "V", "III", "II" };
+        for (int i = 0; i < suffixes.Length; i++)
+        {
+            if (!Name.EndsWith(suffixes[i]))
+                continue;
+            string family = Name.Substring(0, Name.Length - suffixes[i].Length);
+            if (Enum.IsDefined(typeof(ForegroundObjectType), family))
+                return family;
+            return Name;
+        }
+        return Name;
+    }
+
+    private static InitializeTypeFamily GetFamily(string Name)
+    {
+        if (Name.EndsWith("Remains"))
+            return InitializeTypeFamily.Remains;
+        if (Name.Contains("Module") && !Name.StartsWith("Modular"))
+            return InitializeTypeFamily.Module;
+        if (Name.StartsWith("SpireCapitalShip") || Name.StartsWith("SpireCity") && !Name.StartsWith("SpireCityHub"))
+            return InitializeTypeFamily.Module;
+        if (Name.StartsWith("Spirecraft") || Name.StartsWith("AISpirecraft"))
+            return InitializeTypeFamily.Spirecraft;
+        if (Name.Contains("Golem") || Name.StartsWith("ExodianBlade"))
+            return InitializeTypeFamily.Golem;
+        if (Name.Contains("Guardian") && !Name.Contains("Lair"))
+            return InitializeTypeFamily.Guardian;
+        if (Name.Contains("GuardPost") || Name.StartsWith("AICoreSpireShieldSphere") || Name == "WormholeCommandPost" || Name == "SpecialForcesCommandPost" || Name == "SpecialForcesCommandPostNoAIP")
+            return InitializeTypeFamily.GuardPost;
+        if (Name.Contains("CommandStation") || Name == "CommandCenter")
+            return InitializeTypeFamily.CommandStation;
+        if (Name.Contains("ForceField") || Name.Contains("Forcefield") || Name.StartsWith("CoreShieldGenerator"))
+            return InitializeTypeFamily.ForceField;
+        if (Name.Contains("Fortress") || Name.StartsWith("IonCannon") || Name == "OrbitalMassDriver" || Name.StartsWith("DysonGatling") || Name == "MalfunctioningDysonGatling" || Name == "PlayerControlledDysonGatling")
+            return InitializeTypeFamily.HeavyDefense;
+        if (Name.Contains("Turret"))
+            return InitializeTypeFamily.Turret;
+        if (Name.Contains("Mine") && !Name.Contains("Miner") && !Name.Contains("Mining"))
+            return InitializeTypeFamily.Mine;
+        if (Name.StartsWith("NuclearMissile") || Name.StartsWith("EMP") || Name.StartsWith("LightningWarhead") || Name.StartsWith("TachyonMissile") || Name.StartsWith("ArmoredMissile") || Name == "LightningMissile" || Name == "MarauderBuzzBomb")
+            return InitializeTypeFamily.Warhead;
+        if (Name.StartsWith("AstroTrain") || Name.EndsWith("Train") || Name.Contains("TrainII"))
+            return InitializeTypeFamily.AstroTrain;
+        if (Name.Contains("Starship") || Name.StartsWith("Hero") || Name.StartsWith("AIHero") || Name.Contains("Dreadnought") || Name.Contains("Dreadnaught") || Name.StartsWith("ImperialSpire") || Name == "SpireFrigate" || Name == "SpireDestroyer" || Name == "SpireCruiser" || Name == "SpireBattleship" || Name == "SpireSuperDreadnought" || Name == "Destroyer" || Name.StartsWith("Flagship") || Name == "AIMothership" || Name == "AIGalacticControlShip" || Name == "Avenger" || Name.StartsWith("AIHunterKiller") || Name.StartsWith("AICarrier"))
+            return InitializeTypeFamily.Starship;
+        if (Name.StartsWith("Rock") || Name == "Moon" || Name.Contains("Planet") && !Name.Contains("Planetary") || Name.EndsWith("Main") || Name == "HorizonYellowStarExtra" || Name == "MainFairyOutpost" || Name == "Adamantite" || Name == "Pysite" || Name == "Xampite" || Name == "Ebonite" || Name == "Reptite" || Name == "Titanite")
+            return InitializeTypeFamily.Scenery;
+        if (Name.StartsWith("EngineerDrone") || Name == "ExperimentalEngineer" || Name == "MobileRepairStation" || Name == "Healer" || Name.StartsWith("CleanupDrone") || Name == "RemainsRebuilderNonCloaked" || Name == "ColonyShip" || Name == "Human_Ship_Colonist" || Name.StartsWith("TransportShip") || Name == "MobileBuilder" || Name == "MobileRallyPost" || Name.EndsWith("Scout") || Name == "ScoutDrone" || Name == "TachyonDrone" || Name.EndsWith("Hacker") || Name == "SurveyShip" || Name.EndsWith("SurveyMarker") || Name.Contains("ColonyShip") || Name == "MineLayer" || Name == "SpireMiningShip" || Name == "ZenithTradeShip" || Name == "FallenSpire_RefugeeShip")
+            return InitializeTypeFamily.MobileSupport;
+        if (GetFleetShipType(Name) != ShipType.None)
+            return InitializeTypeFamily.FleetShip;
+        return InitializeTypeFamily.Structure;
+    }
+
+    /// <summary>
+    /// The ShipType of a mobile combat family: the family map, then the name itself as a ShipType
+    /// (a "Core", "AI", "Mercenary", "PlayerControlled" or "Vengeance" prefix removed); None when
+    /// neither fits.
+    /// </summary>
+    private static ShipType GetFleetShipType(string Name)
+    {
+        string family = GetFamilyName(Name);
+        string[] prefixes = { "Core", "Mercenary", "PlayerControlled", "Vengeance", "AI" };
+        for (int i = 0; i < prefixes.Length; i++)
+            if (family.StartsWith(prefixes[i]) && family.Length > prefixes[i].Length && char.IsUpper(family[prefixes[i].Length]))
+                family = family.Substring(prefixes[i].Length);
+        ShipType result;
+        if (shipTypeByFamilyName.TryGetValue(family, out result))
+            return result;
+        if (Enum.IsDefined(typeof(ShipType), family))
+            return (ShipType)Enum.Parse(typeof(ShipType), family);
+        string[] factions = { "HumanMiner", "HumanMarauder", "HumanResistance", "ZenithRefugee", "ZenithArchitect", "NeinzulAstrid", "NeinzulMourner", "DarkSpire", "GraySpire" };
+        for (int i = 0; i < factions.Length; i++)
+        {
+            if (!family.StartsWith(factions[i]))
+                continue;
+            if (family.Contains("Starbase") || family.Contains("OffroadReward"))
+                return (ShipType)Enum.Parse(typeof(ShipType), factions[i] + "Starbase");
+            if (family.Contains("Ship") || family.Contains("Craft"))
+                return (ShipType)Enum.Parse(typeof(ShipType), factions[i] + "CombatShip");
+        }
+        return ShipType.None;
+    }
+
+    private static ShipType GetShipTypeForName(string Name, string Family, InitializeTypeFamily Kind)
+    {
+        switch (Kind)
+        {
+            case InitializeTypeFamily.Remains: return ShipType.Remains;
+            case InitializeTypeFamily.Module: return ShipType.ShipModule;
+            case InitializeTypeFamily.Golem: return Name.Contains("Broken") ? ShipType.BrokenGolem : ShipType.Golem;
+            case InitializeTypeFamily.Guardian: return ShipType.Guardian;
+            case InitializeTypeFamily.GuardPost: return Name == "WormholeCommandPost" ? ShipType.WormholeGuardPost : ShipType.Command_Post;
+            case InitializeTypeFamily.CommandStation: return Name.Contains("Core") || Name == "AIHomeCommandStation" ? ShipType.Command_Station_Core : ShipType.Command_Station;
+            case InitializeTypeFamily.ForceField: return ShipType.Force_Field;
+            case InitializeTypeFamily.HeavyDefense:
+                if (Name.StartsWith("IonCannon")) return ShipType.Ion_Cannon;
+                if (Name.Contains("SuperFortress")) return ShipType.SuperFortress;
+                return ShipType.Heavy_Defense;
+            case InitializeTypeFamily.Mine: return ShipType.Mine;
+            case InitializeTypeFamily.Warhead: return ShipType.Launched_Missile;
+            case InitializeTypeFamily.AstroTrain: return Name.Contains("Station") ? ShipType.Train_Station : ShipType.Astro_Train;
+            case InitializeTypeFamily.Scenery: return ShipType.Asteroid;
+            case InitializeTypeFamily.Spirecraft:
+                return (ShipType)Enum.Parse(typeof(ShipType), GetFamilyName(Name).Replace("AISpirecraft", "Spirecraft"));
+            case InitializeTypeFamily.Turret:
+            case InitializeTypeFamily.FleetShip:
+            {
+                ShipType fleet = GetFleetShipType(Name);
+                return fleet != ShipType.None ? fleet : ShipType.Turret_All;
+            }
+            case InitializeTypeFamily.Starship:
+            {
+                ShipType fleet = GetFleetShipType(Name);
+                if (fleet != ShipType.None) return fleet;
+                if (Name.StartsWith("AIHunterKiller")) return ShipType.AIHunterKiller;
+                if (Name.StartsWith("AICarrier")) return ShipType.Carrier;
+                if (Name == "AIMothership") return ShipType.AIMothership;
+                if (Name == "Avenger") return ShipType.Avenger;
+                if (Name.StartsWith("ImperialSpire")) return (ShipType)Enum.Parse(typeof(ShipType), Name.Substring("Imperial".Length));
+                return ShipType.Starship_All;
+            }
+            case InitializeTypeFamily.MobileSupport:
+                if (Name.StartsWith("EngineerDrone") || Name == "ExperimentalEngineer" || Name == "MobileRepairStation" || Name == "Healer" || Name.StartsWith("CleanupDrone") || Name == "RemainsRebuilderNonCloaked") return ShipType.Engineer;
+                if (Name == "ColonyShip" || Name == "Human_Ship_Colonist") return ShipType.Colony_Ship;
+                if (Name.Contains("ColonyShip")) return ShipType.SpireColonyShip;
+                if (Name.StartsWith("TransportShip")) return ShipType.Transport;
+                if (Name == "MobileBuilder") return ShipType.Constructor;
+                if (Name == "MobileRallyPost") return ShipType.RallyPost;
+                if (Name.EndsWith("SurveyMarker")) return ShipType.SurveyMarker;
+                if (Name == "SurveyShip") return ShipType.SurveyShip;
+                if (Name == "FallenSpire_RefugeeShip") return ShipType.RefugeeShip;
+                if (Name == "SpireMiningShip") return ShipType.MiningShip;
+                if (Name == "MineLayer") return ShipType.Mine;
+                if (Name == "ZenithTradeShip") return ShipType.Civilian;
+                return ShipType.Scout;
+        }
+        return GetStructureShipType(Name);
+    }
+
+    private static ShipType GetStructureShipType(string Name)
+    {
+        if (Name.Contains("Harvester") || Name.Contains("EnergyCollector") || Name.Contains("MatterConverter") || Name == "ZenithPowerGenerator" || Name.Contains("Resource") || Name.StartsWith("SpireMiningEnclosure") || Name == "DysonConverter") return ShipType.Resource;
+        if (Name.StartsWith("ScienceLab")) return ShipType.Science;
+        if (Name == "AdvancedResearchStation") return ShipType.Advanced_Research;
+        if (Name.StartsWith("AdvancedFactory")) return ShipType.Advanced_Factory;
+        if (Name.Contains("Fabricator")) return Name.Contains("Starship") ? ShipType.FabricatorExperimentalStarship : ShipType.FabricatorCore;
+        if (Name.Contains("SpaceDock") || Name.Contains("StarshipConstructor") || Name.StartsWith("IntragalacticWarpGate") || Name == "MissileSilo" || Name == "AsteroidBeltFactory") return ShipType.Constructor;
+        if (Name == "DataCenter") return ShipType.Data_Center;
+        if (Name.StartsWith("WarpGate") || Name == "WarpRelay" || Name == "WormholeAI") return ShipType.Gate;
+        if (Name == "AlarmPost") return ShipType.AlarmPost;
+        if (Name == "AlarmPostSpecialForces") return ShipType.AlarmPostSpecial;
+        if (Name.Contains("TachyonBeamEmitter") || Name == "Sensor" || Name == "Decloaker") return ShipType.Sensor;
+        if (Name == "GravityDrillStation") return ShipType.GravityDrill;
+        if (Name == "PlanetaryCloaker") return ShipType.Planetary_Cloaker;
+        if (Name == "AttritionEmitter") return ShipType.Attrition_Emitter;
+        if (Name == "AITroopAccelerator") return ShipType.Troop_Accelerator;
+        if (Name.StartsWith("RadarJammer")) return ShipType.RadarJammer;
+        if (Name == "PlanetaryShieldBooster") return ShipType.PlanetShieldBooster;
+        if (Name == "PlanetaryShieldInhibitor" || Name == "NewPlanetaryArmorInhibitor") return ShipType.PlanetShieldInhibitor;
+        if (Name.StartsWith("BlackHoleMachine")) return ShipType.BlackHoleMachine;
+        if (Name == "DistributionNode") return ShipType.DistributionNode;
+        if (Name == "InterplanetaryMunitionsBooster") return ShipType.InterplanetaryMunitions;
+        if (Name == "CounterSpy") return ShipType.Counter_Spy;
+        if (Name.Contains("HumanSettlement") || Name == "RebellingHumanColony" || Name == "HumanCryogenicPod") return ShipType.Captive_Settlement;
+        if (Name.EndsWith("CoProcessor")) return ShipType.AICoProcessor;
+        if (Name.EndsWith("SuperTerminal")) return ShipType.AISuperTerminal;
+        if (Name.Contains("RallyPost")) return ShipType.RallyPost;
+        if (Name == "AIBarracks") return ShipType.Barracks;
+        if (Name.StartsWith("AIBeachhead")) return ShipType.AIBeachhead;
+        if (Name == "AIEye" || Name.EndsWith("Eye")) return ShipType.AIEye;
+        if (Name.StartsWith("Neinzul")) return Name.Contains("Regeneration") ? ShipType.RegenChamber : ShipType.NeinzulHabitat;
+        if (Name.StartsWith("ZenithReserveShips")) return ShipType.ZenithReserve;
+        if (Name == "ZenithSpaceTimeManipulator") return ShipType.ZenithSpaceTime;
+        if (Name == "ShowdownDevice") return ShipType.ShowdownDevice;
+        if (Name == "DimensionalPrisonController") return ShipType.DimensionalPrisonController;
+        if (Name == "RaidEngine" || Name == "OneShotRaidEngineNoAIP") return ShipType.RaidEngine;
+        if (Name.EndsWith("Shard")) return ShipType.Shard;
+        if (Name.Contains("RefugeeOutpost")) return ShipType.RefugeeOutpost;
+        if (Name.Contains("SubspaceReceiver")) return ShipType.SubspaceReceiver;
+        if (Name.Contains("ExoGalacticTransceiver")) return ShipType.SpireExoGalacticTransceiver;
+        if (Name.StartsWith("FallenSpire") || Name == "SpireArchive") return ShipType.SpireCityFacility;
+        if (Name == "SpireCivilianLeaderOutpost") return ShipType.SpireCivilians;
+        if (Name.StartsWith("Subroutine")) return ShipType.SubroutineFacility;
+        if (Name.StartsWith("ProjectedShadow")) return Name.Contains("Attack") ? ShipType.AttackBooster : Name.Contains("Repair") ? ShipType.RepairFieldGenerator : Name.Contains("Tachyon") ? ShipType.TachyonPulseEmitter : Name.Contains("Decoy") ? ShipType.Decoy : ShipType.Shield;
+        if (Name.StartsWith("DecoyDrone")) return ShipType.Decoy;
+        ShipType fleet = GetFleetShipType(Name);
+        if (fleet != ShipType.None) return fleet;
+        return ShipType.SpecialWeapon;
+    }
+
+    private static Expansion GetExpansionForName(string Name)
+    {
+        if (Name.Contains("Zenith") || Name.StartsWith("Dyson")) return Expansion.ZenithRemnant;
+        if (Name.Contains("Neinzul") || Name.Contains("Youngling")) return Expansion.ChildrenOfNeinzul;
+        if (Name.Contains("Spire")) return Expansion.LightOfTheSpire;
+        if (Name.Contains("Shadow") || Name.Contains("Golem") && Name.Contains("Cursed")) return Expansion.AncientShadows;
+        if (Name.StartsWith("Hero") || Name.StartsWith("AIHero") || Name.Contains("Riot") || Name.Contains("Vengeance")) return Expansion.Vengeance;
+        if (Name.Contains("Corvette") || Name.Contains("Subroutine") || Name.Contains("Protector")) return Expansion.DestroyerOfWorlds;
+        return Expansion.None;
+    }
+
+    private static ForegroundObjectType GetShotTypeForName(string Name)
+    {
+        if (Name.Contains("Flak")) return ForegroundObjectType.ShotFlakGrenade;
+        if (Name.Contains("Grenade")) return ForegroundObjectType.ShotGrenade;
+        if (Name.Contains("MLRS")) return ForegroundObjectType.ShotMLRSMissile;
+        if (Name.Contains("Missile")) return ForegroundObjectType.ShotMissile;
+        if (Name.Contains("Laser") || Name.Contains("Lazer")) return ForegroundObjectType.ShotBasicLazer;
+        if (Name.Contains("Lightning") || Name.Contains("Electric")) return ForegroundObjectType.ShotLightning;
+        if (Name.Contains("Ion")) return ForegroundObjectType.ShotIon;
+        if (Name.Contains("Sniper")) return ForegroundObjectType.ShotMassDriver;
+        if (Name.Contains("Artillery") || Name.Contains("Bombard")) return ForegroundObjectType.ShotArtillery;
+        if (Name.Contains("Plasma")) return ForegroundObjectType.ShotSiegePlasma;
+        if (Name.Contains("Rail")) return ForegroundObjectType.ShotRailgun;
+        if (Name.Contains("Implosion")) return ForegroundObjectType.ShotImplosionOnePercent;
+        return ForegroundObjectType.ShotBasic;
+    }
+
+    private static string GetFarZoomIconName(InitializeTypeFamily Kind)
+    {
+        switch (Kind)
+        {
+            case InitializeTypeFamily.Module: return "Module";
+            case InitializeTypeFamily.Turret: return "Turret";
+            case InitializeTypeFamily.Starship: return "Starship";
+            default: return Kind.ToString();
+        }
+    }
+}
