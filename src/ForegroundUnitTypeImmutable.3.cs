@@ -183,7 +183,7 @@ public partial class ForegroundUnitTypeImmutable
 
     #region ICONS AND TEXT
 
-    public string NicheImage = null;
+    public GameImage NicheImage = null;
     public int NicheImageYOffsetOnFullsize = 0;
 
     public InvisibleSummaryGroup InvisiblePlanetarySummaryGroup = InvisibleSummaryGroup.None;
@@ -255,7 +255,7 @@ public partial class ForegroundUnitTypeImmutable
     #endregion
 
     #region MISC ART
-    public string Animator = null;
+    public ForegroundObjectAnimator Animator = null;
     public Circle FarZoomCircle = null;
     #endregion
 
@@ -864,12 +864,12 @@ public partial class ForegroundUnitTypeImmutable
     public bool ShotCanBeCountered = true;
     public FInt ShotImplosionPercent = Mat.Zero;
     public bool ShotUsesKnockbackLogic = false;
-    public int[] ShipAttachmentPoints = null;
+    public ShipAttachmentPoint[] ShipAttachmentPoints = null;
     public short ShipAttachmentPointIndexOfConstructionModuleBay = -1;
     public bool IgnoresAttachmentPointOffset = false;
     public GameButtonRenderStatus BuyButtonBackgroundColor = GameButtonRenderStatus.Normal;
-    public string[] ModularShipTemplates = null;
-    public ModuleDefaultConfigurationsByDifficulty[] DifficultyLevelToDefaultConfigurationListMappings = null;
+    public ModularShipTemplate[] ModularShipTemplates = null;
+    public Dictionary<FInt, int[]> DifficultyLevelToDefaultConfigurationListMappings = null;
     public bool AIAutoRebuildModules = true;
     public ColorPoint TemplateTextColor = ColorMath.AlmostBlack;
     public bool CanReceiveConstructionAssistanceUnderFire = true;
@@ -915,11 +915,11 @@ public partial class ForegroundUnitTypeImmutable
     /// Jagged array, with one inner array per entry; each inner array may have its own length or be
     /// null.
     /// </summary>
-    public ForegroundObjectType[] LocalTypesRequiredForAdvancementByDevelopmentTier = null;
+    public ForegroundObjectType[][] LocalTypesRequiredForAdvancementByDevelopmentTier = null;
     /// <summary>
     /// Same jagged shape as LocalTypesRequiredForAdvancementByDevelopmentTier.
     /// </summary>
-    public ForegroundObjectType[] GalaxyTypesRequiredForeAdvancementByDevelopmentTier = null;
+    public ForegroundObjectType[][] GalaxyTypesRequiredForeAdvancementByDevelopmentTier = null;
     public int RequiresDevelopmentTier = 0;
 
     public bool DisallowMultiPlace = false;

@@ -103,6 +103,26 @@ public partial class ForegroundUnitTypeImmutable
         SubShotType = ForegroundObjectType.ExplosionGrenade;
         SubShotCount = 1;
     }
+
+    /// <summary>
+    /// The hulls this type hits harder or softer than normal, as "Hull xN" entries, built once and
+    /// cached. Empty when every multiplier is the neutral 1.
+    /// </summary>
+    public string GetAttackHullBonusesString(UnityRenderer R)
+    {
+        if (attackHullBonusesString != null)
+            return attackHullBonusesString;
+        System.Text.StringBuilder builder = new System.Text.StringBuilder();
+        for (int i = 1; i < AttackAgainstHullTypeBonuses.Length; i++)
+        {
+            if (AttackAgainstHullTypeBonuses[i] == Mat.One)
+                continue;
+            builder.Append(builder.Length == 0 ? Language.Current.GetValue("UnitStatsHullBonuses") + " " : ",  ");
+            builder.Append(HullTypeData.Dictionary[i].Name).Append(" x").Append(AttackAgainstHullTypeBonuses[i].ToDoubleNonSim().ToString("0.##"));
+        }
+        attackHullBonusesString = builder.ToString();
+        return attackHullBonusesString;
+    }
     #endregion
 
     #region Strength
