@@ -205,6 +205,11 @@ public static class DatabaseContent
         switch (Step)
         {
             case 1:
+                // The unit types read class and hull names while they are built.
+                if (ShipTypeData.Dictionary[(int)ShipType.None] == null)
+                    ShipTypeData.Initialize();
+                if (HullTypeData.Dictionary[(int)HullType.None] == null)
+                    HullTypeData.Initialize();
                 for (ForegroundObjectType type = ForegroundObjectType.None + 1; type < FirstUnitType; type++)
                 {
                     OtherObjectTypeData.List[(int)type] = new OtherObjectTypeData(type);

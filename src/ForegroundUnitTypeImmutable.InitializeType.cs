@@ -43,13 +43,116 @@ public partial class ForegroundUnitTypeImmutable
         { "BomberStarship", ShipType.Bomber_Starship }, { "RaidStarship", ShipType.Raid_Starship }, { "LeechStarship", ShipType.Leech_Starship },
         { "CloakerStarship", ShipType.Cloaker_Starship }, { "Flagship", ShipType.Fleet_Starship }, { "LeadershipStarship", ShipType.Fleet_Starship },
         { "NeinzulEnclaveStarship", ShipType.EnclaveStarship }, { "RiotControlStarship", ShipType.RiotStarship }, { "BeamStarship", ShipType.ExperimentalStarship },
-        { "LightStarship", ShipType.Starship_All }, { "WarbirdStarship", ShipType.Alien_Starship }, { "ZinthStarship", ShipType.Alien_Starship },
+        { "LightStarship", ShipType.Fleet_Starship }, { "WarbirdStarship", ShipType.Alien_Starship }, { "ZenithStarshipI", ShipType.ZenithStarship },
+        { "SpireStarshipI", ShipType.SpireStarship }, { "RiotControlStarshipI", ShipType.RiotStarship }, { "CoreStarship", ShipType.Fleet_Starship },
+        { "ResistanceFighterBomber", ShipType.ResistanceFighter }, { "ResistanceFrigate", ShipType.ResistanceFighter }, { "MarauderDaggerFrigate", ShipType.Marauder },
+        { "MicroParasite", ShipType.Parasite }, { "SpireHeavyBeamFrigate", ShipType.SpireFrigate }, { "FreeAgentBasicCommandShip", ShipType.FreeAgentMainShip },
+        { "DarkSpireWraith", ShipType.DarkSpireCombatShip }, { "MRUDarkSpireWraith", ShipType.DarkSpireCombatShip }, { "DarkSpireVengeanceSpawner", ShipType.VengeanceSpawner },
+        { "NebulaFleeingPlayerAllyRoamingEnclave", ShipType.EnclaveStarship }, { "NeinzulRoamingEnclaveAIAlly", ShipType.EnclaveStarship },
+        { "NeinzulRoamingEnclaveEnemyToAll", ShipType.EnclaveStarship }, { "NeinzulRoamingEnclaveHumanAlly", ShipType.EnclaveStarship },
+        { "CoreTurretController", ShipType.CoreTurretController },
         { "Turret", ShipType.Basic_Turret }, { "LaserTurret", ShipType.Laser_Turret }, { "LazerTurret", ShipType.Laser_Turret },
         { "MissileTurret", ShipType.Missile_Turret }, { "MLRSTurret", ShipType.MLRS_Turret }, { "LightningTurret", ShipType.Lightning_Turret },
         { "SniperTurret", ShipType.Sniper_Turret }, { "SpiderTurret", ShipType.Turret_All }, { "GravitationalTurret", ShipType.Grav_Turret },
         { "FlakTurret", ShipType.Flak_Turret }, { "TractorBeamTurret", ShipType.Tractor_Beam }, { "CounterMissileTurret", ShipType.Counter_Turret },
         { "CounterNegativeEnergyTurret", ShipType.Counter_Turret }, { "CounterSniperTurret", ShipType.Counter_Turret }, { "Destroyer", ShipType.Fleet_Starship },
         { "Dreadnaught1", ShipType.Dreadnought },
+    };
+
+    /// <summary>
+    /// Types whose name does not carry their mark, with their mark and the mark I type of their
+    /// family (the order the buy lists give them in): core ships are mark V of their fleet family,
+    /// and a few families name some marks differently.
+    /// </summary>
+    private static readonly Dictionary<ForegroundObjectType, KeyValuePair<int, ForegroundObjectType>> irregularMarkTypes = new Dictionary<ForegroundObjectType, KeyValuePair<int, ForegroundObjectType>> {
+        { ForegroundObjectType.AntiStarshipArachnid, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Spider) },
+        { ForegroundObjectType.ArmoredScout, new KeyValuePair<int, ForegroundObjectType>(2, ForegroundObjectType.ScoutDrone) },
+        { ForegroundObjectType.BeamStarship, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.BeamStarship) },
+        { ForegroundObjectType.CoreAcidSprayer, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.AcidSprayer) },
+        { ForegroundObjectType.CoreAntiArmorShip, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.AntiArmorShip) },
+        { ForegroundObjectType.CoreArmorShip, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ArmorShip) },
+        { ForegroundObjectType.CoreAstroPlane, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpacePlane) },
+        { ForegroundObjectType.CoreAutocannonMinipod, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.AutocannonMinipod) },
+        { ForegroundObjectType.CoreBattleCruiser, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.MissileShip) },
+        { ForegroundObjectType.CoreBomber, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Bomber) },
+        { ForegroundObjectType.CoreBulletproofFighter, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.BulletproofFighter) },
+        { ForegroundObjectType.CoreDeflectorDrone, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.DeflectorDrone) },
+        { ForegroundObjectType.CoreDemonHand, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.VampireClaw) },
+        { ForegroundObjectType.CoreDrone, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.LazerGatling) },
+        { ForegroundObjectType.CoreElectricShuttle, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ElectricShuttle) },
+        { ForegroundObjectType.CoreEtherJet, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.EtherJet) },
+        { ForegroundObjectType.CoreEyeBot, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.EyeBot) },
+        { ForegroundObjectType.CoreFighter, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Fighter) },
+        { ForegroundObjectType.CoreGrenadeLauncher, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.GrenadeLauncher) },
+        { ForegroundObjectType.CoreImpulseReactionEmitter, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ImpulseReactionEmitter) },
+        { ForegroundObjectType.CoreInfiltrator, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Infiltrator) },
+        { ForegroundObjectType.CoreLeech, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Parasite) },
+        { ForegroundObjectType.CoreLightningTorpedoFrigate, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.LightningTorpedoFrigate) },
+        { ForegroundObjectType.CoreMLRS, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.MLRS) },
+        { ForegroundObjectType.CoreMicroFighter, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.MicroFighter) },
+        { ForegroundObjectType.CoreMunitionsBooster, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.MunitionsBooster) },
+        { ForegroundObjectType.CoreNeinzulCombatCarrier, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.NeinzulCombatCarrier) },
+        { ForegroundObjectType.CoreNeinzulRailpod, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.NeinzulRailpod) },
+        { ForegroundObjectType.CoreNeinzulScapegoat, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.NeinzulScapegoat) },
+        { ForegroundObjectType.CorePredator, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Raptor) },
+        { ForegroundObjectType.CoreProtectorStarship, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ProtectorStarship) },
+        { ForegroundObjectType.CoreRaider, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Raider) },
+        { ForegroundObjectType.CoreSaboteur, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Saboteur) },
+        { ForegroundObjectType.CoreSentinelFrigate, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SentinelFrigate) },
+        { ForegroundObjectType.CoreShieldBearer, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ShieldBearer) },
+        { ForegroundObjectType.CoreShieldBooster, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ShieldBooster) },
+        { ForegroundObjectType.CoreSniper, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Sniper) },
+        { ForegroundObjectType.CoreSpaceTank, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpaceTank) },
+        { ForegroundObjectType.CoreSpireArmorRotter, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireArmorRotter) },
+        { ForegroundObjectType.CoreSpireBladeSpawner, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireBladeSpawner) },
+        { ForegroundObjectType.CoreSpireCorvette, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireCorvette) },
+        { ForegroundObjectType.CoreSpireGravityDrain, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireGravityDrain) },
+        { ForegroundObjectType.CoreSpireGravityRipper, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireGravityRipper) },
+        { ForegroundObjectType.CoreSpireMaw, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireMaw) },
+        { ForegroundObjectType.CoreSpireMiniRam, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireMiniRam) },
+        { ForegroundObjectType.CoreSpireRailcluster, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireRailcluster) },
+        { ForegroundObjectType.CoreSpireStealthBattleship, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireStealthBattleship) },
+        { ForegroundObjectType.CoreSpireTeleportingLeech, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireTeleportingLeech) },
+        { ForegroundObjectType.CoreSpireTractorPlatform, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpireTractorPlatform) },
+        { ForegroundObjectType.CoreTackleDroneLauncher, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.TackleDroneLauncher) },
+        { ForegroundObjectType.CoreTeleportBattleStation, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.TeleportBattleStation) },
+        { ForegroundObjectType.CoreTeleportRaider, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.TeleportRaider) },
+        { ForegroundObjectType.CoreVorticularCutlass, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.VorticularCutlass) },
+        { ForegroundObjectType.CoreYounglingCommando, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingCommando) },
+        { ForegroundObjectType.CoreYounglingFirefly, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingFirefly) },
+        { ForegroundObjectType.CoreYounglingNanoswarm, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingNanoswarm) },
+        { ForegroundObjectType.CoreYounglingShrike, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingShrike) },
+        { ForegroundObjectType.CoreYounglingTiger, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingTiger) },
+        { ForegroundObjectType.CoreYounglingVulture, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingVulture) },
+        { ForegroundObjectType.CoreYounglingWeasel, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.YounglingWeasel) },
+        { ForegroundObjectType.CoreZenithAutoBomb, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithAutoBomb) },
+        { ForegroundObjectType.CoreZenithBeamFrigate, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithBeamFrigate) },
+        { ForegroundObjectType.CoreZenithBombardment, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithBombardment) },
+        { ForegroundObjectType.CoreZenithChameleon, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithChameleon) },
+        { ForegroundObjectType.CoreZenithDevestator, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithDevestator) },
+        { ForegroundObjectType.CoreZenithElectricBomber, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithElectricBomber) },
+        { ForegroundObjectType.CoreZenithHydra, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithHydra) },
+        { ForegroundObjectType.CoreZenithMedicFrigate, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithMedicFrigate) },
+        { ForegroundObjectType.CoreZenithMirror, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithMirror) },
+        { ForegroundObjectType.CoreZenithParalyzer, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithParalyzer) },
+        { ForegroundObjectType.CoreZenithPolarizer, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithPolarizer) },
+        { ForegroundObjectType.CoreZenithReprocessor, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithReprocessor) },
+        { ForegroundObjectType.CoreZenithSiegeEngine, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithSiegeEngine) },
+        { ForegroundObjectType.CoreZenithViralShredder, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ZenithViralShredder) },
+        { ForegroundObjectType.Cruiser, new KeyValuePair<int, ForegroundObjectType>(3, ForegroundObjectType.MissileShip) },
+        { ForegroundObjectType.DecoyDrone, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.DecoyDrone) },
+        { ForegroundObjectType.ExperimentalEngineer, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.ExperimentalEngineer) },
+        { ForegroundObjectType.Flagship, new KeyValuePair<int, ForegroundObjectType>(2, ForegroundObjectType.LightStarship) },
+        { ForegroundObjectType.MicroParasite, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.MicroParasite) },
+        { ForegroundObjectType.SpeedBooster, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.SpeedBooster) },
+        { ForegroundObjectType.SpireStarship, new KeyValuePair<int, ForegroundObjectType>(3, ForegroundObjectType.SpireStarshipI) },
+        { ForegroundObjectType.StealthScout, new KeyValuePair<int, ForegroundObjectType>(3, ForegroundObjectType.ScoutDrone) },
+        { ForegroundObjectType.TachyonScout, new KeyValuePair<int, ForegroundObjectType>(4, ForegroundObjectType.ScoutDrone) },
+        { ForegroundObjectType.Translocator, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.Translocator) },
+        { ForegroundObjectType.WarbirdStarship, new KeyValuePair<int, ForegroundObjectType>(5, ForegroundObjectType.WarbirdStarship) },
+        { ForegroundObjectType.ZinthStarship, new KeyValuePair<int, ForegroundObjectType>(3, ForegroundObjectType.ZenithStarshipI) },
+        { ForegroundObjectType.ArmoredMissile, new KeyValuePair<int, ForegroundObjectType>(3, ForegroundObjectType.ArmoredMissileI) },
+        { ForegroundObjectType.LightningMissile, new KeyValuePair<int, ForegroundObjectType>(2, ForegroundObjectType.LightningWarheadI) },
     };
 
     /// <summary>
@@ -60,12 +163,23 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     private void InitializeType()
     {
+        // The ability and immunity texts are built on first use; "N" marks them as not built yet.
+        abilities = "N";
+        immunities = "N";
         string name = Type.ToString();
         string family = GetFamilyName(name);
-        if (family == name && !name.EndsWith("I") && Enum.IsDefined(typeof(ForegroundObjectType), name + "I"))
+        if (family == name && !name.EndsWith("I") && Enum.IsDefined(typeof(ForegroundObjectType), name + "I") && !irregularMarkTypes.ContainsKey(Type))
             return;
 
-        if (family != name)
+        // Irregular names take their family (and so their class) from their mark I type.
+        string classifyName = name;
+        KeyValuePair<int, ForegroundObjectType> irregular;
+        if (irregularMarkTypes.TryGetValue(Type, out irregular))
+        {
+            ShipLevel = irregular.Key;
+            classifyName = irregular.Value.ToString();
+        }
+        else if (family != name)
             SetShipLevelAndLoadedDescriptionTypeFromTypeString();
         else
             ShipLevel = 1;
@@ -73,8 +187,8 @@ public partial class ForegroundUnitTypeImmutable
         bool isCore = name.StartsWith("Core") || name.Contains("HomeCore") || name.StartsWith("AICore");
         if (isCore)
             ShipLevel = 5;
-        InitializeTypeFamily kind = GetFamily(name);
-        ShipType = GetShipTypeForName(name, family, kind);
+        InitializeTypeFamily kind = GetFamily(classifyName);
+        ShipType = GetShipTypeForName(classifyName, GetFamilyName(classifyName), kind);
         AssociatedExpansion = GetExpansionForName(name);
         if (ShipType == ShipType.Fighter || ShipType == ShipType.Bomber || ShipType == ShipType.Cruiser)
             AssociatedExpansion = Expansion.None;
@@ -300,6 +414,18 @@ public partial class ForegroundUnitTypeImmutable
             IsHeroShip = true;
         if (name.Contains("Mercenary"))
             IsMercenaryShip = true;
+        // The triangle: fighters beat bombers, bombers beat the heavier hulls, missile ships and
+        // cruisers beat fighters.
+        if (ShipType == ShipType.Fighter)
+            AttackAgainstHullTypeBonuses[(int)HullType.Polycrystal] = (FInt)3;
+        else if (ShipType == ShipType.Bomber)
+        {
+            AttackAgainstHullTypeBonuses[(int)HullType.Medium] = (FInt)3;
+            AttackAgainstHullTypeBonuses[(int)HullType.Heavy] = (FInt)3;
+            AttackAgainstHullTypeBonuses[(int)HullType.Structural] = (FInt)3;
+        }
+        else if (ShipType == ShipType.Cruiser)
+            AttackAgainstHullTypeBonuses[(int)HullType.Light] = (FInt)3;
         if (BaseMoveSpeed <= 0)
             CanGoThroughWormholes = true;
         if (BaseShipCap <= 0 && kind != InitializeTypeFamily.Turret)
@@ -345,27 +471,64 @@ public partial class ForegroundUnitTypeImmutable
             return InitializeTypeFamily.GuardPost;
         if (Name.Contains("CommandStation") || Name == "CommandCenter")
             return InitializeTypeFamily.CommandStation;
-        if (Name.Contains("ForceField") || Name.Contains("Forcefield") || Name.StartsWith("CoreShieldGenerator"))
+        if (Name.Contains("ForceField") || Name.Contains("Forcefield") || Name.StartsWith("CoreShieldGenerator") || Name.StartsWith("RiotShield"))
             return InitializeTypeFamily.ForceField;
         if (Name.Contains("Fortress") || Name.StartsWith("IonCannon") || Name == "OrbitalMassDriver" || Name.StartsWith("DysonGatling") || Name == "MalfunctioningDysonGatling" || Name == "PlayerControlledDysonGatling")
             return InitializeTypeFamily.HeavyDefense;
-        if (Name.Contains("Turret"))
+        if (Name.StartsWith("AstroTrain") || Name.EndsWith("Train") || Name.Contains("TrainII"))
+            return InitializeTypeFamily.AstroTrain;
+        if (Name.Contains("Turret") || Name.StartsWith("RiotControl") && !Name.StartsWith("RiotControlStarship"))
             return InitializeTypeFamily.Turret;
-        if (Name.Contains("Mine") && !Name.Contains("Miner") && !Name.Contains("Mining"))
+        if (Name.Contains("Mine") && !Name.Contains("Miner") && !Name.Contains("Mining") && Name != "MineLayer")
             return InitializeTypeFamily.Mine;
         if (Name.StartsWith("NuclearMissile") || Name.StartsWith("EMP") || Name.StartsWith("LightningWarhead") || Name.StartsWith("TachyonMissile") || Name.StartsWith("ArmoredMissile") || Name == "LightningMissile" || Name == "MarauderBuzzBomb")
             return InitializeTypeFamily.Warhead;
-        if (Name.StartsWith("AstroTrain") || Name.EndsWith("Train") || Name.Contains("TrainII"))
-            return InitializeTypeFamily.AstroTrain;
+        if ((Name.Contains("Constructor") || Name.Contains("Fabricator") || Name.Contains("Foldout") || Name.Contains("SpaceDock")) && !Name.EndsWith("Hacker"))
+            return InitializeTypeFamily.Structure;
+        ShipType shipClass = GetFleetShipType(Name);
+        if (GetIsFleetClass(shipClass))
+            return InitializeTypeFamily.FleetShip;
+        if (GetIsStarshipClass(shipClass))
+            return InitializeTypeFamily.Starship;
         if (Name.Contains("Starship") || Name.StartsWith("Hero") || Name.StartsWith("AIHero") || Name.Contains("Dreadnought") || Name.Contains("Dreadnaught") || Name.StartsWith("ImperialSpire") || Name == "SpireFrigate" || Name == "SpireDestroyer" || Name == "SpireCruiser" || Name == "SpireBattleship" || Name == "SpireSuperDreadnought" || Name == "Destroyer" || Name.StartsWith("Flagship") || Name == "AIMothership" || Name == "AIGalacticControlShip" || Name == "Avenger" || Name.StartsWith("AIHunterKiller") || Name.StartsWith("AICarrier"))
             return InitializeTypeFamily.Starship;
         if (Name.StartsWith("Rock") || Name == "Moon" || Name.Contains("Planet") && !Name.Contains("Planetary") || Name.EndsWith("Main") || Name == "HorizonYellowStarExtra" || Name == "MainFairyOutpost" || Name == "Adamantite" || Name == "Pysite" || Name == "Xampite" || Name == "Ebonite" || Name == "Reptite" || Name == "Titanite")
             return InitializeTypeFamily.Scenery;
         if (Name.StartsWith("EngineerDrone") || Name == "ExperimentalEngineer" || Name == "MobileRepairStation" || Name == "Healer" || Name.StartsWith("CleanupDrone") || Name == "RemainsRebuilderNonCloaked" || Name == "ColonyShip" || Name == "Human_Ship_Colonist" || Name.StartsWith("TransportShip") || Name == "MobileBuilder" || Name == "MobileRallyPost" || Name.EndsWith("Scout") || Name == "ScoutDrone" || Name == "TachyonDrone" || Name.EndsWith("Hacker") || Name == "SurveyShip" || Name.EndsWith("SurveyMarker") || Name.Contains("ColonyShip") || Name == "MineLayer" || Name == "SpireMiningShip" || Name == "ZenithTradeShip" || Name == "FallenSpire_RefugeeShip")
             return InitializeTypeFamily.MobileSupport;
-        if (GetFleetShipType(Name) != ShipType.None)
-            return InitializeTypeFamily.FleetShip;
         return InitializeTypeFamily.Structure;
+    }
+
+    /// <summary>
+    /// The fleet classes: the triangle, the bonus classes and the minor factions' combat ships.
+    /// </summary>
+    private static bool GetIsFleetClass(ShipType Class)
+    {
+        if (Class == ShipType.None)
+            return false;
+        if (Class == ShipType.Fighter || Class == ShipType.Bomber || Class == ShipType.Cruiser || Class == ShipType.ResistanceFighter || Class == ShipType.Marauder)
+            return true;
+        return DatabaseContent.BonusShipTypeDictionary[(int)Class] || Class.ToString().EndsWith("CombatShip");
+    }
+
+    /// <summary>
+    /// The classes the constructor counts as starships.
+    /// </summary>
+    private static bool GetIsStarshipClass(ShipType Class)
+    {
+        switch (Class)
+        {
+            case ShipType.Scout_Starship: case ShipType.Raid_Starship: case ShipType.Fleet_Starship: case ShipType.Alien_Starship:
+            case ShipType.Dreadnought: case ShipType.Bomber_Starship: case ShipType.Starship_All: case ShipType.Cloaker_Starship:
+            case ShipType.ExperimentalStarship: case ShipType.Leech_Starship: case ShipType.SubroutineAvatar: case ShipType.EnclaveStarship:
+            case ShipType.RefugeeShip: case ShipType.SpireFrigate: case ShipType.SpireDestroyer: case ShipType.SpireCruiser:
+            case ShipType.SpireBattleship: case ShipType.SpireDreadnought: case ShipType.SpireSuperDreadnought: case ShipType.RiotStarship:
+            case ShipType.SuperHybrid: case ShipType.FreeAgentMainShip: case ShipType.ZenithStarship: case ShipType.SpireStarship:
+            case ShipType.SpireCorvette: case ShipType.ZenithDevestator: case ShipType.ProtectorStarship: case ShipType.NeinzulCombatCarrier:
+            case ShipType.LightningStarship: case ShipType.TranslocatorStarship:
+                return true;
+        }
+        return false;
     }
 
     /// <summary>
@@ -456,6 +619,7 @@ public partial class ForegroundUnitTypeImmutable
 
     private static ShipType GetStructureShipType(string Name)
     {
+        if (Name.Contains("Starbase") || Name.Contains("OffroadReward")) return GetFleetShipType(Name);
         if (Name.Contains("Harvester") || Name.Contains("EnergyCollector") || Name.Contains("MatterConverter") || Name == "ZenithPowerGenerator" || Name.Contains("Resource") || Name.StartsWith("SpireMiningEnclosure") || Name == "DysonConverter") return ShipType.Resource;
         if (Name.StartsWith("ScienceLab")) return ShipType.Science;
         if (Name == "AdvancedResearchStation") return ShipType.Advanced_Research;
