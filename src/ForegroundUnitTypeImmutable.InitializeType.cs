@@ -163,6 +163,10 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     private void InitializeType()
     {
+        // Cost, health and attack helpers round to the roundest of these that is close enough,
+        // trying the roundest first.
+        if (RoundingNumbersToTry == null)
+            RoundingNumbersToTry = new int[] { 1000000, 500000, 250000, 100000, 50000, 25000, 10000, 5000, 2500, 1000, 500, 250, 100, 50, 25, 10, 5, 2, 1 };
         // The ability and immunity texts are built on first use; "N" marks them as not built yet.
         abilities = "N";
         immunities = "N";
@@ -187,6 +191,9 @@ public partial class ForegroundUnitTypeImmutable
         bool isCore = name.StartsWith("Core") || name.Contains("HomeCore") || name.StartsWith("AICore");
         if (isCore)
             ShipLevel = 5;
+        int heroClassMark = GetHeroClassMark(name);
+        if (heroClassMark > 0)
+            ShipLevel = heroClassMark;
         InitializeTypeFamily kind = GetFamily(classifyName);
         ShipType = GetShipTypeForName(classifyName, GetFamilyName(classifyName), kind);
         AssociatedExpansion = GetExpansionForName(name);
@@ -315,21 +322,25 @@ public partial class ForegroundUnitTypeImmutable
                 UsesShipCap = false;
                 break;
             case InitializeTypeFamily.Module:
-                ModuleTechLevel = mark;
-                BaseMaxHealth = 1000000 * mark;
+                if ((name.StartsWith("Hero") || name.StartsWith("Fortress")) && name.Contains("Module"))
+                    InitializeHeroOrFortressModule(name);
+                else
+                {
+                    ModuleTechLevel = mark;
+                    BaseMaxHealth = 1000000 * mark;
+                    SetMetalCost(2000, 1000, mark);
+                    BaseEnergyUse = 200 * mark;
+                    IsStackedOnPriorBuyEntry = mark > 1;
+                }
+                mark = ShipLevel;
                 BaseAttackPower = name.Contains("Shield") || name.Contains("Forcefield") || name.Contains("Construction") || name.Contains("Colonizer") ? 0 : 20000 * mark;
                 AttackRange = 6000;
-                SetMetalCost(2000, 1000, mark);
-                BaseEnergyUse = 200 * mark;
-                IsStackedOnPriorBuyEntry = mark > 1;
                 if (name.Contains("Forcefield") || name.Contains("ShieldModule") || name.Contains("ShieldGenerator"))
                 {
                     CreatesForceField = true;
                     MaxForceFieldRadius = 600 + 100 * mark;
                 }
-                if (name.StartsWith("Hero"))
-                    SpecialModuleType = name.Contains("HeavyBeam") || name.Contains("PlasmaSiege") || name.Contains("DoomAccelerator") ? SpecialModuleType.HeroLarge : SpecialModuleType.HeroSmall;
-                else if (name.StartsWith("Corvette"))
+                if (name.StartsWith("Corvette"))
                     SpecialModuleType = name.Contains("HeavyBeam") || name.Contains("PlasmaSiege") ? SpecialModuleType.CorvetteLarge : SpecialModuleType.CorvetteSmall;
                 break;
             case InitializeTypeFamily.Mine:
@@ -426,13 +437,153 @@ public partial class ForegroundUnitTypeImmutable
         }
         else if (ShipType == ShipType.Cruiser)
             AttackAgainstHullTypeBonuses[(int)HullType.Light] = (FInt)3;
+        // Minor factions' own ships and bases are scaled by their faction's strengths.
+        SplinterFactionType = GetSplinterFactionForName(name);
+        if (SplinterFactionType != SplinterFactionType.Default)
+        {
+            BaseMaxHealth = AdjustHealthForSplinterFaction(BaseMaxHealth);
+            BaseAttackPower = AdjustDamageForSplinterFaction(BaseAttackPower);
+            if (AttackRange > 0)
+                AttackRange = AdjustRangeForSplinterFaction(AttackRange);
+            BaseMoveSpeed = AdjustSpeedForSplinterFaction(BaseMoveSpeed);
+        }
+        // Heroes and modular fortresses carry modules on hardpoints.
+        if (heroClassMark > 0 || name.StartsWith("Modular"))
+            InitializeModularHull(name);
+        if (name.Contains("OrbitalCommandStation") && !name.EndsWith("AI") && !name.Contains("WarpJammer"))
+            BuyCategories = defaultCommandStationBuyCategories;
+        // Techs are named "Unlock" plus the type they unlock.
+        if (Prerequisite == TechType.None && Enum.IsDefined(typeof(TechType), "Unlock" + name))
+            Prerequisite = (TechType)Enum.Parse(typeof(TechType), "Unlock" + name);
+        // A type with a "...Foldout" twin unfolds into it when captured; the twin is the foldout.
+        if (name.EndsWith("Foldout"))
+            IsFoldout = true;
+        else if (Enum.IsDefined(typeof(ForegroundObjectType), name + "Foldout"))
+        {
+            IsCapturedOnPlanetOwnershipChange = true;
+            AddFoldoutOnCapture(TechType.None, (ForegroundObjectType)Enum.Parse(typeof(ForegroundObjectType), name + "Foldout"));
+        }
+        if (name.StartsWith("AdvancedFactory") || name == "DataCenter" || name == "AdvancedResearchStation" || name.Contains("HumanSettlement") ||
+            name == "ZenithPowerGenerator" || name == "ZenithSpaceTimeManipulator" || name.EndsWith("Fabricator") || name == "CoProcessor" || name == "SuperTerminal")
+            IsCapturedOnPlanetOwnershipChange = true;
+        // Economy: collectors and converters make energy, harvesters metal, labs knowledge.
+        if (name.StartsWith("EnergyCollector")) BaseEnergyProduction = 20000;
+        else if (name == "MatterConverter") BaseEnergyProduction = 60000;
+        else if (name == "ZenithPowerGenerator") BaseEnergyProduction = 200000;
+        else if (name.StartsWith("MetalHarvester")) BaseMetalProduction = 2 * mark;
+        else if (name.StartsWith("ScienceLab")) BaseKnowledgeProduction = mark;
+        if (name.StartsWith("EngineerDrone") || name == "ExperimentalEngineer" || name == "MobileRepairStation")
+            EngineeringRange = 3000 + 1000 * mark;
+        if (name.EndsWith("Scout") || name == "ScoutDrone" || name == "TachyonDrone")
+            IsScout = true;
         if (BaseMoveSpeed <= 0)
             CanGoThroughWormholes = true;
         if (BaseShipCap <= 0 && kind != InitializeTypeFamily.Turret)
             UsesShipCap = false;
 
-        InitializePlayerTypeAnimator("GalaxyView/" + GetFarZoomIconName(kind), 1, 0);
+        if (Animator == null)
+            InitializePlayerTypeAnimator("GalaxyView/" + GetFarZoomIconName(kind), 1, 0);
         IsInitialized = true;
+    }
+
+    /// <summary>
+    /// Hero and fortress modules share one helper that reads the mark, image, costs and unlocks
+    /// from the name; the unlock techs are "Unlock" plus the hero module's name at each mark.
+    /// </summary>
+    private void InitializeHeroOrFortressModule(string Name)
+    {
+        string family = GetFamilyName(Name);
+        string moduleName = family.StartsWith("Hero") ? family.Substring("Hero".Length) : family.Substring("Fortress".Length);
+        ForegroundObjectType heroVersion = (ForegroundObjectType)Enum.Parse(typeof(ForegroundObjectType), "Hero" + moduleName);
+        ForegroundObjectType fortressVersion = Enum.IsDefined(typeof(ForegroundObjectType), "Fortress" + moduleName) ? (ForegroundObjectType)Enum.Parse(typeof(ForegroundObjectType), "Fortress" + moduleName) : ForegroundObjectType.None;
+        string[] markSuffixes = { "", "II", "III", "IV", "V" };
+        TechType[] techs = new TechType[markSuffixes.Length];
+        int markOfHighestImage = 1;
+        for (int i = 0; i < markSuffixes.Length; i++)
+        {
+            string techName = "Unlock" + heroVersion + markSuffixes[i];
+            techs[i] = Enum.IsDefined(typeof(TechType), techName) ? (TechType)Enum.Parse(typeof(TechType), techName) : TechType.None;
+            if (Enum.IsDefined(typeof(ForegroundObjectType), family + markSuffixes[i]))
+                markOfHighestImage = i + 1;
+        }
+        SpecialModuleType heroSize = moduleName.Contains("HeavyBeam") || moduleName.Contains("PlasmaSiege") || moduleName.Contains("DoomAccelerator") || moduleName.Contains("BayModule") ? SpecialModuleType.HeroLarge : SpecialModuleType.HeroSmall;
+        HeroAndFortressModuleHelper_SetMarkLevelAndOtherThingsFromType(heroVersion, fortressVersion, techs[0], techs[1], techs[2], techs[3], techs[4], heroSize, markOfHighestImage);
+    }
+
+    /// <summary>
+    /// Hero hulls are marked by class: frigate I, destroyer II, cruiser III, battleship IV. Zero
+    /// for every other type.
+    /// </summary>
+    private static int GetHeroClassMark(string Name)
+    {
+        if (!Name.StartsWith("Hero") && !Name.StartsWith("AIHero"))
+            return 0;
+        if (Name.EndsWith("Frigate")) return 1;
+        if (Name.EndsWith("Destroyer")) return 2;
+        if (Name.EndsWith("Cruiser")) return 3;
+        if (Name.EndsWith("Battleship")) return 4;
+        return 0;
+    }
+
+    /// <summary>
+    /// Hardpoints for heroes and modular fortresses: a row of level-1 points (two per mark for
+    /// heroes, six for fortresses) and a row of level-2 points (one per mark, three for
+    /// fortresses), each accepting the module list of its level, then the AI's default loadouts.
+    /// Heroes build from their faction's module category.
+    /// </summary>
+    private void InitializeModularHull(string Name)
+    {
+        bool human = Name.Contains("Human");
+        bool zenith = Name.Contains("Zenith");
+        bool neinzul = Name.Contains("Neinzul");
+        bool spire = Name.Contains("Spire");
+        List<ForegroundObjectType> level1;
+        List<ForegroundObjectType> level2;
+        int level1Count;
+        int level2Count;
+        int desiredModuleLevel;
+        if (Name.StartsWith("Modular"))
+        {
+            level1 = GetListOfLevel1HardpointOptionsForFortress(3, human, zenith, neinzul, spire);
+            level2 = GetListOfLevel2HardpointOptionsForFortress(3, human, zenith, neinzul, spire);
+            level1Count = 6;
+            level2Count = 3;
+            desiredModuleLevel = 3;
+        }
+        else
+        {
+            level1 = GetListOfLevel1HardpointModulesForHero(ShipLevel, human, zenith, neinzul, spire);
+            level2 = GetListOfLevel2HardpointModulesForHero(ShipLevel, human, zenith, neinzul, spire);
+            level1Count = 2 * ShipLevel;
+            level2Count = ShipLevel;
+            desiredModuleLevel = Math.Min(ShipLevel + 1, 5);
+            BuyCategories = new BuyCategory[] { GetModuleBuyCategoryForHeroShipType(ShipLevel, human, zenith, neinzul, spire) };
+        }
+        ForegroundObjectType[] level1Array = level1.ToArray();
+        ForegroundObjectType[] level2Array = level2.ToArray();
+        ShipAttachmentPoints = new ShipAttachmentPoint[level1Count + level2Count];
+        for (int i = 0; i < level1Count; i++)
+            ShipAttachmentPoints[i] = new ShipAttachmentPoint(20 * i - 10 * (level1Count - 1), -20, level1Array);
+        for (int i = 0; i < level2Count; i++)
+            ShipAttachmentPoints[level1Count + i] = new ShipAttachmentPoint(20 * i - 10 * (level2Count - 1), 20, level2Array);
+        DefineAITemplatesForHeroOrModFortUnit(level1Array, level2Array, desiredModuleLevel);
+    }
+
+    /// <summary>
+    /// The minor faction a type belongs to, from its name (a "PlayerControlled" or "Vengeance"
+    /// prefix aside).
+    /// </summary>
+    private static SplinterFactionType GetSplinterFactionForName(string Name)
+    {
+        string trimmed = Name;
+        if (trimmed.StartsWith("PlayerControlled"))
+            trimmed = trimmed.Substring("PlayerControlled".Length);
+        else if (trimmed.StartsWith("Vengeance"))
+            trimmed = trimmed.Substring("Vengeance".Length);
+        foreach (SplinterFactionType faction in Enum.GetValues(typeof(SplinterFactionType)))
+            if (faction != SplinterFactionType.Default && trimmed.StartsWith(faction.ToString()))
+                return faction;
+        return SplinterFactionType.Default;
     }
 
     /// <summary>
