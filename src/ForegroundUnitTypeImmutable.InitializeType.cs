@@ -167,6 +167,8 @@ public partial class ForegroundUnitTypeImmutable
         // trying the roundest first.
         if (RoundingNumbersToTry == null)
             RoundingNumbersToTry = new int[] { 1000000, 500000, 250000, 100000, 50000, 25000, 10000, 5000, 2500, 1000, 500, 250, 100, 50, 25, 10, 5, 2, 1 };
+        // One flag per target type, filled in by CalculateUnhittableTypes once every type exists.
+        UnhittableTypes = new bool[(int)ForegroundObjectType.Count];
         // The ability and immunity texts are built on first use; "N" marks them as not built yet.
         abilities = "N";
         immunities = "N";
@@ -476,6 +478,7 @@ public partial class ForegroundUnitTypeImmutable
             EngineeringRange = 3000 + 1000 * mark;
         if (name.EndsWith("Scout") || name == "ScoutDrone" || name == "TachyonDrone")
             IsScout = true;
+        InitializeAbilitiesFromName(name, kind, mark);
         if (BaseMoveSpeed <= 0)
             CanGoThroughWormholes = true;
         if (BaseShipCap <= 0 && kind != InitializeTypeFamily.Turret)
@@ -484,6 +487,83 @@ public partial class ForegroundUnitTypeImmutable
         if (Animator == null)
             InitializePlayerTypeAnimator("GalaxyView/" + GetFarZoomIconName(kind), 1, 0);
         IsInitialized = true;
+    }
+
+    /// <summary>
+    /// Abilities and build lists that the names spell out: warp gates, jammers, transports,
+    /// repair and rebuild support, boosters, zombie makers, and what each builder builds.
+    /// Structures, turrets, force fields and mines are placed and then build themselves.
+    /// </summary>
+    private void InitializeAbilitiesFromName(string Name, InitializeTypeFamily Kind, int Mark)
+    {
+        if (Name.StartsWith("WarpGate"))
+        {
+            IsWarpGateWave = true;
+            IsWarpGateReinforce = true;
+        }
+        if (Name.Contains("WarpJammer"))
+            IsWarpJammer = true;
+        if (Name.StartsWith("TransportShip"))
+        {
+            TransportCapacity = 50 * Mark;
+            TransportUnloadsPerGameSecond = 4;
+        }
+        if (Name == "MobileRepairStation")
+            RepairsAllNearby = true;
+        if (Name.StartsWith("RemainsRebuilder"))
+            RebuildsShips = true;
+        if (Name.StartsWith("CleanupDrone"))
+            CleansUpRemains = true;
+        if (Name.Contains("MunitionsBoost"))
+        {
+            MunitionsBoostRange = 3000 + 1000 * Mark;
+            MunitionsBoostAmount = FInt.FromParts(0, 250) * Mark;
+        }
+        if (Name.StartsWith("ShieldBooster") || Name == "CoreShieldBooster")
+            ShieldBoostRange = 2000 + 500 * Mark;
+        if (Name.Contains("Zombie"))
+            IsReclamator = true;
+
+        switch (Kind)
+        {
+            case InitializeTypeFamily.Turret:
+            case InitializeTypeFamily.ForceField:
+            case InitializeTypeFamily.HeavyDefense:
+            case InitializeTypeFamily.Structure:
+            case InitializeTypeFamily.CommandStation:
+            case InitializeTypeFamily.Mine:
+                if (!IsFoldout)
+                {
+                    BuiltViaDirectPlacement = true;
+                    SelfBuildTime = 10 * Mark;
+                }
+                break;
+        }
+
+        BuyCategory[] builds = null;
+        if (Name == "SpaceDock" || Name == "IntragalacticWarpGateSpaceDock")
+            builds = new BuyCategory[] { BuyCategory.I, BuyCategory.II, BuyCategory.III };
+        else if (Name.StartsWith("AdvancedFactory") || Name == "IntragalacticWarpGateAdvancedFactory")
+            builds = new BuyCategory[] { BuyCategory.IV };
+        else if (Name == "StarshipConstructor" || Name == "IntragalacticWarpGateStarshipConstructor")
+            builds = new BuyCategory[] { BuyCategory.StarshipI, BuyCategory.StarshipII, BuyCategory.StarshipIII };
+        else if (Name.StartsWith("AdvancedStarshipConstructor"))
+            builds = new BuyCategory[] { BuyCategory.StarshipIV };
+        else if (Name == "MissileSilo" || Name == "IntragalacticWarpGateMissileSilo")
+            builds = new BuyCategory[] { BuyCategory.Missile };
+        else if (Name.Contains("MercenarySpaceDock"))
+            builds = new BuyCategory[] { BuyCategory.Mercenary };
+        else if (Name == "MineLayer")
+            builds = new BuyCategory[] { BuyCategory.Mines };
+        else if (Name.StartsWith("AstroTrainStation"))
+            builds = new BuyCategory[] { BuyCategory.AstroTrainsI, BuyCategory.AstroTrainsII, BuyCategory.AstroTrainsIII };
+        else if (Name == "MobileBuilder")
+            builds = new BuyCategory[] { BuyCategory.Constructors };
+        if (builds != null)
+        {
+            BuyCategories = builds;
+            CanSetGatherPoint = BaseMoveSpeed <= 0;
+        }
     }
 
     /// <summary>
