@@ -142,52 +142,65 @@ public static class DatabaseContent
 
     #region Reusable objects
     /// <summary>
-    /// Per type, every OtherObject made by GetNewReusableObject. Removed ones (ToBeRemoved) are
-    /// handed out again instead of making new objects. Cleared (set to null) when a game is cleared.
+    /// Per type, the OtherObjects that have left their planet (handed back through
+    /// ReleaseReusableObject) and wait to be handed out again by GetNewReusableObject. Cleared
+    /// (set to null) when a game is cleared.
     /// </summary>
     public static readonly List<OtherObject>[] ReusableObjects = new List<OtherObject>[(int)ForegroundObjectType.Count];
     public static int NewReusableObjects;
     public static int ReusedObjects;
 
     /// <summary>
-    /// Gives an OtherObject of this type at X,Y on the planet, reusing a removed one when there is
-    /// one, and puts it into the planet's lists that match its kind.
+    /// Takes back an OtherObject once it is out of every planet list, so GetNewReusableObject can
+    /// hand it out again.
+    /// </summary>
+    public static void ReleaseReusableObject(OtherObject Object)
+    {
+        int type = (int)Object.TypeData.Type;
+        if (ReusableObjects[type] == null)
+            ReusableObjects[type] = new List<OtherObject>();
+        ReusableObjects[type].Add(Object);
+    }
+
+    /// <summary>
+    /// Gives an OtherObject of this type at X,Y on the planet, reusing a released one when there
+    /// is one, and puts it into the planet's list for its kind.
     /// </summary>
     public static OtherObject GetNewReusableObject(int X, int Y, Planet Planet, ForegroundObjectType Type)
     {
         List<OtherObject> pool = ReusableObjects[(int)Type];
-        if (pool == null)
-            pool = ReusableObjects[(int)Type] = new List<OtherObject>();
-        OtherObject result = null;
-        for (int i = 0; i < pool.Count; i++)
+        OtherObject result;
+        if (pool != null && pool.Count > 0)
         {
-            if (!pool[i].ToBeRemoved)
-                continue;
-            result = pool[i];
-            break;
-        }
-        if (result == null)
-        {
-            result = new OtherObject(Type);
-            pool.Add(result);
-            NewReusableObjects++;
+            result = pool[pool.Count - 1];
+            pool.RemoveAt(pool.Count - 1);
+            ReusedObjects++;
         }
         else
-            ReusedObjects++;
+        {
+            result = new OtherObject(Type);
+            NewReusableObjects++;
+        }
         result.Initialize(X, Y, Planet);
 
+        // The planet keeps each kind in its own list: shots and explosions; resources and
+        // wormholes (drawn together, wormholes and energy capsules also listed apart); other
+        // objects that move or turn; and still space trash (junk and rocks).
         OtherObjectTypeData typeData = result.TypeData;
-        Planet.FgOther.Add(result);
-        if (typeData.NeedsMobileData)
-            Planet.FgOtherMoving.Add(result);
         if (typeData.IsShot || typeData.IsExplosion)
             Planet.FgOtherShotsExplosions.Add(result);
-        if (Type == ForegroundObjectType.EnergyCapsule)
-            Planet.FgEnergyCapsules.Add(result);
-        if (typeData.IsWormhole)
-            Planet.FgWormholes.Add(result);
-        if (typeData.IsResource)
+        else if (typeData.IsResource || typeData.IsWormhole)
+        {
             Planet.FgResources.Add(result);
+            if (typeData.IsWormhole)
+                Planet.FgWormholes.Add(result);
+            if (Type == ForegroundObjectType.EnergyCapsule)
+                Planet.FgEnergyCapsules.Add(result);
+        }
+        else if (typeData.NeedsMobileData)
+            Planet.FgOtherMoving.Add(result);
+        else
+            Planet.FgOther.Add(result);
         return result;
     }
     #endregion
