@@ -268,6 +268,7 @@ public static class DatabaseContent
                         FgTriangleAndBonusPrototypes[(int)immutable.ShipType] == null)
                         FgTriangleAndBonusPrototypes[(int)immutable.ShipType] = FgPrototypes[i];
                 }
+                unitTypesAreLoaded = true;
                 break;
             case 4:
                 for (int i = 0; i < TechUnitTypes.Length; i++)
@@ -302,6 +303,12 @@ public static class DatabaseContent
     /// retired types); this and every later type is a unit type.
     /// </summary>
     public const ForegroundObjectType FirstUnitType = ForegroundObjectType.SpireCivilianLeaderOutpost;
+
+    /// <summary>
+    /// Set once step 3 has built the prototypes, so checks that need them know they can rely on
+    /// them.
+    /// </summary>
+    private static bool unitTypesAreLoaded;
     #endregion
 
     #region Bonus classes
@@ -337,17 +344,13 @@ public static class DatabaseContent
     }
 
     /// <summary>
-    /// A triangle or bonus class is disabled when its expansion is off or it has no mark I ship, or
-    /// when the ship selection leaves it out: Simple keeps only SimpleShipTypeList, Normal leaves
-    /// out ComplexShipTypeList. A starting class for a human player must also be in the Simple
-    /// list when the selection is Simple, and may never be one of the complex classes.
+    /// A triangle or bonus class is disabled when the ship selection leaves it out (Simple keeps
+    /// only SimpleShipTypeList, Normal leaves out ComplexShipTypeList; a human player's starting
+    /// class is never a complex one), or, once the unit types are loaded, when it has no mark I
+    /// ship or its mark I ship is disabled for another reason.
     /// </summary>
     public static bool IsTriangleOrBonusShipTypeDisabled(ShipType Type, bool IsNonAIPlayer, bool MustBeStarterType)
     {
-        if (FgTriangleAndBonusPrototypes[(int)Type] == null)
-            return true;
-        if (!GetIsExpansionOfShipTypeEnabled(Type))
-            return true;
         ShipDifficulty availableShips = Game.Instance.Options.AvailableShips;
         if (availableShips == ShipDifficulty.Simple && !SimpleShipTypeList.Contains(Type))
             return true;
@@ -355,7 +358,12 @@ public static class DatabaseContent
             return true;
         if (IsNonAIPlayer && MustBeStarterType && ComplexShipTypeList.Contains(Type))
             return true;
-        return IsShipDisabledForNonTriangleOrBonusRelatedReason(IsNonAIPlayer, FgTriangleAndBonusPrototypes[(int)Type].UnitData.Immutable.Type);
+        if (!unitTypesAreLoaded)
+            return false;
+        ForegroundObject prototype = FgTriangleAndBonusPrototypes[(int)Type];
+        if (prototype == null)
+            return true;
+        return IsShipDisabledForNonTriangleOrBonusRelatedReason(IsNonAIPlayer, prototype.UnitData.Immutable.Type);
     }
 
     /// <summary>
