@@ -402,9 +402,10 @@ public static class DatabaseContent
 
     private static bool GetIsExpansionOfShipTypeEnabled(ShipType Type)
     {
+        // Before the unit types are loaded no class can be ruled out by its expansion.
         ForegroundObject prototype = FgTriangleAndBonusPrototypes[(int)Type];
         if (prototype == null)
-            return false;
+            return !unitTypesAreLoaded;
         Expansion expansion = prototype.UnitData.Immutable.AssociatedExpansion;
         return expansion == Expansion.None || Game.Instance.Options.EnabledExpansions[(int)expansion];
     }
