@@ -479,6 +479,7 @@ public partial class ForegroundUnitTypeImmutable
         if (name.EndsWith("Scout") || name == "ScoutDrone" || name == "TachyonDrone")
             IsScout = true;
         InitializeAbilitiesFromName(name, kind, mark);
+        HullType = GetHullTypeForFamily(kind, ShipType);
         if (BaseMoveSpeed <= 0)
             CanGoThroughWormholes = true;
         if (BaseShipCap <= 0 && kind != InitializeTypeFamily.Turret)
@@ -564,6 +565,53 @@ public partial class ForegroundUnitTypeImmutable
             BuyCategories = builds;
             CanSetGatherPoint = BaseMoveSpeed <= 0;
         }
+    }
+
+    /// <summary>
+    /// Hulls for the classes the constructor does not give one: buildings are structural,
+    /// capital ships, guardians and minor-faction ships heavy or medium, support craft light.
+    /// None leaves the choice to the constructor's class table.
+    /// </summary>
+    private static HullType GetHullTypeForFamily(InitializeTypeFamily Kind, ShipType Class)
+    {
+        switch (Kind)
+        {
+            case InitializeTypeFamily.GuardPost:
+            case InitializeTypeFamily.Structure:
+            case InitializeTypeFamily.Scenery:
+            case InitializeTypeFamily.Mine:
+            case InitializeTypeFamily.ForceField:
+            case InitializeTypeFamily.AstroTrain:
+                return HullType.Structural;
+            case InitializeTypeFamily.CommandStation:
+                return HullType.CommandGrade;
+            case InitializeTypeFamily.HeavyDefense:
+            case InitializeTypeFamily.Guardian:
+                return HullType.UltraHeavy;
+            case InitializeTypeFamily.Spirecraft:
+                return HullType.Heavy;
+            case InitializeTypeFamily.MobileSupport:
+                return HullType.Light;
+        }
+        switch (Class)
+        {
+            case ShipType.Starship_All: case ShipType.AIHunterKiller: case ShipType.Carrier: case ShipType.AIMothership:
+            case ShipType.Avenger: case ShipType.LightningStarship: case ShipType.SpireStarship: case ShipType.TranslocatorStarship:
+            case ShipType.ZenithStarship: case ShipType.Powerslaver: case ShipType.SpireStealthBattleship: case ShipType.SpireMaw:
+                return HullType.Heavy;
+            case ShipType.ZenithHydra: case ShipType.SpireArmorRotter: case ShipType.SpireGravityRipper:
+                return HullType.Polycrystal;
+            case ShipType.NeinzulRailpod: case ShipType.SpireMiniRam: case ShipType.SpireBladeSpawner:
+                return HullType.Swarmer;
+            case ShipType.NeinzulScapegoat: case ShipType.Eye_Bot: case ShipType.SpireTeleportingLeech:
+                return HullType.Light;
+            case ShipType.LightningTorpedoFrigate: case ShipType.SpireGravityDrain: case ShipType.SpireRailcluster:
+            case ShipType.SpireTractorPlatform: case ShipType.ResistanceFighter: case ShipType.Marauder:
+                return HullType.Medium;
+        }
+        if (Class.ToString().EndsWith("CombatShip"))
+            return HullType.Medium;
+        return HullType.None;
     }
 
     /// <summary>
