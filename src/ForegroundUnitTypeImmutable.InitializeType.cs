@@ -174,6 +174,7 @@ public partial class ForegroundUnitTypeImmutable
         immunities = "N";
         string name = Type.ToString();
         string family = GetFamilyName(name);
+        // A bare family name beside its "...I" mark only names the family's texts; it is not a unit.
         if (family == name && !name.EndsWith("I") && Enum.IsDefined(typeof(ForegroundObjectType), name + "I") && !irregularMarkTypes.ContainsKey(Type))
             return;
 
@@ -220,7 +221,6 @@ public partial class ForegroundUnitTypeImmutable
                 SetMetalCostFromMkICapCosts(isCore ? 20000 : 400000, isCore ? 10000 : 200000);
                 SetEnergyCostFromCapCosts(isCore ? 8000 : 19200);
                 BaseArmorRating = 100 * mark;
-                SelfBuildTime = 0;
                 EventAttackTier = mark <= 1 ? EventAttackTier.Corvette : mark == 2 ? EventAttackTier.Frigate : mark == 3 ? EventAttackTier.Destroyer : mark == 4 ? EventAttackTier.Cruiser : EventAttackTier.Battleship;
                 EventAttackSubTier = EventAttackSubTier.Medium;
                 CanGuard = true;
