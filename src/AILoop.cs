@@ -72,7 +72,7 @@ public sealed class AILoop {
     /// <summary>
     /// Returns null if the given unit has been marked as removed!
     /// </summary>
-    public AIUnit TryGetAIUnit(int FgObjectNumber, bool AllowGettingRemoved) {
+    public AIUnit TryGetAIUnit(int FgObjectNumber, bool AllowGettingRemoved = false) {
         if (FgObjectNumber < 0) return null;
         // Units logged as removed are hidden unless AllowGettingRemoved is set, even while they
         // are still in globalUnitsInternal.
@@ -190,12 +190,12 @@ public sealed class AILoop {
         
         if ( this.IsAIRunning ) {
             //already running... just make sure nothing weird has happened
-            if (!Game.Instance.IsGameHostNonSim || Game.Instance.RunStatus == GameRunStatus.Loading || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0)) {
+            if (!Game.Instance.IsGameHostNonSim || Game.Instance.RunStatus == RunStatus.GameStart || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0)) {
                 this.IsAIRunning = false;
             }
         } else {
             //not running yet; make sure there's nothing that should stop it from running
-            if (!Game.Instance.IsGameHostNonSim || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0) || Game.Instance.RunStatus == GameRunStatus.Loading || Game.Instance.FreezeGameLoop)
+            if (!Game.Instance.IsGameHostNonSim || (Game.Instance.CurrentTutorial != null && Game.Instance.CurrentTutorial.TutorialLevel == 0) || Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.FreezeGameLoop)
                 return;
 
             //seed it if it hasn't been seeded yet
@@ -229,7 +229,7 @@ public sealed class AILoop {
     /// <summary>
     /// ClearPlayers should usually be true, but might not be for some niche situations
     /// </summary>
-    public void ClearAILoop(bool WillBeVeryFirstRun, bool ClearPlayers, bool StopAIFromRunning) {
+    public void ClearAILoop(bool WillBeVeryFirstRun, bool ClearPlayers = true, bool StopAIFromRunning = false) {
         if (StopAIFromRunning)
             this.IsAIRunning = false;
 

@@ -140,7 +140,7 @@ public class Cheats
             
             // Expansion cheats are only accepted while their expansion is enabled. RunCheat
             // applies the same gating, so the two must agree.
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions] && (Text == Language.Current.GetValue("Cheat_BustedTeensy") ||
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && (Text == Language.Current.GetValue("Cheat_BustedTeensy") ||
                 Text == Language.Current.GetValue("Cheat_Teensy") ||
                 Text == Language.Current.GetValue("Cheat_BustedOhm") ||
                 Text == Language.Current.GetValue("Cheat_Ohm") ||
@@ -160,10 +160,10 @@ public class Cheats
                 Text == Language.Current.GetValue("Cheat_InvokeUnicron")) )
                     handled = true;
             
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion2_TacticalMinorFactions] && (Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn")) )
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] && (Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn")) )
                 handled = true;
                 
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire] &&
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] &&
                 (Text == Language.Current.GetValue("Cheat_SetTestingTimesFlagForFallenSpire") ||
                  Text == Language.Current.GetValue("Cheat_SpawnAsteroids") ||
                  Text == Language.Current.GetValue("Cheat_SpawnAllSpirecraft") ||
@@ -172,7 +172,7 @@ public class Cheats
                 ))
                     handled = true;
             
-            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4_Scenario] &&
+            if (!handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] &&
                 (Text == Language.Current.GetValue("Cheat_GainXP") ||
                  Text == Language.Current.GetValue("Cheat_GiveAllChampionUnlocks") ||
                  Text == Language.Current.GetValue("Cheat_GiveChampionManyLevels") ||
@@ -222,12 +222,12 @@ public class Cheats
             {
                 // Several checks can apply only when two localized values are identical. Otherwise
                 // exactly one flag is set for the matched text.
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion1")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion2")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion2_TacticalMinorFactions] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion3")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion4")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4_Scenario] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion5")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion5_PostU] = true;
-                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion6")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion6_Diaspora] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion1")) Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion2")) Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion3")) Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion4")) Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion5")) Game.Instance.Options.EnabledExpansions[(int)Expansion.Vengeance] = true;
+                if(Text == Language.Current.GetValue("Cmd_ActivateExpansion6")) Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] = true;
                 // Must run after the flags change, so that dependent option state is refreshed
                 // before any save.
                 Game.Instance.Options.DoOnEnabledExpansionsPossiblyChangedLogic();
@@ -269,7 +269,7 @@ public class Cheats
                 // Refused unless the first expansion is on. Also refused if any of the three
                 // broken-golem factions is already at level 1 or higher, so only one of them can
                 // be activated this way.
-                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions])
+                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionExpansionNotEnabled"));
                 }
@@ -298,7 +298,7 @@ public class Cheats
             {
                 // Same rule as the broken golems: at most one of the three Fallen Spire factions
                 // can be activated, and only while that expansion is enabled.
-                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire])
+                if ( !Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
                 {
                     ZenmevelGUIManager.Instance.AddLocalMessage(Language.Current.GetValue("Cmd_ActivateMinorFactionExpansionNotEnabled"));
                 }
@@ -564,7 +564,7 @@ public class Cheats
                 {
                     // With the first expansion enabled it spawns a different generator type
                     // instead of the base-game collector.
-                    if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions])
+                    if ( Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
                         BuyShip( ForegroundObjectType.ZenithPowerGenerator, PlayerNumber, Planet.PlanetNumber, location );
                     else
                         BuyShip( ForegroundObjectType.EnergyCollector, PlayerNumber, Planet.PlanetNumber, location );
@@ -590,7 +590,7 @@ public class Cheats
 
                 // Researches every tech from UnlockSensor up to, but not including, the _LastTech
                 // sentinel.
-                for ( TechType i = TechType.UnlockSensor; i < TechType._LastTech; i++ )
+                for ( TechType i = TechType.UnlockSensor; i < TechType.Length; i++ )
                     player.ResearchTech(i, true, false, false);
                 
                 foreach ( ShipType anyCheckType in DatabaseContent.AllBonusShipTypes )
@@ -609,7 +609,7 @@ public class Cheats
                 // faction logic treats it as present. A higher existing level is left unchanged.
                 if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_RebelColonies] < 1 )
                     Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_RebelColonies] = 1;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnRebelColony( Planet );
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnRebelColony( Planet );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnVagabonds") )
             {
@@ -618,24 +618,24 @@ public class Cheats
                     Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AvgerVagabonds] = 1;
                 // Size 100 is passed both by ref and as a value. 80000 is passed unchanged to the
                 // spawn call.
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnMarauders( Planet, ref size, size, 80000 );
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnMarauders( Planet, ref size, size, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnTheConners") )
             {
                 int size = 100;
                 if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_TheConners] < 1 )
                     Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_TheConners] = 1;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnResistanceFighters( Planet, ref size, size, 80000 );
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnResistanceFighters( Planet, ref size, size, 80000 );
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnCPA") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceCPAOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceCPAOnNextCheck = true;
             }
             else if (Text.StartsWith(Language.Current.GetValue("Cheat_ImmediatelySpawnWave")))
             {
                 // The wave is always forced. The optional ",type,amount" arguments only choose
                 // what it contains.
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveOnNextCheck = true;
                 
                 string[] parts = Text.Split(',');
 
@@ -663,7 +663,7 @@ public class Cheats
                             fgType = (ForegroundObjectType)Enum.Parse(typeof (ForegroundObjectType), type, true);//just going to trust the 'true' there to avoid case weirdness
                             // A type name that parses but has no unit data for the director player
                             // counts as invalid.
-                            ForegroundObjectTypeData prototype = Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].UnitTypes[(int)fgType];
+                            ForegroundObjectTypeData prototype = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].UnitTypes[(int)fgType];
                             if ( prototype != null )
                                 typeValid = true;
                         }
@@ -685,47 +685,47 @@ public class Cheats
                     // reset, so a bad call clears an earlier specific wave instead of reusing it.
                     if ( typeValid && amountValid )
                     {
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveFGObjectType = fgType;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveFGObjectType = fgType;
                         // The wave targets the planet the cheating player is currently on,
                         // according to that player's synced data.
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWavePlanetNumber = Game.Instance.players[PlayerNumber].SyncedLocalDataSim.PlanetNumber;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWavePlanetNumber = Game.Instance.players[PlayerNumber].SyncedLocalDataSim.PlanetNumber;
 
                         //sync it as well
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForGameCommandProcessing_ForceWaveFGObjectType = fgType;
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveAmount = amount;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForGameCommandProcessing_ForceWaveFGObjectType = fgType;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveAmount = amount;
                     }
                     else
                     {
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveFGObjectType = ForegroundObjectType.None;
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWavePlanetNumber = -1;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveFGObjectType = ForegroundObjectType.None;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWavePlanetNumber = -1;
 
                         //sync it as well
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForGameCommandProcessing_ForceWaveFGObjectType = ForegroundObjectType.None;
-                        Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveAmount = -1;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForGameCommandProcessing_ForceWaveFGObjectType = ForegroundObjectType.None;
+                        Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveAmount = -1;
                     }
                 }
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnMassiveCPA") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceCPAOnNextCheck = true;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceMassiveCPA = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceCPAOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceMassiveCPA = true;
             }
             else if ( Text == Language.Current.GetValue("Cheat_ImmediatelySpawnMassiveWave") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveOnNextCheck = true;
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceWaveAmount = 100;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceWaveAmount = 100;
             }
             else if ( Text == Language.Current.GetValue("Cheat_ForceNormalMarauderSpawn") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceMarauderSpawnOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceMarauderSpawnOnNextCheck = true;
             }
             else if ( Text == Language.Current.GetValue("Cheat_ForceNormalResistanceSpawn") )
             {
-                Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceResistanceSpawnOnNextCheck = true;
+                Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceResistanceSpawnOnNextCheck = true;
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnARS") )
             {
-                BuyShip( ForegroundObjectType.AdvancedResearchStation, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                BuyShip( ForegroundObjectType.AdvancedResearchStation, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
             }
             else if ( Text == Language.Current.GetValue("Cheat_SpawnMilitaryCommandStation") )
             {
@@ -740,7 +740,7 @@ public class Cheats
                 // alongside the old one.
                 if ( Planet.OrbitalCommandStation != null )
                     Planet.OrbitalCommandStation.Die(DeathCause.Cheat, null);
-                BuyShip( ForegroundObjectType.MilitaryOrbitalCommandStationIII, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                BuyShip( ForegroundObjectType.MilitaryOrbitalCommandStationIII, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
             }
             else if ( Text == Language.Current.GetValue("Cheat_FogOfWarToCompleteVisibility") )
             {
@@ -786,7 +786,7 @@ public class Cheats
                     if ( !DatabaseContent.FgObjectIsPlayerUnit[(int)type] ) continue;
                     ForegroundObject proto = DatabaseContent.FgPrototypes[(int)type];
                     if ( proto == null ) continue;
-                    if ( proto.UnitData.Immutable.AssociatedExpansion != Expansion.BaseGame && !Game.Instance.Options.EnabledExpansions[(int)proto.UnitData.Immutable.AssociatedExpansion]) continue;
+                    if ( proto.UnitData.Immutable.AssociatedExpansion != Expansion.None && !Game.Instance.Options.EnabledExpansions[(int)proto.UnitData.Immutable.AssociatedExpansion]) continue;
                     
                     BuyShip( type, PlayerNumber, Planet.PlanetNumber, location );
                 }
@@ -874,7 +874,7 @@ public class Cheats
             // Each expansion block runs only if nothing earlier matched and its expansion is
             // enabled. The block presets handled to true and sets it back to false when none of
             // its texts match.
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion1_OfflineMinorFactions])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant])
             {
                 handled = true;//prepping ahead of time
                 if ( Text == Language.Current.GetValue("Cheat_BustedTeensy" ) )
@@ -911,42 +911,42 @@ public class Cheats
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_AstralIrregulars] = 1;
                     // Uses the minor-faction variant, which passes a different extra code than the
                     // plain BuyShip.
-                    BuyShipMinorFaction( ForegroundObjectType.ZenithTradeShip, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.ZenithTradeShip, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
                 }
                 else if (Text == Language.Current.GetValue("Cheat_SpawnMiners") )
                 {
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MiningGolems] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MiningGolems] = 1;
-                    Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].SpawnMiningGolem( Planet );
+                    Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].SpawnMiningGolem( Planet );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_CallingMrMiles") )
                 {
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MrMilesDSL] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_MrMilesDSL] = 1;
-                    BuyShipMinorFaction( ForegroundObjectType.DysonSphereGolem, (int)MinorFactionPlayerOrder.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.DysonSphereGolem, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else if ( Text == Language.Current.GetValue("Cheat_InvokeUnicron") )
                 {
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_Unicron] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_Unicron] = 1;
-                    BuyShipMinorFaction( ForegroundObjectType.DevourerGolem, (int)MinorFactionPlayerOrder.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.DevourerGolem, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else
                     handled = false;
             }
             
             
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion2_TacticalMinorFactions])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.ChildrenOfNeinzul])
             {
                 handled = true;//prepping ahead of time
                 if ( Text == Language.Current.GetValue("Cheat_ForceFriendlyEnclaveSpawn" ) )
-                    Game.Instance.players[(int)MinorFactionPlayerOrder.MinorFactionDirector_8].ForceRoamingEnclaveSpawnOnNextCheck = true;
+                    Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].ForceRoamingEnclaveSpawnOnNextCheck = true;
                 else
                     handled = false;
             }
             
             
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion3_FallenSpire])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             {
                 handled = true;//prepping ahead of time
                 // A toggle, so using it twice restores the normal timing values.
@@ -954,12 +954,12 @@ public class Cheats
                     SpecialLogic_FallenSpire.Instance.UseTestTimingValues = !SpecialLogic_FallenSpire.Instance.UseTestTimingValues;
                 else if (Text == Language.Current.GetValue("Cheat_SpawnAsteroids"))
                 {
-                    BuyShip( ForegroundObjectType.Adamantite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Titanite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Ebonite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Xampite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Pysite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
-                    BuyShip( ForegroundObjectType.Reptite, (int)MinorFactionPlayerOrder.MinorFactionDirector_8, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Adamantite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Titanite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Ebonite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Xampite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Pysite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
+                    BuyShip( ForegroundObjectType.Reptite, (int)PlayerEnum.S0_HumanPlayer, Planet.PlanetNumber, location );
                 }
                 else if (Text == Language.Current.GetValue("Cheat_SpawnAllSpirecraft"))
                 {
@@ -990,7 +990,7 @@ public class Cheats
                     handled = false;
             }
             
-            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.Expansion4_Scenario])
+            if ( !handled && Game.Instance.Options.EnabledExpansions[(int)Expansion.AncientShadows])
             {
                 handled = true;//prepping ahead of time
                 if (Text == Language.Current.GetValue("Cheat_GainXP"))
@@ -1031,7 +1031,7 @@ public class Cheats
                     // spawner is queued either way.
                     if ( Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_DarkSpire] < 1 )
                         Game.Instance.Options.AIMinorFactions[(int)MinorFactionTypes.Roaming_DarkSpire] = (int)DarkSpirePlotTypes.Vengance_Hostile;
-                    BuyShipMinorFaction( ForegroundObjectType.DarkSpireVengeanceSpawner, (int)MinorFactionPlayerOrder.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
+                    BuyShipMinorFaction( ForegroundObjectType.DarkSpireVengeanceSpawner, (int)PlayerEnum.FreeAgentRoamingMinorFactions_0, Planet.PlanetNumber, location );
                 }
                 else
                     handled = false;
