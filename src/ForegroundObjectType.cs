@@ -2019,15 +2019,12 @@ public enum ForegroundObjectType
     /// Size of every per-type array; kept at 2291 so the fixed 2291 bounds in the callers match.
     /// </summary>
     Count = 2291,
+    /// <summary>
+    /// Other spellings of Count used by callers; they share its value, so they never change how a
+    /// real type prints.
+    /// </summary>
     Length = Count,
     COUNT = Count,
     _ObjectTypeCount = Count,
     Max = Count,
-    /// <summary>
-    /// Other spellings of None used by some callers for "no type".
-    /// </summary>
-    Nothing = None,
-    NONE = None,
-    Undefined = None,
-    Unknown = None,
 }

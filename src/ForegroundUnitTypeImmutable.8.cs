@@ -105,8 +105,8 @@ public partial class ForegroundUnitTypeImmutable
     }
 
     /// <summary>
-    /// The hulls this type hits harder or softer than normal, as "Hull xN" entries, built once and
-    /// cached. Empty when every multiplier is the neutral 1.
+    /// The hulls this type hits harder or softer than normal, as "Hull xN" entries (for example
+    /// "Polycrystal x3"), built once and cached. Empty when every multiplier is the neutral 1.
     /// </summary>
     public string GetAttackHullBonusesString(UnityRenderer R)
     {
@@ -117,7 +117,8 @@ public partial class ForegroundUnitTypeImmutable
         {
             if (AttackAgainstHullTypeBonuses[i] == Mat.One)
                 continue;
-            builder.Append(builder.Length == 0 ? Language.Current.GetValue("UnitStatsHullBonuses") + " " : ",  ");
+            if (builder.Length > 0)
+                builder.Append(",  ");
             builder.Append(HullTypeData.Dictionary[i].Name).Append(" x").Append(AttackAgainstHullTypeBonuses[i].ToDoubleNonSim().ToString("0.##"));
         }
         attackHullBonusesString = builder.ToString();

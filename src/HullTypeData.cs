@@ -10,7 +10,7 @@ public class HullTypeData
 
     //static methods
     /// <summary>
-    /// Rebuilds every entry, so a language change is picked up when this runs again.
+    /// Builds every entry; running it again rebuilds them.
     /// </summary>
     public static void Initialize()
     {
@@ -22,8 +22,16 @@ public class HullTypeData
     public HullTypeData(HullType HullType)
     {
         this.HullType = HullType;
-        // Key pattern "HullType_<HullType>" must exist in the language file.
-        this.Name = Language.Current.GetValue("HullType_" + HullType.ToString());
+        // The language files hold no hull names, so the name is the enum name split into words:
+        // UltraHeavy becomes "Ultra Heavy".
+        System.Text.StringBuilder name = new System.Text.StringBuilder();
+        foreach (char c in HullType.ToString())
+        {
+            if (char.IsUpper(c) && name.Length > 0)
+                name.Append(' ');
+            name.Append(c);
+        }
+        this.Name = name.ToString();
     }
 
     //static readonly

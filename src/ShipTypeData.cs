@@ -22,8 +22,8 @@ public class ShipTypeData
     public ShipTypeData(ShipType ShipType)
     {
         this.ShipType = ShipType;
-        // Key pattern "ShipType_<ShipType>" must exist in the language file.
-        this.Name = Language.Current.GetValue("ShipType_" + ShipType.ToString());
+        // The ship type texts are keyed by the enum name.
+        this.Name = Language.CurrentShipTypes.GetValue(ShipType.ToString());
     }
 
     //static readonly
