@@ -83,14 +83,14 @@ public class AlertsWindow : AbstractZenmevelWindow
 
     public override void PerformPreGUILogic()
     {
-        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.MainMenu || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
+        if ( Game.Instance == null || Game.Instance.InLobby || Game.Instance.IsExportingUnitRelativeChart || Game.Instance.RunStatus == RunStatus.GameStart || ZenmevelGUIManager.Instance.GetHasOpenGameHUDSuppressingWindow() )
         {
             this.ShouldBeDrawnNextGUIFrame = false;
             return;
         }
 
         // This hides the window only in galaxy view while the hide-all-windows keybind is active.
-        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)GameKeyBindType.UIToggleVisibilityOfAllWindows]);
+        this.ShouldBeDrawnNextGUIFrame = !(Game.Instance.ShowGalaxyView && Game.Instance.ActiveKeyBinds[(int)KeyBind.UIToggleVisibilityOfAllWindows]);
         if ( this.ShouldBeDrawnNextGUIFrame )
         {
             bool showGalaxyView = Game.Instance.ShowGalaxyView;
@@ -352,8 +352,8 @@ public class AlertsWindow : AbstractZenmevelWindow
                         }
                     }
 
-                    Arcenstein.GameImage sideImage;
-                    Arcenstein.GameImage borderImage;
+                    GameImage sideImage;
+                    GameImage borderImage;
                     if ( planet.ControllingPlayer == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) )
                     {
                         sideImage = ScoreDisplay.playerMeImage;
@@ -558,8 +558,8 @@ public class AlertsWindow : AbstractZenmevelWindow
                         return ret;
                     } );
 
-                    Arcenstein.GameImage sideImage;
-                    Arcenstein.GameImage borderImage;
+                    GameImage sideImage;
+                    GameImage borderImage;
 
                     for ( int i = 0; i < Game.Instance.InboundWavesSorted.Count; i++ )
                     {

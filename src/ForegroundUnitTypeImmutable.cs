@@ -209,7 +209,7 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     static readonly BuyCategory[] buyCategoriesEligibleForConstructionTemplates = new BuyCategory[] { 
                 BuyCategory.VeryMilitary, 
-                BuyCategory.Resource, 
+                BuyCategory.Economy, 
                 BuyCategory.SpecialBuilding,
                 BuyCategory.SpecialUnit,
                 BuyCategory.NonMilitary,
@@ -221,13 +221,7 @@ public partial class ForegroundUnitTypeImmutable
     /// Shared static array; since array contents are writable, any code that edits this array
     /// changes the defaults for every type.
     /// </summary>
-    static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.VeryMilitary, BuyCategory.Resource, BuyCategory.SpecialBuilding };
-    /// <summary>
-    /// Static and resolved by name when the class is first initialized, so both names must already
-    /// be registered with ForegroundObjectType.Get by then; a failure here surfaces as a type
-    /// initialization error on first use of this class.
-    /// </summary>
-    static readonly ForegroundObjectType[] commandStationTypesForProximityBuildingPurposes = new ForegroundObjectType[] { ForegroundObjectType.Get("CommandStation"), ForegroundObjectType.Get("HumanOrbitedCentralCommand") };
+    static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.VeryMilitary, BuyCategory.Economy, BuyCategory.SpecialBuilding };
     #endregion
 
     /// <summary>
@@ -245,7 +239,5 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     private string attackHullBonusesString;
 
-    public RelativeStrengths RelativeStrengths;
-    public RelativeWeaknesses RelativeWeaknesses;
     public RelativeStrengthComputationType StrengthComputationType;
 }
