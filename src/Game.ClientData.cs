@@ -335,7 +335,7 @@ public partial class Game
                     StrategicReservesLogic.Instance.ReadStateFromString( data );
                     break;
                 case "OffroadScenarioState":
-                    OffroadScenarioLogic.Instance.DeserializeScenarioDataFrom( new ZenmevelDeserializationBuffer( data ) );
+                    OffroadScenarioLogic.Instance.DeserializeScenarioDataFrom( ZenmevelDeserializationBuffer.Create( data ) );
                     break;
                 case "NonSimRealSecondsElapsedDuringGame":
                     this.NonSimRealSecondsElapsedDuringGame = Convert.ToInt32( data );

@@ -67,7 +67,6 @@ public partial class Game
             planet.FgOther.Remove( Other );
             planet.FgOtherMoving.Remove( Other );
             planet.FgOtherShotsExplosions.Remove( Other );
-            planet.FgOtherResources.Remove( Other );
             planet.FgResources.Remove( Other );
             planet.FgWormholes.Remove( Other );
             planet.FgEnergyCapsules.Remove( Other );

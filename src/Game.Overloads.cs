@@ -46,6 +46,18 @@ public partial class Game
         this.SendReadinessUpdate( PlayerNumber, -1, false );
     }
 
+    /// <summary>Sends a player's readiness to one player (or everyone for -1) whoever owns the slot.</summary>
+    public void SendReadinessUpdate( int PlayerNumber, int ToPlayer )
+    {
+        this.SendReadinessUpdate( PlayerNumber, ToPlayer, true );
+    }
+
+    /// <summary>Saves without the chat notice (autosaves).</summary>
+    public void DoSaveGame( string Filename )
+    {
+        this.DoSaveGame( Filename, false );
+    }
+
     /// <summary>Lobby chat that the sender sees too.</summary>
     public void SendLobbyChat( string Message )
     {
