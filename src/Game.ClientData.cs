@@ -22,13 +22,13 @@ public partial class Game
             switch ( Type )
             {
                 #region Connecting and the lobby
-                case NetworkMessageType.C_LobbyVersionAck:
+                case NetworkMessageType.C_LobbyVersionCheck:
                     // The host's version comes first; a different version cannot play together.
                     parts = Message.Split( '|' );
                     if ( Convert.ToInt32( parts[0] ) != GameVersion )
                         this.ClientDisconnectedFromServer( "GameVersion " + parts[0] + " / " + GameVersion );
                     break;
-                case NetworkMessageType.C_LobbySlotAssigned:
+                case NetworkMessageType.C_LobbyPlayerNumberAssigned:
                     {
                         // "number|name|expansions": take the slot, then introduce ourselves.
                         parts = Message.Split( '|' );
@@ -60,15 +60,12 @@ public partial class Game
                     break;
                 case NetworkMessageType.C_LobbyGameIsFull:
                 case NetworkMessageType.C_ForceDisconnect:
-                case NetworkMessageType.S_Kick:
                     this.ClientDisconnectedFromServer( Message );
                     break;
-                case NetworkMessageType.S_PlayerUpdate:
                 case NetworkMessageType.C_LobbyPlayerUpdate:
                     this.ReadLobbyPlayerUpdate( Message );
                     break;
-                case NetworkMessageType.S_ReadinessUpdate:
-                case NetworkMessageType.C_LobbyReadinessResponse:
+                case NetworkMessageType.C_LobbyReadinessUpdate:
                     {
                         parts = Message.Split( '|' );
                         int number = Convert.ToInt32( parts[0] );
@@ -76,7 +73,7 @@ public partial class Game
                         LobbyPlayer.Instance.UpdatePlayerReadinessFromData( number );
                     }
                     break;
-                case NetworkMessageType.S_LobbyMapUpdate:
+                case NetworkMessageType.C_LobbyMapUpdate:
                     // "planets|seed|isFirst|style|campaign"; the host has already built it.
                     if ( this.IsGameHostNonSim )
                         break;
@@ -84,25 +81,25 @@ public partial class Game
                     LobbyOptions.Instance.GenerateMap( Convert.ToInt32( parts[1] ), Convert.ToInt32( parts[0] ),
                         (MapStyle)Convert.ToInt32( parts[3] ), (CampaignType)Convert.ToInt32( parts[4] ), Convert.ToBoolean( parts[2] ) );
                     break;
-                case NetworkMessageType.S_LobbyGameOptionsUpdate:
+                case NetworkMessageType.C_LobbyGameOptionsUpdate:
                     if ( !this.IsGameHostNonSim )
                         this.Options.ReadStateString( Message, true );
                     break;
                 case NetworkMessageType.S_LobbyChatMessage:
                     this.AddLobbyMessage( Message, false );
                     break;
-                case NetworkMessageType.S_PlanetControlChangeNotice:
+                case NetworkMessageType.C_LobbyPlanetControlChange:
                     parts = Message.Split( '|' );
                     this.planets[Convert.ToInt32( parts[0] )].SetControllingPlayer( Convert.ToInt32( parts[1] ) );
                     break;
-                case NetworkMessageType.S_PlanetBonusShipChangeNotice:
+                case NetworkMessageType.C_LobbyPlanetBonusShipChange:
                     parts = Message.Split( '|' );
                     this.planets[Convert.ToInt32( parts[0] )].StartingBonusShipType = (ShipType)Convert.ToInt32( parts[1] );
                     break;
                 #endregion
 
                 #region The game in progress
-                case NetworkMessageType.StartMessage:
+                case NetworkMessageType.C_TurnTimer:
                     {
                         // The next turn: "turn|gameSecond|seed|commands|fullRun|cycles|speed|addedCycles".
                         int turn = Convert.ToInt32( Message.Substring( 0, Message.IndexOf( '|' ) ) );
@@ -117,7 +114,7 @@ public partial class Game
                 case NetworkMessageType.S_ChatMessage:
                     this.AddIngameChatMessageRaw( Message, false );
                     break;
-                case NetworkMessageType.C_PauseGame:
+                case NetworkMessageType.C_ReportPause:
                     // A request to toggle pause: a running game pauses at the next turn boundary
                     // (see RunNextCycle); a paused one runs again at once.
                     if ( this.RunStatus == RunStatus.Paused )
@@ -128,7 +125,7 @@ public partial class Game
                     else if ( this.RunStatus == RunStatus.Running )
                         this.IsPausing = !this.IsPausing;
                     break;
-                case NetworkMessageType.C_Pong:
+                case NetworkMessageType.C_PingResponse:
                     this.LastServerPing = DateTime.Now;
                     break;
                 case NetworkMessageType.C_SetNetworkChange:
@@ -143,20 +140,19 @@ public partial class Game
                     this.HasHadDesync = true;
                     break;
                 case NetworkMessageType.C_GameBeingGeneratedByHost:
-                case NetworkMessageType.C_PreSync:
                     this.FreezeGameLoop = true;
                     break;
                 #endregion
 
                 #region Full sync
-                case NetworkMessageType.C_SyncInfo:
+                case NetworkMessageType.C_PreSync:
                     // The length of the sync that follows in parts; the client joins the parts
                     // until it has this much.
                     this.FreezeGameLoop = true;
                     NetworkClientWrapper.Instance.workingExpectedMessageLength = Convert.ToInt32( Message );
                     NetworkClientWrapper.Instance.workingExpectedMessageLabelText = Language.Current.GetValue( "LoadingGame3" );
                     break;
-                case NetworkMessageType.C_SyncSyncPart:
+                case NetworkMessageType.C_FullSync:
                     this.ReadWholeFullSync( Message );
                     break;
                 case NetworkMessageType.C_ClearEntireGame:

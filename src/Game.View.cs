@@ -264,7 +264,7 @@ public partial class Game
             return;
 
         float speed = this.GameSettings.BasePanSpeed.ToFloatNonSim() * this.RealControlsDeltaTime;
-        if ( this.ActiveKeyBinds[(int)KeyBind.ShiftModifier] != this.GameSettings.ReversePanSpeed )
+        if ( this.ActiveKeyBinds[(int)KeyBind.Shift] != this.GameSettings.ReversePanSpeed )
             speed *= 2;
         speed /= zoom.ToFloatNonSim();
         int step = Math.Max( 1, Mathf.RoundToInt( speed ) );

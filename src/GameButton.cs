@@ -903,7 +903,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                                 TechType TechType = (TechType)subType;
                                 if ( DatabaseContent.TechPrototypes[(int)TechType] == null )
                                     continue;
-                                if ( DatabaseContent.TechShipTypes[(int)TechType] == ShipType.None )
+                                if ( DatabaseContent.TechShipTypes[(int)TechType] == global::ShipType.None )
                                     continue;
                                 Tech SubTech = DatabaseContent.TechPrototypes[(int)TechType];
                                 ShipType ShipType = DatabaseContent.TechShipTypes[(int)TechType];

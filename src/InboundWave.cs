@@ -124,6 +124,124 @@ public class InboundWave
         return builder.ToString();
     }
 
+    #region Emergence
+    /// <summary>
+    /// Run once per turn in the simulation. Until its second comes the wave waits (false). Then
+    /// it leaves both wave lists (true) and emerges: a normal wave spawns its ships at the
+    /// wormhole from its origin (the carrier share inside one AI carrier) and sets them loose; a
+    /// cross-planet attack sends up to its number of the player's free ships into the threat
+    /// fleet, topped up from the strategic reserve.
+    /// </summary>
+    public bool CheckWave()
+    {
+        if ( Game.Instance.GameSecond < this.GameSecondToEmerge )
+            return false;
+        Game.Instance.InboundWaves.Remove( this );
+        this.ToPlanet.InboundWaves.Remove( this );
+
+        if ( this.IsCrossPlanetAttack )
+            this.LaunchCrossPlanetAttack();
+        else
+            this.SpawnWave();
+        return true;
+    }
+
+    private void SpawnWave()
+    {
+        Planet planet = this.ToPlanet;
+        ZenmevelPoint spawnPoint = this.GetEntryPoint( planet );
+
+        int count = this.TypesForDirectAdd.GetPairCount();
+        for ( int i = 0; i < count; i++ )
+        {
+            ZenmevelSparseLookupPair<ForegroundObjectType, int> pair = this.TypesForDirectAdd.GetPairByIndex( i );
+            for ( int j = 0; j < pair.Value; j++ )
+            {
+                ForegroundObject ship = this.SpawnShip( planet, spawnPoint, pair.Key );
+                if ( ship != null )
+                    ship.SetIsFreeRoaming( true );
+            }
+        }
+
+        count = this.TypesForCarrierAdd.GetPairCount();
+        if ( count == 0 )
+            return;
+        ForegroundObject carrier = this.SpawnShip( planet, spawnPoint, ForegroundObjectType.AICarrier );
+        if ( carrier == null )
+            return;
+        carrier.BarracksContainedUnits = new List<ForegroundObjectType>();
+        for ( int i = 0; i < count; i++ )
+        {
+            ZenmevelSparseLookupPair<ForegroundObjectType, int> pair = this.TypesForCarrierAdd.GetPairByIndex( i );
+            for ( int j = 0; j < pair.Value; j++ )
+                carrier.BarracksContainedUnits.Add( pair.Key );
+        }
+        carrier.SetIsFreeRoaming( true );
+    }
+
+    private void LaunchCrossPlanetAttack()
+    {
+        int wanted = this.OverrideNumberOfShipsForCPA.IntValue;
+        int drawn = 0;
+        List<Planet> planets = Game.Instance.planets;
+        for ( int p = 0; p < planets.Count && drawn < wanted; p++ )
+        {
+            List<ForegroundObject> units = planets[p].FgPlayerUnits;
+            for ( int u = 0; u < units.Count && drawn < wanted; u++ )
+            {
+                ForegroundObject fg = units[u];
+                if ( fg.UnitData.PlayerNumber != this.PlayerNumber || fg.ActionStatus != ActionStatus.Normal )
+                    continue;
+                if ( fg.Health <= 0 || fg.ToBeRemoved || fg.IsSelfBuilding )
+                    continue;
+                if ( fg.UnitData.MoveSpeed <= 0 || fg.UnitData.AttackPower <= 0 )
+                    continue;
+                if ( !fg.AIBehaviorType.GetIsEligibleForCPADraw( this.IsFinalCPA ) )
+                    continue;
+                ThreatFleetLogic.Instance.EnlistUnit( fg );
+                drawn++;
+            }
+        }
+        if ( drawn >= wanted )
+            return;
+
+        Player player = Game.Instance.players[this.PlayerNumber];
+        List<ForegroundObjectType> fill = StrategicReservesLogic.Instance.DoCPAFillFromStrategicReserve( wanted - drawn, true, player.AITechLevel, false );
+        Planet origin = this.FromPlanet;
+        ZenmevelPoint spawnPoint = this.GetEntryPoint( origin );
+        for ( int i = 0; i < fill.Count; i++ )
+        {
+            ForegroundObject ship = this.SpawnShip( origin, spawnPoint, fill[i] );
+            if ( ship != null )
+                ThreatFleetLogic.Instance.EnlistUnit( ship );
+        }
+    }
+
+    /// <summary>
+    /// The wormhole on the planet that leads back to the wave's origin; for a wave with no such
+    /// wormhole (or a cross-planet attack), the planet's first wormhole.
+    /// </summary>
+    private ZenmevelPoint GetEntryPoint( Planet Planet )
+    {
+        OtherObject first = null;
+        for ( int i = 0; i < Planet.FgWormholes.Count; i++ )
+        {
+            OtherObject wormhole = Planet.FgWormholes[i];
+            if ( first == null )
+                first = wormhole;
+            if ( wormhole.MobileData.WormholeData.WormholeEndpoint == this.FromPlanet )
+                return wormhole.LocationCenter;
+        }
+        return first != null ? first.LocationCenter : ZenmevelPoint.Create( 0, 0 );
+    }
+
+    private ForegroundObject SpawnShip( Planet Planet, ZenmevelPoint Point, ForegroundObjectType Type )
+    {
+        return Game.Instance.AddFgObject( Game.Instance.GetNextFGObjectNumber(), Point.X, Point.Y, Planet, Type, this.PlayerNumber,
+            false, false, false, true, false, true, true, ActionStatus.Normal, null );
+    }
+    #endregion
+
     #region Serialization
     /// <summary>
     /// Fields split by ','; each type list is "type~count" entries split by '_'.

@@ -57,6 +57,15 @@ public class JournalEntry
     }
 
     #region Static
+    /// <summary>
+    /// Reads an entry written by SerializeToStringBuilder, as a full sync sends it.
+    /// </summary>
+    public static JournalEntry DeserializeFromString( string Data )
+    {
+        string[] fields = Data.Split( new char[] { ',' } );
+        return new JournalEntry( (JournalEntryType)Convert.ToInt32( fields[0] ), Convert.ToInt32( fields[1] ), Convert.ToInt32( fields[2] ) );
+    }
+
     public static bool CheckForExistenceOfJournalEntry( JournalEntryType Type )
     {
         List<JournalEntry> entries = Game.Instance.JournalEntries;

@@ -30,4 +30,14 @@ public class LegacyJournalEntry
         Builder.Append( Uri.EscapeDataString( this.Text ) ).Append( ',' );
         Builder.Append( this.GameSecond );
     }
+
+    /// <summary>
+    /// Reads an entry written by CreateStateString, as a full sync sends it.
+    /// </summary>
+    public static LegacyJournalEntry CreateFromStateString( string Data )
+    {
+        string[] fields = Data.Split( new char[] { ',' } );
+        return new LegacyJournalEntry( (LegacyJournalEntryType)Convert.ToInt32( fields[0] ), Uri.UnescapeDataString( fields[1] ),
+            Uri.UnescapeDataString( fields[2] ), Convert.ToInt32( fields[3] ) );
+    }
 }

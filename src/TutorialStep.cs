@@ -10,7 +10,7 @@ public class TutorialStep
 {
     public readonly TutorialType TutorialNumber;
     public readonly int TutorialLevel;
-    public readonly int StepNumber;
+    public readonly int InternalStepNumber;
     /// <summary>
     /// Set by Tutorial after the first ProcessStep call.
     /// </summary>
@@ -18,16 +18,16 @@ public class TutorialStep
     public bool IsComplete = false;
     public bool IsWaitingForEnterKey = false;
 
-    public TutorialStep( TutorialType TutorialNumber, int TutorialLevel, int StepNumber )
+    public TutorialStep( TutorialType TutorialNumber, int TutorialLevel, int InternalStepNumber )
     {
         this.TutorialNumber = TutorialNumber;
         this.TutorialLevel = TutorialLevel;
-        this.StepNumber = StepNumber;
+        this.InternalStepNumber = InternalStepNumber;
     }
 
     private string TextKey
     {
-        get { return this.TutorialNumber.ToString() + "_" + this.StepNumber; }
+        get { return this.TutorialNumber.ToString() + "_" + this.InternalStepNumber; }
     }
 
     /// <summary>
