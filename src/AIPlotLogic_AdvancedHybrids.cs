@@ -78,7 +78,7 @@ public class AIPlotLogic_AdvancedHybrids
     /// </summary>
     public void PerformPerGameSecondMainThreadLogic()
     {
-        if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
+        if ( !Game.Instance.Options.EnabledExpansions[ (int)Expansion.ChildrenOfNeinzul ] )
             return;
 
         if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] <= 0
@@ -103,7 +103,7 @@ public class AIPlotLogic_AdvancedHybrids
     /// </summary>
     public void CallForGlobalMobilizationOfDefendersIfEnabled()
     {
-        if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
+        if ( !Game.Instance.Options.EnabledExpansions[ (int)Expansion.ChildrenOfNeinzul ] )
             return;
 
         if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_AdvancedSubroutines] <= 0

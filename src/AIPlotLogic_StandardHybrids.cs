@@ -96,7 +96,7 @@ public class AIPlotLogic_StandardHybrids
     /// </summary>
     public void PerformPerGameSecondMainThreadLogic()
     {
-        if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
+        if ( !Game.Instance.Options.EnabledExpansions[ (int)Expansion.ChildrenOfNeinzul ] )
             return;
 
         if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_Subroutines] <= 0
@@ -110,11 +110,11 @@ public class AIPlotLogic_StandardHybrids
 
     public void AddToCentralMaturityPointsBank( int AmountToAdd )
     {
-        if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
+        if ( !Game.Instance.Options.EnabledExpansions[ (int)Expansion.ChildrenOfNeinzul ] )
             return;
 
         // The same expansion check is made twice; the second changes nothing.
-        if ( !Game.Instance.Options.EnabledExpansions[ InteractDataSupport.RevengeOfTheHybrids_CombinedArms ] )
+        if ( !Game.Instance.Options.EnabledExpansions[ (int)Expansion.ChildrenOfNeinzul ] )
             return;
 
         if ( Game.Instance.Options.FirstAIPlayerPlots[(int)AIPlot.EXP2_Subroutines] <= 0

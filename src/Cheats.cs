@@ -663,7 +663,7 @@ public class Cheats
                             fgType = (ForegroundObjectType)Enum.Parse(typeof (ForegroundObjectType), type, true);//just going to trust the 'true' there to avoid case weirdness
                             // A type name that parses but has no unit data for the director player
                             // counts as invalid.
-                            ForegroundObjectTypeData prototype = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].UnitTypes[(int)fgType];
+                            ForegroundUnitType prototype = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer].UnitTypes[(int)fgType];
                             if ( prototype != null )
                                 typeValid = true;
                         }

@@ -18,6 +18,7 @@ namespace UnityEngine
         MouseUp = 1,
         KeyDown = 4,
         KeyUp = 5,
+        ScrollWheel = 6,
         Repaint = 7,
         Layout = 8,
         Ignore = 11,
@@ -68,6 +69,8 @@ namespace UnityEngine
         public EventModifiers modifiers { get; set; }
         /// <summary>Mouse button: 0 left, 1 right, 2 middle.</summary>
         public int button { get; set; }
+        /// <summary>Scroll wheel movement of a ScrollWheel event; y is positive when scrolled down (toward the user).</summary>
+        public Vector2 delta { get; set; }
         /// <summary>Host hook: aims a mouse event at the controls showing this text instead of at a point.</summary>
         public string targetTextForHost { get; set; }
 

@@ -250,6 +250,8 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; }
         public float pixelWidth { get { return Screen.width; } }
         public float pixelHeight { get { return Screen.height; } }
+        /// <summary>Half the view's height in world units when orthographic; Unity starts it at 5.</summary>
+        public float orthographicSize { get; set; } = 5f;
     }
 
     public class AudioClip : Object

@@ -37,6 +37,8 @@ namespace UnityEngine
         private byte[] result;
         private string failure;
         private bool done;
+        private long received;
+        private long expected = -1;
         private Texture2D decodedTexture;
 
         public WWW(string url) : this(url, null) { }
@@ -55,6 +57,20 @@ namespace UnityEngine
         public ThreadPriority threadPriority { get; set; }
 
         public bool isDone { get { lock (sync) return done; } }
+
+        /// <summary>How much of the download is in, from 0 to 1; 0 while the size is unknown, 1 once done.</summary>
+        public float progress
+        {
+            get
+            {
+                lock (sync)
+                {
+                    if (done)
+                        return 1f;
+                    return expected > 0 ? Math.Min(1f, (float)received / expected) : 0f;
+                }
+            }
+        }
 
         /// <summary>Null while loading and on success, otherwise what went wrong.</summary>
         public string error { get { lock (sync) return failure; } }
@@ -111,7 +127,16 @@ namespace UnityEngine
                     using (Stream stream = response.GetResponseStream())
                     using (MemoryStream copy = new MemoryStream())
                     {
-                        stream.CopyTo(copy);
+                        lock (sync)
+                            expected = response.ContentLength;
+                        byte[] buffer = new byte[81920];
+                        int read;
+                        while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                        {
+                            copy.Write(buffer, 0, read);
+                            lock (sync)
+                                received += read;
+                        }
                         data = copy.ToArray();
                     }
                 }
