@@ -972,7 +972,7 @@ public partial class Game {
 						if ( !LastShipPlacementModeRed ) {
 							hit = Configuration.ObjectCollidesWithList( worldPoint, unitType.Immutable.LoneUnitRadius,
 																	 LocalCurrentPlanetNonSim.FgPlayerUnits, false,
-																	 relatedPlayer, unitType.Immutable.Type,
+																	 players[relatedPlayer], unitType.Immutable.Type,
 																	 unitType.Immutable.CollisionPriority, false,
 																	 null );
 							if ( hit != null ) {

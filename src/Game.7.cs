@@ -344,16 +344,16 @@ public partial class Game
                     if (!this.IsValidLicenseKey(Instance.GameSettings.LicenseKey))
                         Instance.IsTrialModeBaseGame = true;
 
-                    ForegroundObject.ShipLevelImages = new GameImage[(int)ShipLevel.Count];
-                    ForegroundObject.ShipLevelImages[(int)ShipLevel.Level1] =
+                    ForegroundObject.ShipLevelImages = new GameImage[6]; // indexed by mark, 1 to 5; slot 0 stays empty
+                    ForegroundObject.ShipLevelImages[1] =
                         Instance.LoadImage("MarkI", false, CompressionType.None, TextureWrapMode.Clamp);
-                    ForegroundObject.ShipLevelImages[(int)ShipLevel.Level2] =
+                    ForegroundObject.ShipLevelImages[2] =
                         Instance.LoadImage("MarkII", false, CompressionType.None, TextureWrapMode.Clamp);
-                    ForegroundObject.ShipLevelImages[(int)ShipLevel.Level3] =
+                    ForegroundObject.ShipLevelImages[3] =
                         Instance.LoadImage("MarkIII", false, CompressionType.None, TextureWrapMode.Clamp);
-                    ForegroundObject.ShipLevelImages[(int)ShipLevel.Level4] =
+                    ForegroundObject.ShipLevelImages[4] =
                         Instance.LoadImage("MarkIV", false, CompressionType.None, TextureWrapMode.Clamp);
-                    ForegroundObject.ShipLevelImages[(int)ShipLevel.Level5] =
+                    ForegroundObject.ShipLevelImages[5] =
                         Instance.LoadImage("MarkV", false, CompressionType.None, TextureWrapMode.Clamp);
                 }
                 catch (System.Exception e)

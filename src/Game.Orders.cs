@@ -372,7 +372,7 @@ public partial class Game
         List<ForegroundObject> ships = this.GetListOfSelectedShipsToDesignIfValid();
         if ( ships == null )
         {
-            this.PlaySound( Sound.Buzz, SoundType.Interface );
+            this.PlaySound( "Buzz", SoundType.Interface );
             return;
         }
         PerPlayerControlsWindow.Instance.ShowShipDesignFor( ships );

@@ -149,12 +149,8 @@ public partial class Game
         }
         KeyValuePair<ForegroundObjectType, ForegroundObjectType> fight = this.unitRelativeMatchups[0];
         this.unitRelativeMatchups.RemoveAt( 0 );
-        UnitRelativeStrengthResult result = new UnitRelativeStrengthResult();
-        result.AttackingType = fight.Key;
-        result.DefendingType = fight.Value;
-        result.HealthPercentRemaining = maxHealth > 0 ? (int)( health * 100 / maxHealth ) : 0;
-        result.ShipsRemaining = attackersLeft;
-        result.TimeTaken = timeTaken;
+        UnitRelativeStrengthResult result = new UnitRelativeStrengthResult( fight.Key, fight.Value, timeTaken, attackersLeft,
+            maxHealth > 0 ? (int)( health * 100 / maxHealth ) : 0 );
         this.UnitRelativeStrengthResults.Add( result );
 
         this.StartNextUnitRelativeFight();

@@ -113,7 +113,7 @@ public partial class Game
                 if (!ActiveKeyBinds[(int)KeyBind.PlanetFocusOverrideModifier])
                 {
                     SwitchBetweenPlanetAndGalaxyView();
-                    this.PlaySound(Sound.TabChange, SoundType.Interface);
+                    this.PlaySound("TabChange", SoundType.Interface);
                 }
                 break;
             case KeyBind.ZoomToPredefinedLevel1:
@@ -181,7 +181,7 @@ public partial class Game
                         SetViewportCenter(mostRecentFlare.LocationCenter.X, mostRecentFlare.LocationCenter.Y);
                 }
                 else
-                    PlaySound(Sound.Buzz, SoundType.Interface);
+                    PlaySound("Buzz", SoundType.Interface);
                 break;
             case KeyBind.SelectFirstIdleShipInSelection:
                 // Idle here means alive, not queued for removal, no destination, no player-set
@@ -225,7 +225,7 @@ public partial class Game
                 // GameStart.
                 if (LocalCurrentPlanetNonSim == null || this.RunStatus == RunStatus.GameStart)
                     break;
-                if (ActiveKeyBinds[(int)KeyBind.ModifierToRequireBeingLoginUINotViewingRemotePlayer] && !LocalCurrentPlanetNonSim.HasPlayerUnits[Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)])
+                if (ActiveKeyBinds[(int)KeyBind.ModifierToRequireBeingLoginUINotViewingRemotePlayer] && !LocalCurrentPlanetNonSim.DoesPlayerHaveShipHere(Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)))
                     break;//if we are not the login player, and we are not able to see anything on this planet, then bail out (that would otherwise cause errors occasionally)
                 // The group index is parsed from the enum name. Example: ControlGroup_7 gives 7.
                 // Renaming these enum members would break this parse.
@@ -1406,7 +1406,7 @@ public partial class Game
                 }
                 break;
             case KeyBind.OpenSpecialUnload:
-                ContextMenuWindow.Instance.Show(WindowOpenLocation.AtMouse, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), SpecialUnloadContextMenuItemSet.Instance, true);
+                ContextMenuWindow.Instance.Show((int)ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), SpecialUnloadContextMenuItemSet.Instance, true);
                 break;
             case KeyBind.CloseContextMenu:
                 ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame = false;

@@ -10,7 +10,7 @@ public struct GameCommand {
   public object[] Data;
   public int AICommand;
 
-  public static GameCommand Create( GameCommandType Type, bool IsForAI ) {
+  public static GameCommand Create( GameCommandType Type, bool IsForAI = false ) {
     GameCommand newCommand;
     newCommand.Type = Type;
     newCommand.Data = null;

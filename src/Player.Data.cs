@@ -458,6 +458,52 @@ public partial class Player
         this.UnlockedCoreBonusTypes.Clear();
         this.UnlockedSpecialTypes.Clear();
         this.AIUnitCapturablePopulation.Clear();
+        this.ResetShips();
+
+        this.aIProgressionLevelTotal = 0;
+        this.NegativeAIProgressionOffset = 0;
+        this.extraAIPFloor = 0;
+        this.LastAutoAIProgressIncrementGameSecond = 0;
+        this.AISalvage = 0;
+        this.GameSecondOfLastTimeAISalvageIncreasedFromZero = 0;
+        this.GameSecondOfLastSalvageWave = 0;
+        this.MimeSalvagedTypes.Clear();
+        this.AccumulatedStrengthForNextWave = Mat.Zero;
+        this.WaitingBasedMultiplierForNextNormalWave = Mat.One;
+        this.SurplusWaveStrengthDonatedFromReinforcements = Mat.Zero;
+        this.SurplusCPAStrengthDonatedFromReinforcements = Mat.Zero;
+        this.NumberOfEntryPointsDetectedAfterAnnouncingLastWave = 0;
+        this.TotalNormalWavesSentThusFar = 0;
+        this.CannotBuildWarheadFlaggedThingsUntil = 0;
+        this.ReinforcementCounter = 0;
+        this.debugOnly_checksSinceLastReinforcement = 0;
+        this.LastCrossPlanetGameSecond_FirstAIPlayerOnly = 0;
+        this.NextCrossPlanetAnnounceInterval_FirstAIPlayerOnly = 0;
+        this.ResistanceFighterCounter = 0;
+        this.MarauderCounter = 0;
+        this.PreservationWardenCounter = 0;
+        this.RoamingEnclaveCounter = 0;
+        this.ChampionCounter = 0;
+        this.LastMiningGolemGameSecond = 0;
+        this.LastRebelColonyGameSecond = 0;
+        this.LastAIScrapWaveGameSecond = 0;
+        this.ForceCPAOnNextCheck = false;
+        this.ForceMassiveCPA = false;
+        this.ForceMarauderSpawnOnNextCheck = false;
+        this.ForceResistanceSpawnOnNextCheck = false;
+        this.ForceRoamingEnclaveSpawnOnNextCheck = false;
+        this.ForceWaveOnNextCheck = false;
+        this.ForceWaveFGObjectType = ForegroundObjectType.None;
+        this.ForceWavePlanetNumber = -1;
+        this.ForceWaveAmount = -1;
+    }
+
+    /// <summary>
+    /// Empties the per-player ship counts, the lists of this player's units by role and the
+    /// control groups, so no unit of an ended game stays referenced.
+    /// </summary>
+    public void ResetShips()
+    {
         Array.Clear( this.UnitTypeCounts, 0, this.UnitTypeCounts.Length );
         Array.Clear( this.ShipTypeCounts, 0, this.ShipTypeCounts.Length );
         this.AllMyShipCount = 0;
@@ -507,42 +553,5 @@ public partial class Player
         this.HumanHeroShips.Clear();
         for ( int i = 0; i < this.HumanControlGroups.Length; i++ )
             this.HumanControlGroups[i].Clear();
-
-        this.aIProgressionLevelTotal = 0;
-        this.NegativeAIProgressionOffset = 0;
-        this.extraAIPFloor = 0;
-        this.LastAutoAIProgressIncrementGameSecond = 0;
-        this.AISalvage = 0;
-        this.GameSecondOfLastTimeAISalvageIncreasedFromZero = 0;
-        this.GameSecondOfLastSalvageWave = 0;
-        this.MimeSalvagedTypes.Clear();
-        this.AccumulatedStrengthForNextWave = Mat.Zero;
-        this.WaitingBasedMultiplierForNextNormalWave = Mat.One;
-        this.SurplusWaveStrengthDonatedFromReinforcements = Mat.Zero;
-        this.SurplusCPAStrengthDonatedFromReinforcements = Mat.Zero;
-        this.NumberOfEntryPointsDetectedAfterAnnouncingLastWave = 0;
-        this.TotalNormalWavesSentThusFar = 0;
-        this.CannotBuildWarheadFlaggedThingsUntil = 0;
-        this.ReinforcementCounter = 0;
-        this.debugOnly_checksSinceLastReinforcement = 0;
-        this.LastCrossPlanetGameSecond_FirstAIPlayerOnly = 0;
-        this.NextCrossPlanetAnnounceInterval_FirstAIPlayerOnly = 0;
-        this.ResistanceFighterCounter = 0;
-        this.MarauderCounter = 0;
-        this.PreservationWardenCounter = 0;
-        this.RoamingEnclaveCounter = 0;
-        this.ChampionCounter = 0;
-        this.LastMiningGolemGameSecond = 0;
-        this.LastRebelColonyGameSecond = 0;
-        this.LastAIScrapWaveGameSecond = 0;
-        this.ForceCPAOnNextCheck = false;
-        this.ForceMassiveCPA = false;
-        this.ForceMarauderSpawnOnNextCheck = false;
-        this.ForceResistanceSpawnOnNextCheck = false;
-        this.ForceRoamingEnclaveSpawnOnNextCheck = false;
-        this.ForceWaveOnNextCheck = false;
-        this.ForceWaveFGObjectType = ForegroundObjectType.None;
-        this.ForceWavePlanetNumber = -1;
-        this.ForceWaveAmount = -1;
     }
 }
