@@ -530,7 +530,7 @@ public class EventAttackLogic {
 
   #region Round 2: Let's create some Battlegroups to send at them!
 
-  public void SendEventAttack(List<ForegroundObject> Targets, int ArmadaPoints, bool HaveAlreadyFactoredInDifficulty, Planet ForceOrigin, ArmadaCoordinationType CoordinationType, EventAttackCompositionType CompositionType, MersenneTwister RandomToUse, Planet AddGalacticControlShipAtThisPlanet) {
+  public void SendEventAttack(List<ForegroundObject> Targets, int ArmadaPoints, bool HaveAlreadyFactoredInDifficulty, Planet ForceOrigin, ArmadaCoordinationType CoordinationType, EventAttackCompositionType CompositionType, MersenneTwister RandomToUse, Planet AddGalacticControlShipAtThisPlanet = null) {
     if (Targets.Count <= 0) return;
     if (!HaveAlreadyFactoredInDifficulty)
       ArmadaPoints = (ArmadaPoints * Game.Instance.Options.TotalSpecialDifficultyModifier).IntValue;
@@ -1372,7 +1372,7 @@ public class EventAttackLogic {
   private EventAttackLogic() { }
   public static EventAttackLogic Instance = new EventAttackLogic();
 
-  public void TriggerQuickExo(int Budget, bool HaveAlreadyAppliedDifficulty, Planet FromPlanet) {
+  public void TriggerQuickExo(int Budget, bool HaveAlreadyAppliedDifficulty, Planet FromPlanet = null) {
     TriggerQuickExo(Budget, HaveAlreadyAppliedDifficulty, FromPlanet, null);
   }
 

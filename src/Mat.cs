@@ -431,7 +431,7 @@ public static class Mat
     /// [0, 360) around Center. UseOldRandom is handed to MersenneTwister.NextNewOrOld, so the
     /// old-style draws can be asked for where a map must come out as it used to.
     /// </summary>
-    public static ZenmevelPoint GetRandomPointFromCircleCenter( MersenneTwister Random, ZenmevelPoint Center, int MinRadius, int MaxRadius, bool UseOldRandom )
+    public static ZenmevelPoint GetRandomPointFromCircleCenter( MersenneTwister Random, ZenmevelPoint Center, int MinRadius, int MaxRadius, bool UseOldRandom = false )
     {
         int radius = Random.NextNewOrOld( MinRadius, MaxRadius, UseOldRandom );
         int angle = Random.NextNewOrOld( 0, 360, UseOldRandom );

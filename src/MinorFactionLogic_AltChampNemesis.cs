@@ -152,7 +152,7 @@ public class MinorFactionLogic_AltChampNemesis
         // but the code tests for a remainder of 22.
         if (Game.Instance.GameSecond % 60 == 22)
         {
-            Player aiPlayer = Game.Instance.players[(int)PlayerNumbers.AI_ControlledExpeditionaryForces];
+            Player aiPlayer = Game.Instance.players[(int)PlayerEnum.S0_HumanPlayer];
             int effectivePL = aiPlayer.AIProgressionLevelEffective;
             // Raises the effective progression level to at least the difficulty floor, so the
             // counter keeps growing even when the AI is low.
@@ -248,7 +248,7 @@ public class MinorFactionLogic_AltChampNemesis
                 loggingBuffer.Add(Environment.NewLine).Add("championsPerExo = ( ( adjustedExoBudget / theoreticalExoCostPerChampion ) / 2 ).IntValue = ").Add(championsPerExo);
             }
             // Covers the expeditionary AI player and the player numbered right after it.
-            for ( int playerNumber = (int)PlayerNumbers.AI_ControlledExpeditionaryForces; playerNumber <= (int)PlayerNumbers.AI_ControlledExpeditionaryForces + 1; playerNumber++) // spawn it once per AI player
+            for ( int playerNumber = (int)PlayerEnum.S0_HumanPlayer; playerNumber <= (int)PlayerEnum.S0_HumanPlayer + 1; playerNumber++) // spawn it once per AI player
             {
                 Player player = Game.Instance.players[playerNumber];
                 Planet playerPlanet = player.AIPlayerOnly_GetHomeworld();
@@ -321,7 +321,7 @@ public class MinorFactionLogic_AltChampNemesis
             howManySpawnsTriggeredThisCheckForLoggingOnly++;
             SavedProgressForOffensiveNemesisSpawns -= howMuchToSpendOnASpawn;
 
-            for ( int playerNumber = (int)PlayerNumbers.AI_ControlledExpeditionaryForces; playerNumber <= (int)PlayerNumbers.AI_ControlledExpeditionaryForces + 1; playerNumber++ ) // spawn it once per AI player
+            for ( int playerNumber = (int)PlayerEnum.S0_HumanPlayer; playerNumber <= (int)PlayerEnum.S0_HumanPlayer + 1; playerNumber++ ) // spawn it once per AI player
             {
                 Player player = Game.Instance.players[playerNumber];
                 Helper_CheckPlayerForOffensiveNemesisSpawn( player );

@@ -160,7 +160,7 @@ public class MinorFactionLogic_RoamingEnclaves
 		Planet planet = Enclave.CurrentPlanet;
 		if ( planet == null )
 			return false;
-		PlanetUnitRollup humanSide = planet.TeamUnits[(int)ForegroundFactionType.PlayerHuman];
+		PlanetUnitRollup humanSide = planet.TeamUnits[(int)PlanetTeamType.Enemy];
 		if ( humanSide.EnemyMilitary.Count <= 0 )
 			return false;
 		return GetIsAllowedToFightOn( planet, humanSide );
@@ -242,7 +242,7 @@ public class MinorFactionLogic_RoamingEnclaves
 			Planet planet = Game.Instance.planets[i];
 			if ( planet.IsObstacle || planet.IsOffroad )
 				continue;
-			PlanetUnitRollup humanSide = planet.TeamUnits[(int)ForegroundFactionType.PlayerHuman];
+			PlanetUnitRollup humanSide = planet.TeamUnits[(int)PlanetTeamType.Enemy];
 			int threat = humanSide.EnemyMilitary.Count;
 			if ( GetIsHumanHomeworld( planet ) )
 			{

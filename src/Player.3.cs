@@ -385,7 +385,7 @@ public partial class Player
 
             // AI self-builders that are moving and were damaged within the last 30 seconds make no
             // progress this tick.
-            if (this.Type == PlayerType.AI && SelfBuilder.ActionStatus == ForegroundObjectAction.Moving && (SelfBuilder.LastDamagedGameSecond + (SelfBuilder.UnitData.Player.Type != PlayerType.AI ? 6 : 30)) >= Game.Instance.GameSecond)
+            if (this.Type == PlayerType.AI && SelfBuilder.IsMoving && (SelfBuilder.LastDamagedGameSecond + (SelfBuilder.UnitData.Player.Type != PlayerType.AI ? 6 : 30)) >= Game.Instance.GameSecond)
             {
                 continue;
             }
@@ -636,7 +636,7 @@ public partial class Player
                             //unhide it, and also, create its colonists
                             
                             if (SelfBuilder.CurrentPlanet.DistanceFromHiddenExodianBlade == 0
-                                && SelfBuilder.UnitData.Player.Number < (int)PlayerNumber.MusaSenate + 1)
+                                && SelfBuilder.UnitData.Player.Number < (int)PlayerEnum.S0_HumanPlayer)
                             {
                                 for (int j = 0; j < Game.Instance.planets.Count; j++)
                                 {
@@ -659,7 +659,7 @@ public partial class Player
                                     // 5: target x
                                     // 6: target y
                                     // 7: negative 1 * a global type code, so that we can check the classific
-                                    gc.Fill(-1, (int)ForegroundObjectType.Human_Ship_Colonist, SelfBuilder.UnitData.Player.Number, SelfBuilder.CurrentPlanet.PlanetNumber, Spot.X, Spot.Y, (int)AIBuyTypeCode.BugFinder * -1);
+                                    gc.Fill(-1, (int)ForegroundObjectType.Human_Ship_Colonist, SelfBuilder.UnitData.Player.Number, SelfBuilder.CurrentPlanet.PlanetNumber, Spot.X, Spot.Y, -1);
                                     Game.Instance.RequestGameCommand(gc);
                                 }
                             }
@@ -957,9 +957,9 @@ public partial class Player
         if (Type != PlayerType.AI)
             return;
 
-        // Player numbers are offset by one from the PlayerNumber enum values. The first AI slot
-        // reads FirstAIPlayerPlots and the second reads SecondAIPlayerPlots.
-        if (Number == (int)(PlayerNumber.MusaSenate + 1))
+        // The first AI player (number 8) reads FirstAIPlayerPlots and the second (number 9) reads
+        // SecondAIPlayerPlots.
+        if (Number == (int)PlayerEnum.S0_HumanPlayer)
         {
             for (int i = 0; i < Game.Instance.Options.FirstAIPlayerPlots.Length; i++)
             {
@@ -969,7 +969,7 @@ public partial class Player
                     AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot,(int)Number, (AIPlot)i, Game.Instance.Options.FirstAIPlayerPlots[i]));
             }
         }
-        else if (Number == (int)(PlayerNumber.Exile_Starfinder + 1))
+        else if (Number == (int)PlayerEnum.S1_NeinzulQPlayer)
         {
             for (int i = 0; i < Game.Instance.Options.SecondAIPlayerPlots.Length; i++)
             {

@@ -782,7 +782,7 @@ public partial class Player {
     {    //make this one pretty quick to bail out, because it's called a lot
         // This check runs first and needs no lookup, so the common case returns quickly. The
         // override applies only where the planet has no adjacent human homeworld.
-        if ( this.AITypeData.OverridingNonHomeCommandStationType != ForegroundObjectType.NONE && !Planet.GetHasAdjacentHumanHomeworld() )
+        if ( this.AITypeData.OverridingNonHomeCommandStationType != ForegroundObjectType.None && !Planet.GetHasAdjacentHumanHomeworld() )
             return this.AITypeData.OverridingNonHomeCommandStationType;
 
         AISubcommanderTypeData subtype = AISubcommanderTypeData.Lookup[(int)Planet.SubcommanderType];

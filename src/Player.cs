@@ -542,9 +542,9 @@ public partial class Player {
         this.ForceMarauderSpawnOnNextCheck = false; //reset
         // An intensity setting from 1 to 10 maps to a check interval, from 320 seconds down to 20.
         // Values outside that range keep the default of 80.
-        if ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.Marauders] >= 1 || forceMarauders ) {
+        if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanMarauders] >= 1 || forceMarauders ) {
             int marauderInterval = 80;
-            switch ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.Marauders] ) {
+            switch ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanMarauders] ) {
                 case 1: marauderInterval = 320; break;
                 case 2: marauderInterval = 240; break;
                 case 3: marauderInterval = 160; break;
@@ -644,9 +644,9 @@ public partial class Player {
     void CheckForResistanceSpawn() {
         bool forceResistance = this.ForceResistanceSpawnOnNextCheck;
         this.ForceResistanceSpawnOnNextCheck = false; //reset
-        if ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.Resistance] >= 1 || forceResistance ) {
+        if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanResistanceFighters] >= 1 || forceResistance ) {
             int resistanceInterval = 80;
-            switch ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.Resistance] ) {
+            switch ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.HumanResistanceFighters] ) {
                 case 1: resistanceInterval = 320; break;
                 case 2: resistanceInterval = 240; break;
                 case 3: resistanceInterval = 160; break;
@@ -683,7 +683,7 @@ public partial class Player {
                     int unitsToSend = 0;
 
                     //this ensures we do not make any attempt to spawn Resistance Fighters if all of their kinds are capped
-                    Buy resistanceBuy = this.AIBuyCategoriesBase[(int)BuyCategoryIndex.DEFENSE_Resistance];
+                    Buy resistanceBuy = this.AIBuyCategoriesBase[(int)BuyCategory.ResistanceFighters];
                     // With no buyable resistance subtypes this returns without spawning, and the
                     // counter is kept for later checks.
                     if ( resistanceBuy.SubTypes.Count == 0 )
@@ -767,9 +767,9 @@ public partial class Player {
 
     void CheckForPreservationWardenSpawn() {
         bool forcePW = false;
-        if ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.Guardians] >= 1 || forcePW ) {
+        if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulPreservationWardens] >= 1 || forcePW ) {
             int pwInterval = 25;
-            switch ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.Guardians] ) {
+            switch ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulPreservationWardens] ) {
                 case 1: pwInterval = 100; break;
                 case 2: pwInterval = 75; break;
                 case 3: pwInterval = 50; break;
@@ -834,9 +834,9 @@ public partial class Player {
     void CheckForRoamingEnclaveSpawn() {
         bool forceRoamingEnclave = this.ForceRoamingEnclaveSpawnOnNextCheck;
         this.ForceRoamingEnclaveSpawnOnNextCheck = false; //reset
-        if ( Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.RoamingEnclaves] >= 1 
+        if ( Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulRoamingEnclaves] >= 1 
             || forceRoamingEnclave ) {
-            int maraudInterval = Game.Instance.Options.AIMinorFactions[(int)ChallengeOptions.AIMinorFaction.RoamingEnclaves];
+            int maraudInterval = Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulRoamingEnclaves];
             int roamingEnclaveInterval=75;
             switch ( maraudInterval ) {
 				// The lowest intensity uses MAX_AI_PROGRESS_FLOOR as its interval in seconds.
