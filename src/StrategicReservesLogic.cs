@@ -664,11 +664,11 @@ public class StrategicReservesLogic {
             if (firstPlayerExists) {
                 // Shows the bank as a whole-number percentage of the player's current max.
                 FInt strengthPercent = this.StoredFirstPlayerStrength * 100 / GetMaxStrategicReserve(Game.Instance.players[FirstAIPlayerNumber], null);
-                AlertList.Add( new IncomingWaveInfo( string.Format( Language.Current.GetValue( "FirstAIStrategicReserveDeployment" ), strengthPercent.ToDoubleNonSim().ToString("0") ), AlertsWindow.WARP_ME, null ) );
+                AlertList.Add( new IncomingWaveInfo( string.Format( Language.Current.GetValue( "FirstAIStrategicReserveDeployment" ), strengthPercent.ToDoubleNonSim().ToString("0") ), AlertsWindow.WARP_ME, (Planet)null ) );
             }
             if (secondPlayerExists) {
                 FInt strengthPercent = this.StoredSecondPlayerStrength * 100 / GetMaxStrategicReserve(Game.Instance.players[SecondAIPlayerNumber], null);
-                AlertList.Add( new IncomingWaveInfo( string.Format( Language.Current.GetValue( "SecondAIStrategicReserveDeployment" ), strengthPercent.ToDoubleNonSim().ToString( "0" ) ), AlertsWindow.WARP_ME, null ) );
+                AlertList.Add( new IncomingWaveInfo( string.Format( Language.Current.GetValue( "SecondAIStrategicReserveDeployment" ), strengthPercent.ToDoubleNonSim().ToString( "0" ) ), AlertsWindow.WARP_ME, (Planet)null ) );
             }
         }
 
