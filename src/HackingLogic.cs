@@ -1052,7 +1052,7 @@ public class HackingLogic
         if ( Game.Instance.IsGameHostNonSim )
         {
             GameCommand newCommand = GameCommand.Create( GameCommandType.AIBuyShip, false );
-            newCommand.Fill( -1, (int)ShipType.SludgelordWarpEssence_Dethklok, playerNumber, targetPlanet.PlanetNumber, spawnLocation.X, spawnLocation.Y, -1 );
+            newCommand.Fill( -1, (int)ForegroundObjectType.Avenger, playerNumber, targetPlanet.PlanetNumber, spawnLocation.X, spawnLocation.Y, -1 );
             Game.Instance.RequestGameCommand( newCommand );
         }
     }
