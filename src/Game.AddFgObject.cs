@@ -21,12 +21,13 @@ public partial class Game
     /// with FailureReason saying why it could not be made.
     /// Positions are planet coordinates, whose origin is the center of the planet's area, so
     /// OffsetFromPlanetAreaCenter points need no translation.
-    /// IsPlayerBuying marks a placement from a player's buy: it must be unlocked, fit the
-    /// placement rules (harvesters on free capsules, exo shields and built-on types over their
-    /// targets, clear of wormholes and capsules, near enough to the center, one command station per
-    /// planet, structures and harvesters on a planet held by the player's team), and a structure
-    /// placed this way starts building itself. Caps (and, for a buy, energy) are checked unless
-    /// IgnoreCaps, and disabled types are refused unless IgnoreDisabled.
+    /// IsPlayerBuying marks a placement from a player's buy: it must be unlocked, may not put a
+    /// second command station on a planet, and a directly placed structure must fit the placement
+    /// rules (harvesters on free capsules, exo shields and built-on types over their targets, clear
+    /// of wormholes and capsules, near enough to the center, structures and harvesters on a planet
+    /// held by the player's team) and starts building itself.
+    /// Caps (and, for a buy, energy) are checked unless IgnoreCaps, and disabled types are refused
+    /// unless IgnoreDisabled.
     /// Collisions: SkipCollisionDetection leaves the unit where it is; otherwise a unit that would
     /// overlap another is refused when CancelIfCollides, and is then either left to the collision
     /// pass of the main loop (ScheduleCollisionDetection) or moved clear at once, with
@@ -111,7 +112,9 @@ public partial class Game
         ZenmevelPoint point = ZenmevelPoint.Create( X, Y );
         ForegroundObject shieldedObject = null;
         ForegroundObject consumedObject = null;
-        if ( IsPlayerBuying && parentShip == null )
+        // The placement rules hold for structures placed by hand; units a buy makes at their
+        // builder (ships, drones) come out wherever the builder is.
+        if ( IsPlayerBuying && parentShip == null && immutable.BuiltViaDirectPlacement )
         {
             bool isHarvester = Type == ForegroundObjectType.MetalHarvester || Type == ForegroundObjectType.MetalHarvesterII || Type == ForegroundObjectType.MetalHarvesterIII;
             if ( immutable.IsDestroyedWithCommandStation || isHarvester )
