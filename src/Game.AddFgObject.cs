@@ -95,9 +95,9 @@ public partial class Game
         }
 
         // Only Normal units count against caps (RemoveShip and AddShip skip the others), and AI
-        // players are not held to them. A buy also needs the energy to run the unit, once the
+        // and omnipotent players are not held to them. A buy also needs the energy to run the unit, once the
         // player has had a resource event; other callers check energy themselves where it matters.
-        if ( !IgnoreCaps && isNonAIPlayer && AStatus == ActionStatus.Normal )
+        if ( !IgnoreCaps && isNonAIPlayer && !player.IsOmnipotent && AStatus == ActionStatus.Normal )
         {
             bool capReached = unitData.GetShipCapRemaining( Planet ) <= 0;
             if ( IsPlayerBuying )
