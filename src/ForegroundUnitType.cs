@@ -546,7 +546,7 @@ public class ForegroundUnitType {
     /// Each of the three line lists is built once and then returned as is. The Buy view is used
     /// only for types that auto-build a limited type, and every other type falls back to Normal.
     /// </summary>
-    public List<TextLine> GetTextLines( UnityRenderer R, UnitTypeTextLinesType TextLinesType, Player P ) {
+    public List<TextLine> GetTextLines( UnityRenderer R, UnitTypeTextLinesType TextLinesType, Player P = null ) {
         List<TextLine> toUse = null;
 
         //otherwise just let it fall back to the default

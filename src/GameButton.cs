@@ -277,7 +277,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
         if ( GameButton.imgTech == null ) GameButton.imgTech = Game.Instance.GetGameImage( "ButtonTech", TextureWrapMode.Clamp );
         if ( GameButton.imgEmpty == null ) GameButton.imgEmpty = Game.Instance.GetGameImage( "ButtonEmpty", TextureWrapMode.Clamp );
 
-        this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[(int)ZenmevelGUISkinCustomSlot.EmptyButton];
+        this.style = MainCameraLogic.Instance.CurrentSkin.customStyles[1];
     }
 
     /// <summary>

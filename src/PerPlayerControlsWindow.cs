@@ -926,7 +926,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
             Language.Current.GetValue("PerPlayerControls_Global_PlanetAutoBuildEngineerI")));
         // Item list is null here. ConstrainAutoBuildingControl fills it in according to the owning
         // player's ship cap.
-        this.planetAutoBuildEngineerISlider = slider = this.AddHorizontalSlider(width - 90, 20, 40,
+        this.planetAutoBuildEngineerISlider = slider = this.AddHorizontalSlider<int>(width - 90, 20, 40,
             null, null, null);
         this.AddControlToCurrentTab(slider);
         this.planetAutoBuildEngineerISlider.SetMouseoverDelegate(
@@ -940,7 +940,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
             });
         this.AddControlToCurrentTab(this.AddLabel(width - 50, 20,
             Language.Current.GetValue("PerPlayerControls_Global_PlanetAutoBuildEngineerII")));
-        this.planetAutoBuildEngineerIISlider = slider = this.AddHorizontalSlider(width - 90, 20, 40,
+        this.planetAutoBuildEngineerIISlider = slider = this.AddHorizontalSlider<int>(width - 90, 20, 40,
             null, null, null);
         this.AddControlToCurrentTab(slider);
         this.planetAutoBuildEngineerIISlider.SetMouseoverDelegate(
@@ -954,7 +954,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
             });
         this.AddControlToCurrentTab(this.AddLabel(width - 50, 20,
             Language.Current.GetValue("PerPlayerControls_Global_PlanetAutoBuildEngineerIII")));
-        this.planetAutoBuildEngineerIIISlider = slider = this.AddHorizontalSlider(width - 90, 20, 40,
+        this.planetAutoBuildEngineerIIISlider = slider = this.AddHorizontalSlider<int>(width - 90, 20, 40,
             null, null, null);
         this.AddControlToCurrentTab(slider);
         this.planetAutoBuildEngineerIIISlider.SetMouseoverDelegate(
@@ -968,7 +968,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
             });
         this.AddControlToCurrentTab(this.AddLabel(width - 50, 20,
             Language.Current.GetValue("PerPlayerControls_Global_PlanetAutoBuildRebuilders")));
-        this.planetAutoBuildRebuildersSlider = slider = this.AddHorizontalSlider(width - 90, 20, 40,
+        this.planetAutoBuildRebuildersSlider = slider = this.AddHorizontalSlider<int>(width - 90, 20, 40,
             null, null, null);
         this.AddControlToCurrentTab(slider);
         this.planetAutoBuildRebuildersSlider.SetMouseoverDelegate(

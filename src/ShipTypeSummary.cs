@@ -59,7 +59,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
 
         switch (ControlGroupNumber)
         {
-            case (int)CustomUIMessageControlGroupDifferenceList.SpecialControlGroup.Cloaked:
+            case 10:
                 //this is a bit of a hack but we want to use the new UI, which wants a single ForegroundObject to derive some of this data from; in this case we're convincing the game that cloaked are actually just regular destroyers
                 GlobalProtoType = DatabaseContent.FgPrototypes[(int)ForegroundObjectType.Destroyer];
                 LocalPlayerUnitData = GlobalProtoType.UnitData;
@@ -305,7 +305,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
         public ManyLayerTexture AlliesBorderedHigh;
         public ManyLayerTexture EnemyHigh;
         public ManyLayerTexture EmptyHigh;
-        public SummaryTypeImage(IGameImage IconImage, IGameImage BorderImage, IGameImage OverlayImage, SummaryIconType IconType) {
+        public SummaryTypeImage(GameImage IconImage, GameImage BorderImage, GameImage OverlayImage, SummaryIconType IconType) {
             int OverlayX = 0;
             int OverlayY = 0;
             if (OverlayImage != null) {
@@ -449,7 +449,7 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
             Color borderColor = ColorMath.DarkerGray;
             switch (ControlGroupNumber)
             {
-                case (int)CustomUIMessageControlGroupDifferenceList.SpecialControlGroup.Cloaked:
+                case 10:
                 ShipIcon = Game.Instance.GetGameImage("GalaxyView/Cloaked/Icon", TextureWrapMode.Clamp);
                 HighlightIcon = Game.Instance.GetGameImage("GalaxyView/Cloaked/Border", TextureWrapMode.Clamp);
                 color = ColorMath.White;
@@ -526,8 +526,8 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
         {
             if (typeTextures[(int)GlobalProtoType.UnitData.Immutable.Type] == null) {//just in case somehow this got missed in the initial cache setting, fill this in on demand
                 typeTextures[(int)GlobalProtoType.UnitData.Immutable.Type] = new SummaryTypeImage(
-                    GlobalProtoType.UnitData.Immutable.Animator.FarZoomImageSmall,
-                    GlobalProtoType.UnitData.Immutable.Animator.FarZoomBorderImageSmall, 
+                    (GameImage)GlobalProtoType.UnitData.Immutable.Animator.FarZoomImageSmall,
+                    (GameImage)GlobalProtoType.UnitData.Immutable.Animator.FarZoomBorderImageSmall, 
                     LocalPlayerUnitData.Immutable.NicheImageIsUnique ? LocalPlayerUnitData.Immutable.NicheImage : null,
                     LocalPlayerUnitData.Immutable.SummaryIconType);
             }

@@ -65,7 +65,7 @@ public class TechTypeDetailWindow : AbstractZenmevelWindow {
                     Language.Current.GetValue("TechTypeDetailWindow_IsShipDesignHack_Prefix"), FontType.MediumTooltip, ColorMath.YouBlue));
             if (!this.IsShipDesignHack)
                 this.mouseOverLines.Add(new TextLine(string.Empty,
-                    Language.Prereq + (this.Tech.Prerequisite == TechPrototypeIndex.None ? "---" :
+                    Language.Prereq + (this.Tech.Prerequisite == TechType.None ? "---" :
                         DatabaseContent.TechPrototypes[(int)this.Tech.Prerequisite].NameFull), FontType.MediumTooltip, ColorMath.YouBlue));
 
             // The ship-cap line appears only when HumanPerPlanetShipCap is negative. With a zero

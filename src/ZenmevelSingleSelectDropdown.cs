@@ -261,7 +261,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
         if (!AllowTextFiltering ||
             ZenmevelGUIManager.Instance.ExpandedDropdown != this)
         {
-            clicked = GUI.Button(bounds, "", GUI.skin.customStyles[(int)GUIButtonStylesCustomized.ShallowButtonStyleGood]);
+            clicked = GUI.Button(bounds, "", GUI.skin.customStyles[1]);
             if (!clicked)
             {
                 // When this dropdown is not clicked, it gives up the manager's active-textbox slot
@@ -507,7 +507,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
         if (IncludeClearingButtonInDropdown)
         {
             buttonRectToReuse = new Rect(0, rectYDelta, scrollViewStatic.width, this.heightPerItem);
-            if (GUI.Button(buttonRectToReuse, "", GUI.skin.customStyles[(int)GUIButtonStylesCustomized.ShallowButtonStyleSubdued]))
+            if (GUI.Button(buttonRectToReuse, "", GUI.skin.customStyles[1]))
             {
                 ItemType oldSelection = this.GetSelectedItem();
                 this.ClearSelectedItem();
@@ -552,7 +552,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
             }
 
             buttonRectToReuse = new Rect(0, rectYDelta, scrollViewStatic.width, this.heightPerItem);
-            if (GUI.Button(buttonRectToReuse, "", GUI.skin.customStyles[(int)GUIButtonStylesCustomized.ShallowButtonStyleSubdued]))
+            if (GUI.Button(buttonRectToReuse, "", GUI.skin.customStyles[1]))
             {
                 ItemType oldSelection = this.GetSelectedItem();
                 this.SetSelectedItem(item);
