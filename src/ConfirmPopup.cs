@@ -81,7 +81,7 @@ public class ConfirmPopup : AbstractZenmevelWindow
         this.CenterWindow();
         return base.SubclassPreRender();
     }
-    public void Show(string Content, ZenmevelButtonClickDelegate ConfirmClickedDelegate, ZenmevelButtonClickDelegate CancelClickedDelegate)
+    public void Show(string Content, ZenmevelButtonClickDelegate ConfirmClickedDelegate, ZenmevelButtonClickDelegate CancelClickedDelegate = null)
     {
         this.Show( Content, ConfirmClickedDelegate, null, CancelClickedDelegate, null, null, null );
     }

@@ -103,7 +103,7 @@ public class LobbyHumanPlayerControlSet
 						foreach ( Planet planet in Game.Instance.planets )
 						{
 							if ( planet.ControllingPlayer == this.PlayerNumber )
-								Game.Instance.SendPlanetControlChangeNotice( planet.PlanetNumber );
+								Game.Instance.SendPlanetControlChangeNotice( planet.PlanetNumber, -1 );
 						}
 					}
 					// This block only runs for a slot whose type is still Player, and it shows the
@@ -294,7 +294,7 @@ public class LobbyHumanPlayerControlSet
 			foreach ( Planet planet in Game.Instance.planets )
 			{
 				if ( planet.ControllingPlayer == this.PlayerNumber )
-					Game.Instance.SendPlanetControlChangeNotice( planet.PlanetNumber );
+					Game.Instance.SendPlanetControlChangeNotice( planet.PlanetNumber, -1 );
 			}
 		}
 	}

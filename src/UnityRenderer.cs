@@ -510,7 +510,7 @@ public class UnityRenderer {
         GUI.DrawTexture(R, Image.Texture);
     }
     
-    public void DrawGUIImage(GameImage Image, Rect R, ScaleMode Scale, bool AlphaBlend) {
+    public void DrawGUIImage(GameImage Image, Rect R, ScaleMode Scale, bool AlphaBlend = true) {
         if (!Game.IsLastOnGUICallBeforeActualRepaint)
             return;
         if (Image == null) return;
