@@ -291,7 +291,7 @@ public partial class Game
 		NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_PlanetControlChangeRequest, PlanetNumber + "|" + ControllingPlayer );
 	}
 	
-	public void SendPlanetControlChangeNotice( int PlanetNumber, int ControllingPlayer = -1 )
+	public void SendPlanetControlChangeNotice( int PlanetNumber, int ControllingPlayer )
 	{
 		if ( !this.IsGameHostNonSim )
 			return;

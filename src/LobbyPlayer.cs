@@ -449,7 +449,7 @@ public class LobbyPlayer : AbstractZenmevelWindow
                         hf ?? (hf = () =>
                         {
                             StartGame();
-                        }), null);
+                        }));
                     return;
                     //at this point, we return to wait for the player to respond
                 }
