@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityColor = UnityEngine.Color;
 using System;
 using System.Collections.Generic;
 public partial class Planet

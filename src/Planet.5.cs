@@ -590,31 +590,31 @@ public partial class Planet
 
 
 
-    public static Texture2D GalaxyImage = null;
-    public static Texture2D GalaxyMaskImage = null;
-    public static Texture2D GalaxyHomeImage = null;
-    public static Texture2D GalaxyHomeMaskImage = null;
-    public static Texture2D GalaxySmallImage = null;
-    public static Texture2D GalaxyOffroadImage = null;
-    public static Texture2D GalaxyOffroadSmallImage = null;
-    public static Texture2D GalaxyNomadImage = null;
-    public static Texture2D GalaxyNomadMaskImage = null;
-    public static Texture2D GalaxyNomadSmallImage = null;
-    public static Texture2D GalaxyDestroyedImage = null;
+    public static GameImage GalaxyImage = null;
+    public static GameImage GalaxyMaskImage = null;
+    public static GameImage GalaxyHomeImage = null;
+    public static GameImage GalaxyHomeMaskImage = null;
+    public static GameImage GalaxySmallImage = null;
+    public static GameImage GalaxyOffroadImage = null;
+    public static GameImage GalaxyOffroadSmallImage = null;
+    public static GameImage GalaxyNomadImage = null;
+    public static GameImage GalaxyNomadMaskImage = null;
+    public static GameImage GalaxyNomadSmallImage = null;
+    public static GameImage GalaxyDestroyedImage = null;
 
 
-    public static Texture2D ShipIconImage = null;
-    public static Texture2D ShipIconBorderImage = null;
-    public static Texture2D StarshipIconImage = null;
-    public static Texture2D StarshipIconBorderImage = null;
+    public static GameImage ShipIconImage = null;
+    public static GameImage ShipIconBorderImage = null;
+    public static GameImage StarshipIconImage = null;
+    public static GameImage StarshipIconBorderImage = null;
     
-    public static Texture2D WarpIconImage = null;
-    public static Texture2D WarpIconBorderImage = null;
+    public static GameImage WarpIconImage = null;
+    public static GameImage WarpIconBorderImage = null;
 
-    public static Texture2D WarpAndShipIconImage = null;
-    public static Texture2D WarpAndShipIconBorderImage = null;
-    public static Texture2D WarpAndStarshipIconImage = null;
-    public static Texture2D WarpAndStarshipIconBorderImage = null;
+    public static GameImage WarpAndShipIconImage = null;
+    public static GameImage WarpAndShipIconBorderImage = null;
+    public static GameImage WarpAndStarshipIconImage = null;
+    public static GameImage WarpAndStarshipIconBorderImage = null;
     #endregion
 
     #region Alert
@@ -679,7 +679,7 @@ public partial class Planet
             "rape"
         };
     public static string[] AllAltPlanetNames = null;
-    public static string[] CurrentAltPlanetNames = null;
+    public static List<string> CurrentAltPlanetNames = null;
     
     public static readonly UnityEngine.Color[] PlanetPriorityColorsInner = new UnityEngine.Color[]
         {
@@ -697,10 +697,10 @@ public partial class Planet
     #endregion
 
     #region section: SHIP COUNT MINIMAP and GALAXY MINIMAP widgets
-    public static Dictionary<ShipType, ShipCountData> WorkingShipCountData = new Dictionary<ShipType, ShipCountData>();
-    public static List<ShipCountData> WorkingShipCountList = new List<ShipCountData>();
-    public static Dictionary<int, ShipLevelCountData> WorkingShipLevelCountData = new Dictionary<int, ShipLevelCountData>();
-    public static List<ShipLevelCountData> WorkingShipLevelCountList = new List<ShipLevelCountData>();
+    public Dictionary<ShipType, ShipCountData> WorkingShipCountData = new Dictionary<ShipType, ShipCountData>();
+    public List<ShipCountData> WorkingShipCountList = new List<ShipCountData>();
+    public Dictionary<int, ShipLevelCountData> WorkingShipLevelCountData = new Dictionary<int, ShipLevelCountData>();
+    public List<ShipLevelCountData> WorkingShipLevelCountList = new List<ShipLevelCountData>();
 
     private static int CompareShipCountsByTypeName1( ShipCountData s1, ShipCountData s2 )
     {

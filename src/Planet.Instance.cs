@@ -513,7 +513,7 @@ public partial class Planet
     {
       // selfPlanetPriority is used directly as an index into PlanetPriorityColorsInner, so it must
       // be within that array's bounds.
-      this.planetSummary.Add(new TextLine("", Language.Current.GetValue("PlanetPriority1") + selfPlanetPriority + Language.Current.GetValue("PlanetPriority2") + Game.Instance.players[selfPlanetPriorityLastSetBy].Name + Language.Current.GetValue("PlanetPriority3"), FontType.MediumSmallerInfo, this.PlanetPriorityColorsInner[selfPlanetPriority], 450));
+      this.planetSummary.Add(new TextLine("", Language.Current.GetValue("PlanetPriority1") + selfPlanetPriority + Language.Current.GetValue("PlanetPriority2") + Game.Instance.players[selfPlanetPriorityLastSetBy].Name + Language.Current.GetValue("PlanetPriority3"), FontType.MediumSmallerInfo, Planet.PlanetPriorityColorsInner[selfPlanetPriority], 450));
     }
     // The denominator is the constant 3000 shown after the found amount.
     this.planetSummary.Add(new TextLine("", Language.Current.GetValue("KnowledgeFound1") + Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).GetKnowledgeFromPlanet(this.PlanetNumber).ToString("#,##0")+ Language.Current.GetValue("KnowledgeFound2")+ 3000.ToString("#,##0")+ Language.Current.GetValue("KnowledgeFound3"), FontType.MediumSmallerInfo, ColorMath.White, 450));
@@ -604,6 +604,7 @@ public partial class Planet
       if (sFactions != "") this.planetSummary.Insert(1, new TextLine("IST", sFactions, FontType.SmallInfo, ColorMath.LightViolet, 450));
     }
 
+    this.LastSummaryGenerationSecond = Game.Instance.GameSecond;
     return this.planetSummary;
   }
 
