@@ -15,7 +15,7 @@ public partial class ForegroundObject {
 	/// effects, reclamation, salvage, score, scrap state, stall check, health, removal flags, dying
 	/// actions, then removal from the game.
 	/// </summary>
-	public void Die(DeathCause Cause, ForegroundObject Killer) {
+	public void Die(DeathCause Cause, ForegroundObject Killer = null) {
 		bool Reclaimed = false;
 
 		if (Cause.GetShouldCheckForRemoveFromColdStorage()) {
