@@ -122,7 +122,14 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
         CapVsOne = 1,
         OneVsCap = 2,
         CapVsCap = 3,
-        Length = 4
+        Length = 4,
+        /// <summary>
+        /// The two matchup-tooltip comparisons (ship count left out, and threat-range scaling);
+        /// like CapVsCap, they take both sides at cap. They come after Length so the dropdown never
+        /// lists them.
+        /// </summary>
+        Count = 5,
+        ThreatRange = 6
     }
     /// <summary>
     /// No Length member here, so results cannot be iterated or counted from this enum.

@@ -78,13 +78,13 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 		}
 		if ( this.externallyRequestedTab != StatsWindowTab.Scores )
 		{
-			SwitchToTab( this.externallyRequestedTab, forcedThroughButtonClick: true );
+			SwitchToTab( this.externallyRequestedTab, IsForPreShow: true );
 			// Reset so the next ordinary open lands on Scores.
 			this.externallyRequestedTab = StatsWindowTab.Scores;
 		}
 		else
 		{
-			this.SwitchToTab( StatsWindowTab.Scores, forcedThroughButtonClick: true );
+			this.SwitchToTab( StatsWindowTab.Scores, IsForPreShow: true );
 		}
 	}
 }
