@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Stores only the index passed to it.
 /// </summary>
-internal class ConstructionTemplateLoader
+internal partial class ConstructionTemplateLoader
 {
 	private readonly int Index;
 

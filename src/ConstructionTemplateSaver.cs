@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Stores only the index passed to it.
 /// </summary>
-internal class ConstructionTemplateSaver
+internal partial class ConstructionTemplateSaver
 {
 	private readonly int Index;
 
