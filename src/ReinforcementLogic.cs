@@ -808,7 +808,7 @@ public static class ReinforcementLogic
                             ZenmevelSparseLookupPair<ForegroundObjectType, int> pair = tempStatic_objectsToBuild.GetPairByIndex( j );
                             for ( int k = 0; k < pair.Value; k++ )
                             {
-                                ZenmevelPoint locationUnitCentralClosestByLinks = ZenmevelPoint.ZeroZeroPoint;
+                                ZenmevelPoint locationUnitCentralClosestByLinks = ZenmevelPoint.ZeroZeroInstance;
                                 int fgNumber = -1;
 
                                 if ( fgsWeCanBuildNearHere.Count > 0 )

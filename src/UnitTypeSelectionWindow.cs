@@ -474,7 +474,7 @@ public class UnitTypeSelectionWindow : AbstractZenmevelWindow
         // Results fill column by column: column 0 takes entries 0-17 of the page, column 1 takes
         // 18-35, column 2 takes 36-53. With 3 columns and 18 rows a page holds 54 entries, so page
         // 2 (index 2) starts at entry 108.
-        int indexToStopOn = (this.currentPageOfReferenceResults) * referencePossibleOpponentsGrid.Columns.Count * MAX_ROWS_PER_PAGE;
+        int indexToStopOn = (this.currentPageOfReferenceResults) * referencePossibleOpponentsGrid.ColumnDefinitions.Count * MAX_ROWS_PER_PAGE;
         for (int i = 0; i < MAX_ROWS_PER_PAGE && i + (0 * MAX_ROWS_PER_PAGE) + indexToStopOn < referencePossibleOpponentsData.Count; i++)
         {
             ZenmevelGridRow row = referencePossibleOpponentsGrid.Rows[i];
@@ -561,7 +561,7 @@ public class UnitTypeSelectionWindow : AbstractZenmevelWindow
         // Integer division counts the full pages; the remainder check below adds one for a partial
         // page. For 60 entries that gives 60 / 54 = 1, plus 1 for the 6 left over, so 2 pages.
         // With no entries the count stays 0 and the label reads "Page 1 Of 0".
-        this.currentNumberOfReferencePages = this.referencePossibleOpponentsData.Count / (MAX_ROWS_PER_PAGE * referencePossibleOpponentsGrid.Columns.Count);
+        this.currentNumberOfReferencePages = this.referencePossibleOpponentsData.Count / (MAX_ROWS_PER_PAGE * referencePossibleOpponentsGrid.ColumnDefinitions.Count);
         if (this.referencePossibleOpponentsData.Count % (MAX_ROWS_PER_PAGE * 3) > 0)
             this.currentNumberOfReferencePages++;
         this.UpdatePagingAfterPageChange();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ZenmevelGUIManager {
+public partial class ZenmevelGUIManager {
 	public const int SCROLLBAR_WIDTH = 20;
 	public const int SCROLLBAR_HEIGHT = 20;
 	public const int NECESSARY_SPACE_BETWEEN_SCREEN_EDGE_AND_WINDOW = 10;
