@@ -12,7 +12,7 @@
     /// AssistingObjects list in step. Passing null, or a target that gets rejected below, clears
     /// the current assist.
     /// </summary>
-    public void SetObjectToAssist(ForegroundObject Target, String Source, bool SetByPlayer)
+    public void SetObjectToAssist(ForegroundObject Target, String Source, bool SetByPlayer = false)
     {
       if (objectToAssist == Target) return;
       // A unit that others are assisting cannot assist anyone itself. The target is forced to

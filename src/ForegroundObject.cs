@@ -115,13 +115,13 @@ public partial class ForegroundObject
 	/// objects at the same distance always come out in the same order. For example, distances 40,
 	/// 40, 25 with numbers 7, 3, 9 sort as 9, 3, 7.
 	/// </summary>
-	private static readonly ZenmevelComparer<ForegroundObject> tempComparer = delegate ( ForegroundObject A, ForegroundObject B ) 
+	private static readonly ZenmevelComparer<ForegroundObject> tempComparer = new ZenmevelComparer<ForegroundObject>( delegate ( ForegroundObject A, ForegroundObject B ) 
 																	{
 																		if ( A.WorkingDistanceComparator == B.WorkingDistanceComparator )
                                                                             return A.FGObjectNumber.CompareTo(B.FGObjectNumber);
 
                                                                         return A.WorkingDistanceComparator.CompareTo(B.WorkingDistanceComparator);
-                                                                    };
+                                                                    } );
     /// <summary>
     /// Stays -1 until a constructor assigns a number. The comparer above reads it as the
     /// tiebreaker.

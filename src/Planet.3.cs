@@ -25,18 +25,18 @@ public partial class Planet
 
             // The 32-pixel variant is tried first. If it exists, the border comes from the same
             // "32" family, so the icon and its border always match in size.
-            GameImage image = Game.Instance.GetGameImage(baseAnimationName + "/Icon32");
+            GameImage image = Game.Instance.GetGameImage(baseAnimationName + "/Icon32", TextureWrapMode.Clamp);
             if(image != null)
             {
                 StartingBonusShipTypeImage = image;
-                StartingBonusShipTypeBorderImage = Game.Instance.GetGameImage(baseAnimationName + "/Border32");
+                StartingBonusShipTypeBorderImage = Game.Instance.GetGameImage(baseAnimationName + "/Border32", TextureWrapMode.Clamp);
             }
             else
             {
                 // Fallback to the unsized asset names. The border gets no null check of its own,
                 // so it can stay null even after this block.
-                StartingBonusShipTypeImage = Game.Instance.GetGameImage(baseAnimationName + "/Icon");
-                StartingBonusShipTypeBorderImage = Game.Instance.GetGameImage(baseAnimationName + "/Border");
+                StartingBonusShipTypeImage = Game.Instance.GetGameImage(baseAnimationName + "/Icon", TextureWrapMode.Clamp);
+                StartingBonusShipTypeBorderImage = Game.Instance.GetGameImage(baseAnimationName + "/Border", TextureWrapMode.Clamp);
             }
 
             // A bonus ship type with neither icon variant is treated as a content error and
@@ -164,13 +164,13 @@ public partial class Planet
                             UnityColor color = ControllingPlayerColor;
                             R.DrawImage(StartingBonusShipTypeImage,
                                 point.X, point.Y,
-                                color, 0f,
+                                color, StartingBonusShipTypeImage.PreferredShader, 0f,
                                 DrawFrom.CenterScreen,
                                 DrawLayer.GalaxyViewPlanetsOverlay1BySeries);
 
                             R.DrawImage(StartingBonusShipTypeBorderImage,
                                 point.X, point.Y,
-                                ColorMath.Yellow, 0f,
+                                ColorMath.Yellow, StartingBonusShipTypeBorderImage.PreferredShader, 0f,
                                 DrawFrom.CenterScreen,
                                 DrawLayer.GalaxyViewPlanetsOverlay2BySeries);
                         }
