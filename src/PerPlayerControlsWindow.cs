@@ -1942,7 +1942,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
             if (!p.KnownToHumans())
                 continue;
             // With fog of war on, planets that have never been scouted are left out.
-            if (Game.Instance.Options.FowType != FowType.None)
+            if (Game.Instance.Options.FowType != FogOfWarType.None)
             {
                 if (p.LastScoutedGameSecond <= 0)
                     continue;

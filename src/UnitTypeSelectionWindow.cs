@@ -21,6 +21,8 @@ public class UnitTypeSelectionWindow : AbstractZenmevelWindow
     private ZenmevelButton previousReferencePageButton = null;
     private ZenmevelButton nextReferencePageButton = null;
     private ZenmevelLabel pagingDescriptionLabel = null;
+    /// <summary>Height of one-line controls, the 26 the autosized one-line labels use.</summary>
+    private const int OptimalHeight = 26;
     #endregion
 
     public static UnitTypeSelectionWindow Instance = new UnitTypeSelectionWindow();
