@@ -848,7 +848,7 @@
       ToBeRemoved = true;
     }
 
-    public bool SetDestination(ZenmevelPoint Destination, bool PlaySound, bool DestinationSetByPlayer)
+    public bool SetDestination(ZenmevelPoint Destination, bool PlaySound, bool DestinationSetByPlayer = false)
     {
       if (DestinationPoint == Destination)
         return false;

@@ -84,7 +84,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
 
         string header = prefix + Language.Current.GetValue(ObjectiveTextLocaKey);
         this.lastAddedObjectiveTextLine = new TextLine("ObjectiveHeader", header, FontType.BlackSmall, ColorMath.YouBlue);
-        this.lastAddedObjectiveTextLine.MouseoverDelegate = (ItemInfo) => { ItemInfo.Text = Language.Current.GetValue(ObjectiveTextLocaKey + "_Tooltip"); return true; };
+        this.lastAddedObjectiveTextLine.MouseoverDelegate = () => ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue(ObjectiveTextLocaKey + "_Tooltip"), TooltipLinePriorityType.Normal);
         this.havePendingHeader = OnlyShowHeaderIfAnySubItemsAdded;
         if (!this.havePendingHeader)
             objectivesTextlineSet.AddItem(this.lastAddedObjectiveTextLine);
@@ -182,19 +182,17 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
     {
         // The format parameter is captured when the line is made, so the tooltip shows that
         // snapshot rather than reading it live.
-        this.lastAddedObjectiveTextLine.MouseoverDelegate = (ItemInfo) => { ItemInfo.Text = string.Format(Language.Current.GetValue(LocaKey), FormatParam); return true; };
+        this.lastAddedObjectiveTextLine.MouseoverDelegate = () => ZenmevelGUIManager.Instance.AddLineToNextTooltip(string.Format(Language.Current.GetValue(LocaKey), FormatParam), TooltipLinePriorityType.Normal);
     }
     private void SetClickPlanetOfLastAddedObjectiveTextLine(int PlanetNumber, int X, int Y)
     {
         this.lastAddedObjectiveTextLine.ClickDelegate = () =>
         {
-            // Planet numbers of 0 or below are treated as "no planet". The click does nothing and
-            // reports that it was not handled.
+            // Planet numbers of 0 or below are treated as "no planet", and the click does nothing.
             if (PlanetNumber <= 0)
-                return false;
+                return;
 
             Game.Instance.CenterOnPlanet(PlanetNumber, true);
-            return true;
         };
     }
     private void SetClickPlanetOfLastAddedObjectiveTextLine(ForegroundObject Obj)
@@ -205,10 +203,9 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             this.lastAddedObjectiveTextLine.ClickDelegate = () =>
             {
                 if (planetNumber <= 0)
-                    return false;
+                    return;
 
                 Game.Instance.CenterOnPlanet(planetNumber, true);
-                return true;
             };
         }
         else if (Obj.ColdStoragePlanet != null)
@@ -217,10 +214,9 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             this.lastAddedObjectiveTextLine.ClickDelegate = () =>
             {
                 if (planetNumber <= 0)
-                    return false;
+                    return;
 
                 Game.Instance.CenterOnPlanet(planetNumber, true);
-                return true;
             };
         }
     }

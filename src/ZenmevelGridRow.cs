@@ -40,7 +40,7 @@ public class ZenmevelGridRow {
 		this.RowIndex = RowIndex;
 	}
 
-	public ZenmevelGridCell AddCell( string Text, bool IsBold ) {
+	public ZenmevelGridCell AddCell( string Text, bool IsBold = false ) {
 		Table.NeedsSizeRecheck = true;
 		ZenmevelGridCell cell = new ZenmevelGridCell(this.Cells.Count, this.RowIndex, this.Table, Text, IsBold);
 		this.Cells.Add( cell );
