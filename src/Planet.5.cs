@@ -683,16 +683,16 @@ public partial class Planet
     
     public static readonly UnityEngine.Color[] PlanetPriorityColorsInner = new UnityEngine.Color[]
         {
-            ColorMath.FromRGB(148.0f, 148.0f, 218.0f), //Planet_Priority_SeekingResources1
-            ColorMath.FromRGB(141.0f, 141.0f, 225.0f), //Planet_Priority_SeekingResources2
-            ColorMath.FromRGB(127.0f, 127.0f, 239.0f), //Planet_Priority_SeekingResources3
-            ColorMath.FromRGB(101.0f, 178.0f, 87.0f), //Planet_Priority_Nothing1
-            ColorMath.FromRGB(83.0f, 205, 61.0f), //Planet_Priority_Nothing2
-            ColorMath.FromRGB(64.0f, 234.0f, 32.0f), //Planet_Priority_Nothing3
-            ColorMath.FromRGB(165.0f, 134.0f, 61.0f), //Planet_Priority_AttackingEnemies1
-            ColorMath.FromRGB(194.0f, 145.0f, 32.0f), //Planet_Priority_AttackingEnemies2
-            ColorMath.FromRGB(226.0f, 157.0f, 0), //Planet_Priority_AttackingEnemies3
-            ColorMath.FromRGB(226.0f, 89.0f, 0) //Planet_Priority_AttackingEnemies4			
+            ColorMath.FromRGB(148, 148, 218), //Planet_Priority_SeekingResources1
+            ColorMath.FromRGB(141, 141, 225), //Planet_Priority_SeekingResources2
+            ColorMath.FromRGB(127, 127, 239), //Planet_Priority_SeekingResources3
+            ColorMath.FromRGB(101, 178, 87), //Planet_Priority_Nothing1
+            ColorMath.FromRGB(83, 205, 61), //Planet_Priority_Nothing2
+            ColorMath.FromRGB(64, 234, 32), //Planet_Priority_Nothing3
+            ColorMath.FromRGB(165, 134, 61), //Planet_Priority_AttackingEnemies1
+            ColorMath.FromRGB(194, 145, 32), //Planet_Priority_AttackingEnemies2
+            ColorMath.FromRGB(226, 157, 0), //Planet_Priority_AttackingEnemies3
+            ColorMath.FromRGB(226, 89, 0) //Planet_Priority_AttackingEnemies4			
         };
     #endregion
 
