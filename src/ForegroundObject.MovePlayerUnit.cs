@@ -129,11 +129,28 @@ public partial class ForegroundObject
         }
         this.IsDestinationLockedInForAttackRun = false;
         this.ClearDestination(true);
+        this.HitPlanetWithWormholeEMPIfAny(fromPlanet);
         this.SetCurrentPlanet(toPlanet, true, true);
         OtherObject arrival = toPlanet.GetWormholeToPlanet(fromPlanet);
-        this.LocationCenter = arrival != null ? arrival.LocationCenter : Mat.DefaultNonEmptyPoint;
+        if (arrival == null)
+            this.LocationCenter = Mat.DefaultNonEmptyPoint;
+        else
+        {
+            // Arrivals are spread over the exit offsets around the wormhole; the walk through
+            // them starts again once nobody has come out for 20 seconds.
+            OtherObjectWormholeData exitData = arrival.MobileData.WormholeData;
+            if (exitData.LastGameSecondReset_NextWormholeExitOffsetIndex + 20 < Game.Instance.GameSecond)
+                exitData.NextWormholeExitOffsetIndex = 0;
+            ZenmevelPoint offset = ShapeMoveFunctions.WormholeExitOffsets[exitData.NextWormholeExitOffsetIndex];
+            exitData.LastGameSecondReset_NextWormholeExitOffsetIndex = Game.Instance.GameSecond;
+            exitData.NextWormholeExitOffsetIndex++;
+            if (exitData.NextWormholeExitOffsetIndex >= ShapeMoveFunctions.WormholeExitOffsets.Length)
+                exitData.NextWormholeExitOffsetIndex = 0;
+            this.LocationCenter = ZenmevelPoint.Create(arrival.LocationCenter.X + offset.X, arrival.LocationCenter.Y + offset.Y);
+        }
         this.IsSettledAtLocation = false;
         this.IsAIRefreshNeededNonSim = true;
+        this.HitPlanetWithWormholeEMPIfAny(toPlanet);
 
         if (toPlanet == Game.Instance.LocalCurrentPlanetNonSim || fromPlanet == Game.Instance.LocalCurrentPlanetNonSim)
         {
@@ -142,5 +159,15 @@ public partial class ForegroundObject
                 Game.Instance.PlaySound("Wormhole", SoundType.Interface);
         }
         this.CheckWaypoints();
+    }
+
+    /// <summary>Types with an enemy-only wormhole EMP set it off on the planets they leave and reach.</summary>
+    private void HitPlanetWithWormholeEMPIfAny(Planet Planet)
+    {
+        int seconds = this.UnitData.Immutable.EMPSecondsOnWormholeEmergeOrEntranceEnemyOnly;
+        if (seconds <= 0 || Planet == null)
+            return;
+        bool isHumanSide = this.UnitData.PlayerNumber < 8;
+        Planet.HitPlanetWithEMP(this, seconds, !isHumanSide, isHumanSide);
     }
 }
