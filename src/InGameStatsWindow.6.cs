@@ -14,7 +14,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             this.objectivesTextlineSet.ClearItems();
             // Objectives stay empty during tutorials that come before General_AdvancedControls.
             // The list is still cleared first, so stale lines never remain on screen.
-            if (Game.Instance.CurrentTutorial == null || Game.Instance.CurrentTutorial.InternalTutorialNumber >= TutorialNumber.General_AdvancedControls)
+            if (Game.Instance.CurrentTutorial == null || Game.Instance.CurrentTutorial.InternalTutorialNumber >= TutorialType.Intermediate)
             {
                 Planet homeAI = null;
                 Planet secondaryAI = null;
@@ -1099,7 +1099,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
                     // Before the Fallen Spire stage reaches FS_END the transceivers have to be
                     // defended. After that they support the victory until the local player has
                     // won, and then the section reads as complete.
-                    if((int)SpecialLogic_FallenSpire.Instance.Stage < (int)Stage.FS_END)
+                    if((int)SpecialLogic_FallenSpire.Instance.Stage < (int)FallenSpireStoryStage.FinalShowdown)
                         Helper_DoStandardSingleObjectiveForEachFromUnitList(spireTransceivers, "Objective_DefendExogalacticTransceiver");
                     else if (!local.HasWon)
                         Helper_DoStandardSingleObjectiveForEachFromUnitList(spireTransceivers, "Objective_AssistImperialVictory");
