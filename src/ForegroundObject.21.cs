@@ -105,7 +105,7 @@ public class ControlGroupTracker {
 	/// <summary>
 	/// A negative index clears every flag but leaves the player's group lists as they are.
 	/// </summary>
-	public void Set( int index, bool value, bool ShouldAddRemoveFromList ) {
+	public void Set( int index, bool value, bool ShouldAddRemoveFromList = true ) {
 		try {
             int i;
 			if ( index < 0 ) {

@@ -387,7 +387,7 @@ public partial class ForegroundObject{
         return NewObject;
     }
 
-    public void AddCommand( UnitCommand UC, bool IsFromUser, bool IsFromAIThread )
+    public void AddCommand( UnitCommand UC, bool IsFromUser = false, bool IsFromAIThread = false )
     {
         bool Debug = ( AILoop.Debug_LogAILogicConcerningUnitID == this.FGObjectNumber );
         if ( Debug )
@@ -464,7 +464,7 @@ public partial class ForegroundObject{
         }
     }
 
-    public void ClearCommands( bool ClearCommandsThemselves, bool IsFromUser, bool IsFromAIThread, bool ClearAutoExplore )
+    public void ClearCommands( bool ClearCommandsThemselves, bool IsFromUser = false, bool IsFromAIThread = false, bool ClearAutoExplore = true )
     {
         bool Debug = ( AILoop.Debug_LogAILogicConcerningUnitID == this.FGObjectNumber && this.CurrentCommands != null && this.CurrentCommands.Count > 0 && ClearCommandsThemselves );
         if ( Debug )
