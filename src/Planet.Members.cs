@@ -252,7 +252,7 @@ public partial class Planet
             this.TeamUnits[i] = new PlanetUnitRollup(i, this);
         this.PlayerUnits = new PlanetUnitHumanRollup[playerCount];
         for (int i = 0; i < this.PlayerUnits.Length; i++)
-            this.PlayerUnits[i] = new PlanetUnitHumanRollup(i, this);
+            this.PlayerUnits[i] = new PlanetUnitHumanRollup(this, i);
 
         this.FgPlayerUnits = new List<ForegroundObject>();
         this.FgColdStorageUnits = new List<ForegroundObject>();
