@@ -233,7 +233,7 @@ public partial class ForegroundObject
 
         // Harvester upkeep runs only when global auto-build is obeyed, and during a tutorial only
         // once its internal number reaches 2. With no tutorial it always runs.
-        if (ObeyGlobalAutoBuildControls && (Game.Instance.CurrentTutorial == null || Game.Instance.CurrentTutorial.InternalTutorialNumber >= 2)) //don't let this come into play until you find the first outpost, later on, that's a different kettle of fish
+        if (ObeyGlobalAutoBuildControls && (Game.Instance.CurrentTutorial == null || (int)Game.Instance.CurrentTutorial.InternalTutorialNumber >= 2)) //don't let this come into play until you find the first outpost, later on, that's a different kettle of fish
         {
             bool enemyCloseBy = false;
             if (CurrentRollup.EnemyMilitaryNonMines.Count > 0)

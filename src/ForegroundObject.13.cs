@@ -527,7 +527,7 @@ public partial class ForegroundObject
                     // While a human command station death stall is running on the planet, remains
                     // that rebuild into a stall-causing type are skipped.
                     if ( remains.UnitData.Immutable.RebuildsInto != ForegroundObjectType.None &&
-                        DatabaseContent.ImmutableUnitTypes[remains.UnitData.Immutable.RebuildsInto].OnDeathPreventsConstructionProgressOnHumanCommandStationForThisManySeconds > 0 &&
+                        DatabaseContent.ImmutableUnitTypes[(int)remains.UnitData.Immutable.RebuildsInto].OnDeathPreventsConstructionProgressOnHumanCommandStationForThisManySeconds > 0 &&
                         remains.CurrentPlanet != null && remains.CurrentPlanet.HumanCommandStationDeathRebuildStalledUntil > Game.Instance.GameSecond )
                         continue;
 
@@ -538,7 +538,7 @@ public partial class ForegroundObject
                     // A command station rebuild ends the search for this player at once, but later
                     // players in the outer loop can still replace the target.
                     if ( remains.UnitData.Immutable.RebuildsInto != ForegroundObjectType.None &&
-                        DatabaseContent.ImmutableUnitTypes[remains.UnitData.Immutable.RebuildsInto].ShipType == ShipType.Command_Station )
+                        DatabaseContent.ImmutableUnitTypes[(int)remains.UnitData.Immutable.RebuildsInto].ShipType == ShipType.Command_Station )
                     {//always always prioritize command stations above any other rebuild job
                         target = remains;
                         break;

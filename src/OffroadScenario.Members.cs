@@ -188,6 +188,13 @@ public partial class OffroadScenario
     private void Helper_PickSingleRandomShipType(OffroadScenarioObjectEntry Entry, ForegroundObjectType FirstType, int FirstChanceBelow, int FirstGoal,
         ForegroundObjectType SecondType, int SecondChanceBelow, int SecondGoal)
     {
+        this.Helper_PickSingleRandomShipType(Entry, FirstType, FirstChanceBelow, FirstGoal, SecondType, SecondChanceBelow, SecondGoal, ForegroundObjectType.None, 0, 0);
+    }
+
+    /// <summary>The same with a third type, queued for rolls below ThirdChanceBelow.</summary>
+    private void Helper_PickSingleRandomShipType(OffroadScenarioObjectEntry Entry, ForegroundObjectType FirstType, int FirstChanceBelow, int FirstGoal,
+        ForegroundObjectType SecondType, int SecondChanceBelow, int SecondGoal, ForegroundObjectType ThirdType, int ThirdChanceBelow, int ThirdGoal)
+    {
         if (Entry.GetHasAnyQuasiBuildingType())
             return;
         int roll = Game.Instance.GameRandomSim.Next(0, 100);
@@ -201,6 +208,11 @@ public partial class OffroadScenario
             Entry.AddQuasiBuildingType(SecondType);
             Entry.AccumulatedQuasiBuildPointGoal = SecondGoal;
         }
+        else if (roll < ThirdChanceBelow)
+        {
+            Entry.AddQuasiBuildingType(ThirdType);
+            Entry.AccumulatedQuasiBuildPointGoal = ThirdGoal;
+        }
     }
 
     /// <summary>
@@ -209,31 +221,43 @@ public partial class OffroadScenario
     /// </summary>
     private void DoStandardLargeStarbaseProductionSelection(OffroadScenarioObjectEntry Entry, ForegroundObjectType NormalType, ForegroundObjectType AdvancedType, ForegroundObjectType CommandType)
     {
+        this.DoStandardLargeStarbaseProductionSelection(Entry, NormalType, AdvancedType, CommandType,
+            34, 3, 3, 3, 4020,
+            67, 2, 6, 4, 3940,
+            100, 2, 3, 10, 4040);
+    }
+
+    /// <summary>
+    /// Rolls 0 to 99 and queues the first batch whose cutoff is above the roll, each batch given as
+    /// its command, advanced and normal ship counts and its build point goal. A batch comes out
+    /// command ship first, then the advanced and normal ships, then its last command ship.
+    /// </summary>
+    private void DoStandardLargeStarbaseProductionSelection(OffroadScenarioObjectEntry Entry, ForegroundObjectType NormalType, ForegroundObjectType AdvancedType, ForegroundObjectType CommandType,
+        int FirstBelow, int FirstCommands, int FirstAdvanced, int FirstNormals, int FirstGoal,
+        int SecondBelow, int SecondCommands, int SecondAdvanced, int SecondNormals, int SecondGoal,
+        int ThirdBelow, int ThirdCommands, int ThirdAdvanced, int ThirdNormals, int ThirdGoal)
+    {
         int roll = Game.Instance.GameRandomSim.Next(0, 100);
-        int commands, advanced, normals;
-        if (roll < 34)
-        {
-            commands = 3; advanced = 3; normals = 3;
-            Entry.AccumulatedQuasiBuildPointGoal = 4020;
-        }
-        else if (roll < 67)
-        {
-            commands = 2; advanced = 6; normals = 4;
-            Entry.AccumulatedQuasiBuildPointGoal = 3940;
-        }
-        else
-        {
-            commands = 2; advanced = 3; normals = 10;
-            Entry.AccumulatedQuasiBuildPointGoal = 4040;
-        }
-        // The last command ship comes out last, after the escorts.
-        for (int i = 0; i < commands - 1; i++)
+        if (roll < FirstBelow)
+            QueueLargeStarbaseBatch(Entry, NormalType, AdvancedType, CommandType, FirstCommands, FirstAdvanced, FirstNormals, FirstGoal);
+        else if (roll < SecondBelow)
+            QueueLargeStarbaseBatch(Entry, NormalType, AdvancedType, CommandType, SecondCommands, SecondAdvanced, SecondNormals, SecondGoal);
+        else if (roll < ThirdBelow)
+            QueueLargeStarbaseBatch(Entry, NormalType, AdvancedType, CommandType, ThirdCommands, ThirdAdvanced, ThirdNormals, ThirdGoal);
+    }
+
+    private static void QueueLargeStarbaseBatch(OffroadScenarioObjectEntry Entry, ForegroundObjectType NormalType, ForegroundObjectType AdvancedType, ForegroundObjectType CommandType,
+        int Commands, int Advanced, int Normals, int Goal)
+    {
+        for (int i = 0; i < Commands - 1; i++)
             Entry.AddQuasiBuildingType(CommandType);
-        for (int i = 0; i < advanced; i++)
+        for (int i = 0; i < Advanced; i++)
             Entry.AddQuasiBuildingType(AdvancedType);
-        for (int i = 0; i < normals; i++)
+        for (int i = 0; i < Normals; i++)
             Entry.AddQuasiBuildingType(NormalType);
-        Entry.AddQuasiBuildingType(CommandType);
+        if (Commands > 0)
+            Entry.AddQuasiBuildingType(CommandType);
+        Entry.AccumulatedQuasiBuildPointGoal = Goal;
     }
 
     /// <summary>
