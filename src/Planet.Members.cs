@@ -197,7 +197,8 @@ public partial class Planet
     public float PlanetRotationDegreesNonSim;
     public float GalaxyRotationDegreesNonSim;
     public int WhiteoutAmount;
-    public bool HasLastLocalPlayerPositionsNonSim;
+    /// <summary>Whether this process remembers a view of this planet from an earlier visit.</summary>
+    public bool HasLastLocalPlayerPositionsNonSim { get { return Game.Instance.LastViewByPlanetNonSim.ContainsKey(this); } }
     public int LastSummaryGenerationSecond = -1;
     public int LocalPlayerLastFiredOnNonSim = -1;
     public int LastLocalPlayerCommandHitNonSim = -1;
