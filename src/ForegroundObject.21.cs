@@ -17,6 +17,7 @@ public partial class ForegroundObject {
 	/// </summary>
 	public void Die(DeathCause Cause, ForegroundObject Killer = null) {
 		bool Reclaimed = false;
+		NoteInstaKillOfLocalPlayerUnitNonSim(Cause, Killer);
 
 		if (Cause.GetShouldCheckForRemoveFromColdStorage()) {
 			if (ColdStoragePlanet != null) RemoveFromColdStorage();

@@ -390,6 +390,20 @@ public partial class ForegroundObject
         return true;
     }
 
+    /// <summary>
+    /// Feeds the planet's insta-kill alert (mines and the like) when a unit of the player this
+    /// process shows is insta-killed.
+    /// </summary>
+    private void NoteInstaKillOfLocalPlayerUnitNonSim(DeathCause Cause, ForegroundObject Killer)
+    {
+        if (Cause != DeathCause.Instakilled || Killer == null || this.CurrentPlanet == null)
+            return;
+        if (this.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
+            return;
+        this.CurrentPlanet.LocalPlayerLastInstaKilledNonSim = Game.Instance.GameSecond;
+        this.CurrentPlanet.LocalPlayerLastInstaKilledByTypeNonSim = Killer.UnitData.Immutable.Type;
+    }
+
     /// <summary>Only finished units that die on a planet leave salvage; minor factions never do.</summary>
     private bool GetEligibleForSalvage(ForegroundObject Killer)
     {
