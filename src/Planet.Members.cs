@@ -239,6 +239,8 @@ public partial class Planet
         this.IntelSummaryTopList = new List<ForegroundObjectAnimatorDisplay>();
         this.IntelSummaryBottomIndex = new Dictionary<ForegroundObjectAnimator, ForegroundObjectAnimatorDisplay>();
         this.IntelSummaryBottomList = new List<ForegroundObjectAnimatorDisplay>();
+        // Same flicker rate as the alternate building colour: on for one third of a second.
+        this.firedOnCounter = new Counter(3, 0, 2, false, true);
 
         int playerCount = Game.Instance.players.Length;
         this.LastKnownControllingPlayers = NewFilledArray(playerCount, -1);
@@ -336,9 +338,6 @@ public partial class Planet
                 this.DisplayOnly_AlternateGalaxyLayoutLocationCenters[i] = this.GalaxyLocationOriginalCenter;
         }
 
-        // Same flicker rate as the alternate building colour: on for one third of a second.
-        if (this.firedOnCounter == null)
-            this.firedOnCounter = new Counter(3, 0, 2, false, true);
         // Display only, so the non-sim random source keeps the simulation in step between players.
         this.RotationSpeed = Configuration.NonSimRandom.Next(5, 21) / 10f;
         if (this.Type == PlanetType.BlackHole)
