@@ -13,6 +13,8 @@ public enum AIPlot : int
         CounterAttackPosts,
         WarpRelays,
         EXP6_Preemption,
+        AggressiveSpread,
+        FocusMod,
         /// <summary>
         /// Length counts the plots and must stay last.
         /// </summary>

@@ -76,7 +76,7 @@ public class AlertsWindow : AbstractZenmevelWindow
         this.buttonSet.CenterTextHorizontally = false;
         this.buttonSet.SetGetGUIStyleForItemDelegate( delegate( IncomingWaveInfo ForSellItem )
         {
-            return MainCameraLogic.Instance.CurrentSkin.customStyles[(int)GameSkin.CustomGUIStyle.ListBoxItem];
+            return MainCameraLogic.Instance.CurrentSkin.customStyles[1];
         } );
         SetFromControls();
     }
@@ -227,7 +227,7 @@ public class AlertsWindow : AbstractZenmevelWindow
                             Game.Instance.LocalCurrentPlanetNonSim ) );
                     }
 
-                    for ( HackerType type = HackerType.KnowledgeHacker; type < HackerType.Max; type++ )
+                    for ( HackerType type = HackerType.KnowledgeHacker; type < HackerType.Length; type++ )
                     {
                         if ( !Game.Instance.LocalCurrentPlanetNonSim.GetIsHackingDebuffActive( type ) )
                             continue;
@@ -542,7 +542,7 @@ public class AlertsWindow : AbstractZenmevelWindow
 
 
                 // With the IncreasedWaveTiming AI mod on, no inbound wave alerts are shown at all.
-                if ( !Game.Instance.Options.AIMods[ (int)ModType.IncreasedWaveTiming ] )
+                if ( !Game.Instance.Options.AIMods[ (int)AIModifier.NoWaveWarnings ] )
                 {
                     if ( Game.Instance.InboundWavesSorted == null ) Game.Instance.InboundWavesSorted = new List<InboundWave>();
                     Game.Instance.InboundWavesSorted.Clear();

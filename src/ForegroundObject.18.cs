@@ -88,19 +88,19 @@ public partial class ForegroundObject {
                                 ZenmevelPoint commandPoint;
                                 switch (command.Type)
                                 {
-                                    case UnitCommandType.AttackMove:
+                                    case UnitCommandType.Move:
                                         commandPoint = command.TargetPoint;
                                         break;
-                                    case UnitCommandType.Engineer:
-                                    case UnitCommandType.DestroyObject:
-                                    case UnitCommandType.AssistSpecificUnit:
+                                    case UnitCommandType.GetInTransport:
+                                    case UnitCommandType.Attack:
+                                    case UnitCommandType.Assist:
                                         if (command.TargetObject == null)
                                         {
                                             continue;
                                         }
                                         commandPoint = command.TargetObject.LocationCenter;
                                         break;
-                                    case UnitCommandType.AutopilotToPlanet:
+                                    case UnitCommandType.Wormhole:
                                         // Set before the null checks, so even an autopilot command
                                         // with no planet or no wormhole still ends the path; later
                                         // commands are never drawn.
@@ -561,7 +561,7 @@ public partial class ForegroundObject {
             // Only a minor faction unit that can move is reduced, and only when a planet is given;
             // a null planet, an immobile unit or a unit with no splinter faction keeps its full
             // experience value.
-            if (Planet != null && this.UnitData.Immutable.SplinterFactionType != SplinterFactionType.None && this.UnitData.Immutable.BaseMoveSpeed > 0)
+            if (Planet != null && this.UnitData.Immutable.SplinterFactionType != SplinterFactionType.Default && this.UnitData.Immutable.BaseMoveSpeed > 0)
             {//minor faction movable unit
                 if (Planet.IsOffroad)
                 {

@@ -551,7 +551,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                                         // templates and stop at the row's width. Designs that
                                         // don't fit get no button and no log entry.
                                         for ( int i2 = 0; i2 < BuildingPlayer.GalaxySettings.ShipDesigns.Count && Col < Game.Instance.ButtonRows[Row].Length; i2++ ) {
-                                            ShipDesign design = BuildingPlayer.GalaxySettings.ShipDesigns[i2].Design;
+                                            ModularShipTemplate design = BuildingPlayer.GalaxySettings.ShipDesigns[i2].Design;
                                             if ( design.ParentShipType == UnitData.Immutable.Type ) {
                                                 TemplateIndex = -( Offset + SpaceShipOffset );
                                                 Button = Game.Instance.ButtonRows[Row][Col];
@@ -903,7 +903,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                                 TechType TechType = (TechType)subType;
                                 if ( DatabaseContent.TechPrototypes[(int)TechType] == null )
                                     continue;
-                                if ( DatabaseContent.TechShipTypes[(int)TechType] == ShipType.None )
+                                if ( DatabaseContent.TechShipTypes[(int)TechType] == global::ShipType.None )
                                     continue;
                                 Tech SubTech = DatabaseContent.TechPrototypes[(int)TechType];
                                 ShipType ShipType = DatabaseContent.TechShipTypes[(int)TechType];
@@ -1702,7 +1702,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                         shipsGiven++;
                     }
                     GameListbox listbox2 = Game.Instance.PopupListbox;
-                    ListboxItemType itemType = ListboxItemType.Gift;
+                    ListboxItemType itemType = ListboxItemType.GiftShips;
                     Player gameObject = SubPlayer;
                     string text = SubPlayer.Name;
                     string text2;
@@ -2449,8 +2449,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
     /// The image caches are static and indexed by enum value. They are never cleared, so changing
     /// images at runtime has no effect after the first draw.
     /// </summary>
-    private static GameButton.GameButtonImage[] typeImages = new GameButton.GameButtonImage[(int)GameButtonType.Count];
-    private static GameButton.GameButtonImage[] typeAltImages = new GameButton.GameButtonImage[(int)GameButtonType.Count];
+    private static GameButton.GameButtonImage[] typeImages = new GameButton.GameButtonImage[(int)GameButtonType.Length];
+    private static GameButton.GameButtonImage[] typeAltImages = new GameButton.GameButtonImage[(int)GameButtonType.Length];
     private static GameImage imgQueue = null;
     private static GameImage imgBuy = null;
     private static GameImage imgTech = null;

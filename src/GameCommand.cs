@@ -591,7 +591,7 @@ public struct GameCommand {
               //they have black hole machines in their rollup, that they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_BlackHoleMachine" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -608,7 +608,7 @@ public struct GameCommand {
               //they're not a champion, so they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_ChampionOnlyWormhole" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -757,7 +757,7 @@ public struct GameCommand {
               //they have black hole machines in their rollup, that they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_BlackHoleMachine" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -826,7 +826,7 @@ public struct GameCommand {
               //they're not a champion, so they can't go through!
               if ( !alreadyReportedOffRoadBounceFail
                   && fgObject.UnitData.Player.Type != PlayerType.AI 
-                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.None 
+                  && fgObject.UnitData.Immutable.MinorFactionStance == MinorFactionStance.NeverAMinorFaction 
                   && fgObject.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                 ZenmevelGUIManager.Instance.AddLocalMessage( Language.Current.GetValue( "WormholeOrderFailed_ChampionOnlyWormhole" ) );
                 Game.Instance.PlaySound( "Buzz", SoundType.Interface );
@@ -1591,7 +1591,7 @@ public struct GameCommand {
           if ( uType == null )
             continue;
           ActionStatus status;
-          if ( uType.Immutable.MinorFactionStance == MinorFactionStance.Hostile )
+          if ( uType.Immutable.MinorFactionStance == MinorFactionStance.EnemyToAll )
             status = ActionStatus.MinorFaction;
           else
             status = ActionStatus.Normal;
@@ -2063,7 +2063,7 @@ public struct GameCommand {
 
                 #region AddAttackTargetCommand
                 UnitCommand attackTargetCommand = UnitCommand.Create();
-                attackTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+                attackTargetCommand.Fill( UnitCommandType.Attack,
                     targetObject.FGObjectNumber,
                     attackMove,
                     slowestBoostGroupMoveSpeed,
@@ -2102,7 +2102,7 @@ public struct GameCommand {
             foreach (ForegroundObject targetObject in overrideBetterTargets) {
               #region AddAttackTargetCommand
               UnitCommand attackTargetCommand = UnitCommand.Create();
-              attackTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+              attackTargetCommand.Fill( UnitCommandType.Attack,
                   targetObject.FGObjectNumber,
                   attackMove,
                   slowestBoostGroupMoveSpeed,
@@ -2169,7 +2169,7 @@ public struct GameCommand {
               fgObject.ClearCommands( true, true, AICommand > 0, true );
 
               UnitCommand div2PreferredTargetCommand = UnitCommand.Create();
-              div2PreferredTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+              div2PreferredTargetCommand.Fill( UnitCommandType.Attack,
                   targetMCLSObject.FGObjectNumber,
                   0,
                   0,
@@ -2199,7 +2199,7 @@ public struct GameCommand {
               moduleObject.ClearCommands( true, true, AICommand > 0, true );
 
               UnitCommand div2PreferredTargetCommand = UnitCommand.Create();
-              div2PreferredTargetCommand.Fill( UnitCommandType.SetPreferredTargetSpecific,
+              div2PreferredTargetCommand.Fill( UnitCommandType.Attack,
                   targetMCLSObject.FGObjectNumber,
                   0,
                   0,
@@ -2240,7 +2240,7 @@ public struct GameCommand {
 
           #region AddAssistTargetCommand
           UnitCommand assistTargetCommand = UnitCommand.Create();
-          assistTargetCommand.Fill( UnitCommandType.SetSupportTarget,
+          assistTargetCommand.Fill( UnitCommandType.Assist,
               supportObject.FGObjectNumber,
               attackMove,
               slowestBoostMove,
@@ -2285,7 +2285,7 @@ public struct GameCommand {
 
           #region AddTransportTargetCommand
           UnitCommand transportTargetCommand = UnitCommand.Create();
-          transportTargetCommand.Fill( UnitCommandType.SetTransportTarget,
+          transportTargetCommand.Fill( UnitCommandType.GetInTransport,
               targetTransport.FGObjectNumber,
               attackMove,
               slowestBoostMove,
@@ -2343,7 +2343,7 @@ public struct GameCommand {
         if ( wave != null ) {
           wave.ToPlanet.InboundWaves.Add( wave );
           Game.Instance.InboundWaves.Add( wave );
-          if ( !Game.Instance.Options.AIMods[( int )AIMod.MuteStrategicReserves] )
+          if ( !Game.Instance.Options.AIMods[( int )AIModifier.NoWaveWarnings] )
             Game.Instance.PlaySoundIfNotPlaying( "IncomingWaveAdded", SoundType.Interface );
         }
         break;

@@ -104,7 +104,7 @@ public partial class Planet
                 // With fog of war disabled through the AI mod, no waves are counted, so
                 // incomingShipCount stays 0 and neither the red or black border nor the Warp-mode
                 // text can come from waves.
-                if (Game.Instance.Options.AIMods[OptionAIModType.DisableFogOfWar] == false)
+                if (Game.Instance.Options.FowType != FogOfWarType.None)
                 {
                     foreach (InboundWave wave in InboundWaves)
                     {
@@ -301,7 +301,7 @@ public partial class Planet
                                 point.X - 16, point.Y - 16,
                                 1000, AnchorLocation.DownLeft,
                                 PlanetPriorityColorsInner[pri], FontType.TinyBold,
-                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                DrawIn.ScreenUnits, -1);
                         }
 
                         // The tech-level badge shows for AI-owned planets (owner 8 or higher), or
@@ -365,7 +365,7 @@ public partial class Planet
                                     point.X, point.Y + DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS,
                                     1000, AnchorLocation.Down,
                                     ColorMath.LightRed, FontType.SmallInfo,
-                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                    DrawIn.ScreenUnits, -1);
                         }
 
 
@@ -381,7 +381,7 @@ public partial class Planet
                                     point.X - 3, point.Y - 16,
                                     1000, AnchorLocation.DownLeft,
                                     (IsFindSelected) ? (Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.White) : (Circle.UseAltColorForBuilding ? ColorMath.White : ColorMath.LightOrange), FontType.SmallInfo,
-                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                    DrawIn.ScreenUnits, -1);
                             }
                         }
                         else
@@ -529,7 +529,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.YouBlue, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Allied_Ships:
@@ -560,7 +560,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.AlliesYellow, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.My_And_Allied_Ships:
@@ -591,7 +591,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 (mineInt != 0 ? ColorMath.YouBlue : ColorMath.AlliesYellow), FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Metal_Used:
@@ -609,7 +609,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightGreen, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     else if (LastScoutedGameSecond > 0 && galaxyFilter != GalaxyDisplayFilter.AllUnits && galaxyFilter != GalaxyDisplayFilter.AllFirepower)
@@ -619,7 +619,7 @@ public partial class Planet
                                             point.X - 3, point.Y - 16,
                                             1000, AnchorLocation.DownLeft,
                                             ColorMath.LightOrange, FontType.SmallInfo,
-                                            DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                            DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Knowledge_Found:
@@ -635,7 +635,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightSkyBlue, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
 
                                     break;
@@ -666,7 +666,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     
                                     break;
@@ -717,7 +717,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Last_Scouted:
@@ -733,7 +733,7 @@ public partial class Planet
                                             point.X - 3, point.Y - 16,
                                             1000, AnchorLocation.DownLeft,
                                             (time < 30) ? ColorMath.LightGreen : ((time < 300) ? ColorMath.LightOrange : ColorMath.LightOrange), FontType.SmallInfo,
-                                            DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                            DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Starships:
@@ -802,7 +802,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.All_Constructors:
@@ -827,7 +827,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Incoming_Waves:
@@ -835,7 +835,7 @@ public partial class Planet
                                     // Warp text needs counted waves, fog still active, a planet
                                     // not on the viewer's team, and no detector here. The waves
                                     // above were counted only when a detector was present.
-                                    if (incomingShipCount > 0 && Game.Instance.Options.AIMods[OptionAIModType.DisableFogOfWar] == false
+                                    if (incomingShipCount > 0 && Game.Instance.Options.FowType != FogOfWarType.None
                                         && !Player.AreSameTeam(ControllingPlayer, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                                         && DoesHumanTeamHaveWarpDetectorHere() == false)
                                     {
@@ -848,7 +848,7 @@ public partial class Planet
                                             point.X - 3, point.Y - 16,
                                             1000, AnchorLocation.DownLeft,
                                             ColorMath.LightOrange, FontType.SmallInfo,
-                                            DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                            DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Hostile_Wormholes:
@@ -889,7 +889,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     (isMySide) ? ColorMath.Red : ColorMath.LightGreen, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -912,7 +912,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.LightGreen, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -936,7 +936,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightGreen, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Detected_Hybrids:
@@ -966,7 +966,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -995,7 +995,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1032,7 +1032,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1078,7 +1078,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.DetectedGuardPosts:
@@ -1193,10 +1193,10 @@ public partial class Planet
                                             int textY = point.Y - 16;
                                             // The whole string is drawn first in black, sized to
                                             // fit every part. The coloured parts are then drawn
-                                            // one by one at the same y on DrawLayer.None.
+                                            // one by one at the same y in the default style.
                                             R.DrawDelayedGUIText(fullText, textX, textY, fullSize.Width, fullSize.Height,
                                                 ColorMath.Black, font,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
 
                                             for (int i = 0; i < parts.Length; i++)
                                             {
@@ -1207,7 +1207,7 @@ public partial class Planet
                                                     textX, textY,
                                                     1000, AnchorLocation.DownLeft,
                                                     partColors[i], font,
-                                                    DrawIn.ScreenUnits, DrawLayer.None, true);
+                                                    DrawIn.ScreenUnits, -1, true);
                                                 // x moves on by the part's own measured width plus
                                                 // one spacer, so the parts line up across the black
                                                 // text.
@@ -1248,7 +1248,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1295,7 +1295,7 @@ public partial class Planet
                                                         point.X - 3, point.Y - 16,
                                                         1000, AnchorLocation.DownLeft,
                                                         color, FontType.SmallInfo,
-                                                        DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                        DrawIn.ScreenUnits, -1);
                                             }
                                         }
                                     }
@@ -1364,7 +1364,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.Champions:
@@ -1377,7 +1377,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.LightGreen, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1448,7 +1448,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.Gold, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                                 case GalaxyDisplayMode.DetectedAIDesignBackupServers:
@@ -1465,7 +1465,7 @@ public partial class Planet
                                                     point.X - 3, point.Y - 16,
                                                     1000, AnchorLocation.DownLeft,
                                                     ColorMath.Gold, FontType.SmallInfo,
-                                                    DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                    DrawIn.ScreenUnits, -1);
                                         }
                                     }
                                     break;
@@ -1486,7 +1486,7 @@ public partial class Planet
                                                 point.X - 3, point.Y - 16,
                                                 1000, AnchorLocation.DownLeft,
                                                 ColorMath.LightGreen, FontType.SmallInfo,
-                                                DrawIn.ScreenUnits, DrawLayer.GalaxyTextInfo);
+                                                DrawIn.ScreenUnits, -1);
                                     }
                                     break;
                             }

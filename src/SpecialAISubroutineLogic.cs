@@ -43,7 +43,7 @@ public static class SpecialAISubroutineLogic
                 // faster, because of the shift by 6. For example, 20 points per tick becomes 1280,
                 // or 40 becomes 2560 in full cold storage. Pulse spawners are left out of this
                 // speed-up.
-                if (PlotDefinition[(int)AIPlot.Plot_BeginAdvancedTraining] >= 1 &&
+                if (PlotDefinition[(int)AIPlot.EXP2_AdvancedSubroutines] >= 1 &&
                     AIPlotLogic_AdvancedHybrids.Instance.ConvertDefendersToAttackersUntilGameSecond > Game.Instance.GameSecond &&
                     !Spawner.UnitData.Immutable.AutoCreatesOutsideInsteadProducesDysonPulse)
                     TickBonus <<= 6;
@@ -305,7 +305,7 @@ public static class SpecialAISubroutineLogic
 
             // During the rally window, any hybrid type that has a rally maturation target switches
             // to it at once, with no experience check.
-            if (PlotDefinition[(int)AIPlot.Plot_BeginAdvancedTraining] >= 1 &&
+            if (PlotDefinition[(int)AIPlot.EXP2_AdvancedSubroutines] >= 1 &&
                 AIPlotLogic_AdvancedHybrids.Instance.ConvertDefendersToAttackersUntilGameSecond > Game.Instance.GameSecond &&
                 Data.GlobalRallyCallMaturesThisIntoType != AISubroutineType.None)
             {
@@ -547,7 +547,7 @@ public static class SpecialAISubroutineLogic
         for (int i = 0; i < AILoop.Instance.globalPlanetsList.Count; i++)
         {
             AIPlanet Planet = AILoop.Instance.globalPlanetsList[i];
-            AIUnitRollup Rollup = Planet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+            AIUnitRollup Rollup = Planet.TeamUnits[(int)PlanetTeamType.AI];
             if (Rollup != null)
                 BuildCurrentOngoingMissionData_Inner(Rollup);
         }
@@ -608,7 +608,7 @@ public static class SpecialAISubroutineLogic
         if (SubroutineControlledUnit.CurrentPlanet == null)
             return;
 
-        AIUnitRollup Rollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+        AIUnitRollup Rollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlanetTeamType.AI];
 
         if (Rollup == null)
             return;
@@ -1096,7 +1096,7 @@ public static class SpecialAISubroutineLogic
                                     //calculate our drone strength
                                     //NOTE: this is all based on strength, because that gets us a little less complicated than attributes in terms of
                                     //doing this comparison
-                                    AIUnitRollup CurrentPlanetRollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+                                    AIUnitRollup CurrentPlanetRollup = SubroutineControlledUnit.CurrentPlanet.TeamUnits[(int)PlanetTeamType.AI];
 
                                     for (int i = 0; i < CurrentPlanetRollup.AlliedUnits.Count; i++)
                                     {
@@ -1981,7 +1981,7 @@ public static class SpecialAISubroutineLogic
         if (Planet.ControllingPlayer >= 0)
             EnemyPlayerTeamUnits = Planet.TeamUnits[AIPlayer.PlayerToTeam(Planet.ControllingPlayer)];
 
-        AIUnitRollup HybridTeamUnits = Planet.TeamUnits[(int)PlayerTeam.Team_Hybrid];
+        AIUnitRollup HybridTeamUnits = Planet.TeamUnits[(int)PlanetTeamType.AI];
 
         // For a planet with no owner, or one whose owner's team has no rollup, the hybrid team's
         // own units are scored instead.
