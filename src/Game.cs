@@ -225,7 +225,7 @@ public partial class Game
                 // GameStart.
                 if (LocalCurrentPlanetNonSim == null || this.RunStatus == RunStatus.GameStart)
                     break;
-                if (ActiveKeyBinds[(int)KeyBind.ModifierToRequireBeingLoginUINotViewingRemotePlayer] && !LocalCurrentPlanetNonSim.HasPlayerUnits[Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)])
+                if (ActiveKeyBinds[(int)KeyBind.ModifierToRequireBeingLoginUINotViewingRemotePlayer] && !LocalCurrentPlanetNonSim.DoesPlayerHaveShipHere(Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)))
                     break;//if we are not the login player, and we are not able to see anything on this planet, then bail out (that would otherwise cause errors occasionally)
                 // The group index is parsed from the enum name. Example: ControlGroup_7 gives 7.
                 // Renaming these enum members would break this parse.
