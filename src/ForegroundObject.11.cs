@@ -315,10 +315,8 @@ public partial class ForegroundObject
                     if (fg.WorkingToBeSkipped || fg == this) continue;
                     wd = Mat.ApproxDistanceBetweenPointsFast
                         (
-                            fg.WorkingCollisionPointX,
-                            fg.WorkingCollisionPointY,
-                            effectiveX,
-                            effectiveY,
+                            ZenmevelPoint.Create(fg.WorkingCollisionPointX, fg.WorkingCollisionPointY),
+                            ZenmevelPoint.Create(effectiveX, effectiveY),
                             collisionSearchRadius
                         );
                     numberOfChecksThisCheck++;
@@ -350,10 +348,8 @@ public partial class ForegroundObject
                     numberOfChecksThisCheck++;
                     if (Mat.ApproxDistanceBetweenPointsFast
                         (
-                            oo.LocationCenter.X,
-                            oo.LocationCenter.Y,
-                            effectiveX,
-                            effectiveY,
+                            oo.LocationCenter,
+                            ZenmevelPoint.Create(effectiveX, effectiveY),
                             wormholeCollisionRadius
                         ) < wormholeCollisionRadius)
                     {
@@ -814,7 +810,7 @@ public partial class ForegroundObject
     /// The local value wins when it is enabled and non-negative. Otherwise the global value is used
     /// under the same rule, and the result defaults to 0.
     /// </summary>
-    private static int ComputeAutoBuildCount(int globalNum, bool useGlobal, int localNum, bool useLocal)
+    private int ComputeAutoBuildCount(int globalNum, bool useGlobal, int localNum, bool useLocal)
     {
         if (useLocal && localNum >= 0) return localNum;
         if (useGlobal && globalNum >= 0) return globalNum;

@@ -315,7 +315,7 @@ public partial class ForegroundObject
                         bool wasHitLastTime = false;
                         // The filter is on only when both a preferred object type and a preferred
                         // unit type are set.
-                        bool needToUsePreferredTargetFilter = this.PreferredTargetType != ForegroundObjectType.Unknown && this.PreferredTargetUnitType != null;
+                        bool needToUsePreferredTargetFilter = this.PreferredTargetType != ForegroundObjectType.None && this.PreferredTargetUnitType != null;
                         // Walks the in-range list round-robin. A full pass with no hit ends the
                         // loop, unless the preferred-type filter was on; then the filter is
                         // dropped and the list is walked once more.
@@ -337,7 +337,7 @@ public partial class ForegroundObject
                             otherObject = this.BestObjectsToKillInRange[index2];
                             if (needToUsePreferredTargetFilter)
                             {
-                                if (this.PreferredTargetType != ForegroundObjectType.Unknown && this.PreferredTargetType != otherObject.UnitData.Immutable.Type && (otherObject.ParentShip == null || otherObject.ParentShip.UnitData.Immutable.Type != this.PreferredTargetType))
+                                if (this.PreferredTargetType != ForegroundObjectType.None && this.PreferredTargetType != otherObject.UnitData.Immutable.Type && (otherObject.ParentShip == null || otherObject.ParentShip.UnitData.Immutable.Type != this.PreferredTargetType))
                                 {
                                     index2++;
                                     continue;
@@ -407,7 +407,7 @@ public partial class ForegroundObject
                         // shots on them. It follows the same filter, doomed-target and fan rules
                         // as the first pass.
                         index2 = 0;
-                        needToUsePreferredTargetFilter = (this.PreferredTargetType != ForegroundObjectType.Unknown && this.PreferredTargetUnitType != null);
+                        needToUsePreferredTargetFilter = (this.PreferredTargetType != ForegroundObjectType.None && this.PreferredTargetUnitType != null);
                         // ObjectsShotSoFarInCycle is static and shared by all units. It is cleared
                         // when this method starts and ends, so it only holds this unit's hits from
                         // the current call.
@@ -429,7 +429,7 @@ public partial class ForegroundObject
                             otherObject = ForegroundObject.ObjectsShotSoFarInCycle[index2];
                             if (needToUsePreferredTargetFilter)
                             {
-                                if (this.PreferredTargetType != ForegroundObjectType.Unknown && this.PreferredTargetType != otherObject.UnitData.Immutable.Type && (otherObject.ParentShip == null || otherObject.ParentShip.UnitData.Immutable.Type != this.PreferredTargetType))
+                                if (this.PreferredTargetType != ForegroundObjectType.None && this.PreferredTargetType != otherObject.UnitData.Immutable.Type && (otherObject.ParentShip == null || otherObject.ParentShip.UnitData.Immutable.Type != this.PreferredTargetType))
                                 {
                                     index2++;
                                     continue;

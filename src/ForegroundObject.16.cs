@@ -239,7 +239,7 @@ public partial class ForegroundObject
 
         // Only the host requests the drop. The dropped unit goes to the dead unit's owner, at its
         // location.
-        if ( this.UnitData.Immutable.DropsOnDeath != ForegroundObjectType.Undefined && Game.Instance.IsGameHostNonSim
+        if ( this.UnitData.Immutable.DropsOnDeath != ForegroundObjectType.None && Game.Instance.IsGameHostNonSim
             && CanDropOnDeath )
         {
             GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, false );

@@ -476,7 +476,7 @@ public partial class ForegroundObject
                 if (LastModuleTypeToAttachmentPointMappings != null && LastModuleTypeToAttachmentPointMappings.Length > i)
                 {
                     ForegroundObjectType ForegroundObjectType = LastModuleTypeToAttachmentPointMappings[i];
-                    if (ForegroundObjectType != ForegroundObjectType.Nothing && UnitData.Player.UnitTypes[(int)ForegroundObjectType] != null)
+                    if (ForegroundObjectType != ForegroundObjectType.None && UnitData.Player.UnitTypes[(int)ForegroundObjectType] != null)
                     {
                         ForegroundUnitType TypeBeingConstructed = UnitData.Player.UnitTypes[(int)ForegroundObjectType];
                         if (TypeBeingConstructed.Immutable.CreatesForceField)

@@ -646,7 +646,7 @@ public partial class ForegroundObject //this is the non-sim update file
                 // a "wrong landing". In that case the per-field push below runs for every
                 // intersecting field, not just the first. If the averaged push still lands inside
                 // a field, the unit is sent back to its start point (A, B).
-                if(Mat.VeryBasicWrongRange(locationCenter.X, locationCenter.Y, A, B) < 1000)
+                if(Mat.VeryBasicWrongRange(locationCenter, ZenmevelPoint.Create(A, B)) < 1000)
                 {
                     IsWrongLanding = true;
                 }

@@ -767,7 +767,7 @@ public class MapGenerator
 			for (int k = 0; k < nomadsAlreadySeeded.Count; k++)
 			{
 				Planet p = nomadsAlreadySeeded[k];
-				OffroadScenarioTypeData offroadScenarioTypeData = OffroadScenarioLogic.Instance.PickRandomScenarioTypeData(mapRandom, ForceForSeeding: true);
+				OffroadScenarioTypeData offroadScenarioTypeData = OffroadScenarioLogic.Instance.PickRandomScenarioTypeData(mapRandom, IsForPreGame: true);
 				if (offroadScenarioTypeData != null)
 				{
 					OffroadScenario scenario = OffroadScenarioLogic.Instance.MapGenOnly_CreateNewScenario(offroadScenarioTypeData.Type);
@@ -4312,7 +4312,7 @@ public class MapGenerator
 		Planet newPlanet = PlacePlanet(Result);
 		newPlanet.IsNomad = true;
 		newPlanet.NomadMapSeedUsedForPlacingWormholes = Random.Next(1, 1000000000);
-		newPlanet.DoNomadRelinkingLogic(FirstTime: true);
+		newPlanet.DoNomadRelinkingLogic(IsDuringMapGen: true);
 		newPlanet.Name = Language.Current.GetValue("NomadNamePrefix") + " " + (NumberOfNomadsAlreadySeeded + 1);
 	}
 

@@ -698,7 +698,7 @@ public class OffroadScenarioLogic
         // stay in step.
         if ( Game.Instance.IsGameHostNonSim )
         {
-            GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, skipMPSend: false );
+            GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, false );
             command.Fill( -1, (int)finalTypeToGrant, startingStation.UnitData.Player.Number, planet.PlanetNumber, startingStation.LocationCenter.X, startingStation.LocationCenter.Y, CREATES_AT_END_INSTEAD_OF_START_SOMETIMES );
             Game.Instance.RequestGameCommand( command );
         }
