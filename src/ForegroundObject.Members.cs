@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 
 public partial class ForegroundObject
 {
@@ -290,35 +291,66 @@ public partial class ForegroundObject
     #region Carriers, barracks and alarms
     /// <summary>
     /// Releases ships held in BarracksContainedUnits onto Planet: all of them, or with IsPartial at
-    /// most MaxToDeploy. The host sends the spawn orders; every player drops them from the list.
-    /// Returns true once nothing is left inside.
+    /// most MaxToDeploy, last loaded first. Every player drops them from the list; the host sends
+    /// one spawn order for the lot, tallied by type, which places them around this unit. Returns
+    /// true once nothing is left inside.
     /// </summary>
     public bool CarrierOrBarracksDeploy(Planet Planet, PlanetUnitRollup Rollup, Player Owner, int MaxToDeploy, bool IsPartial)
     {
         if (this.BarracksContainedUnits == null || this.BarracksContainedUnits.Count == 0)
             return true;
-        if (Planet == null)
+        if (Planet == null || Owner == null)
             return false;
         int toDeploy = this.BarracksContainedUnits.Count;
         if (IsPartial && MaxToDeploy < toDeploy)
             toDeploy = MaxToDeploy;
         if (toDeploy <= 0)
             return false;
+
+        if (static_CarrierOrBarracksDeploy_InputCounts == null)
+            static_CarrierOrBarracksDeploy_InputCounts = ZenmevelSparseLookup<ForegroundObjectType, int>.Create();
+        static_CarrierOrBarracksDeploy_InputCounts.Clear();
         for (int i = 0; i < toDeploy; i++)
         {
             ForegroundObjectType type = this.BarracksContainedUnits[this.BarracksContainedUnits.Count - 1];
             this.BarracksContainedUnits.RemoveAt(this.BarracksContainedUnits.Count - 1);
-            if (Game.Instance.IsGameHostNonSim && Owner != null && Owner.UnitTypes[(int)type] != null)
-            {
-                GameCommand command = GameCommand.Create(GameCommandType.AIBuyShip, false);
-                // -33 spawns the ship finished and alive, as it leaves the carrier.
-                command.Fill(-1, (int)type, Owner.Number, Planet.PlanetNumber, this.LocationCenter.X, this.LocationCenter.Y, -33);
-                Game.Instance.RequestGameCommand(command);
-            }
+            if (Owner.UnitTypes[(int)type] == null)
+                continue;
+            int soFar = static_CarrierOrBarracksDeploy_InputCounts.GetHasKey(type) ? static_CarrierOrBarracksDeploy_InputCounts.GetItemForKey(type) : 0;
+            static_CarrierOrBarracksDeploy_InputCounts.SetItemForKey(type, soFar + 1);
         }
         this.CarrierOnly_PartialDamageDone = 0;
         Planet.LastCarrierDeployedSecondSim = Game.Instance.GameSecond;
         this.IsAIRefreshNeededNonSim = true;
+
+        // The sets read "type,count$type,count", as the spawn order expects.
+        StringBuilder contents = new StringBuilder();
+        int shipCount = 0;
+        for (int i = 0; i < static_CarrierOrBarracksDeploy_InputCounts.GetPairCount(); i++)
+        {
+            ZenmevelSparseLookupPair<ForegroundObjectType, int> pair = static_CarrierOrBarracksDeploy_InputCounts.GetPairByIndex(i);
+            if (contents.Length > 0)
+                contents.Append('$');
+            contents.Append((int)pair.Key).Append(',').Append(pair.Value);
+            shipCount += pair.Value;
+        }
+        if (Game.Instance.GameSettings.EnableAdvancedLogging)
+        {
+            if (logStatic_CarrierOrBarracksDeploy == null)
+                logStatic_CarrierOrBarracksDeploy = new ZenmevelCharacterBuffer();
+            logStatic_CarrierOrBarracksDeploy.Clear();
+            logStatic_CarrierOrBarracksDeploy.Add(this.UnitData.Immutable.Type.ToString()).Add(" (").Add(this.FGObjectNumber).Add(") on ").Add(Planet.Name)
+                .Add(" deploys ").Add(shipCount).Add(": ").Add(contents.ToString()).Add(", ").Add(this.BarracksContainedUnits.Count).Add(" left");
+            Configuration.WriteToInfoFile("LogicLog_CarrierOrBarracksDeploy.txt", true, true, logStatic_CarrierOrBarracksDeploy.ToString());
+        }
+        if (shipCount > 0 && Game.Instance.IsGameHostNonSim)
+        {
+            GameCommand command = GameCommand.Create(GameCommandType.SpawnEventAttack, false);
+            // A negative count asks the host for that many object numbers; no target, no leader.
+            command.Fill(new object[] { -shipCount, Owner.Number, Planet.PlanetNumber, this.LocationCenter.X, this.LocationCenter.Y,
+                -1, contents.ToString(), (int)ForegroundObjectType.None });
+            Game.Instance.RequestGameCommand(command);
+        }
         return this.BarracksContainedUnits.Count == 0;
     }
 
