@@ -514,29 +514,37 @@ public partial class ForegroundObject
 
     /// <summary>
     /// For a unit sabotage hacker: its kill target if that can be sabotaged, otherwise the nearest
-    /// enemy unit on Planet that can be.
+    /// enemy unit on Planet that can be. The same on every machine, as it uses only sim state.
     /// </summary>
     public ForegroundObject GetCurrentUnitSabotageTargetSimOrNonSim(Planet Planet)
     {
         if (Planet == null)
             return null;
+        tempStatic_eligibleSabotageTargets.Clear();
         List<ForegroundObject> candidates = Planet.FgCanBeSabotagedUnits;
-        if (this.ObjectToKill != null && candidates.Contains(this.ObjectToKill) && this.GetIsValidSabotageTarget(this.ObjectToKill))
-            return this.ObjectToKill;
-        ForegroundObject best = null;
-        int bestDistance = 0;
         for (int i = 0; i < candidates.Count; i++)
         {
-            ForegroundObject candidate = candidates[i];
-            if (!this.GetIsValidSabotageTarget(candidate))
-                continue;
-            int distance = Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, candidate.LocationCenter, -1);
-            if (best == null || distance < bestDistance)
+            if (this.GetIsValidSabotageTarget(candidates[i]))
+                tempStatic_eligibleSabotageTargets.Add(candidates[i]);
+        }
+        ForegroundObject best = null;
+        if (this.ObjectToKill != null && tempStatic_eligibleSabotageTargets.Contains(this.ObjectToKill))
+            best = this.ObjectToKill;
+        else
+        {
+            int bestDistance = 0;
+            for (int i = 0; i < tempStatic_eligibleSabotageTargets.Count; i++)
             {
-                best = candidate;
-                bestDistance = distance;
+                ForegroundObject candidate = tempStatic_eligibleSabotageTargets[i];
+                int distance = Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, candidate.LocationCenter, -1);
+                if (best == null || distance < bestDistance)
+                {
+                    best = candidate;
+                    bestDistance = distance;
+                }
             }
         }
+        tempStatic_eligibleSabotageTargets.Clear();
         return best;
     }
 
