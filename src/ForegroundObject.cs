@@ -42,7 +42,7 @@ public partial class ForegroundObject
 	/// </summary>
 	public static readonly string[] ShipLevelStringLookups = new string[] { "<b>L1</b>", "<b>L2</b>", "<b>L3</b>", "<b>L4</b>", "<b>baptized</b>"  };
 	public static readonly string[] ShipLevelStrings = new string[] { "L1", "L2", "L3", "L4", "baptized" };
-	public static readonly Color[] ShipLevelColors = new Color[] { Colors.FromString ( "#184f73" ), Colors.FromString ( "#121652" ), Colors.FromString ( "#4c144e" ), Colors.FromString ( "#850c14" ), Colors.FromString ( "#b3830a" ) };
+	public static readonly Color[] ShipLevelColors = new Color[] { ColorMath.FromRGB ( 24, 79, 115 ), ColorMath.FromRGB ( 18, 22, 82 ), ColorMath.FromRGB ( 76, 20, 78 ), ColorMath.FromRGB ( 133, 12, 20 ), ColorMath.FromRGB ( 179, 131, 10 ) };
 
 	public static GameImage[] ShipLevelImages = null;
 	public static readonly List<GameImage> ShipLevelImagesToDraw = new List<GameImage>();
@@ -83,10 +83,10 @@ public partial class ForegroundObject
 	private static readonly List<ForegroundObject> staticTempUseList_PossibleAOETargets = new List<ForegroundObject>();
 	private static readonly List<ForegroundObject> staticTempUseList_WorkingHitForcefields = new List<ForegroundObject>();
 	/// <summary>
-	/// Sized to Players.MAX_TOTAL_COUNT so it can be indexed by any player number without bounds
+	/// Sized to PlayerEnum.None so it can be indexed by any player number without bounds
 	/// checks. Being static, it is shared by every object and needs clearing before each use.
 	/// </summary>
-	private static readonly bool[] staticTemp_HasPlayerReceivedExperienceForThis = new bool[Players.MAX_TOTAL_COUNT];
+	private static readonly bool[] staticTemp_HasPlayerReceivedExperienceForThis = new bool[(int)PlayerEnum.None];
 
 	private static ZenmevelCharacterBuffer logStatic_CarrierOrBarracksDeploy;
 	private static ZenmevelSparseLookup<ForegroundObjectType, int> static_CarrierOrBarracksDeploy_InputCounts;
