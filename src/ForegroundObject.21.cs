@@ -15,8 +15,9 @@ public partial class ForegroundObject {
 	/// effects, reclamation, salvage, score, scrap state, stall check, health, removal flags, dying
 	/// actions, then removal from the game.
 	/// </summary>
-	public void Die(DeathCause Cause, ForegroundObject Killer) {
+	public void Die(DeathCause Cause, ForegroundObject Killer = null) {
 		bool Reclaimed = false;
+		NoteInstaKillOfLocalPlayerUnitNonSim(Cause, Killer);
 
 		if (Cause.GetShouldCheckForRemoveFromColdStorage()) {
 			if (ColdStoragePlanet != null) RemoveFromColdStorage();
@@ -105,7 +106,7 @@ public class ControlGroupTracker {
 	/// <summary>
 	/// A negative index clears every flag but leaves the player's group lists as they are.
 	/// </summary>
-	public void Set( int index, bool value, bool ShouldAddRemoveFromList ) {
+	public void Set( int index, bool value, bool ShouldAddRemoveFromList = true ) {
 		try {
             int i;
 			if ( index < 0 ) {

@@ -14,7 +14,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             this.objectivesTextlineSet.ClearItems();
             // Objectives stay empty during tutorials that come before General_AdvancedControls.
             // The list is still cleared first, so stale lines never remain on screen.
-            if (Game.Instance.CurrentTutorial == null || Game.Instance.CurrentTutorial.InternalTutorialNumber >= TutorialNumber.General_AdvancedControls)
+            if (Game.Instance.CurrentTutorial == null || Game.Instance.CurrentTutorial.InternalTutorialNumber >= TutorialType.Intermediate)
             {
                 Planet homeAI = null;
                 Planet secondaryAI = null;
