@@ -95,7 +95,7 @@ public partial class ForegroundObject
 	private static readonly List<ForegroundObject> workingUnits = new List<ForegroundObject> ();
 	private static ForegroundObject[] workingPlayerHasThisFoldoutOnThisPlanet = null;
 	private static MersenneTwister workingPerUnitRandom = null;
-	public static List<ForegroundObject> temp_EligibleSpawnTargets = null;
+	public static List<ForegroundObject> temp_EligibleSpawnTargets = new List<ForegroundObject>();
 	private static readonly List<ForegroundObject> sameDestinationObjects = new List<ForegroundObject>(); 
 	private static readonly List<ForegroundObject> sameDestinationSet = new List<ForegroundObject>(); 
 	/// <summary>

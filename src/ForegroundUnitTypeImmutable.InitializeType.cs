@@ -486,7 +486,7 @@ public partial class ForegroundUnitTypeImmutable
             UsesShipCap = false;
 
         if (Animator == null)
-            InitializePlayerTypeAnimator("GalaxyView/" + GetFarZoomIconName(kind), 1, 0);
+            LoadStaticImagesIfNotLoadedAndInitialize("Ships/" + LoadedCloseZoomImageType + "/", "GalaxyView/" + GetFarZoomIconName(kind), 128, true, 32, false, Mat.Zero, true, Prerequisite != TechType.None);
         IsInitialized = true;
     }
 

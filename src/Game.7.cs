@@ -630,6 +630,12 @@ public partial class Game
         ShipTypeData.Initialize();
         AITypeData.Initialize();
         AISubcommanderTypeData.Initialize();
+        CampaignTypeData.Initialize();
+        PerformanceModeData.Initialize();
+        UnitCapScaleData.Initialize();
+        AIPlotData.Initialize();
+        AIMinorFactionData.Initialize();
+        OffroadScenarioTypeData.Initialize();
 
         if (this.players == null)
             this.players = new Player[(int)PlayerEnum.None];
@@ -656,6 +662,7 @@ public partial class Game
             AIModifierData.Initialize();
             HullTypeData.Initialize();
             DailyTip.Initialize();
+            Starfield.Initialize();
             AISubroutineTypeData.Initialize();
             AISubroutineMissionTypeData.Initialize();
             GameButtonTypeData.Initialize();

@@ -116,8 +116,6 @@ public partial class Game
         {
             this.GameSettings = GameSettings.LoadFromDisk();
             Language.Initialize( GetLanguageSetToUse( this.GameSettings.Language ) );
-            if ( this.Options == null )
-                this.Options = new CurrentOptions();
             this.DetermineExpansionStatuses();
             this.GalaxyDisplay = this.GameSettings.LastGalaxyDisplay;
             this.GalaxyFilter = this.GameSettings.LastGalaxyFilter;

@@ -216,7 +216,7 @@ public partial class Game
     public Player[] players = null;
     public List<InboundWave> InboundWaves = new List<InboundWave>();
     public List<InboundWave> InboundWavesSorted = null;
-    public List<IncomingWaveInfo> incomingWaveInfo = null;
+    public List<IncomingWaveInfo> incomingWaveInfo = new List<IncomingWaveInfo>();
     public List<JournalEntry> JournalEntries = new List<JournalEntry>();
     public List<LegacyJournalEntry> LegacyJournalEntries = new List<LegacyJournalEntry>();
     /// <summary>Every live foreground object by FGObjectNumber.</summary>

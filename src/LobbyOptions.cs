@@ -832,7 +832,7 @@ public class LobbyOptions : AbstractZenmevelWindow {
         TextScenarioList.Add(null);
 
         // Get Scenario Lists
-        String[] files = Directory.GetFiles(Configuration.GetLocalApplicationDataFolder() + "Logic/LobbySetupScripts/", "*.xml", SearchOption.TopDirectoryOnly);
+        String[] files = Directory.GetFiles(Configuration.CurrentDirectory + "Logic/LobbySetupScripts/", "*.xml", SearchOption.TopDirectoryOnly);
         bool validForList;
         TextScenario scenario;
 

@@ -989,7 +989,16 @@ public class OtherObjectTypeData
 			BaseAnimator.SpriteDict = SpriteDict;
 			BaseAnimator.SpriteDictImageSize = SpriteDictImageSize;
 			// Images are loaded once here. Reused animators skip this and keep whatever images
-			// they already hold.
+			// they already hold. Sprite dictionaries load their own sheets; single frames are
+			// loaded first so the animator finds them (a missing file falls back to the
+			// placeholder image).
+			if (SpriteDict == SpriteDict.None && BaseImageName != "")
+			{
+				if (MaxAnimationIndex >= 1)
+					Game.Instance.LoadImageList(BaseImageName, 1, MaxAnimationIndex, Configuration.BaseImagePartSize, false, CompressionType.AlwaysCompressed, UnityEngine.TextureWrapMode.Clamp);
+				else
+					Game.Instance.LoadImage(BaseImageName, Configuration.BaseImagePartSize, CompressionType.AlwaysCompressed, UnityEngine.TextureWrapMode.Clamp);
+			}
 			BaseAnimator.InitializeImages(false, true, true);
 		}
 	}
