@@ -116,6 +116,7 @@ public partial class Game
         {
             this.GameSettings = GameSettings.LoadFromDisk();
             Language.Initialize( GetLanguageSetToUse( this.GameSettings.Language ) );
+            DailyTip.Initialize();
             this.DetermineExpansionStatuses();
             this.GalaxyDisplay = this.GameSettings.LastGalaxyDisplay;
             this.GalaxyFilter = this.GameSettings.LastGalaxyFilter;

@@ -84,15 +84,15 @@ public class GameMusic
     }
 
     /// <summary>
-    /// True once the track has played through to its end, or when it could not be loaded at all,
-    /// so the caller moves on to the next track.
+    /// True once the track has played through to its end. A track that could not be loaded stays
+    /// silent and never finishes, so a missing file is not loaded again every frame.
     /// </summary>
     public bool HasFinishedPlaying
     {
         get
         {
             if ( this.isLoading ) return false;
-            if ( this.clip == null ) return true;
+            if ( this.clip == null ) return false;
             AudioSource source = this.Source;
             if ( source == null || source.clip != this.clip ) return this.hasStartedPlaying;
             return this.hasStartedPlaying && !this.isPaused && !source.isPlaying;

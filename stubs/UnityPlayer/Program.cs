@@ -140,7 +140,9 @@ internal static class Program
         Send("OnGUI");
     }
 
-    /// <summary>Presses and releases the left button on the centre of the control last drawn with this text.</summary>
+    /// <summary>Presses and releases the left button on the control last drawn with this text: the
+    /// smallest button under the text's corner when the text is a label drawn over a button, else
+    /// the text's own centre.</summary>
     private static void Click(string text)
     {
         GUI.DrawnForHostItem target = GUI.DrawnForHost.FindLast(item => item.Text == text);
@@ -149,6 +151,11 @@ internal static class Program
             Console.WriteLine("  nothing on screen shows \"" + text + "\"");
             return;
         }
+        Vector2 corner = new Vector2(target.Rect.x + 1, target.Rect.y + 1);
+        foreach (GUI.DrawnForHostItem item in GUI.DrawnForHost)
+            if (item.Kind != "Label" && item.Kind != "Box" && item.Rect.Contains(corner)
+                && (target.Kind == "Label" || item.Rect.width * item.Rect.height < target.Rect.width * target.Rect.height))
+                target = item;
         Vector2 centre = new Vector2(target.Rect.x + target.Rect.width / 2, target.Rect.y + target.Rect.height / 2);
         Frame(new Event { type = EventType.MouseDown, button = 0, mousePosition = centre });
         Frame(new Event { type = EventType.MouseUp, button = 0, mousePosition = centre });
