@@ -22,6 +22,11 @@ public partial class Game
             switch ( Type )
             {
                 #region Connecting and the lobby
+                case NetworkMessageType.C_LobbyPlayerNameCheck:
+                    // The host asks who is connecting: "name|trial|expansions" (see AssignNumberToPlayer).
+                    NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_LobbyPlayerConnecting,
+                        this.GameSettings.CurrentPlayerName + "|" + this.IsTrialModeLocal + "|" + this.GetLocalExpansionsForLobby() );
+                    break;
                 case NetworkMessageType.C_LobbyVersionCheck:
                     // The host's version comes first; a different version cannot play together.
                     parts = Message.Split( '|' );
@@ -30,24 +35,20 @@ public partial class Game
                     break;
                 case NetworkMessageType.C_LobbyPlayerNumberAssigned:
                     {
-                        // "number|name|expansions": take the slot, then introduce ourselves.
+                        // "number|name|options": take the slot under our profile, then introduce
+                        // ourselves; the lobby opens in place of the connection status.
                         parts = Message.Split( '|' );
                         int number = Convert.ToInt32( parts[0] );
                         this.SetLoggedInLocalPlayerNumberAs( number );
                         Player me = this.players[number];
                         me.Type = PlayerType.Player;
                         me.IsConnected = true;
-                        StringBuilder expansions = new StringBuilder();
-                        for ( int i = 1; i < ExpansionStatusesInternal.Length; i++ )
-                        {
-                            if ( ExpansionStatusesInternal[i] != ExpansionsStatus.TrialOnly && ExpansionStatusesInternal[i] != ExpansionsStatus.Available )
-                                continue;
-                            if ( expansions.Length > 0 )
-                                expansions.Append( '-' );
-                            expansions.Append( i );
-                        }
+                        me.Name = parts[1];
+                        me.Color = this.GameSettings.CurrentProfile.PreferredColor;
+                        this.Options.ReadStateString( parts[2], false );
                         NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_LobbyPlayerInit,
-                            ColorMath.SerializeToInt( me.Color ) + "|" + me.Name + "|" + this.IsTrialModeLocal + "|" + expansions );
+                            ColorMath.SerializeToInt( me.Color ) + "|" + me.Name + "|" + this.IsTrialModeLocal + "|" + this.GetLocalExpansionsForLobby() );
+                        ConnectionStatusWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
                         this.InLobby = true;
                     }
                     break;
@@ -224,6 +225,23 @@ public partial class Game
         {
             Configuration.WriteToErrorFile( "ClientReceivingData.txt", "Client Receiving Data Error", Type + ": " + e.ToString() );
         }
+    }
+
+    /// <summary>
+    /// The expansions this process may play (owned or trial), as dash-separated indexes such as "1-3".
+    /// </summary>
+    private string GetLocalExpansionsForLobby()
+    {
+        StringBuilder expansions = new StringBuilder();
+        for ( int i = 1; i < ExpansionStatusesInternal.Length; i++ )
+        {
+            if ( ExpansionStatusesInternal[i] != ExpansionsStatus.TrialOnly && ExpansionStatusesInternal[i] != ExpansionsStatus.Available )
+                continue;
+            if ( expansions.Length > 0 )
+                expansions.Append( '-' );
+            expansions.Append( i );
+        }
+        return expansions.ToString();
     }
 
     /// <summary>

@@ -382,7 +382,8 @@ public partial class Player
     {
         if ( ClearLobbyData )
         {
-            this.Type = PlayerType.Closed;
+            // A freed human slot is open for the next joiner; the AI slots stay closed until set up.
+            this.Type = this.Number < 8 ? PlayerType.Open : PlayerType.Closed;
             this.Name = "";
             // Human slots cycle through the human colors; the two AI slots and any later slot take
             // the reserved colors at the end.
