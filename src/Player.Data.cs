@@ -404,7 +404,7 @@ public partial class Player
                 this.AvailableExpansions[i] = false;
             this.IsConnected = false;
             this.AIDifficulty = Mat.One;
-            this.AITypeData = null;
+            this.AITypeData = AITypeData.Dictionary[(int)AIType.None];
             this.IsOmnipotent = false;
         }
 
