@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -16,12 +18,14 @@ namespace AssemblyCSharp.Tests
     {
         public static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "zenmevel-tests-" + System.Diagnostics.Process.GetCurrentProcess().Id);
 
+        private readonly GameObject camera;
+
         public GameFixture()
         {
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
             Screen.SetDisplayForHost(1280, 800);
-            GameObject camera = new GameObject("Main Camera");
+            camera = new GameObject("Main Camera");
             camera.AddComponent<Camera>();
             MainCameraLogic logic = camera.AddComponent<MainCameraLogic>();
             // The styles the scene's inspector sets.
@@ -36,11 +40,82 @@ namespace AssemblyCSharp.Tests
             camera.SendMessage("Start");
             camera.SendMessage("Update");
             Game.Instance.InitializeGame();
+            RunProcess();
+        }
+
+        /// <summary>
+        /// Drives the current multi-stage process to its end as the frames do: the loading window
+        /// acknowledges each stage (SetLastGUIMultiStageProcess), then the next stage runs.
+        /// </summary>
+        public void RunProcess()
+        {
             for (int frame = 0; Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None; frame++)
             {
-                Assert.True(frame < 1000, "GameInit did not finish");
+                Assert.True(frame < 1000, Game.Instance.CurrentMultiStageProcess + " did not finish");
                 Game.Instance.SetLastGUIMultiStageProcess();
                 Game.Instance.ContinueMultiStageProcess();
+            }
+        }
+
+        private bool gameStarted;
+
+        /// <summary>
+        /// A hosted game as a player starts one: a profile, Host on the main menu, lobby frames
+        /// until the lobby has made its galaxy, Start, then the start stages. Done once; a test
+        /// that replaces the galaxy calls GenerateGalaxy, so the next caller starts afresh.
+        /// </summary>
+        public void StartGame()
+        {
+            if (gameStarted)
+                return;
+            GameSettings settings = Game.Instance.GameSettings;
+            if (settings.CurrentProfile == null)
+            {
+                settings.CurrentProfile = new PlayerProfile("Tester", Player.AvailableColors[0]);
+                settings.PlayerProfiles.Add(settings.CurrentProfile);
+                settings.NetworkPort = FreePort();
+            }
+            Game.Instance.ClearEntireGame(true, true);
+            NetworkServerWrapper.Instance.StartServer();
+            Game.Instance.IsGameHostNonSim = true;
+            Game.Instance.InLobby = true;
+            for (int frame = 0; Game.Instance.planets.Count == 0 || Game.Instance.players[0].Type != PlayerType.Player; frame++)
+            {
+                Assert.True(frame < 100, "the lobby made no galaxy");
+                Frames(1);
+            }
+            Game.Instance.StartGameFromLobby();
+            RunProcess();
+            Assert.True(Language.Current.GetValue("MultiStage_StartGameFromLobby_Successful") == Game.Instance.CurrentMultiStageProcessMessage, Popup.Instance.Content);
+            gameStarted = true;
+        }
+
+        /// <summary>A galaxy as the lobby makes one (LobbyOptions.GenerateMapNow).</summary>
+        public void GenerateGalaxy(int seed, int planets)
+        {
+            gameStarted = false;
+            new MapGenerator(seed, planets, MapStyle.Simple, CampaignTypeData.Dictionary[CampaignType.Conquest], true);
+        }
+
+        public static int FreePort()
+        {
+            using (UdpClient probe = new UdpClient(0))
+                return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+        }
+
+        /// <summary>Frames as the host runs them: Update, coroutines, OnPostRender, then OnGUI for layout and repaint.</summary>
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Time.AdvanceFrameForHost(1f / 60f);
+                camera.SendMessage("Update");
+                MonoBehaviour.RunCoroutinesForHost();
+                camera.SendMessage("OnPostRender");
+                Event.current = new Event { type = EventType.Layout };
+                camera.SendMessage("OnGUI");
+                Event.current = new Event { type = EventType.Repaint };
+                camera.SendMessage("OnGUI");
             }
         }
 

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    [Collection("Game")]
+    public class GameStartTests
+    {
+        private readonly GameFixture game;
+
+        public GameStartTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void SeededGalaxyIsConnectedWithTheRequestedPlanetCount()
+        {
+            game.GenerateGalaxy(1234, 40);
+            List<Planet> planets = Game.Instance.planets.FindAll(p => !p.IsObstacle);
+            Assert.Equal(40, planets.Count);
+            HashSet<Planet> reached = new HashSet<Planet> { planets[0] };
+            Queue<Planet> next = new Queue<Planet>(reached);
+            while (next.Count > 0)
+                foreach (Planet linked in next.Dequeue().LinkedPlanets)
+                    if (reached.Add(linked))
+                        next.Enqueue(linked);
+            Assert.Equal(planets.Count, reached.Count);
+
+            string layout = Layout();
+            game.GenerateGalaxy(1234, 40);
+            Assert.Equal(layout, Layout());
+        }
+
+        private static string Layout()
+        {
+            System.Text.StringBuilder text = new System.Text.StringBuilder();
+            foreach (Planet planet in Game.Instance.planets)
+                text.Append(planet.Name).Append(planet.GalaxyLocationOriginalCenter).Append(planet.LinkedPlanets.Count).Append(';');
+            return text.ToString();
+        }
+
+        [Fact]
+        public void HostedLobbyStartsAGameWithTheAIPlayersSetUp()
+        {
+            game.StartGame();
+            foreach (int number in new[] { 8, 9 })
+            {
+                Player ai = Game.Instance.players[number];
+                Assert.Equal(PlayerType.AI, ai.Type);
+                Planet home = Game.Instance.planets.Find(p => p.ControllingPlayer == number && p.PlayerHomePlanet == number);
+                Assert.NotNull(home);
+            }
+            Assert.Contains(Game.Instance.planets, p => p.ControllingPlayer == 0 && p.PlayerHomePlanet == 0);
+            Assert.Contains(Game.Instance.globalFgObjectsInternal.Values, o => o.UnitData.PlayerNumber == 8);
+            Assert.Contains(Game.Instance.globalFgObjectsInternal.Values, o => o.UnitData.PlayerNumber == 0);
+        }
+    }
+}
