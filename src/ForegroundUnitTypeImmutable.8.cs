@@ -128,9 +128,10 @@ public partial class ForegroundUnitTypeImmutable
 
     #region Strength
     /// <summary>
-    /// Strength in caps: one full ship cap of this type is worth 1 (a mark counts as that many
-    /// caps when IncludeMark is set). An explicit override wins; types without a cap count as one
-    /// irreplaceable-value or one-ship share of a standard cap.
+    /// Strength in standard ships: one ship of a type with the standard cap is worth 1, so a
+    /// whole cap of any type is worth NewStandardShipCap (a mark multiplies it when IncludeMark is
+    /// set). An explicit override, given in caps, wins; types without a cap count as their
+    /// irreplaceable value or as one ship.
     /// </summary>
     private FInt ComputeStrength(bool IncludeMark, out RelativeStrengthComputationType ComputationType)
     {
@@ -138,7 +139,7 @@ public partial class ForegroundUnitTypeImmutable
         if (OverrideRelativeStrengthInCaps >= Mat.Zero)
         {
             ComputationType = RelativeStrengthComputationType.OverrideRelativeStrengthInCaps;
-            return OverrideRelativeStrengthInCaps * mark;
+            return OverrideRelativeStrengthInCaps * mark * (FInt)NewStandardShipCap;
         }
         if (IsAlwaysTreatedAsStrengthOneForReinforcementPurposes)
         {
@@ -148,15 +149,15 @@ public partial class ForegroundUnitTypeImmutable
         if (BaseShipCap > 0)
         {
             ComputationType = UsesScaledShipCaps ? RelativeStrengthComputationType.BaseShipCapScaled : RelativeStrengthComputationType.BaseShipCapUnscaled;
-            return mark / (FInt)BaseShipCap;
+            return mark * (FInt)NewStandardShipCap / (FInt)BaseShipCap;
         }
         if (IrreplaceableRelativeValue > 0)
         {
             ComputationType = RelativeStrengthComputationType.Default;
-            return (FInt)IrreplaceableRelativeValue * mark / (FInt)NewStandardShipCap;
+            return (FInt)IrreplaceableRelativeValue * mark;
         }
         ComputationType = UsesShipCap ? RelativeStrengthComputationType.UsesShipCap : RelativeStrengthComputationType.Default;
-        return mark / (FInt)NewStandardShipCap;
+        return mark;
     }
 
     /// <summary>
