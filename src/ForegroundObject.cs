@@ -129,13 +129,13 @@ public partial class ForegroundObject
     public int FGObjectNumber = -1;
 	private static readonly List<Planet> ProcessMinorFactionNeinzulEnclaveMainThreadLogic_tempPlanetList = new List<Planet>();
 	private static readonly List<Planet> TryToFindHumanCommandStationToChase_tempList = new List<Planet>();
-	public static List<RangeData> firingRanges = null;
-	public static List<RangeData> firingRangesFilled = null;
+	public static List<RangeData> firingRanges = new List<RangeData>();
+	public static List<RangeData> firingRangesFilled = new List<RangeData>();
 	private static int SkippedFiringRanges = 0;
 	private static int FiringRangeCutoff = 5;
 
-	public static List<RangeData> counterRanges = null;
-	public static List<RangeData> counterRangesFilled = null;
+	public static List<RangeData> counterRanges = new List<RangeData>();
+	public static List<RangeData> counterRangesFilled = new List<RangeData>();
 	private static int SkippedCounterRanges = 0;
 	private static int CounterRangeCutoff = 5;
 	public IconGroup WorkingIconGroup = null;
