@@ -213,13 +213,24 @@ public partial class Game
 
     #region LoadImages
     /// <summary>
-    /// Queues the images the lobby and connection windows show from the start (the game logo).
-    /// The resource icons are InitializeImages' and the rest load when first asked for.
+    /// Queues the game logo and registers the interface images the game later looks up by name
+    /// with GetGameImage (which only finds registered images); those load when first asked for.
     /// </summary>
     private void LoadImages()
     {
         if ( gameLogo == null )
             gameLogo = LoadImage( "Logo", true, CompressionType.None, TextureWrapMode.Clamp );
+        foreach ( string name in new string[] { "MetalSmall", "AILevelSmall", "KnowledgeSmall", "HackingSmall", "Energy1", "Energy2", "Energy3",
+            "Resources/GatherPoint/1", "Resources/GatherPoint/2", "Resources/GatherPoint/3", "Resources/GatherPoint/4", "Resources/GatherPoint/5",
+            "ButtonBuy", "ButtonColony", "ButtonCommand", "ButtonEmpty", "ButtonEngineer", "ButtonLowPower", "ButtonMobileBuilder", "ButtonQueue",
+            "ButtonReactors", "ButtonScience", "ButtonScouts", "ButtonSmallPanelBottom", "ButtonSmallPanelCenter", "ButtonSmallPanelTop",
+            "ButtonSpaceDock", "ButtonTech", "ButtonUnload", "Buy/Fighter", "BuyQueueOnce", "BuyQueuePause", "BuyQueuePlay", "BuyQueueRepeat",
+            "BuyQueueReset", "FlareTiny", "GalaxyView/Cloaked/Border", "GalaxyView/Cloaked/Icon", "GiveButton", "MapButton", "MiniMapArrow",
+            "MiniMapBlip", "MiniMapBlipMetal", "MiniMapFlare", "MiniMapFlareBorder", "MiniMapWormhole", "MiniMapWormholeActive",
+            "Misc/GUI_ZenmevelGrid_BackgroundNormal", "Misc/GUI_ZenmevelGrid_BorderNormal", "PlayerAlly", "PlayerAllyBorder", "PlayerEnemy",
+            "PlayerEnemyBorder", "PlayerMe", "PlayerMeBorder", "Starfield/Planets/Cloaked", "Starfield/Planets/Exploded", "Tech/Check" } )
+            LoadImage( name, false, CompressionType.None, TextureWrapMode.Clamp );
+        LoadImage( "Line", false, CompressionType.None, TextureWrapMode.Repeat );
     }
     #endregion
 
