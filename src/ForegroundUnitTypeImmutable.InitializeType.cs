@@ -849,7 +849,7 @@ public partial class ForegroundUnitTypeImmutable
             case InitializeTypeFamily.Golem: return Name.Contains("Broken") ? ShipType.BrokenGolem : ShipType.Golem;
             case InitializeTypeFamily.Guardian: return ShipType.Guardian;
             case InitializeTypeFamily.GuardPost: return Name == "WormholeCommandPost" ? ShipType.WormholeGuardPost : ShipType.Command_Post;
-            case InitializeTypeFamily.CommandStation: return Name.Contains("Core") || Name == "AIHomeCommandStation" ? ShipType.Command_Station_Core : ShipType.Command_Station;
+            case InitializeTypeFamily.CommandStation: return Name.Contains("Core") ? ShipType.Command_Station_Core : ShipType.Command_Station;
             case InitializeTypeFamily.ForceField: return ShipType.Force_Field;
             case InitializeTypeFamily.HeavyDefense:
                 if (Name.StartsWith("IonCannon")) return ShipType.Ion_Cannon;
