@@ -10,7 +10,7 @@ public partial class Player {
 	public FInt GetBaseWaveStrength( ZenmevelCharacterBuffer LogTarget ) {
         FInt FleetShipBudget;
 
-        FleetShipBudget = DatabaseContent.ImmutableUnitTypes[1].BaseStrength;
+        FleetShipBudget = DatabaseContent.ImmutableUnitTypes[(int)ForegroundObjectType.Fighter].BaseStrength;
         if (LogTarget != null)
             LogTarget.Add(Environment.NewLine).Add("FleetShipBudget = (base value, equivalent to a single mkI fighter on high caps) = ").Add(FleetShipBudget.ReadableString);
 
