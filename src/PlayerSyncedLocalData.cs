@@ -31,7 +31,7 @@ public class PlayerSyncedLocalData
         builder.Append( PlanetNumber.ToString() ).Append( "," );
         builder.Append( ViewportCenterX.ToString() ).Append( "," );
         builder.Append( ViewportCenterY.ToString() ).Append( "," );
-        builder.Append( ZoomLevel.ToString() );
+        builder.Append( ZoomLevel.RawValue );
 
         return builder.ToString();
     }
