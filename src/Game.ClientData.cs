@@ -199,6 +199,7 @@ public partial class Game
                             this.GlobalShipCount++;
                             if ( fg.UnitData.Immutable.ShouldBeTrackedInGalaxyWideCountsByType )
                                 this.ChangeGalaxyWideCountOfSpecialType( fg.UnitData.Immutable.Type, 1 );
+                            fg.UnitData.Player.AddShip( fg );
                             this.clientReceivingData_objectsToLink.Add( fg );
                         }
                     }
