@@ -524,6 +524,8 @@ public partial class ForegroundUnitTypeImmutable
             ShieldBoostRange = 2000 + 500 * Mark;
         if (Name.Contains("Zombie"))
             IsReclamator = true;
+        if (Name == "AIHomeCommandStation")
+            IsAIHomeCommandStation = true;
 
         switch (Kind)
         {
