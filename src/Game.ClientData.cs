@@ -102,10 +102,8 @@ public partial class Game
                 case NetworkMessageType.C_TurnTimer:
                     {
                         // The next turn: "turn|gameSecond|seed|commands|fullRun|cycles|speed|addedCycles".
-                        int turn = Convert.ToInt32( Message.Substring( 0, Message.IndexOf( '|' ) ) );
+                        // Turn itself moves on when the simulation takes the turn off NextTurns.
                         this.NextTurns.Add( new NextTurnData( Message ) );
-                        if ( turn > this.Turn )
-                            this.Turn = turn;
                         this.WaitingOnNextTurn = false;
                         this.ConsecutiveTurnCount++;
                         this.LastTurnEnd = DateTime.Now;
