@@ -1065,7 +1065,7 @@ public partial class Game
                                 // then.
                                 if ( mayReleaseFromColdStorage )
                                 {
-                                    FInt referenceStrength = DatabaseContent.UnitTypes[71].Strength;
+                                    FInt referenceStrength = DatabaseContent.UnitTypes[(int)ForegroundObjectType.Fighter].Strength;
                                     int releaseThreshold = ( referenceStrength * LAYER_NORMAL ).IntValue * ( Instance.GameSecond / 3600 );
                                     if ( EnemyAttackingStrengthSim + EnemyThreateningStrengthSim < releaseThreshold &&
                                          planet.FgColdStorageUnits.Count > ( hadAIShip ? maxColdStorageCountHomeCore : maxColdStorageCountNormal ) )
