@@ -51,8 +51,16 @@ internal static class Program
                         Frame();
                     break;
                 case "seconds":
-                    for (int i = (int)(float.Parse(rest) / FrameSeconds); i > 0 && !Application.QuitRequestedForHost; i--)
+                    // Paced to the wall clock, as the player runs, so another process on the
+                    // network gets the same time.
+                    System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+                    for (int i = 1; i <= (int)(float.Parse(rest) / FrameSeconds) && !Application.QuitRequestedForHost; i++)
+                    {
                         Frame();
+                        double ahead = i * FrameSeconds - clock.Elapsed.TotalSeconds;
+                        if (ahead > 0)
+                            System.Threading.Thread.Sleep((int)(ahead * 1000));
+                    }
                     break;
                 case "click":
                     Click(rest);
