@@ -128,9 +128,9 @@ public partial class ForegroundUnitTypeImmutable
 
     #region Strength
     /// <summary>
-    /// Strength in standard ships: a full ship cap of any type is worth NewStandardShipCap, so one
-    /// ship whose cap is the standard one is worth 1 (a mark counts as that many when IncludeMark
-    /// is set). An explicit override (in caps) wins; types without a cap count as their
+    /// Strength in standard ships: one ship of a type with the standard cap is worth 1, so a
+    /// whole cap of any type is worth NewStandardShipCap (a mark multiplies it when IncludeMark is
+    /// set). An explicit override, given in caps, wins; types without a cap count as their
     /// irreplaceable value or as one ship.
     /// </summary>
     private FInt ComputeStrength(bool IncludeMark, out RelativeStrengthComputationType ComputationType)
@@ -139,7 +139,7 @@ public partial class ForegroundUnitTypeImmutable
         if (OverrideRelativeStrengthInCaps >= Mat.Zero)
         {
             ComputationType = RelativeStrengthComputationType.OverrideRelativeStrengthInCaps;
-            return OverrideRelativeStrengthInCaps * mark * NewStandardShipCap;
+            return OverrideRelativeStrengthInCaps * mark * (FInt)NewStandardShipCap;
         }
         if (IsAlwaysTreatedAsStrengthOneForReinforcementPurposes)
         {
@@ -149,7 +149,7 @@ public partial class ForegroundUnitTypeImmutable
         if (BaseShipCap > 0)
         {
             ComputationType = UsesScaledShipCaps ? RelativeStrengthComputationType.BaseShipCapScaled : RelativeStrengthComputationType.BaseShipCapUnscaled;
-            return mark * NewStandardShipCap / (FInt)BaseShipCap;
+            return mark * (FInt)NewStandardShipCap / (FInt)BaseShipCap;
         }
         if (IrreplaceableRelativeValue > 0)
         {

@@ -103,10 +103,8 @@ public partial class Game
                 case NetworkMessageType.C_TurnTimer:
                     {
                         // The next turn: "turn|gameSecond|seed|commands|fullRun|cycles|speed|addedCycles".
-                        int turn = Convert.ToInt32( Message.Substring( 0, Message.IndexOf( '|' ) ) );
+                        // Turn itself moves on when the simulation takes the turn off NextTurns.
                         this.NextTurns.Add( new NextTurnData( Message ) );
-                        if ( turn > this.Turn )
-                            this.Turn = turn;
                         this.WaitingOnNextTurn = false;
                         this.ConsecutiveTurnCount++;
                         this.LastTurnEnd = DateTime.Now;
@@ -200,6 +198,7 @@ public partial class Game
                             this.GlobalShipCount++;
                             if ( fg.UnitData.Immutable.ShouldBeTrackedInGalaxyWideCountsByType )
                                 this.ChangeGalaxyWideCountOfSpecialType( fg.UnitData.Immutable.Type, 1 );
+                            fg.UnitData.Player.AddShip( fg );
                             this.clientReceivingData_objectsToLink.Add( fg );
                         }
                     }
