@@ -60,14 +60,12 @@ namespace AssemblyCSharp.Tests
         private bool gameStarted;
 
         /// <summary>
-        /// A hosted game as a player starts one: a profile, Host on the main menu, lobby frames
-        /// until the lobby has made its galaxy, Start, then the start stages. Done once; a test
-        /// that replaces the galaxy calls GenerateGalaxy, so the next caller starts afresh.
+        /// A hosted lobby as a player opens one: back to the main menu, a profile, then Host, and
+        /// lobby frames until the lobby has made its galaxy and seated the host.
         /// </summary>
-        public void StartGame()
+        public void HostLobby()
         {
-            if (gameStarted)
-                return;
+            gameStarted = false;
             GameSettings settings = Game.Instance.GameSettings;
             if (settings.CurrentProfile == null)
             {
@@ -75,15 +73,26 @@ namespace AssemblyCSharp.Tests
                 settings.PlayerProfiles.Add(settings.CurrentProfile);
                 settings.NetworkPort = FreePort();
             }
-            Game.Instance.ClearEntireGame(true, true);
+            Game.Instance.ShutdownGame(false, true);
             NetworkServerWrapper.Instance.StartServer();
             Game.Instance.IsGameHostNonSim = true;
             Game.Instance.InLobby = true;
-            for (int frame = 0; Game.Instance.planets.Count == 0 || Game.Instance.players[0].Type != PlayerType.Player; frame++)
+            for (int frame = 0; Game.Instance.planets.Count == 0 || Game.Instance.players[0].Type != PlayerType.Player || !NetworkServerWrapper.Instance.IsServerRunning; frame++)
             {
-                Assert.True(frame < 100, "the lobby made no galaxy");
+                Assert.True(frame < 100, "the lobby did not open");
                 Frames(1);
             }
+        }
+
+        /// <summary>
+        /// A hosted game as a player starts one: the lobby, then Start and the start stages. Done
+        /// once; HostLobby and GenerateGalaxy replace it, so the next caller starts afresh.
+        /// </summary>
+        public void StartGame()
+        {
+            if (gameStarted)
+                return;
+            HostLobby();
             Game.Instance.StartGameFromLobby();
             RunProcess();
             Assert.True(Language.Current.GetValue("MultiStage_StartGameFromLobby_Successful") == Game.Instance.CurrentMultiStageProcessMessage, Popup.Instance.Content);
