@@ -19,6 +19,10 @@ namespace AssemblyCSharp.Tests
         public void SavedGameLoadsBackTheSameGalaxyPlayersAndUnits()
         {
             game.StartGame();
+            OffroadScenarioLogic scenarios = OffroadScenarioLogic.Instance;
+            scenarios.AllowDuplicateScenarios = true;
+            scenarios.TotalAlternateChampionUnlockMagnitude = 1234567;
+            scenarios.SpentAlternateChampionUnlockMagnitude = 89;
             string file = Path.Combine(GameFixture.DataFolder, "Save", "round trip.sav");
             Game.Instance.DoSaveGame(file);
             string saved = Summary();
@@ -30,7 +34,9 @@ namespace AssemblyCSharp.Tests
 
         private static string Summary()
         {
-            StringBuilder text = new StringBuilder().Append(Game.Instance.Turn).Append('\n');
+            OffroadScenarioLogic scenarios = OffroadScenarioLogic.Instance;
+            StringBuilder text = new StringBuilder().Append(Game.Instance.Turn).Append('\n')
+                .Append(scenarios.AllowDuplicateScenarios).Append(scenarios.TotalAlternateChampionUnlockMagnitude).Append(',').Append(scenarios.SpentAlternateChampionUnlockMagnitude).Append('\n');
             foreach (Player player in Game.Instance.players)
                 text.Append(player.Number).Append(player.Type).Append(player.Name).Append(player.AIDifficulty).Append('\n');
             foreach (Planet planet in Game.Instance.planets)
