@@ -41,7 +41,12 @@ namespace AssemblyCSharp.Tests
             camera.SendMessage("Update");
             Game.Instance.InitializeGame();
             RunProcess();
+            string errors = Configuration.GetLocalApplicationDataFolder() + "UnhandledErrors.txt";
+            StartupErrors = File.Exists(errors) ? File.ReadAllText(errors) : "";
         }
+
+        /// <summary>What the start logged as unhandled errors (its stages catch and log them).</summary>
+        public readonly string StartupErrors;
 
         /// <summary>
         /// Drives the current multi-stage process to its end as the frames do: the loading window
@@ -72,6 +77,7 @@ namespace AssemblyCSharp.Tests
                 settings.CurrentProfile = new PlayerProfile("Tester", Player.AvailableColors[0]);
                 settings.PlayerProfiles.Add(settings.CurrentProfile);
                 settings.NetworkPort = FreePort();
+                settings.LastMapSeed = 20261213; // the lobby's galaxy, the same every run
             }
             Game.Instance.ShutdownGame(false, true);
             NetworkServerWrapper.Instance.StartServer();
@@ -80,7 +86,7 @@ namespace AssemblyCSharp.Tests
             for (int frame = 0; Game.Instance.planets.Count == 0 || Game.Instance.players[0].Type != PlayerType.Player || !NetworkServerWrapper.Instance.IsServerRunning; frame++)
             {
                 Assert.True(frame < 100, "the lobby did not open");
-                Frames(1);
+                Frame();
             }
         }
 
@@ -112,20 +118,17 @@ namespace AssemblyCSharp.Tests
                 return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
         }
 
-        /// <summary>Frames as the host runs them: Update, coroutines, OnPostRender, then OnGUI for layout and repaint.</summary>
-        public void Frames(int count)
+        /// <summary>A frame as the host runs it: Update, coroutines, OnPostRender, then OnGUI for layout and repaint.</summary>
+        public void Frame()
         {
-            for (int i = 0; i < count; i++)
-            {
-                Time.AdvanceFrameForHost(1f / 60f);
-                camera.SendMessage("Update");
-                MonoBehaviour.RunCoroutinesForHost();
-                camera.SendMessage("OnPostRender");
-                Event.current = new Event { type = EventType.Layout };
-                camera.SendMessage("OnGUI");
-                Event.current = new Event { type = EventType.Repaint };
-                camera.SendMessage("OnGUI");
-            }
+            Time.AdvanceFrameForHost(1f / 60f);
+            camera.SendMessage("Update");
+            MonoBehaviour.RunCoroutinesForHost();
+            camera.SendMessage("OnPostRender");
+            Event.current = new Event { type = EventType.Layout };
+            camera.SendMessage("OnGUI");
+            Event.current = new Event { type = EventType.Repaint };
+            camera.SendMessage("OnGUI");
         }
 
         public void Dispose()

@@ -45,7 +45,7 @@ namespace AssemblyCSharp.Tests
             DateTime giveUp = DateTime.Now.AddSeconds(10);
             while (DateTime.Now < giveUp)
             {
-                game.Frames(1);
+                game.Frame();
                 NetMessageType type;
                 while (peer.ReadMessage(buffer, out type))
                 {

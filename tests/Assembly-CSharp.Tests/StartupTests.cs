@@ -5,9 +5,17 @@ namespace AssemblyCSharp.Tests
     [Collection("Game")]
     public class StartupTests
     {
+        private readonly GameFixture game;
+
+        public StartupTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
         [Fact]
         public void StartLoadsSettingsLanguageAndEveryUnitType()
         {
+            Assert.Equal("", game.StartupErrors);
             Assert.NotNull(Game.Instance.GameSettings);
             Assert.True(Language.Current.WasFileOpened);
             Assert.NotEqual("", Language.Yes);
