@@ -70,7 +70,7 @@ namespace AssemblyCSharp.Tests
         /// </summary>
         public void HostLobby()
         {
-            gameStarted = false;
+            MainMenu();
             GameSettings settings = Game.Instance.GameSettings;
             if (settings.CurrentProfile == null)
             {
@@ -79,7 +79,6 @@ namespace AssemblyCSharp.Tests
                 settings.NetworkPort = FreePort();
                 settings.LastMapSeed = 20261213; // the lobby's galaxy, the same every run
             }
-            Game.Instance.ShutdownGame(false, true);
             NetworkServerWrapper.Instance.StartServer();
             Game.Instance.IsGameHostNonSim = true;
             Game.Instance.InLobby = true;
@@ -90,9 +89,16 @@ namespace AssemblyCSharp.Tests
             }
         }
 
+        /// <summary>Leaves any game or lobby for the main menu, as its Exit does.</summary>
+        public void MainMenu()
+        {
+            gameStarted = false;
+            Game.Instance.ShutdownGame(false, true);
+        }
+
         /// <summary>
         /// A hosted game as a player starts one: the lobby, then Start and the start stages. Done
-        /// once; HostLobby and GenerateGalaxy replace it, so the next caller starts afresh.
+        /// once; MainMenu, HostLobby and GenerateGalaxy end it, so the next caller starts afresh.
         /// </summary>
         public void StartGame()
         {

@@ -17,25 +17,31 @@ namespace AssemblyCSharp.Tests
 
         /// <summary>
         /// Another machine joins the hosted lobby over loopback: the host asks who it is, seats it
-        /// in the first open slot and tells it its number.
+        /// in the first open slot and tells it its number; a name already there is refused.
         /// </summary>
         [Fact]
         public void JoiningPlayerIsAskedItsNameAndSeatedInTheLobby()
         {
             game.HostLobby();
-            using (NetClient peer = new NetClient(new NetConfiguration("aiwar")))
-            {
-                peer.Connect(new IPEndPoint(IPAddress.Loopback, Game.Instance.GameSettings.NetworkPort));
-                Assert.Equal("", Receive(peer, NetworkMessageType.C_LobbyPlayerNameCheck));
-
-                NetBuffer reply = new NetBuffer();
-                reply.Write((byte)NetworkMessageType.S_LobbyPlayerConnecting);
-                reply.Write("Remote|False|");
-                peer.SendMessage(reply, NetChannel.ReliableInOrder1);
-
+            using (NetClient peer = Join("Remote"))
                 Assert.StartsWith("1|Remote|", Receive(peer, NetworkMessageType.C_LobbyPlayerNumberAssigned));
-                Assert.Equal(PlayerType.Player, Game.Instance.players[1].Type);
-            }
+            Assert.Equal(PlayerType.Player, Game.Instance.players[1].Type);
+
+            using (NetClient peer = Join(Game.Instance.GameSettings.CurrentPlayerName))
+                Assert.Equal(Language.Current.GetValue("DuplicateNameA"), Receive(peer, NetworkMessageType.C_LobbyGameIsFull));
+        }
+
+        /// <summary>Connects a machine, waits for the host to ask its name and answers it.</summary>
+        private NetClient Join(string name)
+        {
+            NetClient peer = new NetClient(new NetConfiguration("aiwar"));
+            peer.Connect(new IPEndPoint(IPAddress.Loopback, Game.Instance.GameSettings.NetworkPort));
+            Assert.Equal("", Receive(peer, NetworkMessageType.C_LobbyPlayerNameCheck));
+            NetBuffer reply = new NetBuffer();
+            reply.Write((byte)NetworkMessageType.S_LobbyPlayerConnecting);
+            reply.Write(name + "|False|");
+            peer.SendMessage(reply, NetChannel.ReliableInOrder1);
+            return peer;
         }
 
         /// <summary>Runs host frames until the peer gets a message of this type; returns its text.</summary>

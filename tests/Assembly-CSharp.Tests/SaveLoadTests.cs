@@ -32,6 +32,20 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(saved, Summary());
         }
 
+        [Fact]
+        public void SaveFromANewerVersionIsRefused()
+        {
+            game.MainMenu();
+            string file = Path.Combine(GameFixture.DataFolder, "Save", "newer.sav");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, (Game.GameVersion + 1) + "|1\n");
+            Game.Instance.DoLoadGame(file);
+            game.RunProcess();
+            Assert.Equal(Language.Current.GetValue("LoadFailedT"), Popup.Instance.ToolbarText);
+            Assert.Contains((Game.GameVersion + 1).ToString(), Popup.Instance.Content);
+            Assert.Empty(Game.Instance.planets);
+        }
+
         private static string Summary()
         {
             OffroadScenarioLogic scenarios = OffroadScenarioLogic.Instance;

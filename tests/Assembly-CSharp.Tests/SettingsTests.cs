@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text;
 using Xunit;
 
@@ -27,6 +28,16 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(Text(settings), Text(loaded));
             Assert.Equal("Beta", loaded.CurrentPlayerName);
             Assert.Equal(Player.AvailableColors[5], loaded.CurrentPreferredColor);
+        }
+
+        [Fact]
+        public void DamagedSettingsFileFallsBackToTheBackup()
+        {
+            GameSettings settings = new GameSettings();
+            settings.WindowWidth = 1234;
+            settings.SaveToDisk();
+            File.WriteAllText(Configuration.GetLocalApplicationDataFolder() + "settings.dat", "FromVersion:8014\nWindowWidth:wide\n");
+            Assert.Equal(1234, GameSettings.LoadFromDisk().WindowWidth);
         }
 
         private static string Text(GameSettings settings)
