@@ -468,6 +468,10 @@ public partial class Game
         if ( start > 0 && end >= start )
             this.Options.ReadStateString( Message.Substring( start, end - start ), false );
 
+        // Capsules, wormholes and the other objects are not in the sync: they are placed again
+        // from the map seed as at the start (capsules at the points each planet wrote).
+        this.PopulateJunk( false, 1 );
+
         // A save being loaded is started by its own last steps; a client joining starts here.
         if ( this.CurrentMultiStageProcess != MultiStageProcessType.LoadSavegame && !this.IsGameHostNonSim )
         {
