@@ -353,6 +353,9 @@ public static class AITactics
                 continue;
             if ( unit.CurrentCommandCount > 0 || unit.ObjectToKill != null || unit.IsSelfBuilding )
                 continue;
+            // Only free fleet ships ride in carriers: not guards, stations or other structures.
+            if ( unit.GuardingUnitNumber >= 0 || unit.UnitData.MoveSpeed <= 0 || !unit.UnitData.Immutable.UsesShipCap )
+                continue;
             long key = (long)unit.PlanetNumber * 100 + unit.PlayerNumber;
             List<AIUnit> group;
             if ( !byPlanetAndPlayer.TryGetValue( key, out group ) )
