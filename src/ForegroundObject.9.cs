@@ -890,7 +890,7 @@ public partial class ForegroundObject {
                                 // The spawn budget is the overshoot times the strength of unit
                                 // type 1, halved. An overshoot of 10 buys five of those units'
                                 // worth of strength.
-                                FInt spentBudget = this.UnitData.Player.UnitTypes[1].StrengthIgnoringMark;//battleship
+                                FInt spentBudget = this.UnitData.Player.UnitTypes[(int)ForegroundObjectType.Fighter].StrengthIgnoringMark;//battleship
                                 FInt howMuchBudget = (FInt)difference;
                                 howMuchBudget *= spentBudget;
                                 howMuchBudget /= (FInt)2;
