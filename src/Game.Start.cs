@@ -275,6 +275,7 @@ public partial class Game
         NetworkClientWrapper.Instance.ShutDown( ExitProgram );
         if ( NetworkServerWrapper.Instance.IsServerRunning )
             NetworkServerWrapper.Instance.ShutDown( ExitProgram );
+        this.IsGameHostNonSim = false;
         this.FreezeGameLoop = false;
         this.DisconnectedFromServer = false;
         this.InLobby = false;
