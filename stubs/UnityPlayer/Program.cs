@@ -51,8 +51,16 @@ internal static class Program
                         Frame();
                     break;
                 case "seconds":
-                    for (int i = (int)(float.Parse(rest) / FrameSeconds); i > 0 && !Application.QuitRequestedForHost; i--)
+                    // Paced to the wall clock, as the player runs, so another process on the
+                    // network gets the same time.
+                    System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+                    for (int i = 1; i <= (int)(float.Parse(rest) / FrameSeconds) && !Application.QuitRequestedForHost; i++)
+                    {
                         Frame();
+                        double ahead = i * FrameSeconds - clock.Elapsed.TotalSeconds;
+                        if (ahead > 0)
+                            System.Threading.Thread.Sleep((int)(ahead * 1000));
+                    }
                     break;
                 case "click":
                     Click(rest);
@@ -140,7 +148,9 @@ internal static class Program
         Send("OnGUI");
     }
 
-    /// <summary>Presses and releases the left button on the centre of the control last drawn with this text.</summary>
+    /// <summary>Presses and releases the left button on the control last drawn with this text: the
+    /// smallest button under the text's corner when the text is a label drawn over a button, else
+    /// the text's own centre.</summary>
     private static void Click(string text)
     {
         GUI.DrawnForHostItem target = GUI.DrawnForHost.FindLast(item => item.Text == text);
@@ -149,6 +159,11 @@ internal static class Program
             Console.WriteLine("  nothing on screen shows \"" + text + "\"");
             return;
         }
+        Vector2 corner = new Vector2(target.Rect.x + 1, target.Rect.y + 1);
+        foreach (GUI.DrawnForHostItem item in GUI.DrawnForHost)
+            if (item.Kind != "Label" && item.Kind != "Box" && item.Rect.Contains(corner)
+                && (target.Kind == "Label" || item.Rect.width * item.Rect.height < target.Rect.width * target.Rect.height))
+                target = item;
         Vector2 centre = new Vector2(target.Rect.x + target.Rect.width / 2, target.Rect.y + target.Rect.height / 2);
         Frame(new Event { type = EventType.MouseDown, button = 0, mousePosition = centre });
         Frame(new Event { type = EventType.MouseUp, button = 0, mousePosition = centre });
