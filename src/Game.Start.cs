@@ -228,7 +228,7 @@ public partial class Game
             "ButtonSpaceDock", "ButtonTech", "ButtonUnload", "Buy/Fighter", "BuyQueueOnce", "BuyQueuePause", "BuyQueuePlay", "BuyQueueRepeat",
             "BuyQueueReset", "FlareTiny", "GalaxyView/Cloaked/Border", "GalaxyView/Cloaked/Icon", "GiveButton", "MapButton", "MiniMapArrow",
             "MiniMapBlip", "MiniMapBlipMetal", "MiniMapFlare", "MiniMapFlareBorder", "MiniMapWormhole", "MiniMapWormholeActive",
-            "Misc/GUI_ZenmevelGrid_BackgroundNormal", "Misc/GUI_ZenmevelGrid_BorderNormal", "PlayerAlly", "PlayerAllyBorder", "PlayerEnemy",
+            "PlayerAlly", "PlayerAllyBorder", "PlayerEnemy",
             "PlayerEnemyBorder", "PlayerMe", "PlayerMeBorder", "Starfield/Planets/Cloaked", "Starfield/Planets/Exploded", "Tech/Check" } )
             LoadImage( name, false, CompressionType.None, TextureWrapMode.Clamp );
         LoadImage( "Line", false, CompressionType.None, TextureWrapMode.Repeat );
