@@ -630,9 +630,6 @@ public partial class Game
         ShipTypeData.Initialize();
         AITypeData.Initialize();
         AISubcommanderTypeData.Initialize();
-        CampaignTypeData.Initialize();
-        PerformanceModeData.Initialize();
-        UnitCapScaleData.Initialize();
         AIPlotData.Initialize();
         AIMinorFactionData.Initialize();
         OffroadScenarioTypeData.Initialize();

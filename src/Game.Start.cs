@@ -117,6 +117,12 @@ public partial class Game
             this.GameSettings = GameSettings.LoadFromDisk();
             Language.Initialize( GetLanguageSetToUse( this.GameSettings.Language ) );
             DailyTip.Initialize();
+            // Finished games kept in the profiles name their campaign, performance and unit cap
+            // types, whose tables need the text set; the settings are read again once they exist.
+            CampaignTypeData.Initialize();
+            PerformanceModeData.Initialize();
+            UnitCapScaleData.Initialize();
+            this.GameSettings = GameSettings.LoadFromDisk();
             this.DetermineExpansionStatuses();
             this.GalaxyDisplay = this.GameSettings.LastGalaxyDisplay;
             this.GalaxyFilter = this.GameSettings.LastGalaxyFilter;
