@@ -210,6 +210,9 @@ namespace UnityEngine
         private static string nextControlName;
         private static int controlCount;
         private static string focusedControlName;
+        /// <summary>Whether the focused control was drawn in the current pass; a control no longer
+        /// drawn loses the keyboard focus, as in the engine.</summary>
+        private static bool focusedControlDrawn;
 
         public static GUISkin skin { get; set; } = new GUISkin();
         public static int depth { get; set; }
@@ -221,6 +224,9 @@ namespace UnityEngine
 
         internal static void BeginPass(Event e)
         {
+            if (!focusedControlDrawn)
+                focusedControlName = null;
+            focusedControlDrawn = false;
             clips.Clear();
             nextControlName = null;
             controlCount = 0;
@@ -270,7 +276,7 @@ namespace UnityEngine
 
         public static void SetNextControlName(string name) { nextControlName = name; }
 
-        public static void FocusControl(string name) { focusedControlName = string.IsNullOrEmpty(name) ? null : name; }
+        public static void FocusControl(string name) { focusedControlName = string.IsNullOrEmpty(name) ? null : name; focusedControlDrawn = true; }
 
         /// <summary>Left mouse down (or up) on the slider sets the value from where it is aimed.</summary>
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
@@ -323,6 +329,8 @@ namespace UnityEngine
         {
             controlCount++;
             string name = nextControlName ?? ("#" + controlCount);
+            if (name == focusedControlName)
+                focusedControlDrawn = true;
             nextControlName = null;
             return name;
         }
@@ -378,6 +386,7 @@ namespace UnityEngine
             if (e.isMouse && e.button == 0 && IsUnderMouse(position, text))
             {
                 focusedControlName = name;
+                focusedControlDrawn = true;
                 e.Use();
             }
             else if (e.type == EventType.KeyDown && focusedControlName == name)
