@@ -65,6 +65,10 @@ internal static class Program
                 case "click":
                     Click(rest);
                     break;
+                case "clickat":
+                    string[] xy = rest.Split(' ');
+                    ClickAt(new Vector2(float.Parse(xy[0]), float.Parse(xy[1])));
+                    break;
                 case "type":
                     foreach (char c in rest)
                         Frame(new Event { type = EventType.KeyDown, character = c });
@@ -77,7 +81,7 @@ internal static class Program
                     break;
                 case "screen":
                     foreach (GUI.DrawnForHostItem item in GUI.DrawnForHost)
-                        if (item.Text.Length > 0)
+                        if (item.Text.Length > 0 || item.Kind == "TextField" || item.Kind == "TextArea" || item.Kind == "PasswordField")
                             Console.WriteLine("  {0} ({1},{2} {3}x{4}) {5}", item.Kind, item.Rect.x, item.Rect.y, item.Rect.width, item.Rect.height, item.Text.Replace("\n", " / "));
                     break;
                 case "quit":
@@ -164,8 +168,13 @@ internal static class Program
             if (item.Kind != "Label" && item.Kind != "Box" && item.Rect.Contains(corner)
                 && (target.Kind == "Label" || item.Rect.width * item.Rect.height < target.Rect.width * target.Rect.height))
                 target = item;
-        Vector2 centre = new Vector2(target.Rect.x + target.Rect.width / 2, target.Rect.y + target.Rect.height / 2);
-        Frame(new Event { type = EventType.MouseDown, button = 0, mousePosition = centre });
-        Frame(new Event { type = EventType.MouseUp, button = 0, mousePosition = centre });
+        ClickAt(new Vector2(target.Rect.x + target.Rect.width / 2, target.Rect.y + target.Rect.height / 2));
+    }
+
+    /// <summary>Presses and releases the left button on a point of the screen.</summary>
+    private static void ClickAt(Vector2 point)
+    {
+        Frame(new Event { type = EventType.MouseDown, button = 0, mousePosition = point });
+        Frame(new Event { type = EventType.MouseUp, button = 0, mousePosition = point });
     }
 }
