@@ -337,6 +337,24 @@ public partial class ForegroundObject
     }
 
     /// <summary>
+    /// Run once per game second: the attack, ability and cloaking recharges and the paralysis each
+    /// count down by one second and stop at zero.
+    /// </summary>
+    public void CountDownSecondsTimers()
+    {
+        if ( this.AttackRechargeSeconds > 0 )
+            this.AttackRechargeSeconds--;
+        if ( this.AbilityRechargeSeconds > 0 )
+            this.AbilityRechargeSeconds--;
+        if ( this.ParalysisSeconds > 0 )
+            this.ParalysisSeconds--;
+        if ( this.CloakingRechargeSeconds > 0 )
+            this.CloakingRechargeSeconds--;
+        if ( this.CloakingNoneSeconds > 0 )
+            this.CloakingNoneSeconds--;
+    }
+
+    /// <summary>
     /// The main work done by the Dormant Ships abilities.
     /// </summary>
     public void ProcessAbstractedAutoFactoryLogic()

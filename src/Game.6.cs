@@ -1428,6 +1428,9 @@ public partial class Game
                             #region FG Part: Move
                             if ( DoFullRunOnCurrentTurn )
                             {
+                                if ( this.IsSimulatingFirstCycleOfThisGameSecond )
+                                    fg.CountDownSecondsTimers();
+
                                 //Request turn off logic for things that are chasing and not attacking
                                 if ( ( fg.ObjectToKill != null || fg.IWasChasingSomethingLastTimeIChecked ) &&
                                      fg.IsBuyQueueEnabled &&
