@@ -43,7 +43,8 @@ public class Counter
         float step = this.Increment * deltaTime;
         if ( this.CountsUpAndDown )
         {
-            // Bounce between MinIntCount and the last whole step below MaxIntCount.
+            // Bounce between MinIntCount and the last whole step below MaxIntCount, showing that
+            // last step when it is reached, so a one-shot animation can tell it has played.
             float top = this.MaxIntCount - 1;
             if ( top <= this.MinIntCount )
                 return this.MinIntCount;
@@ -57,7 +58,7 @@ public class Counter
             {
                 if ( this.Count > top )
                 {
-                    this.Count = top - ( this.Count - top );
+                    this.Count = top;
                     this.isCountingDown = true;
                 }
                 else
