@@ -68,7 +68,7 @@ public partial class Game
     public bool ShowGalaxyView = false;
     public GalaxyDisplayMode GalaxyDisplay = GalaxyDisplayMode.Normal;
     public GalaxyDisplayFilter GalaxyFilter = GalaxyDisplayFilter.AllUnits;
-    public ForegroundObjectType GalaxyDisplay_CustomObjectType = ForegroundObjectType.None;
+    public ForegroundObjectType GalaxyDisplay_CustomObjectType = ForegroundObjectType.Fighter;
     public ShipType GalaxyDisplay_CustomShipType = ShipType.None;
     public MiniMapDisplayMode MiniMapDisplay = MiniMapDisplayMode.Normal;
     /// <summary>-1 for the original layout, otherwise the player number whose alternate layout is shown.</summary>
