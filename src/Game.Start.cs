@@ -114,11 +114,11 @@ public partial class Game
     {
         try
         {
-            this.GameSettings = GameSettings.LoadFromDisk();
-            Language.Initialize( GetLanguageSetToUse( this.GameSettings.Language ) );
-            DailyTip.Initialize();
             // Finished games kept in the profiles name their campaign, performance and unit cap
-            // types, whose tables need the text set; the settings are read again once they exist.
+            // types, whose tables need the text set, so the saved language is read first and the
+            // settings after those tables exist.
+            Language.Initialize( GetLanguageSetToUse( ReadSavedLanguage() ) );
+            DailyTip.Initialize();
             CampaignTypeData.Initialize();
             PerformanceModeData.Initialize();
             UnitCapScaleData.Initialize();
@@ -131,6 +131,18 @@ public partial class Game
         {
             MainCameraLogic.Instance.LogWritten( "LoadFirstCriticalData: " + e.ToString(), e.StackTrace, LogType.Error, e );
         }
+    }
+
+    /// <summary>The "Language:" line of the settings file, or "" when there is none.</summary>
+    private static string ReadSavedLanguage()
+    {
+        string file = Configuration.GetLocalApplicationDataFolder() + GameSettings.FileAddendum + "settings.dat";
+        if ( !File.Exists( file ) )
+            return "";
+        foreach ( string line in File.ReadAllLines( file ) )
+            if ( line.StartsWith( "Language:" ) )
+                return line.Substring( "Language:".Length );
+        return "";
     }
 
     /// <summary>
