@@ -24,9 +24,12 @@ public static class AITactics
     /// </summary>
     private const int GUARD_LEASH_RANGE = 2000;
     /// <summary>
-    /// Full sync cycles a unit may miss before the AI assumes it is gone.
+    /// AI sync cycles a unit may go unmentioned before the AI assumes it is gone. An unchanged
+    /// unit is sent again only once its last sync is Game.LAYER_NORMAL (20) cycles old, and the
+    /// update carries the cycle of the send before it, so a live unit's lag reaches about two
+    /// such rounds (up to 60 seen); four rounds leave room for a stalled budget.
     /// </summary>
-    private const int SYNC_CYCLES_BEFORE_LATENT_REMOVAL = 2;
+    private const int SYNC_CYCLES_BEFORE_LATENT_REMOVAL = 4 * Game.LAYER_NORMAL;
 
     private static readonly List<AIUnit> tempUnitList = new List<AIUnit>();
     private static readonly StringBuilder tempBuilder = new StringBuilder();
@@ -47,7 +50,7 @@ public static class AITactics
     }
 
     /// <summary>
-    /// Orders a unit along a wormhole path (planet numbers split by ',', or "A" and a planet
+    /// Orders a unit along a wormhole path (planet numbers split by ':', or "A" and a planet
     /// number for an automatic path). False when there is no path to give.
     /// </summary>
     public static bool SetWormholePath( AIUnit Unit, string Path, bool ClearCommands )
@@ -310,11 +313,47 @@ public static class AITactics
     }
 
     /// <summary>
+    /// Once per round, before any pass weighs it: each planet's human and AI strength, mobile
+    /// and static, summed from the units the AI knows there, then surplus human mobile strength
+    /// spread to nearby planets.
+    /// </summary>
+    private static void UpdatePlanetStrengths()
+    {
+        List<AIPlanet> planets = AILoop.Instance.globalPlanetsList;
+        for ( int i = 0; i < planets.Count; i++ )
+        {
+            AIPlanet planet = planets[i];
+            planet.HumanMobileStrength = planet.HumanStaticStrength = planet.HumanNearbyMobileStrength = Mat.Zero;
+            planet.AIMobileStrength = planet.AIStaticStrength = Mat.Zero;
+            AIUnitRollup aiRollup = planet.TeamUnits[1];
+            for ( int j = 0; j < aiRollup.EnemyUnits.Count; j++ )
+            {
+                AIUnit unit = aiRollup.EnemyUnits[j];
+                if ( unit.EffectiveMoveSpeed > 0 )
+                    planet.HumanMobileStrength += unit.GetCurrentStrength( true );
+                else
+                    planet.HumanStaticStrength += unit.GetCurrentStrength( true );
+            }
+            for ( int j = 0; j < aiRollup.AlliedUnits.Count; j++ )
+            {
+                AIUnit unit = aiRollup.AlliedUnits[j];
+                if ( unit.EffectiveMoveSpeed > 0 )
+                    planet.AIMobileStrength += unit.GetCurrentStrength( true );
+                else
+                    planet.AIStaticStrength += unit.GetCurrentStrength( true );
+            }
+        }
+        for ( int i = 0; i < planets.Count; i++ )
+            planets[i].ConsiderForNearbyStrengthPropogation();
+    }
+
+    /// <summary>
     /// Threat ships heading for a planet that is no longer worth it (now held by the AI side, or
     /// with nothing of the humans left there) are stopped where they are.
     /// </summary>
     public static void CheckForCancellingNormalThreatWormholePaths()
     {
+        UpdatePlanetStrengths();
         List<AIUnit> units = AILoop.Instance.globalUnitsList;
         List<AIUnit> toStop = new List<AIUnit>();
         for ( int i = 0; i < units.Count; i++ )
@@ -351,7 +390,7 @@ public static class AITactics
             AIUnit unit = units[i];
             if ( !GetIsAIControlled( unit ) || !unit.AIBehaviorType.ShouldBeConsideredForCarrier() )
                 continue;
-            if ( unit.CurrentCommandCount > 0 || unit.ObjectToKill != null || unit.IsSelfBuilding )
+            if ( unit.CurrentCommandCount > 0 || unit.ObjectToKill != null || unit.IsSelfBuilding || unit.IsFreeRoaming )
                 continue;
             // Only free fleet ships ride in carriers: not guards, stations or other structures.
             if ( unit.GuardingUnitNumber >= 0 || unit.UnitData.MoveSpeed <= 0 || !unit.UnitData.Immutable.UsesShipCap )
@@ -410,6 +449,77 @@ public static class AITactics
                 continue;
             Move( unit, unit.GuardingUnit.LocationCenter, 0, 0 );
         }
+        SendIdleAttackersOn();
+    }
+
+    /// <summary>
+    /// Idle threat-fleet ships away from the fleet's current target go there (the fleet gathers
+    /// on its rally planet and strikes once the simulation picks a human target). Idle wave ships
+    /// (free-roaming) with nothing human left on their planet, such as a wave that emerged on an
+    /// AI planet, go to the nearest planet with human strength.
+    /// </summary>
+    private static void SendIdleAttackersOn()
+    {
+        AIPlanet threatTarget = AILoop.Instance.TryGetAIPlanet( AILoop.Instance.CurrentThreatFleetTargetPlanetID );
+        Dictionary<AIPlanet, List<AIUnit>> threatByPlanet = new Dictionary<AIPlanet, List<AIUnit>>();
+        Dictionary<AIPlanet, List<AIUnit>> waveByPlanet = new Dictionary<AIPlanet, List<AIUnit>>();
+        List<AIUnit> units = AILoop.Instance.globalUnitsList;
+        for ( int i = 0; i < units.Count; i++ )
+        {
+            AIUnit unit = units[i];
+            if ( !GetIsAIControlled( unit ) || !GetIsMobileCombatUnit( unit ) )
+                continue;
+            if ( unit.ObjectToKill != null || unit.CurrentCommandCount > 0 || unit.GuardingUnitNumber >= 0 )
+                continue;
+            AIUnitRollup rollup = GetRollup( unit );
+            if ( rollup != null && rollup.EnemyToAIMilitary.Count > 0 )
+                continue;
+            Dictionary<AIPlanet, List<AIUnit>> groups;
+            if ( unit.AIBehaviorType == AIBehaviorType.ThreatFleet )
+            {
+                if ( threatTarget == null || unit.CurrentPlanet == threatTarget )
+                    continue;
+                groups = threatByPlanet;
+            }
+            else if ( unit.AIBehaviorType == AIBehaviorType.Normal && unit.IsFreeRoaming )
+            {
+                if ( GetHasHumanStrength( unit.CurrentPlanet ) )
+                    continue;
+                groups = waveByPlanet;
+            }
+            else
+                continue;
+            List<AIUnit> group;
+            if ( !groups.TryGetValue( unit.CurrentPlanet, out group ) )
+                groups[unit.CurrentPlanet] = group = new List<AIUnit>();
+            group.Add( unit );
+        }
+        foreach ( KeyValuePair<AIPlanet, List<AIUnit>> pair in threatByPlanet )
+            SetWormholePath( pair.Value, AIRouting.ConvertPathToString( AIRouting.FindShortestPathBetweenPlanets( pair.Key, threatTarget, true ) ), false );
+        foreach ( KeyValuePair<AIPlanet, List<AIUnit>> pair in waveByPlanet )
+        {
+            AIRouting.FindDistancesFromPlanets_IgnoringOwnershipAndHostility( pair.Key );
+            AIPlanet nearest = null;
+            List<AIPlanet> planets = AILoop.Instance.globalPlanetsList;
+            for ( int i = 0; i < planets.Count; i++ )
+            {
+                AIPlanet planet = planets[i];
+                if ( planet.WorkingDistanceFromTargetPlanet <= 0 || planet.IsObstacle || !GetHasHumanStrength( planet ) )
+                    continue;
+                if ( nearest == null || planet.WorkingDistanceFromTargetPlanet < nearest.WorkingDistanceFromTargetPlanet )
+                    nearest = planet;
+            }
+            if ( nearest != null )
+                SetWormholePath( pair.Value, AIRouting.ConvertPathToString( AIRouting.FindShortestPathBetweenPlanets( pair.Key, nearest, true ) ), false );
+        }
+    }
+
+    /// <summary>
+    /// Something human on the planet: the same test that cancels a normal threat's path.
+    /// </summary>
+    private static bool GetHasHumanStrength( AIPlanet Planet )
+    {
+        return Planet.HumanMobileStrength > Mat.Zero || Planet.HumanStaticStrength > Mat.Zero;
     }
 
     /// <summary>

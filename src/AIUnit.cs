@@ -725,7 +725,7 @@ public class AIUnit {
 		// GetHealth stops adding it.
 		unitUpdate.ExoShieldObjectNumber = ( obj.CurrentExoShield != null && obj.CurrentExoShield.IsForceFieldOn ) ? obj.CurrentExoShield.FGObjectNumber : -1;
 		unitUpdate.TargetOfGalaxyWideChaseNumber = obj.TargetOfGalaxyWideChase == null ? -1 : obj.TargetOfGalaxyWideChase.FGObjectNumber;
-		unitUpdate.LastAISyncCycle = obj.LastAISyncCycleNonSim;
+		unitUpdate.LastAISyncCycle = Game.Instance.CurrentAISyncCycleNonSim;
 		unitUpdate.LastAICommandExecutedBeforeSync = Game.Instance.LastAICommandNonSim;
 		unitUpdate.SubroutineType = obj.SubroutineType;
 		// Module types are sent only for units running a subroutine. Empty module slots become
