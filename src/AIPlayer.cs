@@ -261,17 +261,23 @@ public class AIPlayer
 	/// </summary>
 	public int GetAIPThresholdForTechLevel(int TechLevel)
 	{
+		return GetAIPThresholdForTechLevel(this.AIDifficulty, TechLevel);
+	}
+
+	/// <summary>The threshold for an AI of the given difficulty; the human-side Player reads it too.</summary>
+	public static int GetAIPThresholdForTechLevel(FInt AIDifficulty, int TechLevel)
+	{
 		int basis;
 		switch (TechLevel)
 		{
 			case 2:
-				basis = (300 - this.AIDifficulty * 10).IntValue;
+				basis = (300 - AIDifficulty * 10).IntValue;
 				break;
 			case 3:
-				basis = (800 - this.AIDifficulty * 10).IntValue;
+				basis = (800 - AIDifficulty * 10).IntValue;
 				break;
 			case 4:
-				basis = (1200 - this.AIDifficulty * 10).IntValue;
+				basis = (1200 - AIDifficulty * 10).IntValue;
 				break;
 			default:
 				basis = 0;
@@ -279,9 +285,9 @@ public class AIPlayer
 		}
 
 		int extraAIPBonus = 0;
-		if (this.AIDifficulty > 9)
+		if (AIDifficulty > 9)
 		{
-			extraAIPBonus = ((this.AIDifficulty - 9) * 200).IntValue;
+			extraAIPBonus = ((AIDifficulty - 9) * 200).IntValue;
 
 			basis -= extraAIPBonus;
 			if (basis < 0)

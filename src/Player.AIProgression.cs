@@ -133,30 +133,7 @@ public partial class Player
     /// </summary>
     public int GetAIPThresholdForTechLevel( int TechLevel )
     {
-        int basis;
-        switch ( TechLevel )
-        {
-            case 2:
-                basis = ( 300 - this.AIDifficulty * 10 ).IntValue;
-                break;
-            case 3:
-                basis = ( 800 - this.AIDifficulty * 10 ).IntValue;
-                break;
-            case 4:
-                basis = ( 1200 - this.AIDifficulty * 10 ).IntValue;
-                break;
-            default:
-                basis = 0;
-                break;
-        }
-
-        if ( this.AIDifficulty > 9 )
-        {
-            basis -= ( ( this.AIDifficulty - 9 ) * 200 ).IntValue;
-            if ( basis < 0 )
-                basis = 0;
-        }
-        return basis;
+        return AIPlayer.GetAIPThresholdForTechLevel( this.AIDifficulty, TechLevel );
     }
 
     /// <summary>
