@@ -4,7 +4,7 @@ public partial class ForegroundObject
 {
     /// <summary>
     /// One sim cycle of movement: fading in, going through a wormhole it has faded out into,
-    /// heading for the wormhole of its current wormhole order, and otherwise moving toward its
+    /// running its front command (executed once, then checked for completion), heading for the wormhole of its current wormhole order, and otherwise moving toward its
     /// destination, speeding up by its acceleration each cycle up to its effective speed (scaled to
     /// the cycle rate by the move speed table), or jumping there when it teleports. On arrival the
     /// next waypoint is taken. Swallowers try to swallow their target on full-statistics cycles;
@@ -33,6 +33,8 @@ public partial class ForegroundObject
             if (this.FadeInAmount > 255)
                 this.FadeInAmount = 255;
         }
+
+        this.CheckExecCommands();
 
         if (IsFullStatisticsCycle && this.UnitData.Immutable.SwallowsEnemyShips && this.ObjectToAssist != null && this.AbilityRechargeSeconds <= 0)
         {

@@ -14,25 +14,28 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
-        /// A move order as a turn carries it: written to its state string, read back and run, then
-        /// the ship takes up its command as the simulation does each frame.
+        /// An order to fly to a neighbouring planet as a turn carries it: written to its state
+        /// string, read back and run, then the frames take the ship through the wormhole.
         /// </summary>
         [Fact]
-        public void MoveOrderSurvivesTheTurnTextAndMovesTheShip()
+        public void WormholeOrderSurvivesTheTurnTextAndTakesTheShipToThePlanet()
         {
             game.StartGame();
-            ForegroundObject ship = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0);
-            ZenmevelPoint target = ZenmevelPoint.Create(ship.LocationCenter.X + 3000, ship.LocationCenter.Y - 2000);
-            GameCommand order = GameCommand.Create(GameCommandType.SetMoveDestination, false);
-            order.Fill(ship.FGObjectNumber.ToString(), target.X, target.Y, 0, 0, 0, 0);
+            ForegroundObject ship = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0 && o.CurrentPlanet != null);
+            Planet target = ship.CurrentPlanet.LinkedPlanets[0];
+            GameCommand order = GameCommand.Create(GameCommandType.SetWormholePath, false);
+            order.Fill(ship.FGObjectNumber.ToString(), "A" + target.PlanetNumber, 0, 1, 0);
             ZenmevelCharacterBuffer turnText = new ZenmevelCharacterBuffer();
             order.WriteStateString(turnText);
 
             GameCommand received = GameCommand.CreateFromStateString(turnText.ToString());
-            Assert.Equal(GameCommandType.SetMoveDestination, received.Type);
+            Assert.Equal(GameCommandType.SetWormholePath, received.Type);
             received.Execute();
-            ship.CheckExecCommands();
-            Assert.Equal(target, ship.DestinationPoint);
+            for (int frame = 0; ship.CurrentPlanet != target; frame++)
+            {
+                Assert.True(frame < 60 * 120, "the ship did not reach " + target.Name);
+                game.Frame();
+            }
         }
     }
 }
