@@ -246,6 +246,8 @@ public partial class Game
         if ( immutable.ShouldBeTrackedInGalaxyWideCountsByType )
             this.ChangeGalaxyWideCountOfSpecialType( Type, 1 );
         player.AddShip( newObject );
+        if ( immutable.IsRelatedToFallenSpireSpecialLogic )
+            SpecialLogic_FallenSpire.Instance.PerformPostCreateLogicForObject( newObject );
         newObject.SetCurrentPlanet( Planet, true, true );
 
         if ( consumedObject != null )

@@ -19,7 +19,7 @@ public partial class Game
     }
 
     /// <summary>
-    /// Takes an object out of the game: its removal clean-up (with its events, such as victory
+    /// Takes an object out of the game: the story logic's list, its removal clean-up (with its events, such as victory
     /// checks, when TriggerEvents is set; a unit handed to another player skips them), its
     /// owner's lists, the selection and cursor, the special-type counts and the registry. The
     /// AI's copy is dropped through the AI command queue.
@@ -28,6 +28,8 @@ public partial class Game
     {
         if ( FGObject == null )
             return;
+        if ( FGObject.UnitData != null && FGObject.UnitData.Immutable.IsRelatedToFallenSpireSpecialLogic )
+            SpecialLogic_FallenSpire.Instance.PerformPreRemovalLogicForObject( FGObject );
         FGObject.RemovalEventCleanup( TriggerEvents );
         if ( FGObject.UnitData != null && FGObject.UnitData.Player != null )
             FGObject.UnitData.Player.RemoveShip( FGObject );

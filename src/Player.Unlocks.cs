@@ -248,7 +248,8 @@ public partial class Player
     /// <summary>
     /// Grants a tech without cost (saves, cheats, rewards). The time is logged in Stats and the
     /// types it unlocks refresh their descriptions. For the player whose UI this is,
-    /// showUnlockOverlay redraws the buy menus and showUnlockMessageBar announces the tech in the
+    /// showUnlockOverlay redraws the buy menus and the per-player controls' module and champion
+    /// lists, and showUnlockMessageBar announces the tech in the
     /// message log. No journal entry exists for techs, so suppressJournalEntry changes nothing.
     /// </summary>
     public void ResearchTech( TechType Type, bool showUnlockOverlay, bool showUnlockMessageBar, bool suppressJournalEntry )
@@ -272,6 +273,7 @@ public partial class Player
         {
             Game.Instance.SelectedChangedNonSim = true;
             Game.IsThereAnyReasonToDrawAFrameRightNow = true;
+            PerPlayerControlsWindow.Instance.NotifyOfNewlyUnlockedTech();
         }
         if ( showUnlockMessageBar )
             ZenmevelGUIManager.Instance.AddLocalMessage( new TextLine( "", DatabaseContent.TechPrototypes[(int)Type].NameFull, FontType.ChatText, ColorMath.Gold ) );
