@@ -13,6 +13,8 @@ public partial class Game
     private int clientReceivingData_fgSyncVersion = 0;
     /// <summary>Objects read in this sync whose links to other objects still have to be made.</summary>
     private readonly List<ForegroundObject> clientReceivingData_objectsToLink = new List<ForegroundObject>();
+    /// <summary>The number of the planet in view when C_ClearEntireGame came (-1: none), viewed again once the sync is read.</summary>
+    private int clientReceivingData_planetNumberInView = -1;
 
     public void ClientReceivingData( NetworkMessageType Type, string Message )
     {
@@ -156,6 +158,7 @@ public partial class Game
                     break;
                 case NetworkMessageType.C_ClearEntireGame:
                     this.FreezeGameLoop = true;
+                    this.clientReceivingData_planetNumberInView = this.LocalCurrentPlanetNonSim == null ? -1 : this.LocalCurrentPlanetNonSim.PlanetNumber;
                     this.ClearEntireGame( false, false );
                     this.Turn = Convert.ToInt32( Message );
                     this.ProcessingTurn = this.Turn;
@@ -505,6 +508,14 @@ public partial class Game
             this.ResetLatency();
             this.WaitingOnNextTurn = true;
             this.LastTurnEnd = DateTime.Now;
+        }
+        // The host reads its own syncs too (a tutorial's start, a resync for a player): it views
+        // the planet it looked at before the clear again and its game loop goes on.
+        else if ( this.CurrentMultiStageProcess != MultiStageProcessType.LoadSavegame )
+        {
+            if ( this.clientReceivingData_planetNumberInView >= 0 && this.clientReceivingData_planetNumberInView < this.planets.Count )
+                this.SetCurrentPlanet( this.planets[this.clientReceivingData_planetNumberInView] );
+            this.FreezeGameLoop = false;
         }
     }
 }
