@@ -755,8 +755,11 @@ public class ZenmevelButtonSpinnerSet<ItemType> : AbstractZenmevelControl
         Vector2 rectXY;
 
         Rect updateBoundsViewport = new Rect( scrollPosition.x, scrollPosition.y, parentRect.width, parentRect.height );
-        foreach (ItemType item in this.items)
+        // Indexed rather than enumerated: a click's change callback may rebuild the items (the
+        // lobby's minor faction and plot lists do), which would break an enumerator.
+        for ( int i = 0; i < this.items.Count; i++ )
         {
+            ItemType item = this.items[i];
             if ( itemToGUIContentDelegate == null )
                 gui = ZenmevelGUIContent.GetNextFree(item.ToString());
             else
