@@ -7,7 +7,7 @@ public partial class ForegroundObject
     /// running its front command (executed once, then checked for completion), heading for the wormhole of its current wormhole order, and otherwise moving toward its
     /// destination, speeding up by its acceleration each cycle up to its effective speed (scaled to
     /// the cycle rate by the move speed table), or jumping there when it teleports. On arrival the
-    /// next waypoint is taken. Swallowers try to swallow their target on full-statistics cycles;
+    /// next waypoint is taken. A unit ordered into a transport boards it on reaching it. Swallowers try to swallow their target on full-statistics cycles;
     /// idle units look for a queued waypoint on the first cycle of a turn.
     /// </summary>
     public void MovePlayerUnit(bool IsFullStatisticsCycle, bool IsFirstCycleOfTurn)
@@ -35,6 +35,25 @@ public partial class ForegroundObject
         }
 
         this.CheckExecCommands();
+
+        // A unit ordered into a transport follows it and boards once it reaches it; boarding takes
+        // it off the planet (a full transport refuses it, and the order lapses).
+        ForegroundObject transport = this.ObjectToTransport;
+        if (transport != null)
+        {
+            if (transport.Health <= 0 || transport.ToBeRemoved || transport.CurrentPlanet != this.CurrentPlanet)
+                this.ObjectToTransport = null;
+            else if (Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, transport.LocationCenter, transport.UnitData.Immutable.LoneUnitRadius) <= transport.UnitData.Immutable.LoneUnitRadius)
+            {
+                this.TransportingObject = transport;
+                if (this.TransportingObject == null)
+                    this.ObjectToTransport = null;
+                else
+                    return;
+            }
+            else if (this.DestinationPoint != transport.LocationCenter)
+                this.SetDestinationInner(transport.LocationCenter, false);
+        }
 
         if (IsFullStatisticsCycle && this.UnitData.Immutable.SwallowsEnemyShips && this.ObjectToAssist != null && this.AbilityRechargeSeconds <= 0)
         {
