@@ -7,7 +7,8 @@ public partial class ForegroundObject
     /// running its front command (executed once, then checked for completion), heading for the wormhole of its current wormhole order, and otherwise moving toward its
     /// destination, speeding up by its acceleration each cycle up to its effective speed (scaled to
     /// the cycle rate by the move speed table), or jumping there when it teleports. On arrival the
-    /// next waypoint is taken. A unit ordered into a transport boards it on reaching it. Swallowers try to swallow their target on full-statistics cycles;
+    /// next waypoint is taken. A unit ordered into a transport boards it on reaching it; a unit assisting
+    /// another is in assistance range within its engineering range of it. Swallowers try to swallow their target on full-statistics cycles;
     /// idle units look for a queued waypoint on the first cycle of a turn.
     /// </summary>
     public void MovePlayerUnit(bool IsFullStatisticsCycle, bool IsFirstCycleOfTurn)
@@ -54,6 +55,19 @@ public partial class ForegroundObject
             else if (this.DestinationPoint != transport.LocationCenter)
                 this.SetDestinationInner(transport.LocationCenter, false);
         }
+
+        // A unit helping another (repairing it or boosting its build queue) helps only while the
+        // target is within its engineering range; out of range and idle, it heads for the target.
+        ForegroundObject assisted = this.ObjectToAssist;
+        if (assisted != null && assisted.CurrentPlanet == this.CurrentPlanet)
+        {
+            int engineeringRange = this.UnitData.Immutable.EngineeringRange;
+            this.IsInAssistanceRange = engineeringRange > 0 && Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, assisted.LocationCenter, engineeringRange) <= engineeringRange;
+            if (!this.IsInAssistanceRange && this.UnitData.MoveSpeed > 0 && Mat.IsPointEmpty(this.DestinationPoint))
+                this.SetDestinationInner(assisted.LocationCenter, false);
+        }
+        else
+            this.IsInAssistanceRange = false;
 
         if (IsFullStatisticsCycle && this.UnitData.Immutable.SwallowsEnemyShips && this.ObjectToAssist != null && this.AbilityRechargeSeconds <= 0)
         {
