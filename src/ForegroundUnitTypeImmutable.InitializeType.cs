@@ -474,8 +474,13 @@ public partial class ForegroundUnitTypeImmutable
         else if (name == "ZenithPowerGenerator") BaseEnergyProduction = 200000;
         else if (name.StartsWith("MetalHarvester")) BaseMetalProduction = 2 * mark;
         else if (name.StartsWith("ScienceLab")) BaseKnowledgeProduction = mark;
+        // Engineers repair and speed up the builds they assist at one base rate per mark.
         if (name.StartsWith("EngineerDrone") || name == "ExperimentalEngineer" || name == "MobileRepairStation")
+        {
             EngineeringRange = 3000 + 1000 * mark;
+            RepairBoostRate = (FInt)mark;
+            BuildAssistBoostRate = (FInt)mark;
+        }
         if (name.EndsWith("Scout") || name == "ScoutDrone" || name == "TachyonDrone")
             IsScout = true;
         InitializeAbilitiesFromName(name, kind, mark);
