@@ -550,13 +550,13 @@ public partial class ForegroundUnitTypeImmutable
 
         BuyCategory[] builds = null;
         if (Name == "SpaceDock" || Name == "IntragalacticWarpGateSpaceDock")
-            builds = new BuyCategory[] { BuyCategory.I, BuyCategory.II, BuyCategory.III };
+            builds = new BuyCategory[] { BuyCategory.IthruV };
         else if (Name.StartsWith("AdvancedFactory") || Name == "IntragalacticWarpGateAdvancedFactory")
             builds = new BuyCategory[] { BuyCategory.IV };
         else if (Name == "StarshipConstructor" || Name == "IntragalacticWarpGateStarshipConstructor")
-            builds = new BuyCategory[] { BuyCategory.StarshipI, BuyCategory.StarshipII, BuyCategory.StarshipIII };
+            builds = new BuyCategory[] { BuyCategory.Starship };
         else if (Name.StartsWith("AdvancedStarshipConstructor"))
-            builds = new BuyCategory[] { BuyCategory.StarshipIV };
+            builds = new BuyCategory[] { BuyCategory.AdvancedStarshipConstructor };
         else if (Name == "MissileSilo" || Name == "IntragalacticWarpGateMissileSilo")
             builds = new BuyCategory[] { BuyCategory.Missile };
         else if (Name.Contains("MercenarySpaceDock"))
