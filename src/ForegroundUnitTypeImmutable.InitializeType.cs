@@ -474,8 +474,13 @@ public partial class ForegroundUnitTypeImmutable
         else if (name == "ZenithPowerGenerator") BaseEnergyProduction = 200000;
         else if (name.StartsWith("MetalHarvester")) BaseMetalProduction = 2 * mark;
         else if (name.StartsWith("ScienceLab")) BaseKnowledgeProduction = mark;
+        // Engineers repair and speed up the builds they assist at one base rate per mark.
         if (name.StartsWith("EngineerDrone") || name == "ExperimentalEngineer" || name == "MobileRepairStation")
+        {
             EngineeringRange = 3000 + 1000 * mark;
+            RepairBoostRate = (FInt)mark;
+            BuildAssistBoostRate = (FInt)mark;
+        }
         if (name.EndsWith("Scout") || name == "ScoutDrone" || name == "TachyonDrone")
             IsScout = true;
         InitializeAbilitiesFromName(name, kind, mark);
@@ -545,13 +550,13 @@ public partial class ForegroundUnitTypeImmutable
 
         BuyCategory[] builds = null;
         if (Name == "SpaceDock" || Name == "IntragalacticWarpGateSpaceDock")
-            builds = new BuyCategory[] { BuyCategory.I, BuyCategory.II, BuyCategory.III };
+            builds = new BuyCategory[] { BuyCategory.IthruV };
         else if (Name.StartsWith("AdvancedFactory") || Name == "IntragalacticWarpGateAdvancedFactory")
             builds = new BuyCategory[] { BuyCategory.IV };
         else if (Name == "StarshipConstructor" || Name == "IntragalacticWarpGateStarshipConstructor")
-            builds = new BuyCategory[] { BuyCategory.StarshipI, BuyCategory.StarshipII, BuyCategory.StarshipIII };
+            builds = new BuyCategory[] { BuyCategory.Starship };
         else if (Name.StartsWith("AdvancedStarshipConstructor"))
-            builds = new BuyCategory[] { BuyCategory.StarshipIV };
+            builds = new BuyCategory[] { BuyCategory.AdvancedStarshipConstructor };
         else if (Name == "MissileSilo" || Name == "IntragalacticWarpGateMissileSilo")
             builds = new BuyCategory[] { BuyCategory.Missile };
         else if (Name.Contains("MercenarySpaceDock"))
