@@ -364,6 +364,12 @@ public partial class Game
     /// </summary>
     private void LinkObjectsReadInSync()
     {
+        // Each planet read only its linked planet numbers; every planet exists now, so the links
+        // are made here, before the orders below check them and the wormholes that follow them
+        // are placed.
+        for ( int i = 0; i < this.planets.Count; i++ )
+            for ( int j = 0; j < this.planets[i].LinkedPlanetIds.Count; j++ )
+                this.planets[i].AddLinkedPlanet( this.planets[this.planets[i].LinkedPlanetIds[j]] );
         List<ForegroundObject> objects = this.clientReceivingData_objectsToLink;
         for ( int i = 0; i < objects.Count; i++ )
         {
@@ -485,12 +491,6 @@ public partial class Game
         int end = Message.LastIndexOf( "|T1", StringComparison.Ordinal );
         if ( start > 0 && end >= start )
             this.Options.ReadStateString( Message.Substring( start, end - start ), false );
-
-        // Each planet read only its linked planet numbers; every planet exists now, so the links
-        // are made here, before the wormholes that follow them are placed.
-        for ( int i = 0; i < this.planets.Count; i++ )
-            for ( int j = 0; j < this.planets[i].LinkedPlanetIds.Count; j++ )
-                this.planets[i].AddLinkedPlanet( this.planets[this.planets[i].LinkedPlanetIds[j]] );
 
         // Capsules, wormholes and the other objects are not in the sync: they are placed again
         // from the map seed as at the start (capsules at the points each planet wrote).
