@@ -119,8 +119,8 @@ public class InboundWave
         StringBuilder builder = new StringBuilder();
         if ( this.Source.Length > 0 )
             builder.Append( this.Source ).Append( ": " );
-        builder.Append( ships ).Append( Language.Wave_To ).Append( this.ToPlanet.Name )
-            .Append( Language.Wave_In ).Append( Configuration.ToMinutesString( secondsLeft ) );
+        builder.Append( ships ).Append( ' ' ).Append( Language.Wave_To ).Append( ' ' ).Append( this.ToPlanet.Name )
+            .Append( ' ' ).Append( Language.Wave_In ).Append( ' ' ).Append( Configuration.ToMinutesString( secondsLeft ) );
         return builder.ToString();
     }
 
