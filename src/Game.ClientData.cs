@@ -369,7 +369,7 @@ public partial class Game
         {
             ForegroundObject fg = objects[i];
             if ( fg.OnlyForDuringLoadingData != null && fg.OnlyForDuringLoadingData.LoadedPlanet != null )
-                fg.SetCurrentPlanet( fg.OnlyForDuringLoadingData.LoadedPlanet, true, false );
+                fg.SetCurrentPlanet( fg.OnlyForDuringLoadingData.LoadedPlanet, true, true );
         }
         for ( int i = 0; i < objects.Count; i++ )
         {
