@@ -454,14 +454,17 @@ public static class AITactics
 
     /// <summary>
     /// Idle threat-fleet ships away from the fleet's current target go there (the fleet gathers
-    /// on its rally planet and strikes once the simulation picks a human target). Idle wave ships
+    /// on its rally planet and strikes once the simulation picks a human target), and idle special
+    /// forces ships to the special forces' current target. Idle wave ships
     /// (free-roaming) with nothing human left on their planet, such as a wave that emerged on an
     /// AI planet, go to the nearest planet with human strength.
     /// </summary>
     private static void SendIdleAttackersOn()
     {
         AIPlanet threatTarget = AILoop.Instance.TryGetAIPlanet( AILoop.Instance.CurrentThreatFleetTargetPlanetID );
+        AIPlanet specialForcesTarget = AILoop.Instance.TryGetAIPlanet( AILoop.Instance.CurrentSpecialForcesTargetPlanetID );
         Dictionary<AIPlanet, List<AIUnit>> threatByPlanet = new Dictionary<AIPlanet, List<AIUnit>>();
+        Dictionary<AIPlanet, List<AIUnit>> specialForcesByPlanet = new Dictionary<AIPlanet, List<AIUnit>>();
         Dictionary<AIPlanet, List<AIUnit>> waveByPlanet = new Dictionary<AIPlanet, List<AIUnit>>();
         List<AIUnit> units = AILoop.Instance.globalUnitsList;
         for ( int i = 0; i < units.Count; i++ )
@@ -481,6 +484,12 @@ public static class AITactics
                     continue;
                 groups = threatByPlanet;
             }
+            else if ( unit.AIBehaviorType == AIBehaviorType.SpecialForces )
+            {
+                if ( specialForcesTarget == null || unit.CurrentPlanet == specialForcesTarget )
+                    continue;
+                groups = specialForcesByPlanet;
+            }
             else if ( unit.AIBehaviorType == AIBehaviorType.Normal && unit.IsFreeRoaming )
             {
                 if ( GetHasHumanStrength( unit.CurrentPlanet ) )
@@ -496,6 +505,8 @@ public static class AITactics
         }
         foreach ( KeyValuePair<AIPlanet, List<AIUnit>> pair in threatByPlanet )
             SetWormholePath( pair.Value, AIRouting.ConvertPathToString( AIRouting.FindShortestPathBetweenPlanets( pair.Key, threatTarget, true ) ), false );
+        foreach ( KeyValuePair<AIPlanet, List<AIUnit>> pair in specialForcesByPlanet )
+            SetWormholePath( pair.Value, AIRouting.ConvertPathToString( AIRouting.FindShortestPathBetweenPlanets( pair.Key, specialForcesTarget, false ) ), false );
         foreach ( KeyValuePair<AIPlanet, List<AIUnit>> pair in waveByPlanet )
         {
             AIRouting.FindDistancesFromPlanets_IgnoringOwnershipAndHostility( pair.Key );
