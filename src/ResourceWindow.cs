@@ -623,11 +623,11 @@ public class ResourceWindow : AbstractZenmevelWindow
 
         // This shows the primary AI's effective progression and tech level. The secondary AI's
         // tech level is added only when it differs.
-        this.aiProgressCurrentLabel.Buffer.Add( ai.AIProgressionLevelEffective ).Add( " (" ).Add( ForegroundObject.ShipLevelStrings[ai.AITechLevel] );
+        this.aiProgressCurrentLabel.Buffer.Add( ai.AIProgressionLevelEffective ).Add( " (" ).Add( ForegroundObject.ShipLevelStrings[ai.AITechLevel - 1] );
         // Both AI slots are read by fixed PlayerType index, so the players array must contain
         // them.
         if( ai.AITechLevel != Game.Instance.players[(int)PlayerEnum.S1_NeinzulQPlayer].AITechLevel )
-            this.aiProgressCurrentLabel.Buffer.Add( " / " ).Add( ForegroundObject.ShipLevelStrings[Game.Instance.players[(int)PlayerEnum.S1_NeinzulQPlayer].AITechLevel] );
+            this.aiProgressCurrentLabel.Buffer.Add( " / " ).Add( ForegroundObject.ShipLevelStrings[Game.Instance.players[(int)PlayerEnum.S1_NeinzulQPlayer].AITechLevel - 1] );
         this.aiProgressCurrentLabel.Buffer.Add( ')' );
 
 
