@@ -378,7 +378,7 @@ public partial class Game
         {
             ForegroundObject fg = objects[i];
             if ( fg.OnlyForDuringLoadingData != null && fg.OnlyForDuringLoadingData.LoadedPlanet != null )
-                fg.SetCurrentPlanet( fg.OnlyForDuringLoadingData.LoadedPlanet, false, false );
+                fg.SetCurrentPlanet( fg.OnlyForDuringLoadingData.LoadedPlanet, false, true );
         }
         for ( int i = 0; i < objects.Count; i++ )
         {
