@@ -483,6 +483,12 @@ public partial class ForegroundUnitTypeImmutable
         }
         if (name.EndsWith("Scout") || name == "ScoutDrone" || name == "TachyonDrone")
             IsScout = true;
+        // Losing an AI command station (its planet is taken) alerts the AI; so does losing an AI
+        // structure whose "...NoAIP" twin exists, which is the same structure without that cost.
+        if ((name.StartsWith("OrbitalCommandStation") && name.EndsWith("AI")) || name.StartsWith("AICommandStation_"))
+            PositiveAIProgressionOnDeath = 20;
+        else if (Enum.IsDefined(typeof(ForegroundObjectType), name + "NoAIP"))
+            PositiveAIProgressionOnDeath = 10;
         InitializeAbilitiesFromName(name, kind, mark);
         HullType = GetHullTypeForFamily(kind, ShipType);
         if (BaseMoveSpeed <= 0)
