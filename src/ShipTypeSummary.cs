@@ -624,8 +624,8 @@ public class ShipTypeSummary : IBoundedSelfRenderer {
             }
         } else {
             if (Game.Instance.ShowGuideForMark >= 1 && GlobalProtoType != null) {
-                text = ForegroundObject.ShipLevelStrings[Game.Instance.ShowGuideForMark];
-                textColor = ForegroundObject.ShipLevelColors[Game.Instance.ShowGuideForMark];
+                text = ForegroundObject.ShipLevelStrings[Game.Instance.ShowGuideForMark - 1];
+                textColor = ForegroundObject.ShipLevelColors[Game.Instance.ShowGuideForMark - 1];
             } else {
                 if (TotalMy > 0) {
                     text = TotalMy.ToString("#,##0");
