@@ -1,0 +1,40 @@
+using System.Linq;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    [Collection("Game")]
+    public class BuildQueueTests
+    {
+        private readonly GameFixture game;
+
+        public BuildQueueTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        /// <summary>
+        /// Selecting the home space dock fills the build menu with its ships; clicking the
+        /// fighter's button queues one, and the dock builds it.
+        /// </summary>
+        [Fact]
+        public void SpaceDockBuildMenuQueuesAFighterThatGetsBuilt()
+        {
+            game.StartGame();
+            ForegroundObject dock = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.SpaceDock);
+            int fighters = Game.Instance.globalFgObjectsInternal.Values.Count(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.Fighter);
+            game.Frame();
+            dock.IsSelectedNonSim = true;
+            Game.Instance.SelectedChangedNonSim = true;
+            game.Frame();
+            GameButton fighterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.Fighter);
+
+            fighterButton.DoTypeClicked(true, true);
+            for (int frame = 0; Game.Instance.globalFgObjectsInternal.Values.Count(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.Fighter && !o.IsSelfBuilding) <= fighters; frame++)
+            {
+                Assert.True(frame < 60 * 90, "no fighter was built");
+                game.Frame();
+            }
+        }
+    }
+}
