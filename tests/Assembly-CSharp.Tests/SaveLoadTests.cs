@@ -23,6 +23,11 @@ namespace AssemblyCSharp.Tests
             scenarios.AllowDuplicateScenarios = true;
             scenarios.TotalAlternateChampionUnlockMagnitude = 1234567;
             scenarios.SpentAlternateChampionUnlockMagnitude = 89;
+            ForegroundObject ship = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0 && o.CurrentPlanet != null);
+            Planet twoAway = ship.CurrentPlanet.LinkedPlanets.SelectMany(p => p.LinkedPlanets).First(p => p != ship.CurrentPlanet && !ship.CurrentPlanet.LinkedPlanets.Contains(p));
+            GameCommand order = GameCommand.Create(GameCommandType.SetWormholePath, false);
+            order.Fill(ship.FGObjectNumber.ToString(), "A" + twoAway.PlanetNumber, 0, 1, 0);
+            order.Execute();
             string file = Path.Combine(GameFixture.DataFolder, "Save", "round trip.sav");
             Game.Instance.DoSaveGame(file);
             string saved = Summary();
@@ -58,6 +63,9 @@ namespace AssemblyCSharp.Tests
                     .Append(string.Join(",", planet.LinkedPlanets.Select(p => p.PlanetNumber))).Append('\n');
             foreach (var units in Game.Instance.globalFgObjectsInternal.Values.GroupBy(o => o.UnitData.PlayerNumber + " " + o.UnitData.Immutable.Type).OrderBy(g => g.Key))
                 text.Append(units.Key).Append(' ').Append(units.Count()).Append('\n');
+            foreach (ForegroundObject unit in Game.Instance.globalFgObjectsInternal.Values.Where(o => o.UnitData.PlayerNumber == 0).OrderBy(o => o.FGObjectNumber))
+                text.Append(unit.FGObjectNumber).Append(unit.LocationCenter).Append(unit.DestinationPoint)
+                    .Append(unit.CurrentCommands == null ? "" : string.Join(",", unit.CurrentCommands.Select(c => c.Type + ">" + (c.TargetPlanet == null ? -1 : c.TargetPlanet.PlanetNumber)))).Append('\n');
             return text.ToString();
         }
     }
