@@ -513,6 +513,10 @@ public partial class Player
         this.MarkIIIShipCount = 0;
         this.MarkIVShipCount = 0;
         this.MarkVShipCount = 0;
+        // The energy totals are sums over these units, so they go with them.
+        this.NetEnergy = 0;
+        this.PositiveEnergy = 0;
+        this.NegativeEnergy = 0;
 
         this.StarshipsAttacked.Clear();
         this.StarshipsIdle.Clear();
