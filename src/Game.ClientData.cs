@@ -13,8 +13,6 @@ public partial class Game
     private int clientReceivingData_fgSyncVersion = 0;
     /// <summary>Objects read in this sync whose links to other objects still have to be made.</summary>
     private readonly List<ForegroundObject> clientReceivingData_objectsToLink = new List<ForegroundObject>();
-    /// <summary>The number of the planet in view when C_ClearEntireGame came (-1: none), viewed again once the sync is read.</summary>
-    private int clientReceivingData_planetNumberInView = -1;
 
     public void ClientReceivingData( NetworkMessageType Type, string Message )
     {
@@ -158,7 +156,6 @@ public partial class Game
                     break;
                 case NetworkMessageType.C_ClearEntireGame:
                     this.FreezeGameLoop = true;
-                    this.clientReceivingData_planetNumberInView = this.LocalCurrentPlanetNonSim == null ? -1 : this.LocalCurrentPlanetNonSim.PlanetNumber;
                     this.ClearEntireGame( false, false );
                     this.Turn = Convert.ToInt32( Message );
                     this.ProcessingTurn = this.Turn;
@@ -499,8 +496,9 @@ public partial class Game
         // from the map seed as at the start (capsules at the points each planet wrote).
         this.PopulateJunk( false, 1 );
 
-        // A save being loaded is started by its own last steps; a client joining starts here.
-        if ( this.CurrentMultiStageProcess != MultiStageProcessType.LoadSavegame && !this.IsGameHostNonSim )
+        // A save being read (not yet host) is started by its own last steps; a client joining, and
+        // the host reading its own sync (a tutorial's start, a player rejoining, a resync), start here.
+        if ( this.CurrentMultiStageProcess != MultiStageProcessType.LoadSavegame || this.IsGameHostNonSim )
         {
             this.InLobby = false;
             this.SetRunStatus( RunStatus.Running, false );
@@ -508,14 +506,6 @@ public partial class Game
             this.ResetLatency();
             this.WaitingOnNextTurn = true;
             this.LastTurnEnd = DateTime.Now;
-        }
-        // The host reads its own syncs too (a tutorial's start, a resync for a player): it views
-        // the planet it looked at before the clear again and its game loop goes on.
-        else if ( this.CurrentMultiStageProcess != MultiStageProcessType.LoadSavegame )
-        {
-            if ( this.clientReceivingData_planetNumberInView >= 0 && this.clientReceivingData_planetNumberInView < this.planets.Count )
-                this.SetCurrentPlanet( this.planets[this.clientReceivingData_planetNumberInView] );
-            this.FreezeGameLoop = false;
         }
     }
 }
