@@ -161,6 +161,7 @@ public class Achievement
             case AchievementType.Control50Planets_Ingame_Gold: return GetControlledPlanetCount( Player ) >= 50;
             case AchievementType.Control80Planets_Ingame_Gold: return GetControlledPlanetCount( Player ) >= 80;
             case AchievementType.Control110Planets_Ingame_Gold: return GetControlledPlanetCount( Player ) >= 110;
+            case AchievementType.EXP3_IHaveABadFeelingAboutThis_Bronze: return SpecialLogic_FallenSpire.Instance.SatisfiedAchievements.Contains( Type );
         }
         return false;
     }
