@@ -43,8 +43,8 @@ public class Achievement
             this.Level = AchievementLevel.Bronze;
         this.IsToBeDisplayed = Language.CurrentAchievements != null && Language.CurrentAchievements.Contains( key );
         this.Name = this.IsToBeDisplayed ? Language.CurrentAchievements.GetValue( key ) : key;
-        this.Description = Language.CurrentAchievements != null && Language.CurrentAchievements.Contains( key + "_Description" )
-            ? Language.CurrentAchievements.GetValue( key + "_Description" ) : "";
+        this.Description = Language.CurrentAchievements != null && Language.CurrentAchievements.Contains( key + "_Desc" )
+            ? Language.CurrentAchievements.GetValue( key + "_Desc" ) : "";
         this.OrderName = GetBaseName( key ) + " " + (int)this.Level;
     }
 
