@@ -19,9 +19,10 @@ public partial class Game
     }
 
     /// <summary>
-    /// Takes an object out of the game: the story logic's list, its removal clean-up (with its events, such as victory
-    /// checks, when TriggerEvents is set; a unit handed to another player skips them), its
-    /// owner's lists, the selection and cursor, the special-type counts and the registry. The
+    /// Takes an object out of the game: the story logic's list, its owner's lists (first, so the
+    /// victory check sees a dying home command station gone), its removal clean-up (with its events,
+    /// such as victory checks, when TriggerEvents is set; a unit handed to another player skips
+    /// them), the selection and cursor, the special-type counts and the registry. The
     /// AI's copy is dropped through the AI command queue.
     /// </summary>
     public void RemoveFgObject( ForegroundObject FGObject, bool TriggerEvents )
@@ -30,9 +31,9 @@ public partial class Game
             return;
         if ( FGObject.UnitData != null && FGObject.UnitData.Immutable.IsRelatedToFallenSpireSpecialLogic )
             SpecialLogic_FallenSpire.Instance.PerformPreRemovalLogicForObject( FGObject );
-        FGObject.RemovalEventCleanup( TriggerEvents );
         if ( FGObject.UnitData != null && FGObject.UnitData.Player != null )
             FGObject.UnitData.Player.RemoveShip( FGObject );
+        FGObject.RemovalEventCleanup( TriggerEvents );
 
         if ( this.selectedObjs.Remove( FGObject ) )
             this.SelectedChangedNonSim = true;
