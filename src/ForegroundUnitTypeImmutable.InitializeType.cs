@@ -537,6 +537,13 @@ public partial class ForegroundUnitTypeImmutable
             IsReclamator = true;
         if (Name == "AIHomeCommandStation")
             IsAIHomeCommandStation = true;
+        // Hackers are named for their hack; the design-server hackers corrupt or download designs.
+        if (Name == "DesignServerCorruptionHacker")
+            HackerType = HackerType.ShipDesignCorruptor;
+        else if (Name == "DesignServerDownloadHacker")
+            HackerType = HackerType.ShipDesignDownloader;
+        else if (Name.EndsWith("Hacker") && Enum.IsDefined(typeof(HackerType), Name))
+            HackerType = (HackerType)Enum.Parse(typeof(HackerType), Name);
 
         switch (Kind)
         {
