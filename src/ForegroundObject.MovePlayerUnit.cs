@@ -4,12 +4,14 @@ public partial class ForegroundObject
 {
     /// <summary>
     /// One sim cycle of movement: fading in, going through a wormhole it has faded out into,
-    /// running its front command (executed once, then checked for completion), heading for the wormhole of its current wormhole order, and otherwise moving toward its
-    /// destination, speeding up by its acceleration each cycle up to its effective speed (scaled to
-    /// the cycle rate by the move speed table), or jumping there when it teleports. On arrival the
-    /// next waypoint is taken. A unit ordered into a transport boards it on reaching it; a unit assisting
-    /// another is in assistance range within its engineering range of it. Swallowers try to swallow their target on full-statistics cycles;
-    /// idle units look for a queued waypoint on the first cycle of a turn.
+    /// running its front command (executed once, then checked for completion), heading for the
+    /// wormhole of its current wormhole order, and otherwise moving toward its destination,
+    /// speeding up by its acceleration each cycle up to its effective speed (scaled to the cycle
+    /// rate by the move speed table), or jumping there when it teleports. On arrival the next
+    /// waypoint is taken. A unit ordered into a transport boards it on reaching it; a unit
+    /// assisting another is in assistance range within its engineering range of it. Swallowers try
+    /// to swallow their target on full-statistics cycles; idle units look for a queued waypoint on
+    /// the first cycle of a turn.
     /// </summary>
     public void MovePlayerUnit(bool IsFullStatisticsCycle, bool IsFirstCycleOfTurn)
     {

@@ -440,9 +440,6 @@ public partial class Player
         this.LastExhaustedKnowledge = 0;
         this.LastConstructionEventGameSecond = 0;
         this.HasHadResourceEvent = false;
-        this.NetEnergy = 0;
-        this.PositiveEnergy = 0;
-        this.NegativeEnergy = 0;
         this.IsShortOnEnergy = false;
         this.Stats = new PlayerStats();
         this.ExperiencePoints = 0;
