@@ -206,12 +206,11 @@ public class MainMenu : AbstractZenmevelWindow
     protected override void SubclassPreShow()
     {
         // A default profile is created when none exists, so the profile button text and later code
-        // always have a current profile. It is also added to the profile list so it appears among
-        // the saved profiles.
+        // always have a current profile. It is not added to the profile list, so start-up still
+        // asks for the first profile, which then replaces it.
         if( Game.Instance.GameSettings.CurrentProfile == null )
         {
             Game.Instance.GameSettings.CurrentProfile = new PlayerProfile("TestPlayerName", Player.AvailableColors[0] );
-            Game.Instance.GameSettings.PlayerProfiles.Add( Game.Instance.GameSettings.CurrentProfile );
         }
         // The profile name is added to the label each time the menu is shown, so a profile changed
         // elsewhere is shown after returning.

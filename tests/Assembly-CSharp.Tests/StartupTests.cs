@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 namespace AssemblyCSharp.Tests
@@ -26,6 +27,33 @@ namespace AssemblyCSharp.Tests
                     built++;
             Assert.True(built > 300, built + " unit types");
             Assert.Equal(ForegroundObjectType.Fighter, DatabaseContent.UnitTypes[(int)ForegroundObjectType.Fighter].Immutable.Type);
+        }
+
+        /// <summary>
+        /// A new user's main menu draws before the start's last step, which asks for a first
+        /// profile while none is saved: the menu shows a placeholder name but saves no profile.
+        /// </summary>
+        [Fact]
+        public void MainMenuBeforeAnyProfileSavesNone()
+        {
+            GameSettings settings = Game.Instance.GameSettings;
+            List<PlayerProfile> profiles = new List<PlayerProfile>(settings.PlayerProfiles);
+            PlayerProfile current = settings.CurrentProfile;
+            game.MainMenu();
+            try
+            {
+                settings.PlayerProfiles.Clear();
+                settings.CurrentProfile = null;
+                game.Frame();
+                Assert.Equal("TestPlayerName", settings.CurrentPlayerName);
+                Assert.Empty(settings.PlayerProfiles);
+            }
+            finally
+            {
+                settings.PlayerProfiles.Clear();
+                settings.PlayerProfiles.AddRange(profiles);
+                settings.CurrentProfile = current;
+            }
         }
     }
 }
