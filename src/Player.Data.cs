@@ -382,8 +382,9 @@ public partial class Player
     {
         if ( ClearLobbyData )
         {
-            // A freed human slot is open for the next joiner; the AI slots stay closed until set up.
-            this.Type = this.Number < 8 ? PlayerType.Open : PlayerType.Closed;
+            // A freed human slot is open for the next joiner; the AI slots are AI players, as the
+            // lobby reads them (its start checks count their colors).
+            this.Type = this.Number < 8 ? PlayerType.Open : PlayerType.AI;
             this.Name = "";
             // Human slots cycle through the human colors; the two AI slots and any later slot take
             // the reserved colors at the end.

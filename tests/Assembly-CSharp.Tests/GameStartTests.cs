@@ -55,5 +55,31 @@ namespace AssemblyCSharp.Tests
             Assert.Contains(Game.Instance.globalFgObjectsInternal.Values, o => o.UnitData.PlayerNumber == 8);
             Assert.Contains(Game.Instance.globalFgObjectsInternal.Values, o => o.UnitData.PlayerNumber == 0);
         }
+
+        /// <summary>
+        /// An AI given the host's colour in the lobby stops Start Game with the colour message.
+        /// </summary>
+        [Fact]
+        public void LobbyAIOnTheHostsColorStopsTheStart()
+        {
+            game.HostLobby();
+            try
+            {
+                LobbyAIPlayerControlSet ai = LobbyPlayer.Instance.AIPlayerControlSets[0];
+                ai.PlayerColorSelect.SetSelectedItem(Game.Instance.players[0].Color);
+                ai.HandleChangeToAIPlayer();
+                Game.Instance.StartGameFromLobby();
+                Assert.Equal(MultiStageProcessType.None, Game.Instance.CurrentMultiStageProcess);
+                for (int frame = 0; !LobbyPlayer.Instance.ChatMessages.Contains(Language.Current.GetValue("ColorConflictM")); frame++)
+                {
+                    Assert.True(frame < 60, "no colour message");
+                    game.Frame();
+                }
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
