@@ -5,9 +5,10 @@ using System.Collections.Generic;
 /// One achievement. Its level comes from the _Bronze/_Silver/_Gold ending of its type name and
 /// its texts from the achievement strings; what earns it is read from the name too:
 /// "Beat{AIType}" and the named AI-type puns are won against that AI, "WonWith{plot or minor
-/// faction}" is won with it enabled, and the _Ingame_ ones are reached during play (points, hours,
-/// kills, losses, excess energy, reclaims, scraps, planets held). Completion is kept in the
-/// current profile and passed on to Steam.
+/// faction}" is won with it enabled, the "10" ones by the profile's finished games reaching ten,
+/// and the _Ingame_ ones are reached during play (points, hours, knowledge saved, kills, losses,
+/// excess energy, reclaims, scraps, planets held). Completion is kept in the current profile and
+/// passed on to Steam.
 /// </summary>
 public class Achievement
 {
@@ -134,6 +135,7 @@ public class Achievement
             case AchievementType.TimeFifteenHours_Ingame_Silver: return Game.Instance.GameSecond >= 15 * 3600;
             case AchievementType.TimeTwentyFourHours_Ingame_Gold: return Game.Instance.GameSecond >= 24 * 3600;
             case AchievementType.TimeThirtySixHours_Ingame_Gold: return Game.Instance.GameSecond >= 36 * 3600;
+            case AchievementType.ExtremeKSaver_Ingame_Gold: return Player.StoredKnowledge >= 100000;
             case AchievementType.MaxedOutResources_Ingame_Gold: return Player.StoredMetal >= (FInt)Player.GetEffectiveResourceCap();
             case AchievementType.Kill30K_Ingame_Bronze: return Player.Stats.TotalShipsKilled >= 30000;
             case AchievementType.Kill75K_Ingame_Silver: return Player.Stats.TotalShipsKilled >= 75000;
@@ -176,8 +178,9 @@ public class Achievement
     }
 
     /// <summary>
-    /// Run once when the game ends: losses and victories, the map-size wins, co-op, and the
-    /// achievements for beating a kind of AI or winning with a plot or minor faction on.
+    /// Run once when the game ends: losses and victories (and their ten-game versions), the
+    /// map-size wins, co-op, and the achievements for beating a kind of AI or winning with a plot
+    /// or minor faction on.
     /// </summary>
     public static void CheckAllEndGameCompletion()
     {
@@ -185,9 +188,11 @@ public class Achievement
         if ( player == null || player.Type != PlayerType.Player )
             return;
         // Victory is judged the same way as for the logged game result.
-        bool isVictory = new PlayerGameResult( Game.Instance.MapRandomSeed, Game.Instance.Options, Game.Instance.players,
-            player.Number, Game.Instance.GameSecond, true ).IsVictory;
-        if ( !isVictory )
+        PlayerGameResult finished = new PlayerGameResult( Game.Instance.MapRandomSeed, Game.Instance.Options, Game.Instance.players,
+            player.Number, Game.Instance.GameSecond, true );
+        foreach ( AchievementType type in GetTenGameAchievementsReached( Game.Instance.GameSettings.CurrentProfile, finished ) )
+            ImmediatelyMarkComplete( type );
+        if ( !finished.IsVictory )
         {
             ImmediatelyMarkComplete( AchievementType.FirstLoss );
             return;
@@ -229,6 +234,33 @@ public class Achievement
         foreach ( KeyValuePair<AchievementType, AIType> pair in PunsForBeatenAITypes )
             if ( GetHasBeatenAIType( pair.Value, GetDifficultyForLevel( pair.Key ) ) )
                 ImmediatelyMarkComplete( pair.Key );
+    }
+
+    /// <summary>
+    /// The ten-game achievements (each ten version is its first one + 1) that the profile's
+    /// finished games reach with Finished, the game just ended (it is logged after the checks):
+    /// ten losses, ten victories, twenty victories (double ten), and ten or twenty finished games
+    /// all won (full ten). The profile keeps one result per map seed, so a map played again
+    /// counts once.
+    /// </summary>
+    public static List<AchievementType> GetTenGameAchievementsReached( PlayerProfile Profile, PlayerGameResult Finished )
+    {
+        int victories = Finished.IsVictory ? 1 : 0;
+        int losses = 1 - victories;
+        if ( Profile != null )
+            foreach ( PlayerGameResult result in Profile.BestMapResults.Values )
+                if ( result.IsGameOver && result.MapSeed != Finished.MapSeed )
+                {
+                    if ( result.IsVictory ) victories++;
+                    else losses++;
+                }
+        List<AchievementType> reached = new List<AchievementType>();
+        if ( losses >= 10 ) reached.Add( AchievementType.FirstLoss + 1 );
+        if ( victories >= 10 ) reached.Add( AchievementType.FirstVictory_Silver + 1 );
+        if ( victories >= 20 ) reached.Add( AchievementType.FirstDouble10Victory_Gold );
+        if ( losses == 0 && victories >= 10 ) reached.Add( AchievementType.Full10Victory_Gold );
+        if ( losses == 0 && victories >= 20 ) reached.Add( AchievementType.Full10DoubleVictory_Gold );
+        return reached;
     }
 
     /// <summary>
