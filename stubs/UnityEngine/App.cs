@@ -21,7 +21,8 @@ namespace UnityEngine
     {
         Error = 0,
         Warning = 2,
-        Log = 3
+        Log = 3,
+        Exception = 4
     }
 
     public enum ThreadPriority
@@ -66,18 +67,23 @@ namespace UnityEngine
         /// <summary>Nothing is rendered, so there is no picture to save.</summary>
         public static void CaptureScreenshot(string filename) { }
 
-        internal static void Log(string message, LogType type)
+        internal static void Log(string message, LogType type) { Log(message, new StackTrace(2, true).ToString(), type); }
+
+        internal static void Log(string message, string stackTrace, LogType type)
         {
             Console.WriteLine(message);
             LogCallback handler = logCallback;
             if (handler != null)
-                handler(message, new StackTrace(2, true).ToString(), type);
+                handler(message, stackTrace, type);
         }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Application.Log(message == null ? "Null" : message.ToString(), LogType.Log); }
+
+        /// <summary>Logs the exception's type and message, with its stack trace, as an Exception.</summary>
+        public static void LogException(Exception exception) { Application.Log(exception.GetType().FullName + ": " + exception.Message, exception.StackTrace, LogType.Exception); }
     }
 
     /// <summary>Advanced by the host, once per frame.</summary>

@@ -4,8 +4,9 @@
 // How a host drives it, once per GUI event: set Event.current to the event (a Layout, a key or mouse
 // event, or a Repaint), then send "OnGUI" to the game's objects. A Repaint event clears
 // GUI.DrawnForHost; every label, box, button, toggle and text field drawn during it is recorded there
-// with its screen rect and text. A mouse event is aimed at a point (Event.mousePosition, from the top
-// left) or, if Event.targetTextForHost is set, at the controls whose text is that text.
+// with its screen rect, text and style. Every event carries the mouse position (Event.mousePosition,
+// from the top left). A mouse event is aimed at that point or, if Event.targetTextForHost is set, at
+// the controls whose text is that text. A ScrollWheel event scrolls the scroll view under the mouse.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -195,6 +196,8 @@ namespace UnityEngine
             /// <summary>Where on the screen, from the top left.</summary>
             public Rect Rect;
             public string Text;
+            /// <summary>The style it was drawn with, which measures its text.</summary>
+            public GUIStyle Style;
         }
 
         /// <summary>Host hook: every label, box, button, toggle and text field of the last Repaint, in drawing order.</summary>
@@ -204,12 +207,16 @@ namespace UnityEngine
         {
             public Vector2 Origin;
             public Rect Visible;
+            public string Name;
+            public Vector2 Scrolled;
         }
 
         private static readonly Stack<Clip> clips = new Stack<Clip>();
         private static string nextControlName;
         private static int controlCount;
         private static string focusedControlName;
+        /// <summary>Scroll positions set by the wheel, for the scroll view's next BeginScrollView.</summary>
+        private static readonly Dictionary<string, Vector2> wheelScrolled = new Dictionary<string, Vector2>();
         /// <summary>Whether the focused control was drawn in the current pass; a control no longer
         /// drawn loses the keyboard focus, as in the engine.</summary>
         private static bool focusedControlDrawn;
@@ -234,9 +241,9 @@ namespace UnityEngine
                 DrawnForHost.Clear();
         }
 
-        public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text, style); }
 
-        public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text); }
+        public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text, style); }
 
         public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
 
@@ -244,7 +251,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             NextControl();
-            Record("Button", position, text);
+            Record("Button", position, text, style);
             return Clicked(position, text);
         }
 
@@ -254,7 +261,7 @@ namespace UnityEngine
         public static bool RepeatButton(Rect position, string text, GUIStyle style)
         {
             NextControl();
-            Record("RepeatButton", position, text);
+            Record("RepeatButton", position, text, style);
             Event e = Event.current;
             if (e.type == EventType.Repaint)
                 return Input.GetKey(KeyCode.Mouse0) && IsUnderMouse(position, text);
@@ -264,7 +271,7 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, string text)
         {
             NextControl();
-            Record("Toggle", position, (value ? "[x] " : "[ ] ") + text);
+            Record("Toggle", position, (value ? "[x] " : "[ ] ") + text, skin.button);
             return Clicked(position, text) ? !value : value;
         }
 
@@ -298,10 +305,17 @@ namespace UnityEngine
         }
 
         /// <summary>Drawing up to EndScrollView happens in viewRect's coordinates, scrolled by
-        /// scrollPosition and seen through position.</summary>
+        /// scrollPosition (kept inside viewRect) and seen through position. After the wheel has
+        /// scrolled it, the scroll position the wheel set.</summary>
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
         {
-            NextControl();
+            string name = NextControl();
+            Vector2 scrolled;
+            if (wheelScrolled.TryGetValue(name, out scrolled))
+            {
+                scrollPosition = scrolled;
+                wheelScrolled.Remove(name);
+            }
             scrollPosition.x = Math.Max(0f, Math.Min(scrollPosition.x, viewRect.width - position.width));
             scrollPosition.y = Math.Max(0f, Math.Min(scrollPosition.y, viewRect.height - position.height));
             Vector2 outer = Origin;
@@ -309,14 +323,25 @@ namespace UnityEngine
             Clip clip = new Clip();
             clip.Origin = new Vector2(onScreen.x - scrollPosition.x - viewRect.x, onScreen.y - scrollPosition.y - viewRect.y);
             clip.Visible = clips.Count == 0 ? onScreen : Intersect(clips.Peek().Visible, onScreen);
+            clip.Name = name;
+            clip.Scrolled = scrollPosition;
             clips.Push(clip);
             return scrollPosition;
         }
 
+        /// <summary>A wheel event over the scroll view scrolls it by 20 pixels per unit of
+        /// Event.delta, as in the engine; the innermost view under the mouse takes it.</summary>
         public static void EndScrollView()
         {
-            if (clips.Count > 0)
-                clips.Pop();
+            if (clips.Count == 0)
+                return;
+            Clip clip = clips.Pop();
+            Event e = Event.current;
+            if (e.type == EventType.ScrollWheel && clip.Visible.Contains(e.rawMousePosition))
+            {
+                wheelScrolled[clip.Name] = clip.Scrolled + e.delta * 20f;
+                e.Use();
+            }
         }
 
         /// <summary>Nothing is drawn.</summary>
@@ -348,11 +373,11 @@ namespace UnityEngine
             return new Rect(xMin, yMin, Math.Max(0f, xMax - xMin), Math.Max(0f, yMax - yMin));
         }
 
-        private static void Record(string kind, Rect position, string text)
+        private static void Record(string kind, Rect position, string text, GUIStyle style)
         {
             if (Event.current.rawType != EventType.Repaint)
                 return;
-            DrawnForHost.Add(new DrawnForHostItem { Kind = kind, Rect = ToScreen(position), Text = text ?? "" });
+            DrawnForHost.Add(new DrawnForHostItem { Kind = kind, Rect = ToScreen(position), Text = text ?? "", Style = style });
         }
 
         /// <summary>Whether the current event is aimed at this control: by its text when the event
@@ -368,11 +393,12 @@ namespace UnityEngine
             return ToScreen(position).Contains(point);
         }
 
-        /// <summary>A left mouse-down aimed at the control is taken by it; the mouse-up is the click.</summary>
+        /// <summary>A mouse-down of any button aimed at the control is taken by it, as in the
+        /// engine; the mouse-up is the click.</summary>
         private static bool Clicked(Rect position, string text)
         {
             Event e = Event.current;
-            if (!e.isMouse || e.button != 0 || !IsUnderMouse(position, text))
+            if (!e.isMouse || !IsUnderMouse(position, text))
                 return false;
             e.Use();
             return e.rawType == EventType.MouseUp;
@@ -411,7 +437,7 @@ namespace UnityEngine
                     e.Use();
                 }
             }
-            Record(kind, position, maskChar == '\0' ? text : new string(maskChar, text.Length));
+            Record(kind, position, maskChar == '\0' ? text : new string(maskChar, text.Length), skin.textField);
             return text;
         }
     }

@@ -343,7 +343,8 @@ namespace UnityEngine
         /// <summary>Whether the mouse button (0 left, 1 right, 2 middle) is held down now.</summary>
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 
-        /// <summary>Follows each key and mouse event the host hands to Event.current.</summary>
+        /// <summary>Follows each event the host hands to Event.current: the keys and buttons it
+        /// presses or releases, and the mouse position every event carries.</summary>
         internal static void Observe(Event e)
         {
             switch (e.rawType)
@@ -362,8 +363,7 @@ namespace UnityEngine
                     held.Remove(KeyCode.Mouse0 + e.button);
                     break;
             }
-            if (e.isMouse)
-                mousePosition = new Vector3(e.rawMousePosition.x, Screen.height - e.rawMousePosition.y, 0f);
+            mousePosition = new Vector3(e.rawMousePosition.x, Screen.height - e.rawMousePosition.y, 0f);
         }
     }
 }

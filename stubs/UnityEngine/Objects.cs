@@ -102,14 +102,23 @@ namespace UnityEngine
         }
 
         /// <summary>Host hook (engine API): calls the named method (Start, Update, OnGUI, ...) on every
-        /// component that has one, public or not, as the engine does each frame.</summary>
+        /// component that has one, public or not, as the engine does each frame. An exception thrown
+        /// by the method is logged (Debug.LogException) and the next component is called.</summary>
         public void SendMessage(string methodName)
         {
             foreach (Component component in components.ToArray())
             {
                 MethodInfo method = component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                if (method != null)
+                if (method == null)
+                    continue;
+                try
+                {
                     method.Invoke(component, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
             }
         }
 

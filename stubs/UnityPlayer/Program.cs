@@ -12,12 +12,15 @@ internal static class Program
     private const float FrameSeconds = 1f / 60f;
     private static readonly List<GameObject> scene = new List<GameObject>();
     private static Assembly game;
+    /// <summary>Where the mouse is, from the top left; every event the host sends carries it.</summary>
+    private static Vector2 mouse = new Vector2(640, 400);
 
     private static int Main(string[] args)
     {
-        if (args.Length != 1)
+        // The player's command-line switches may follow the script; the game reads them itself.
+        if (args.Length < 1)
         {
-            Console.Error.WriteLine("usage: mono UnityPlayer.exe <script>");
+            Console.Error.WriteLine("usage: mono UnityPlayer.exe <script> [player switches]");
             return 2;
         }
         string[] steps = File.ReadAllLines(args[0]);
@@ -44,6 +47,7 @@ internal static class Program
             int space = step.IndexOf(' ');
             string verb = space < 0 ? step : step.Substring(0, space);
             string rest = space < 0 ? "" : step.Substring(space + 1);
+            string[] words = rest.Split(' ');
             switch (verb)
             {
                 case "frames":
@@ -66,8 +70,26 @@ internal static class Program
                     Click(rest);
                     break;
                 case "clickat":
-                    string[] xy = rest.Split(' ');
-                    ClickAt(new Vector2(float.Parse(xy[0]), float.Parse(xy[1])));
+                    ClickAt(PointIn(words, 0), 0);
+                    break;
+                case "rclickat":
+                    ClickAt(PointIn(words, 0), 1);
+                    break;
+                case "drag":
+                    mouse = PointIn(words, 0);
+                    Frame(new Event { type = EventType.MouseDown, button = 0 });
+                    mouse = PointIn(words, 2);
+                    Frame();
+                    Frame(new Event { type = EventType.MouseUp, button = 0 });
+                    break;
+                case "hover":
+                    mouse = PointIn(words, 0);
+                    Frame();
+                    break;
+                case "scroll":
+                    mouse = PointIn(words, 0);
+                    Frame(new Event { type = EventType.ScrollWheel, delta = new Vector2(0f, float.Parse(words[2])) });
+                    Frame();
                     break;
                 case "type":
                     foreach (char c in rest)
@@ -79,9 +101,13 @@ internal static class Program
                     Frame(new Event { type = EventType.KeyDown, keyCode = key });
                     Frame(new Event { type = EventType.KeyUp, keyCode = key });
                     break;
+                case "hold":
+                case "release":
+                    Frame(new Event { type = verb == "hold" ? EventType.KeyDown : EventType.KeyUp, keyCode = (KeyCode)Enum.Parse(typeof(KeyCode), rest) });
+                    break;
                 case "screen":
                     foreach (GUI.DrawnForHostItem item in GUI.DrawnForHost)
-                        if (item.Text.Length > 0 || item.Kind == "TextField" || item.Kind == "TextArea" || item.Kind == "PasswordField")
+                        if (item.Text.Length > 0 || (item.Kind != "Label" && item.Kind != "Box"))
                             Console.WriteLine("  {0} ({1},{2} {3}x{4}) {5}", item.Kind, item.Rect.x, item.Rect.y, item.Rect.width, item.Rect.height, item.Text.Replace("\n", " / "));
                     break;
                 case "quit":
@@ -148,13 +174,13 @@ internal static class Program
 
     private static void OnGUI(Event e)
     {
+        e.mousePosition = mouse;
         Event.current = e;
         Send("OnGUI");
     }
 
     /// <summary>Presses and releases the left button on the control last drawn with this text: the
-    /// smallest button under the text's corner when the text is a label drawn over a button, else
-    /// the text's own centre.</summary>
+    /// topmost (last drawn) control under the middle of the text's first line, else that point.</summary>
     private static void Click(string text)
     {
         GUI.DrawnForHostItem target = GUI.DrawnForHost.FindLast(item => item.Text == text);
@@ -163,18 +189,25 @@ internal static class Program
             Console.WriteLine("  nothing on screen shows \"" + text + "\"");
             return;
         }
-        Vector2 corner = new Vector2(target.Rect.x + 1, target.Rect.y + 1);
-        foreach (GUI.DrawnForHostItem item in GUI.DrawnForHost)
-            if (item.Kind != "Label" && item.Kind != "Box" && item.Rect.Contains(corner)
-                && (target.Kind == "Label" || item.Rect.width * item.Rect.height < target.Rect.width * target.Rect.height))
-                target = item;
-        ClickAt(new Vector2(target.Rect.x + target.Rect.width / 2, target.Rect.y + target.Rect.height / 2));
+        GUIStyle style = target.Style ?? new GUIStyle();
+        Vector2 line = style.CalcSize(new GUIContent { text = target.Text.Split('\n')[0] });
+        Vector2 middle = new Vector2(target.Rect.x + (style.wordWrap ? Math.Min(line.x, target.Rect.width) : line.x) / 2, target.Rect.y + line.y / 2);
+        GUI.DrawnForHostItem control = GUI.DrawnForHost.FindLast(item => item.Kind != "Label" && item.Kind != "Box" && item.Rect.Contains(middle));
+        ClickAt(control == null ? middle : new Vector2(control.Rect.x + control.Rect.width / 2, control.Rect.y + control.Rect.height / 2), 0);
     }
 
-    /// <summary>Presses and releases the left button on a point of the screen.</summary>
-    private static void ClickAt(Vector2 point)
+    /// <summary>Moves the mouse to a point of the screen, where it stays, and presses and releases a
+    /// button there (0 left, 1 right).</summary>
+    private static void ClickAt(Vector2 point, int button)
     {
-        Frame(new Event { type = EventType.MouseDown, button = 0, mousePosition = point });
-        Frame(new Event { type = EventType.MouseUp, button = 0, mousePosition = point });
+        mouse = point;
+        Frame(new Event { type = EventType.MouseDown, button = button });
+        Frame(new Event { type = EventType.MouseUp, button = button });
+    }
+
+    /// <summary>The point whose x and y are the words at index and index + 1.</summary>
+    private static Vector2 PointIn(string[] words, int index)
+    {
+        return new Vector2(float.Parse(words[index]), float.Parse(words[index + 1]));
     }
 }
