@@ -145,7 +145,7 @@ public class InputBindingsMenu: AbstractZenmevelWindow {
         } ) );
         this.targetContextMenu.SetItemMouseoverDelegate( ( ContextMenuItemSet Item ) => {
             if ( Item != null )
-                ZenmevelGUIManager.Instance.AddLineToNextTooltip( Language.Current.GetValue( "ContextMenuItemSet_" + Item.ToString() + "_Description" ), TooltipLinePriorityType.DropdownItem );
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip( Language.Current.GetValue( "ContextMenuItemSet_" + Item.InputContext.ToString() + "_Description" ), TooltipLinePriorityType.DropdownItem );
         } );
 
 
