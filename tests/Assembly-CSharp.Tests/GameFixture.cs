@@ -124,16 +124,16 @@ namespace AssemblyCSharp.Tests
                 return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
         }
 
-        /// <summary>A frame as the host runs it: Update, coroutines, OnPostRender, then OnGUI for layout and repaint.</summary>
-        public void Frame()
+        /// <summary>A frame as the host runs it: Update, coroutines, OnPostRender, then OnGUI for layout and repaint, with the mouse at this point of the screen.</summary>
+        public void Frame(Vector2 mouse = default(Vector2))
         {
             Time.AdvanceFrameForHost(1f / 60f);
             camera.SendMessage("Update");
             MonoBehaviour.RunCoroutinesForHost();
             camera.SendMessage("OnPostRender");
-            Event.current = new Event { type = EventType.Layout };
+            Event.current = new Event { type = EventType.Layout, mousePosition = mouse };
             camera.SendMessage("OnGUI");
-            Event.current = new Event { type = EventType.Repaint };
+            Event.current = new Event { type = EventType.Repaint, mousePosition = mouse };
             camera.SendMessage("OnGUI");
         }
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace AssemblyCSharp.Tests
@@ -6,8 +8,11 @@ namespace AssemblyCSharp.Tests
     [Collection("Game")]
     public class LanguageTests
     {
+        private readonly GameFixture game;
+
         public LanguageTests(GameFixture game)
         {
+            this.game = game;
         }
 
         [Fact]
@@ -32,6 +37,37 @@ namespace AssemblyCSharp.Tests
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The objectives tab of a new game draws its lines from ids passed through the objective
+        /// helpers, and each line shows a tooltip under the mouse read from the id plus "_Tooltip".
+        /// </summary>
+        [Fact]
+        public void ObjectivesTabListsItsObjectivesWithTooltips()
+        {
+            game.StartGame();
+            try
+            {
+                InGameStatsWindow.Instance.Show(InGameStatsWindow.StatsWindowTab.Objectives);
+                for (int i = 0; i < 5; i++)
+                    game.Frame();
+                Assert.DoesNotContain(GUI.DrawnForHost, item => item.Text.Contains("MISSING LOCALIZATION"));
+                List<GUI.DrawnForHostItem> lines = GUI.DrawnForHost.FindAll(item => item.Kind == "Button" && item.Rect.width > 800
+                    && GUI.DrawnForHost.Exists(label => label.Kind == "Label" && label.Rect.y == item.Rect.y && label.Text.Trim().Length > 0));
+                Assert.NotEmpty(lines);
+                int drawnWithoutTooltip = GUI.DrawnForHost.Count;
+                foreach (GUI.DrawnForHostItem line in lines)
+                {
+                    game.Frame(new Vector2(line.Rect.x + line.Rect.width / 2, line.Rect.y + line.Rect.height / 2));
+                    Assert.True(GUI.DrawnForHost.Count > drawnWithoutTooltip, "no tooltip at " + line.Rect);
+                    Assert.DoesNotContain(GUI.DrawnForHost, item => item.Text.Contains("MISSING LOCALIZATION"));
+                }
+            }
+            finally
+            {
+                game.MainMenu();
             }
         }
     }
