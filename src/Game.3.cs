@@ -283,7 +283,8 @@ public partial class Game
 
         foreach (ForegroundObject obj in list)
         {
-            if (!obj.IsSelectedNonSim || !obj.CanBeSelectedNonSim)
+            // Enemy units may be selected to look at them, but only the player's own take orders.
+            if (!obj.IsSelectedNonSim || !obj.CanBeSelectedNonSim || obj.UnitData.PlayerNumber != GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                 continue;
             // Immobile selections can only take a gather point; they are also kept in ToCenter for
             // the buzz check and for removal from ToMove.
@@ -659,7 +660,7 @@ public partial class Game
         {
             // Modules already added through their parent are not added again. Modules are added
             // only if alive and not about to be removed.
-            if (objItr.IsSelectedNonSim && objItr.CanBeSelectedNonSim && 
+            if (objItr.IsSelectedNonSim && objItr.CanBeSelectedNonSim && objItr.UnitData.PlayerNumber == GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) &&
                     ( objItr.UnitData.Immutable.ShipType != ShipType.ShipModule || !ToMove.Contains( objItr ) )){
                 ToMove.Add(objItr);
                 if ( objItr.Modules != null )

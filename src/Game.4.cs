@@ -28,6 +28,7 @@ public partial class Game
 			// it from being added a second time.
 			if ( selectedUnitForOrder.IsSelectedNonSim &&
 				 selectedUnitForOrder.CanBeSelectedNonSim &&
+				 selectedUnitForOrder.UnitData.PlayerNumber == GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) &&
 				 (selectedUnitForOrder.UnitData.Immutable.ShipType != ShipType.ShipModule ||
 				  !selectedUnitsForOrder.Contains( selectedUnitForOrder )
 				)
@@ -206,7 +207,8 @@ public partial class Game
 		int minDefaultGroupMoveSpeedNonSimImmune = 0;
 		foreach (ForegroundObject selectedUnitForOrder in units)
 		{
-			if (!selectedUnitForOrder.IsSelectedNonSim || !selectedUnitForOrder.CanBeSelectedNonSim)
+			if (!selectedUnitForOrder.IsSelectedNonSim || !selectedUnitForOrder.CanBeSelectedNonSim ||
+				selectedUnitForOrder.UnitData.PlayerNumber != GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
 				continue;
 			// Units that are not scouts cannot be ordered to a planet the humans do not know yet.
 			if (!DestinationPlanet.KnownToHumans() && !selectedUnitForOrder.UnitData.Immutable.IsScout)
