@@ -37,5 +37,38 @@ namespace AssemblyCSharp.Tests
                 game.Frame();
             }
         }
+
+        /// <summary>
+        /// A right click with the player's ship and an AI ship selected on an AI planet: the order
+        /// reaches the player's ship, and the AI ship is not sent there.
+        /// </summary>
+        [Fact]
+        public void RightClickMovesOnlyThePlayersOwnSelectedShips()
+        {
+            game.StartGame();
+            Planet planet = Game.Instance.planets.First(p => p.FgPlayerUnits.Any(o => o.UnitData.PlayerNumber >= 8 && o.UnitData.MoveSpeed > 0 && o.CanBeSelectedNonSim));
+            ForegroundObject aiShip = planet.FgPlayerUnits.First(o => o.UnitData.PlayerNumber >= 8 && o.UnitData.MoveSpeed > 0 && o.CanBeSelectedNonSim);
+            ForegroundObjectType type = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0).UnitData.Immutable.Type;
+            ForegroundObject ship = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), aiShip.LocationCenter.X, aiShip.LocationCenter.Y, planet, type, 0,
+                true, false, false, false, true, true, true, ActionStatus.Normal, null);
+            try
+            {
+                Game.Instance.SetCurrentPlanet(planet);
+                ship.IsSelectedNonSim = true;
+                aiShip.IsSelectedNonSim = true;
+                ZenmevelPoint point = ZenmevelPoint.Create(aiShip.LocationCenter.X + 3000, aiShip.LocationCenter.Y + 3000);
+                Game.Instance.SendMoveCommand(point, null);
+                for (int frame = 0; ship.DestinationPoint.X != point.X || ship.DestinationPoint.Y != point.Y; frame++)
+                {
+                    Assert.True(frame < 60 * 5, "the player's ship did not take the order");
+                    game.Frame();
+                }
+                Assert.NotEqual(point, aiShip.DestinationPoint);
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
