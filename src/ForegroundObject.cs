@@ -99,10 +99,11 @@ public partial class ForegroundObject
 	private static readonly List<ForegroundObject> sameDestinationObjects = new List<ForegroundObject>(); 
 	private static readonly List<ForegroundObject> sameDestinationSet = new List<ForegroundObject>(); 
 	/// <summary>
-	/// Fixed at 32 slots, so any caller indexing these two arrays must keep its index below 32.
+	/// The last free spot found along each of the 360 directions (0 to 359) that TryProtections
+	/// spreads a crowd sharing one destination along.
 	/// </summary>
-	private static readonly int[] sameDestinationLastX = new int[32];
-	private static readonly int[] sameDestinationLastY = new int[32];
+	private static readonly int[] sameDestinationLastX = new int[360];
+	private static readonly int[] sameDestinationLastY = new int[360];
 	private static List<ZenmevelPoint> tempStatic_WrathLanceBeamPoints = null;
 
 	private static readonly List<ForegroundObject> objectsToRecheck = new List<ForegroundObject>();
