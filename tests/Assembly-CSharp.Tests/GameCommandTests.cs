@@ -70,5 +70,31 @@ namespace AssemblyCSharp.Tests
                 game.MainMenu();
             }
         }
+
+        /// <summary>
+        /// Twelve ships ordered to one point, more than the ten that share a spot: each is given a
+        /// spot of its own around the point.
+        /// </summary>
+        [Fact]
+        public void CrowdOrderedToOnePointSpreadsAroundIt()
+        {
+            game.StartGame();
+            ForegroundObject first = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0 && o.CurrentPlanet != null);
+            ForegroundObject[] ships = Enumerable.Range(0, 12).Select(i => Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), first.LocationCenter.X, first.LocationCenter.Y,
+                first.CurrentPlanet, first.UnitData.Immutable.Type, 0, true, false, false, false, true, true, true, ActionStatus.Normal, null)).ToArray();
+            try
+            {
+                GameCommand order = GameCommand.Create(GameCommandType.SetMoveDestination, false);
+                order.Fill(string.Join(",", ships.Select(s => s.FGObjectNumber)), first.LocationCenter.X + 20000, first.LocationCenter.Y, 0, 0, 0, 0);
+                Game.Instance.RequestGameCommand(order);
+                for (int frame = 0; frame < 60; frame++)
+                    game.Frame();
+                Assert.Equal(12, ships.Select(s => s.DestinationPoint.X + "," + s.DestinationPoint.Y).Distinct().Count());
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
