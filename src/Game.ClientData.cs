@@ -453,7 +453,8 @@ public partial class Game
     }
 
     /// <summary>
-    /// The closing record: "turn|gameSecond|hasTutorial|tutorial|step|turn|0|mapSeed|A|options|T1".
+    /// The closing record:
+    /// "turn|gameSecond|hasTutorial|tutorial|step|turn|lastResourceSecond|mapSeed|A|options|T1".
     /// Sets the clocks, the seed, the tutorial and the options; a client then starts running.
     /// </summary>
     private void ReadSyncComplete( string Message )
@@ -464,6 +465,7 @@ public partial class Game
         this.ProcessCycle = 0;
         this.GameSecond = Convert.ToInt32( parts[1] );
         this.NextServerGameSecond = this.GameSecond;
+        this.LastResourceGameSecondSim = Convert.ToInt32( parts[6] );
         this.MapRandomSeed = Convert.ToInt32( parts[7] );
 
         this.CurrentTutorial = null;

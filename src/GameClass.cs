@@ -373,10 +373,11 @@ public partial class Game {
         sb.Append( hasTutorial ).Append( "|" );
         sb.Append( tutorialNumber ).Append( "|" );
         sb.Append( stepNumber ).Append( "|" );
-        // This second Turn and the 0 after it only keep the field positions stable. Removing
-        // either shifts every later field the reader parses.
+        // This second Turn only keeps the field positions stable. Removing it shifts every later
+        // field the reader parses. The last game second whose income was paid goes after it
+        // (older saves hold 0 there, so their first cycle pays that second again).
         sb.Append( Turn ).Append( "|" ); //old option, no longer used
-        sb.Append( 0 ).Append( "|" );
+        sb.Append( LastResourceGameSecondSim ).Append( "|" );
         sb.Append( MapRandomSeed ).Append( "|" );
         sb.Append( "A" ).Append( "|" );
         
