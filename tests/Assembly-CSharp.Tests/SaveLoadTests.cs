@@ -37,6 +37,33 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(saved, Summary());
         }
 
+        /// <summary>
+        /// A save loads with the game second, metal and knowledge it was saved with: the load does
+        /// not pay the saved second's income again.
+        /// </summary>
+        [Fact]
+        public void LoadedGameKeepsTheSavedTimeMetalAndKnowledge()
+        {
+            game.StartGame();
+            for (int frame = 0; Game.Instance.GameSecond < 3; frame++)
+                game.Frame();
+            string file = Path.Combine(GameFixture.DataFolder, "Save", "income.sav");
+            Game.Instance.DoSaveGame(file);
+            Player human = Game.Instance.players[0];
+            string saved = Game.Instance.GameSecond + " " + human.StoredMetal + " " + human.StoredKnowledge;
+
+            Game.Instance.DoLoadGame(file);
+            game.RunProcess();
+            human = Game.Instance.players[0];
+            int turn = Game.Instance.ProcessingTurn;
+            for (int frame = 0; Game.Instance.ProcessingTurn == turn; frame++)
+            {
+                Assert.True(frame < 60, "the loaded game did not run a turn");
+                game.Frame();
+            }
+            Assert.Equal(saved, Game.Instance.GameSecond + " " + human.StoredMetal + " " + human.StoredKnowledge);
+        }
+
         [Fact]
         public void SaveFromANewerVersionIsRefused()
         {
