@@ -298,6 +298,7 @@ public partial class Game
         this.FreezeGameLoop = false;
         this.DisconnectedFromServer = false;
         this.InLobby = false;
+        this.ShowGalaxyView = false;
         this.ClearEntireGame( true, true );
         this.SetRunStatus( RunStatus.GameStart, ShowMainMenu );
         if ( ExitProgram )
