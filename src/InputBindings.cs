@@ -155,6 +155,8 @@ public class InputBindings
             case KeyBindMappingType.Mouse: bindings.CurrentMapping.MouseKey = current.keyCode; break;
             case KeyBindMappingType.Joystick: bindings.CurrentMapping.JoystickKey = current.keyCode; break;
         }
+        // The key is still down: the binding counts as held already, so this press does not fire it.
+        Game.Instance.ActiveKeyBinds[(int)bindings.CurrentMapping.Bind] = true;
         bindings.CurrentMapping = null;
         bindings.CurrentMappingType = KeyBindMappingType.None;
         return true;
