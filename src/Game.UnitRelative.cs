@@ -48,6 +48,8 @@ public partial class Game
         if ( this.UnitTypesCoreIndex > this.UnitTypesNumberOfCores )
             this.UnitTypesNumberOfCores = this.UnitTypesCoreIndex;
         this.UnitTypesCoreFilename = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeDataPart" + this.UnitTypesCoreIndex + ".dat";
+        // The part files and the chart go to the Data folder.
+        System.IO.Directory.CreateDirectory( Configuration.GetLocalApplicationDataFolder() + "Data" );
 
         this.ClearEntireGame( true, true );
         this.IsGameHostNonSim = true;
@@ -55,6 +57,7 @@ public partial class Game
         this.players[0].Type = PlayerType.Player;
         this.players[8].Type = PlayerType.AI;
         this.unitRelativePlanet = this.AddPlanet( 0, 0, 0, PlanetType.None, 0 );
+        this.SetCurrentPlanet( this.unitRelativePlanet );
 
         // Every pair of distinct fighting types; fight i belongs to core (i % cores) + 1.
         List<ForegroundObjectType> fighters = new List<ForegroundObjectType>();
