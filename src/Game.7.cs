@@ -372,12 +372,6 @@ public partial class Game
                 ContinueInitializeGame_DatabaseUpdateStep++;
                 this.CurrentMultiStageProcessStep--; //this ensures we do this step again
                 break;
-            case 6:
-                if (IsExportingUnitRelativeChart)
-                {
-                    StartExportUnitRelativeChart(false);
-                }
-                break;
             case 7:
                 try
                 {
@@ -445,6 +439,11 @@ public partial class Game
             case 8:
                 LobbyOptions.Instance.PreShow();
                 LobbyPlayer.Instance.PreShow();
+                // The lobby's first PreShow clears the game, so the export starts after it.
+                if (IsExportingUnitRelativeChart)
+                {
+                    StartExportUnitRelativeChart(false);
+                }
                 break;
             case 9:
                 UnityEngine.Debug.Log("Starting check for updates -- if no more messages after this, then probably antivirus is killing me!");

@@ -56,6 +56,9 @@ public partial class Game
         this.SetLoggedInLocalPlayerNumberAs( 0 );
         this.players[0].Type = PlayerType.Player;
         this.players[8].Type = PlayerType.AI;
+        // Started from the command line no game has made the sides' unit types yet.
+        this.players[0].ResetUnitTypes();
+        this.players[8].ResetUnitTypes();
         this.unitRelativePlanet = this.AddPlanet( 0, 0, 0, PlanetType.None, 0 );
         this.SetCurrentPlanet( this.unitRelativePlanet );
 
