@@ -48,13 +48,19 @@ public partial class Game
         if ( this.UnitTypesCoreIndex > this.UnitTypesNumberOfCores )
             this.UnitTypesNumberOfCores = this.UnitTypesCoreIndex;
         this.UnitTypesCoreFilename = Configuration.GetLocalApplicationDataFolder() + "Data/UnitRelativeDataPart" + this.UnitTypesCoreIndex + ".dat";
+        // The part files and the chart go to the Data folder.
+        System.IO.Directory.CreateDirectory( Configuration.GetLocalApplicationDataFolder() + "Data" );
 
         this.ClearEntireGame( true, true );
         this.IsGameHostNonSim = true;
         this.SetLoggedInLocalPlayerNumberAs( 0 );
         this.players[0].Type = PlayerType.Player;
         this.players[8].Type = PlayerType.AI;
+        // Started from the command line no game has made the sides' unit types yet.
+        this.players[0].ResetUnitTypes();
+        this.players[8].ResetUnitTypes();
         this.unitRelativePlanet = this.AddPlanet( 0, 0, 0, PlanetType.None, 0 );
+        this.SetCurrentPlanet( this.unitRelativePlanet );
 
         // Every pair of distinct fighting types; fight i belongs to core (i % cores) + 1.
         List<ForegroundObjectType> fighters = new List<ForegroundObjectType>();
