@@ -1,9 +1,14 @@
 // Stands in for ExcelLibrary's spreadsheet model (Workbook, Worksheet, CellCollection, Cell).
-// Workbook.Save hands the sheets on to NPOI's HSSFWorkbook, which writes a real .xls file.
+// Workbook.Save hands the sheets on to NPOI's HSSFWorkbook, which writes a real .xls file; a sheet
+// wider or longer than .xls allows (256 columns, 65,536 rows) goes to NPOI's XSSFWorkbook instead,
+// which writes the .xlsx format under the name given.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using NPOI.HSSF.UserModel;
+using NPOI.SS;
 using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 
 namespace ExcelLibrary.SpreadSheet
 {
@@ -12,10 +17,13 @@ namespace ExcelLibrary.SpreadSheet
     {
         public List<Worksheet> Worksheets = new List<Worksheet>();
 
-        /// <summary>Writes every worksheet, in order, with its cells as text, to the given file.</summary>
+        /// <summary>
+        /// Writes every worksheet, in order, with its cells as text, to the given file: as .xls, or as
+        /// .xlsx when a sheet has a cell beyond the last column or row of .xls.
+        /// </summary>
         public void Save(string file)
         {
-            HSSFWorkbook workbook = new HSSFWorkbook();
+            IWorkbook workbook = Worksheets.TrueForAll(w => w.Cells.FitsXls) ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
             foreach (Worksheet worksheet in Worksheets)
             {
                 ISheet sheet = workbook.CreateSheet(worksheet.Name);
@@ -46,6 +54,13 @@ namespace ExcelLibrary.SpreadSheet
     public class CellCollection
     {
         internal SortedDictionary<int, SortedDictionary<int, Cell>> Rows = new SortedDictionary<int, SortedDictionary<int, Cell>>();
+        private int lastRow, lastColumn;
+
+        /// <summary>Whether every cell lies within the columns and rows an .xls sheet can hold.</summary>
+        internal bool FitsXls
+        {
+            get { return lastRow <= SpreadsheetVersion.EXCEL97.LastRowIndex && lastColumn <= SpreadsheetVersion.EXCEL97.LastColumnIndex; }
+        }
 
         public Cell this[int row, int column]
         {
@@ -58,6 +73,8 @@ namespace ExcelLibrary.SpreadSheet
                     Rows[row] = cells;
                 }
                 cells[column] = value;
+                lastRow = Math.Max(lastRow, row);
+                lastColumn = Math.Max(lastColumn, column);
             }
         }
     }
