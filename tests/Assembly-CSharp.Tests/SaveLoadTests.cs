@@ -51,9 +51,12 @@ namespace AssemblyCSharp.Tests
             Game.Instance.DoSaveGame(file);
             Player human = Game.Instance.players[0];
             string saved = Game.Instance.GameSecond + " " + human.StoredMetal + " " + human.StoredKnowledge;
+            int eventsSecond = Game.Instance.LastGameSecondCheckedPerGameSecondEvents;
 
             Game.Instance.DoLoadGame(file);
             game.RunProcess();
+            // The saved second's per-second events have run; the loaded game does not run them again.
+            Assert.Equal(eventsSecond, Game.Instance.LastGameSecondCheckedPerGameSecondEvents);
             human = Game.Instance.players[0];
             int turn = Game.Instance.ProcessingTurn;
             for (int frame = 0; Game.Instance.ProcessingTurn == turn; frame++)
