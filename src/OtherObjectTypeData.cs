@@ -989,9 +989,9 @@ public class OtherObjectTypeData
 			BaseAnimator.SpriteDict = SpriteDict;
 			BaseAnimator.SpriteDictImageSize = SpriteDictImageSize;
 			// Images are loaded once here. Reused animators skip this and keep whatever images
-			// they already hold. Sprite dictionaries load their own sheets; single frames are
-			// loaded first so the animator finds them (a missing file falls back to the
-			// placeholder image).
+			// they already hold. Sprite dictionaries load their own sheets; single frames and the
+			// far-zoom icon (at the ships' icon size) are loaded first so the animator finds them
+			// (a missing file falls back to the placeholder image).
 			if (SpriteDict == SpriteDict.None && BaseImageName != "")
 			{
 				if (MaxAnimationIndex >= 1)
@@ -999,6 +999,8 @@ public class OtherObjectTypeData
 				else
 					Game.Instance.LoadImage(BaseImageName, Configuration.BaseImagePartSize, CompressionType.AlwaysCompressed, UnityEngine.TextureWrapMode.Clamp);
 			}
+			if (FarZoomImageName != "")
+				Game.Instance.LoadImage(FarZoomImageName, 32, CompressionType.None, UnityEngine.TextureWrapMode.Clamp);
 			BaseAnimator.InitializeImages(false, true, true);
 		}
 	}
