@@ -200,6 +200,7 @@ public partial class Game
             // Ships with zero speed are skipped unless stationary ships are asked for.
             if (obj.IsSelectedNonSim &&
                  obj.CanBeSelectedNonSim &&
+                 obj.UnitData.PlayerNumber == GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor) &&
                  (obj.UnitData.MoveSpeed != 0 || IncludeStationaryShips))
             {
                 if (stringBuilder.Length != 0)

@@ -1102,7 +1102,7 @@ public partial class Game
                     bool canEnable = true;
                     foreach (ForegroundObject f in playerUnits)
                     {
-                        if (f.IsSelectedNonSim && f.CanBeSelectedNonSim)
+                        if (f.IsSelectedNonSim && f.CanBeSelectedNonSim && f.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                         {
                             if (f.GetEffectiveCanPause() || (f.UnitData.Immutable.BuyCategories.Length > 0 && f.UnitData.Immutable.HasBuildQueue))
                             {
@@ -1116,7 +1116,7 @@ public partial class Game
                     }
                     foreach (ForegroundObject f in playerUnits)
                     {
-                        if (f.IsSelectedNonSim && f.CanBeSelectedNonSim)
+                        if (f.IsSelectedNonSim && f.CanBeSelectedNonSim && f.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                         {
                             if (f.GetEffectiveCanPause() || (f.UnitData.Immutable.BuyCategories.Length > 0 && f.UnitData.Immutable.HasBuildQueue))
                             {
@@ -1366,7 +1366,7 @@ public partial class Game
             case KeyBind.UnloadAll:
                 foreach (ForegroundObject f in Instance.selectedObjs)
                 {
-                    if (f.TransportObjects != null && f.TransportObjects.Count > 0)
+                    if (f.TransportObjects != null && f.TransportObjects.Count > 0 && f.UnitData.PlayerNumber == Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                     {
                         GameCommand command = GameCommand.Create(GameCommandType.UnloadTransport);
                         command.Fill(new object[1]
@@ -1381,7 +1381,7 @@ public partial class Game
                 StringBuilder builder = new StringBuilder();
                 foreach (ForegroundObject f in selectedObjs)
                 {
-                    if (f.UnitData.Immutable.TransportCapacity <= 0)
+                    if (f.UnitData.Immutable.TransportCapacity <= 0 || f.UnitData.PlayerNumber != Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                         continue;
 
                     if (builder.Length > 0)

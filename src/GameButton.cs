@@ -1403,7 +1403,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                     bool foundMatch = false;
                     foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                         ForegroundObject FgObj = selObj;
-                        if ( FgObj.UnitData.Immutable.BuyCategories == null ) {
+                        if ( FgObj.UnitData.Immutable.BuyCategories == null || FgObj.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                             continue;
                         }
                         if ( !FgObj.UnitData.Immutable.HasBuildQueue ) {
@@ -1491,6 +1491,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 ForegroundObject fgoBuy = (ForegroundObject)this.Tag;
                 foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                     ForegroundObject GameSelObj = selObj;
+                    if ( GameSelObj.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) )
+                        continue;
                     GameCommand command = GameCommand.Create( GameCommandType.SetBuyQueueLooping, false );
                     command.Fill(
                         GameSelObj.FGObjectNumber,
@@ -1507,6 +1509,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 fgoBuy = (ForegroundObject)this.Tag;
                 foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                     ForegroundObject GameSelObj = selObj;
+                    if ( GameSelObj.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) )
+                        continue;
                     GameCommand command = GameCommand.Create( GameCommandType.SetBuyQueueEnabled, false );
                     command.Fill(
                         GameSelObj.FGObjectNumber,
@@ -1523,8 +1527,8 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 fgoBuy = (ForegroundObject)this.Tag;
                 foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                     ForegroundObject GameSelObj = selObj;
-                    // Production pause skips objects that can't pause.
-                    if ( !GameSelObj.GetEffectiveCanPause() ) {
+                    // Production pause skips objects that can't pause, and other players' objects.
+                    if ( !GameSelObj.GetEffectiveCanPause() || GameSelObj.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                         continue;
                     }
                     GameCommand command = GameCommand.Create( GameCommandType.SetBuyQueueEnabled, false );
@@ -1540,7 +1544,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                     ForegroundObject GameSelObj = selObj;
                     // Self-building objects keep their queues when reset.
-                    if (!GameSelObj.IsSelfBuilding)
+                    if (!GameSelObj.IsSelfBuilding && GameSelObj.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ))
                     {
                         GameCommand command = GameCommand.Create( GameCommandType.ClearBuyQueue, false );
                         command.Fill(
@@ -1560,7 +1564,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
 
                 foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                     ForegroundObject FgObj = selObj;
-                    if ( FgObj.UnitData.Immutable.BuyCategories == null ) {
+                    if ( FgObj.UnitData.Immutable.BuyCategories == null || FgObj.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                         continue;
                     }
                     if ( !FgObj.UnitData.Immutable.HasBuildQueue ) {
@@ -1728,7 +1732,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 if ( IsLeftClick == true || IsPlayerClick == false ) {
                     foreach ( ForegroundObject selObj in Game.Instance.selectedObjs ) {
                         ForegroundObject FgObj = selObj;
-                        if ( FgObj.TransportObjects != null && FgObj.TransportObjects.Count > 0 ) {
+                        if ( FgObj.TransportObjects != null && FgObj.TransportObjects.Count > 0 && FgObj.UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
                             command2 = GameCommand.Create( GameCommandType.UnloadTransport, false );
                             command2.Fill(
                                 FgObj.FGObjectNumber );

@@ -39,7 +39,7 @@ public class SpecialUnloadContextMenuItem : ContextMenuItem
             //so now, to reduce the number of events that are spawned, we're going to basically simulate the whole ordeal on all selected units
             foreach ( ForegroundObject unit in Game.Instance.selectedObjs )
             {
-                if ( unit.TransportObjects == null || unit.TransportObjects.Count <= 0 ) continue;
+                if ( unit.TransportObjects == null || unit.TransportObjects.Count <= 0 || unit.UnitData.PlayerNumber != Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) continue;
                 if( type == ForegroundObjectType.None)
                 {
                     actualToUnload = this.TransportedCount;

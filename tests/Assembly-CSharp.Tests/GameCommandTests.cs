@@ -72,6 +72,43 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
+        /// The low power toggle with the player's unit and an AI unit selected on an AI planet: the
+        /// player's unit switches, the AI unit keeps its state.
+        /// </summary>
+        [Fact]
+        public void LowPowerToggleReachesOnlyThePlayersOwnSelectedUnits()
+        {
+            game.StartGame();
+            System.Func<ForegroundObject, bool> toggles = o => o.CanBeSelectedNonSim && o.ActionStatus == ActionStatus.Normal &&
+                (o.GetEffectiveCanPause() || (o.UnitData.Immutable.BuyCategories.Length > 0 && o.UnitData.Immutable.HasBuildQueue));
+            ForegroundObject aiUnit = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber >= 8 && toggles(o));
+            ForegroundObjectType type = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0 && toggles(o)).UnitData.Immutable.Type;
+            ForegroundObject unit = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), aiUnit.LocationCenter.X + 2000, aiUnit.LocationCenter.Y, aiUnit.CurrentPlanet, type, 0,
+                true, false, false, false, true, true, true, ActionStatus.Normal, null);
+            try
+            {
+                Game.Instance.SetCurrentPlanet(aiUnit.CurrentPlanet);
+                unit.IsSelectedNonSim = true;
+                aiUnit.IsSelectedNonSim = true;
+                bool enabled = unit.IsBuyQueueEnabled, aiEnabled = aiUnit.IsBuyQueueEnabled;
+                // A second of play: the loading window closes and key bindings are read again.
+                for (int frame = 0; frame < 60; frame++)
+                    game.Frame();
+                Game.Instance.OnKeyDownFirst(KeyBind.ToggleLowPowerMode);
+                for (int frame = 0; unit.IsBuyQueueEnabled == enabled; frame++)
+                {
+                    Assert.True(frame < 60 * 5, "the player's unit did not switch");
+                    game.Frame();
+                }
+                Assert.Equal(aiEnabled, aiUnit.IsBuyQueueEnabled);
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
+
+        /// <summary>
         /// Twelve ships ordered to one point, more than the ten that share a spot: each is given a
         /// spot of its own around the point.
         /// </summary>
