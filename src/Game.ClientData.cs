@@ -454,7 +454,7 @@ public partial class Game
 
     /// <summary>
     /// The closing record:
-    /// "turn|gameSecond|hasTutorial|tutorial|step|turn|lastResourceSecond|mapSeed|lastEventsSecond|options|T1".
+    /// "turn|gameSecond|hasTutorial|tutorial|step|turn|lastResourceSecond|mapSeed|A<lastEventsSecond>|options|T1".
     /// Sets the clocks, the seed, the tutorial and the options; a client then starts running.
     /// </summary>
     private void ReadSyncComplete( string Message )
@@ -467,7 +467,7 @@ public partial class Game
         this.NextServerGameSecond = this.GameSecond;
         this.LastResourceGameSecondSim = Convert.ToInt32( parts[6] );
         this.MapRandomSeed = Convert.ToInt32( parts[7] );
-        int.TryParse( parts[8], out this.LastGameSecondCheckedPerGameSecondEvents );
+        int.TryParse( parts[8].Replace( "A", "" ), out this.LastGameSecondCheckedPerGameSecondEvents );
 
         this.CurrentTutorial = null;
         if ( Convert.ToInt32( parts[2] ) == 1 )

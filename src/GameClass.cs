@@ -376,12 +376,12 @@ public partial class Game {
         // This second Turn only keeps the field positions stable. Removing it shifts every later
         // field the reader parses. The last game second whose income was paid goes after it
         // (older saves hold 0 there, so their first cycle pays that second again), and the last
-        // one whose per-second events ran after the seed (older saves hold "A" there, read as 0,
-        // so their first cycle runs that second's events again).
+        // one whose per-second events ran goes on the "A" after the seed (older saves hold "A"
+        // alone, read as 0, so their first cycle runs that second's events again).
         sb.Append( Turn ).Append( "|" ); //old option, no longer used
         sb.Append( LastResourceGameSecondSim ).Append( "|" );
         sb.Append( MapRandomSeed ).Append( "|" );
-        sb.Append( LastGameSecondCheckedPerGameSecondEvents ).Append( "|" );
+        sb.Append( "A" ).Append( LastGameSecondCheckedPerGameSecondEvents ).Append( "|" );
         
         Options.CreateStateString(sb);
 
