@@ -211,7 +211,8 @@ public static class DatabaseContent
     /// <summary>
     /// Step 1: other-object data and prototypes, techs and buy categories. Step 2: the immutable
     /// unit types (which read the buy categories). Step 3: default unit data and prototypes.
-    /// Step 4: tech lookups and the bonus class lists. Steps must run in order, one to four.
+    /// Step 4: tech lookups, the techs' own data and the bonus class lists. Steps must run in
+    /// order, one to four.
     /// </summary>
     public static void Update(int Step)
     {
@@ -287,6 +288,8 @@ public static class DatabaseContent
                     TechUnitTypes[tech] = unitType;
                     TechShipTypes[tech] = unitType.Immutable.ShipType;
                 }
+                for (TechType tech = TechType.None + 1; tech < TechType.Length; tech++)
+                    TechPrototypes[(int)tech].InitializeType();
                 ResetUnlockedShipTypes();
                 break;
         }

@@ -474,6 +474,15 @@ public partial class ForegroundUnitTypeImmutable
         else if (name == "ZenithPowerGenerator") BaseEnergyProduction = 200000;
         else if (name.StartsWith("MetalHarvester")) BaseMetalProduction = 2 * mark;
         else if (name.StartsWith("ScienceLab")) BaseKnowledgeProduction = mark;
+        // Research is bought where knowledge is gathered: science labs offer the human techs, a
+        // captured advanced research station the bonus types whose designs were hacked on its
+        // planet (the station gives the planet its unlocks), a spire archive the Spire's own techs.
+        if (name.StartsWith("ScienceLab"))
+            AvailableTechTypes = new TechType[] { TechType.CategoryIIthruIII, TechType.CategoryStarship, TechType.CategoryTurret, TechType.CategoryDefense, TechType.CategoryEconomy, TechType.CategoryControlNodes };
+        else if (name == "AdvancedResearchStation")
+            AvailableTechTypes = new TechType[] { TechType.CategoryUnlockShipDesignHackedBonusTypes };
+        else if (name == "SpireArchive")
+            AvailableTechTypes = new TechType[] { TechType.CategoryAdvancedSpireTechnology };
         // Engineers repair and speed up the builds they assist at one base rate per mark.
         if (name.StartsWith("EngineerDrone") || name == "ExperimentalEngineer" || name == "MobileRepairStation")
         {
