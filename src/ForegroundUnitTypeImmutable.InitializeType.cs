@@ -589,6 +589,8 @@ public partial class ForegroundUnitTypeImmutable
             builds = new BuyCategory[] { BuyCategory.AstroTrainsI, BuyCategory.AstroTrainsII, BuyCategory.AstroTrainsIII };
         else if (Name == "MobileBuilder")
             builds = new BuyCategory[] { BuyCategory.Constructors };
+        else if (Name == "Hacker")
+            builds = new BuyCategory[] { BuyCategory.Hacker };
         if (builds != null)
         {
             BuyCategories = builds;

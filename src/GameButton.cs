@@ -644,11 +644,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                                     if ( FirstSubType )
                                         FirstSubType = false;
                                     else  {
-                                        // Stacked entries, and triangle, bonus-fleet or scout
-                                        // ships of the same ShipType as the previous entry, go one
-                                        // row down in the same column. Anything else opens a new
+                                        // Stacked entries, and triangle or bonus-fleet ships or
+                                        // scouts above mark I of the same ShipType as the previous
+                                        // entry, go one row down in the same column. Anything else
+                                        // (such as the mark I hackers, also scouts) opens a new
                                         // column group back at row 2.
-                                        if ( UnitData.Immutable.IsStackedOnPriorBuyEntry || (( UnitData.Immutable.IsTriangleOrBonusFleetShip || UnitData.Immutable.ShipType == ShipType.Scout ) && UnitData.Immutable.ShipType == PriorType)) {
+                                        if ( UnitData.Immutable.IsStackedOnPriorBuyEntry || (( UnitData.Immutable.IsTriangleOrBonusFleetShip || UnitData.Immutable.ShipType == ShipType.Scout && UnitData.Immutable.ShipLevel > 1 ) && UnitData.Immutable.ShipType == PriorType)) {
                                             Row++;
                                         }
                                         else {
@@ -3085,7 +3086,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
             else {
                 // This mirrors the grouping rule in the BuyTypeCategory layout exactly. If either
                 // one changes alone, the page count and the shown pages disagree.
-                if ( UnitData.Immutable.IsStackedOnPriorBuyEntry || ( ( UnitData.Immutable.IsTriangleOrBonusFleetShip || UnitData.Immutable.ShipType == ShipType.Scout ) && UnitData.Immutable.ShipType == prevShipType ) ) {
+                if ( UnitData.Immutable.IsStackedOnPriorBuyEntry || ( ( UnitData.Immutable.IsTriangleOrBonusFleetShip || UnitData.Immutable.ShipType == ShipType.Scout && UnitData.Immutable.ShipLevel > 1 ) && UnitData.Immutable.ShipType == prevShipType ) ) {
                 }
                 else {
                     totalObjectsInCategory++;
