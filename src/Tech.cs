@@ -64,7 +64,8 @@ public class Tech
         string family = name.Substring( 0, name.Length - suffixes[mark - 1].Length );
         for ( int lower = mark - 1; lower >= 1 && this.Prerequisite == TechType.None; lower-- )
         {
-            string[] candidates = lower == 1 ? new string[] { family + "I", family } : new string[] { family + suffixes[lower - 1] };
+            // The laser turret's lower marks are spelled "Lazer" (UnlockLazerTurretIII, then UnlockLaserTurretIV).
+            string[] candidates = lower == 1 ? new string[] { family + "I", family } : new string[] { family + suffixes[lower - 1], family.Replace( "Laser", "Lazer" ) + suffixes[lower - 1] };
             for ( int i = 0; i < candidates.Length && this.Prerequisite == TechType.None; i++ )
                 if ( Enum.IsDefined( typeof( TechType ), candidates[i] ) )
                     this.Prerequisite = (TechType)Enum.Parse( typeof( TechType ), candidates[i] );
