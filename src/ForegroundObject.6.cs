@@ -117,6 +117,9 @@ public partial class ForegroundObject{
         }
 
         NewObject.ActionStatus = ActionStatus.Normal;
+        // Counted in the stats' built column, as the game's other build paths count theirs.
+        if ( NewObject.UnitData.Player.Type != PlayerType.AI )
+            NewObject.UnitData.Player.Stats.LogBuiltShip( NewObject.UnitData.Immutable.Type );
         // A consumed builder dies after the spawn, but the steps below still read this object, so
         // its fields must stay readable after Die.
         if ( UnitData.Immutable.IsConsumedAfterBuy )

@@ -15,7 +15,7 @@ namespace AssemblyCSharp.Tests
 
         /// <summary>
         /// Selecting the home space dock fills the build menu with its ships; clicking the
-        /// fighter's button queues one, and the dock builds it.
+        /// fighter's button queues one, and the dock builds it; the stats count it as built.
         /// </summary>
         [Fact]
         public void SpaceDockBuildMenuQueuesAFighterThatGetsBuilt()
@@ -23,6 +23,7 @@ namespace AssemblyCSharp.Tests
             game.StartGame();
             ForegroundObject dock = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.SpaceDock);
             int fighters = Game.Instance.globalFgObjectsInternal.Values.Count(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.Fighter);
+            int built = Game.Instance.players[0].Stats.TotalShipsBuilt;
             game.Frame();
             dock.IsSelectedNonSim = true;
             Game.Instance.SelectedChangedNonSim = true;
@@ -35,6 +36,7 @@ namespace AssemblyCSharp.Tests
                 Assert.True(frame < 60 * 90, "no fighter was built");
                 game.Frame();
             }
+            Assert.Equal(built + 1, Game.Instance.players[0].Stats.TotalShipsBuilt);
         }
     }
 }
