@@ -1987,6 +1987,16 @@ public struct GameCommand {
         Player researchingPlayer = Game.Instance.players[researchingPlayerNumber];
         int techTypeID = GetInt(0);
         Tech techType = DatabaseContent.TechPrototypes[techTypeID];
+        // From the hacked-design category the command carries the planet: its design is unlocked
+        // for the team at no knowledge, using up one of the player's unlocks there.
+        if ( Data.Length > 2 ) {
+          Planet planet = Game.Instance.planets[GetInt(2)];
+          if ( planet.RemainingBonusShipTypeUnlocksByPlayer[researchingPlayerNumber] <= 0 )
+            break;
+          planet.RemainingBonusShipTypeUnlocksByPlayer[researchingPlayerNumber]--;
+          researchingPlayer.UnlockSpecificBonusUnitTypeForPlayerTeam( planet, DatabaseContent.TechShipTypes[techTypeID], true, true );
+          break;
+        }
         researchingPlayer.ResearchTech( techType.Type );
         break;
       }

@@ -156,8 +156,9 @@ public class Tech
     }
 
     /// <summary>
-    /// For the ship-design hacking category: only the sub-techs whose bonus ship type has its AI
-    /// design tied to that planet. Other categories return all their sub-techs.
+    /// For the ship-design hacking category: only the sub-techs whose bonus ship type the planet's
+    /// advanced research stations offer (Planet.AvailableBonusTypes, which a ship design hack
+    /// opens). Other categories return all their sub-techs.
     /// </summary>
     public List<TechType> GetEffectiveSubTypeListForPlanet( Planet Planet )
     {
@@ -169,7 +170,7 @@ public class Tech
         for ( int i = 0; i < this.SubTypes.Count; i++ )
         {
             ShipType shipType = DatabaseContent.TechShipTypes[(int)this.SubTypes[i]];
-            if ( shipType != ShipType.None && Planet.AIBonusTypesTiedToThisPlanet.Contains( shipType ) )
+            if ( shipType != ShipType.None && Planet.AvailableBonusTypes.Contains( shipType ) )
                 result.Add( this.SubTypes[i] );
         }
         return result;

@@ -70,6 +70,63 @@ namespace AssemblyCSharp.Tests
             }
         }
 
+        /// <summary>
+        /// An AI planet with an advanced research station, hacked by a ship design hacker, then
+        /// taken with the cheats (all units destroyed, the player's command station and station
+        /// spawned): the station's hacked-design category unlocks one of the planet's designs for
+        /// the player, using up the planet's unlock and no knowledge.
+        /// </summary>
+        [Fact]
+        public void ResearchFromTheHackedDesignCategoryUnlocksThePlanetsDesign()
+        {
+            Player player = StartWithKnowledge();
+            try
+            {
+                Planet planet = Game.Instance.planets.First(p => p.AvailableBonusTypes.Count > 0 && p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.Player.Type == PlayerType.AI);
+                Assert.NotNull(Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), 0, 0, planet, ForegroundObjectType.ShipDesignHacker, player.Number,
+                    true, false, false, false, true, true, true, ActionStatus.Normal, null));
+                for (int frame = 0; !planet.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignHacker); frame++)
+                {
+                    Assert.True(frame < 60 * 30, "the planet was not hacked");
+                    game.Frame();
+                }
+                Game.Instance.SetPlanet(planet, false, true);
+                Cheats.RunCheat(Language.Current.GetValue("Cheat_DestroyAllUnitsOnPlanet"), player.Number, planet);
+                Cheats.RunCheat(Language.Current.GetValue("Cheat_SpawnSpecificFGType") + ",orbitalcommandstation,500,500", player.Number, planet);
+                Cheats.RunCheat(Language.Current.GetValue("Cheat_SpawnSpecificFGType") + ",advancedresearchstation,1500,500", player.Number, planet);
+                ForegroundObject station = null;
+                for (int frame = 0; station == null; frame++)
+                {
+                    Assert.True(frame < 60 * 5, "the cheats made no station");
+                    game.Frame();
+                    station = planet.FgPlayerUnits.FirstOrDefault(o => o.UnitData.PlayerNumber == player.Number && o.UnitData.Immutable.Type == ForegroundObjectType.AdvancedResearchStation);
+                }
+                station.IsSelectedNonSim = true;
+                Game.Instance.SelectedChangedNonSim = true;
+                game.Frame();
+                TechButton(GameButtonType.TechTypeCategory, TechType.CategoryUnlockShipDesignHackedBonusTypes).DoTypeClicked(true, true);
+                game.Frame();
+                GameButton design = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b.Type == GameButtonType.TechType && b.IsEnabled && !player.GetCanUseBonusType(DatabaseContent.TechShipTypes[(int)(TechType)b.Tag]));
+                ShipType type = DatabaseContent.TechShipTypes[(int)(TechType)design.Tag];
+                int knowledge = player.StoredKnowledge;
+
+                design.DoTypeClicked(true, true);
+                for (int frame = 0; !player.GetCanUseBonusType(type); frame++)
+                {
+                    Assert.True(frame < 60 * 5, "the design was not unlocked");
+                    game.Frame();
+                }
+
+                Assert.Contains(type, planet.AvailableBonusTypes);
+                Assert.Equal(0, planet.RemainingBonusShipTypeUnlocksByPlayer[player.Number]);
+                Assert.True(player.StoredKnowledge >= knowledge, "knowledge was spent");
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
+
         /// <summary>A started game once the player's starting knowledge has come in.</summary>
         private Player StartWithKnowledge()
         {
