@@ -1634,11 +1634,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                     return;
 
                 GameCommand command2 = GameCommand.Create( GameCommandType.ResearchTech, false );
-                command2.Fill(
-                    (int)this.Tag, Game.Instance.relatedPlayer );
                 // A hacked design is unlocked on the planet shown, so that planet goes along.
                 if ( ParentButton != null && ParentButton.Tag is TechType && (TechType)ParentButton.Tag == TechType.CategoryUnlockShipDesignHackedBonusTypes )
                     command2.Fill( (int)this.Tag, Game.Instance.relatedPlayer, Game.Instance.LocalCurrentPlanetNonSim.PlanetNumber );
+                else
+                    command2.Fill(
+                        (int)this.Tag, Game.Instance.relatedPlayer );
                 Game.Instance.RequestGameCommand( command2 );
                 break;
             case GameButtonType.TechTypeCategory:
