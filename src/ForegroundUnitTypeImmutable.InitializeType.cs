@@ -553,6 +553,15 @@ public partial class ForegroundUnitTypeImmutable
             HackerType = HackerType.ShipDesignDownloader;
         else if (Name.EndsWith("Hacker") && Enum.IsDefined(typeof(HackerType), Name))
             HackerType = (HackerType)Enum.Parse(typeof(HackerType), Name);
+        // A hacker waits this long once built (or re-enabled) before it hacks, and a sensor or
+        // sabotage hacker as long again after each hack; 30 seconds lets a sensor hacker renew
+        // its 35-second debuff before it runs out. The countdown shows where it can hack.
+        if (HackerType != HackerType.None)
+        {
+            MovementCausesAbilityRechargeCounterToBeSetTo = 30;
+            ShowAbilityRechargeCountdown = true;
+            SuppressAbilityRechargeCountdownIfPlanetNotHackable = true;
+        }
 
         switch (Kind)
         {

@@ -13,9 +13,12 @@ namespace AssemblyCSharp.Tests
             this.game = game;
         }
 
-        /// <summary>A sensor hacker of the player's on an AI planet hacks it within a few seconds.</summary>
+        /// <summary>
+        /// A sensor hacker of the player's on an AI planet hacks it, then waits its recharge
+        /// before it hacks again.
+        /// </summary>
         [Fact]
-        public void SensorHackerOnAnAIPlanetHacksIt()
+        public void SensorHackerOnAnAIPlanetHacksItThenWaitsItsRecharge()
         {
             game.StartGame();
             Planet planet = Game.Instance.planets.First(p => p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.PlayerNumber >= 8);
@@ -26,9 +29,15 @@ namespace AssemblyCSharp.Tests
             {
                 for (int frame = 0; !planet.PreviouslyPerformedHackingTypes.Contains(HackerType.SensorHacker); frame++)
                 {
-                    Assert.True(frame < 60 * 10, "the planet was not hacked");
+                    Assert.True(frame < 60 * 60, "the planet was not hacked");
                     game.Frame();
                 }
+                // No second hack (which would raise the next one's cost) for 20 seconds.
+                long costAfterOneHack = HackingLogic.Instance.GetHackingProgressCostOfNextSensorHack(true).RawValue;
+                int hackedAt = Game.Instance.GameSecond;
+                while (Game.Instance.GameSecond < hackedAt + 20)
+                    game.Frame();
+                Assert.Equal(costAfterOneHack, HackingLogic.Instance.GetHackingProgressCostOfNextSensorHack(true).RawValue);
             }
             finally
             {
