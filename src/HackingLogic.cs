@@ -238,8 +238,9 @@ public class HackingLogic
 
             int roughFactorByHundredsToUse;
             // Past the last table entry (excess of 3200 or more) the index is clamped, so the
-            // factor stops growing at 7172 and only the floor term keeps rising with spending.
-            if (roughFactorByHundreds < HackingLogic.hackingExponentialFactorsByHundreds.Length )
+            // factor stops growing at 7172 and only the floor term keeps rising with spending. The
+            // test is on the excess itself: past about 214 billion its hundreds wrap as an int.
+            if (partOverLinearityThreshold / 100 < HackingLogic.hackingExponentialFactorsByHundreds.Length )
                 roughFactorByHundredsToUse = roughFactorByHundreds;
             else
                 roughFactorByHundredsToUse = HackingLogic.hackingExponentialFactorsByHundreds.Length - 1;
