@@ -2423,8 +2423,12 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
         }
     }
 
+    /// <summary>
+    /// BuyTypeDetailWindow draws the buy type's text (in ship placement it shows the placed type by
+    /// itself); this returns the top of that window's box, above which the caller draws its line.
+    /// </summary>
     public int DrawBuyTypeText( ForegroundUnitType shopUnitType, UnityRenderer R, List<ForegroundObject> Selected, bool HighlightBackColorRed, bool IsShipPlacement, int TemplateIndex ) {
-        return 0;
+        return (int)BuyTypeDetailWindow.Instance.Bounds.yMin - AbstractZenmevelWindow.WINDOW_TOP_PADDING;
     }
     #endregion
 

@@ -38,5 +38,35 @@ namespace AssemblyCSharp.Tests
             }
             Assert.Equal(built + 1, Game.Instance.players[0].Stats.TotalShipsBuilt);
         }
+
+        /// <summary>
+        /// Clicking the matter converter's button in the home command station's build menu starts
+        /// placing one: the placement hint stands on screen just above the window describing it.
+        /// </summary>
+        [Fact]
+        public void PlacingAStructureShowsItsHintAboveItsDetails()
+        {
+            game.StartGame();
+            try
+            {
+                ForegroundObject station = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome);
+                game.Frame();
+                station.IsSelectedNonSim = true;
+                Game.Instance.SelectedChangedNonSim = true;
+                game.Frame();
+                GameButton converterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.MatterConverter);
+
+                converterButton.DoTypeClicked(true, true);
+                game.Frame();
+                game.Frame();
+                UnityEngine.GUI.DrawnForHostItem hint = UnityEngine.GUI.DrawnForHost.First(item => item.Text == Language.ShipPlacement);
+                UnityEngine.GUI.DrawnForHostItem details = UnityEngine.GUI.DrawnForHost.First(item => item.Text.StartsWith(((ForegroundUnitType)converterButton.Tag).Immutable.TypeName));
+                Assert.InRange(details.Rect.y - hint.Rect.y, 18, 40);
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
