@@ -591,6 +591,12 @@ public partial class ForegroundUnitTypeImmutable
             builds = new BuyCategory[] { BuyCategory.Constructors };
         else if (Name == "Hacker")
             builds = new BuyCategory[] { BuyCategory.Hacker };
+        else if (Name == "ColonyShip")
+        {
+            // Places a command station on a neutral planet, and is used up doing so.
+            builds = new BuyCategory[] { BuyCategory.Command };
+            IsConsumedAfterBuy = true;
+        }
         if (builds != null)
         {
             BuyCategories = builds;

@@ -218,10 +218,11 @@ public partial class ForegroundUnitTypeImmutable
                 BuyCategory.Consumable
         };
     /// <summary>
-    /// Shared static array; since array contents are writable, any code that edits this array
-    /// changes the defaults for every type.
+    /// The buy categories of the "Command" group, in their order in Buy.InitializeType (the colony
+    /// ship's own Command category has the "Colony" group). Shared static array; since array
+    /// contents are writable, any code that edits this array changes the defaults for every type.
     /// </summary>
-    static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.VeryMilitary, BuyCategory.Economy, BuyCategory.SpecialBuilding };
+    static readonly BuyCategory[] defaultCommandStationBuyCategories = new BuyCategory[] { BuyCategory.Economy, BuyCategory.Constructors, BuyCategory.Defense, BuyCategory.Turret, BuyCategory.CoreTurret, BuyCategory.CommandBuildingCommand, BuyCategory.Omnipotent };
     #endregion
 
     /// <summary>
