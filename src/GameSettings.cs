@@ -58,9 +58,9 @@ public class GameSettings
 	public int LastNumberOfPlanets = 0;
 	public FogOfWarType LastFowType = FogOfWarType.Full;
 	public bool[] LastAIMods = new bool[11];
-	public int[] LastFirstAIPlayerPlots = new int[13];
-	public int[] LastSecondAIPlayerPlots = new int[13];
-	public int[] LastAIMinorFactions = new int[27];
+	public int[] LastFirstAIPlayerPlots = new int[(int)AIPlot.Length];
+	public int[] LastSecondAIPlayerPlots = new int[(int)AIPlot.Length];
+	public int[] LastAIMinorFactions = new int[(int)AIMinorFaction.Length];
 	/// <summary>
 	/// The two AI colours default to the third-last and second-last entries of the available
 	/// colours.
@@ -1443,7 +1443,7 @@ public class GameSettings
 							{
 								int index = Convert.ToInt32( chunkLastFirstAIPlayerPlots[c] );
 								int value = Convert.ToInt32( chunkLastFirstAIPlayerPlots[c + 1] );
-								// An index at or beyond the array length (13 here) throws, and the
+								// An index at or beyond the array length throws, and the
 								// catch below then rejects the entire file.
 								settings.LastFirstAIPlayerPlots[index] = value;
 							}

@@ -57,6 +57,31 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
+        /// A minor faction and an AI plot past the older counts chosen in the lobby start a game; the
+        /// lobby's last values kept in the settings had room for the older counts only.
+        /// </summary>
+        [Fact]
+        public void LobbyWithALaterMinorFactionAndPlotStarts()
+        {
+            game.HostLobby();
+            GameSettings settings = Game.Instance.GameSettings;
+            try
+            {
+                LobbyOptions.Instance.MinorFactionToggleSet.AddSelectedItem(AIMinorFactionData.Dictionary[(int)AIMinorFaction.ParasitesGreatPower], 1);
+                LobbyOptions.Instance.FirstAIPlayerPlotsToggleSet.AddSelectedItem(AIPlotData.Dictionary[(int)AIPlot.AggressiveSpread], 1);
+                Game.Instance.StartGameFromLobby();
+                game.RunProcess();
+                Assert.True(Language.Current.GetValue("MultiStage_StartGameFromLobby_Successful") == Game.Instance.CurrentMultiStageProcessMessage, Popup.Instance.Content);
+            }
+            finally
+            {
+                System.Array.Clear(settings.LastAIMinorFactions, 0, settings.LastAIMinorFactions.Length);
+                System.Array.Clear(settings.LastFirstAIPlayerPlots, 0, settings.LastFirstAIPlayerPlots.Length);
+                game.MainMenu();
+            }
+        }
+
+        /// <summary>
         /// An AI given the host's colour in the lobby stops Start Game with the colour message.
         /// </summary>
         [Fact]
