@@ -73,7 +73,9 @@ public partial class Game
                 }
                 break;
             case KeyBind.ShowInGameMenu:
-                InGameMenu.Instance.ShouldBeDrawnNextGUIFrame = !InGameMenu.Instance.ShouldBeDrawnNextGUIFrame;
+                // An AnyTime bind, so it also closes the menu; the main menu and the lobby are GameStart.
+                if (RunStatus != RunStatus.GameStart)
+                    InGameMenu.Instance.ShouldBeDrawnNextGUIFrame = !InGameMenu.Instance.ShouldBeDrawnNextGUIFrame;
                 break;
             case KeyBind.TakeScreenshot:
                 string folder1 = Configuration.GetLocalApplicationDataFolder() + "Screenshots/";

@@ -187,7 +187,6 @@ public class InputBindings
             case KeyBind.ShowInGameMenu:
             case KeyBind.Debug:
             case KeyBind.TakeScreenshot:
-            case KeyBind.OpenChatPopup:
             case KeyBind.SelectOrDeselectAllStartingPlanetsInLobby:
             case KeyBind.SwapLeftAndRightMouseButtons:
                 return InputContext.AnyTime;

@@ -55,5 +55,27 @@ namespace AssemblyCSharp.Tests
                 settings.CurrentProfile = current;
             }
         }
+
+        /// <summary>
+        /// Escape and Return pressed at the main menu open neither the in-game menu nor the chat
+        /// popup, their bindings' keys.
+        /// </summary>
+        [Fact]
+        public void EscapeAndReturnAtTheMainMenuOpenNoInGameWindow()
+        {
+            game.MainMenu();
+            // Key bindings are read once the frames since focus have passed.
+            for (int frame = 0; frame < 30; frame++)
+                game.Frame();
+            foreach (UnityEngine.KeyCode key in new[] { UnityEngine.KeyCode.Escape, UnityEngine.KeyCode.Return })
+            {
+                UnityEngine.Event.current = new UnityEngine.Event { type = UnityEngine.EventType.KeyDown, keyCode = key };
+                game.Frame();
+                UnityEngine.Event.current = new UnityEngine.Event { type = UnityEngine.EventType.KeyUp, keyCode = key };
+                game.Frame();
+            }
+            Assert.False(InGameMenu.Instance.ShouldBeDrawnNextGUIFrame);
+            Assert.False(ChatPopup.Instance.ShouldBeDrawnNextGUIFrame);
+        }
     }
 }
