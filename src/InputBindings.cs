@@ -216,6 +216,8 @@ public class InputBindings
             case KeyBind.Alt: Binding.KeyboardKey = KeyCode.LeftAlt; break;
             case KeyBind.Shift: Binding.KeyboardKey = KeyCode.LeftShift; break;
             case KeyBind.ShowInGameMenu: Binding.KeyboardKey = KeyCode.Escape; break;
+            case KeyBind.SimSpeedPlus: Binding.KeyboardKey = KeyCode.Equals; break;
+            case KeyBind.SimSpeedMinus: Binding.KeyboardKey = KeyCode.Minus; break;
             case KeyBind.OpenChatPopup: Binding.KeyboardKey = KeyCode.Return; break;
             case KeyBind.AdvanceTutorial: Binding.KeyboardKey = KeyCode.Return; break;
             case KeyBind.SwitchBetweenPlanetAndGalaxyView: Binding.KeyboardKey = KeyCode.Space; break;
