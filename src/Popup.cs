@@ -60,7 +60,8 @@ public class Popup : AbstractZenmevelWindow
     public void Show( string Content )
     {
         // Only takes effect on the next show pass, where SubclassPreShow measures and lays out
-        // this text.
+        // this text. The title is the general one; Game's ShowInternalPopup sets its own.
+        this.ToolbarText = Language.Current.GetValue( "GeneralNotice" );
         this.Content = Content;
         this.ShouldBeDrawnNextGUIFrame = true;
     }
