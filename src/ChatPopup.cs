@@ -91,6 +91,17 @@ public class ChatPopup : AbstractZenmevelWindow
         ShouldBeDrawnNextGUIFrame = false;
     }
 
+    /// <summary>
+    /// Return pressed in the textbox sends the message as the Send button does. The window also
+    /// hears the key's release, and the Return that opened it comes before the textbox has the
+    /// keyboard; neither sends.
+    /// </summary>
+    public override void HandleKeyDown(KeyCode KeyCode, EventModifiers EventModifiers)
+    {
+        if (KeyCode == KeyCode.Return && Event.current.type == EventType.KeyDown && GUIUtility.keyboardControl != 0)
+            ChatPopup_Send();
+    }
+
     protected override void SubclassPreShow()
     {
         ZenmevelSize size = Game.Instance.renderer.MeasureGUIText(this.Content, 450, FontType.LightNormal);
