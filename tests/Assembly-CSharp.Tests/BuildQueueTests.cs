@@ -40,8 +40,9 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
-        /// Clicking the matter converter's button in the home command station's build menu starts
-        /// placing one: the placement hint stands on screen just above the window describing it.
+        /// Clicking the matter converter's button in its tab of the home command station's build
+        /// menu starts placing one: the placement hint stands on screen just above the window
+        /// describing it.
         /// </summary>
         [Fact]
         public void PlacingAStructureShowsItsHintAboveItsDetails()
@@ -53,6 +54,9 @@ namespace AssemblyCSharp.Tests
                 game.Frame();
                 station.IsSelectedNonSim = true;
                 Game.Instance.SelectedChangedNonSim = true;
+                game.Frame();
+                // The menu opens on the tab last chosen in its group, in this game or an earlier one.
+                Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is Buy && ((Buy)b.Tag).SubTypes.Contains(ForegroundObjectType.MatterConverter)).DoTypeClicked(true, true);
                 game.Frame();
                 GameButton converterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.MatterConverter);
 

@@ -62,8 +62,6 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        private bool gameStarted;
-
         /// <summary>
         /// A hosted lobby as a player opens one: back to the main menu, a profile, then Host, and
         /// lobby frames until the lobby has made its galaxy and seated the host.
@@ -92,29 +90,24 @@ namespace AssemblyCSharp.Tests
         /// <summary>Leaves any game or lobby for the main menu, as its Exit does.</summary>
         public void MainMenu()
         {
-            gameStarted = false;
             Game.Instance.ShutdownGame(false, true);
         }
 
         /// <summary>
-        /// A hosted game as a player starts one: the lobby, then Start and the start stages. Done
-        /// once; MainMenu, HostLobby and GenerateGalaxy end it, so the next caller starts afresh.
+        /// A new hosted game as a player starts one: the lobby, then Start and the start stages.
+        /// Each caller gets a game of its own, whatever an earlier test did to its game.
         /// </summary>
         public void StartGame()
         {
-            if (gameStarted)
-                return;
             HostLobby();
             Game.Instance.StartGameFromLobby();
             RunProcess();
             Assert.True(Language.Current.GetValue("MultiStage_StartGameFromLobby_Successful") == Game.Instance.CurrentMultiStageProcessMessage, Popup.Instance.Content);
-            gameStarted = true;
         }
 
         /// <summary>A galaxy as the lobby makes one (LobbyOptions.GenerateMapNow).</summary>
         public void GenerateGalaxy(int seed, int planets)
         {
-            gameStarted = false;
             new MapGenerator(seed, planets, MapStyle.Simple, CampaignTypeData.Dictionary[CampaignType.Conquest], true);
         }
 

@@ -14,14 +14,17 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
-        /// A sensor hacker of the player's on an AI planet hacks it, then waits its recharge
-        /// before it hacks again.
+        /// A sensor hacker of the player's on an AI planet cleared of its guards hacks it, then
+        /// waits its recharge before it hacks again.
         /// </summary>
         [Fact]
         public void SensorHackerOnAnAIPlanetHacksItThenWaitsItsRecharge()
         {
             game.StartGame();
-            Planet planet = Game.Instance.planets.First(p => p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.PlayerNumber >= 8);
+            Planet planet = Game.Instance.planets.First(p => p.PlayerHomePlanet < 0 && p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.PlayerNumber >= 8);
+            // The guards would shoot the hacker down during its 30-second wait.
+            foreach (ForegroundObject guard in planet.FgPlayerUnits.Where(o => o != planet.OrbitalCommandStation).ToList())
+                guard.Die(DeathCause.Cheat, null);
             ForegroundObject hacker = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), 0, 0, planet, ForegroundObjectType.SensorHacker, 0,
                 true, false, false, false, true, true, true, ActionStatus.Normal, null);
             Assert.NotNull(hacker);
@@ -38,6 +41,7 @@ namespace AssemblyCSharp.Tests
                 while (Game.Instance.GameSecond < hackedAt + 20)
                     game.Frame();
                 Assert.Equal(costAfterOneHack, HackingLogic.Instance.GetHackingProgressCostOfNextSensorHack(true).RawValue);
+                Assert.False(hacker.ToBeRemoved, "the hacker was shot down, so it could not hack again");
             }
             finally
             {

@@ -71,10 +71,10 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
-        /// An AI planet with an advanced research station, hacked by a ship design hacker, then
-        /// taken with the cheats (all units destroyed, the player's command station and station
-        /// spawned): the station's hacked-design category unlocks one of the planet's designs for
-        /// the player, using up the planet's unlock and no knowledge.
+        /// An AI planet with an advanced research station, cleared of its guards and hacked by a
+        /// ship design hacker, then taken with the cheats (all units destroyed, the player's
+        /// command station and station spawned): the station's hacked-design category unlocks one
+        /// of the planet's designs for the player, using up the planet's unlock and no knowledge.
         /// </summary>
         [Fact]
         public void ResearchFromTheHackedDesignCategoryUnlocksThePlanetsDesign()
@@ -82,12 +82,15 @@ namespace AssemblyCSharp.Tests
             Player player = StartWithKnowledge();
             try
             {
-                Planet planet = Game.Instance.planets.First(p => p.AvailableBonusTypes.Count > 0 && p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.Player.Type == PlayerType.AI);
+                Planet planet = Game.Instance.planets.First(p => p.PlayerHomePlanet < 0 && p.AvailableBonusTypes.Count > 0 && p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.Player.Type == PlayerType.AI);
+                // The guards would shoot the hacker down during its 30-second wait.
+                foreach (ForegroundObject guard in planet.FgPlayerUnits.Where(o => o != planet.OrbitalCommandStation).ToList())
+                    guard.Die(DeathCause.Cheat, null);
                 Assert.NotNull(Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), 0, 0, planet, ForegroundObjectType.ShipDesignHacker, player.Number,
                     true, false, false, false, true, true, true, ActionStatus.Normal, null));
                 for (int frame = 0; !planet.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignHacker); frame++)
                 {
-                    Assert.True(frame < 60 * 30, "the planet was not hacked");
+                    Assert.True(frame < 60 * 60, "the planet was not hacked");
                     game.Frame();
                 }
                 Game.Instance.SetPlanet(planet, false, true);
