@@ -35,6 +35,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow {
     private bool lastRenderedForReferenceTab = false;
     private bool lastRenderedIsNonStandardDisplay = false;
     private string lastRenderedCannotPlaceReason = "";
+    private int lastRenderedShipCapUsed = 0;
 
     protected override void SubclassReinitializeForNewGame ()
     {
@@ -55,6 +56,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow {
         this.lastRenderedForReferenceTab = false;
         this.lastRenderedIsNonStandardDisplay = false;
         this.lastRenderedCannotPlaceReason = "";
+        this.lastRenderedShipCapUsed = 0;
     }
 
     protected override void SubclassInit() {
@@ -124,13 +126,15 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow {
             !IsForShipPlacement ) || IsNonStandardDisplay;
 
         List<ForegroundObject> selectedObjs = Game.Instance.selectedObjs;
+        // The ships in service change as they are built and lost, so their count is an input too.
+        int shipCapUsedNow = item.Player == null ? 0 : item.ShipCapUsed;
         // Text lines are rebuilt only when one of these inputs changes; otherwise the cached
         // mouseOverLines are redrawn as they are. Any new input that affects the text must be
         // added both to this comparison and to the snapshot below.
         if ( item != lastRenderedItem || lastRenderedTemplateIndex != TemplateIndex || lastRenderedIsForShipPlacement != IsForShipPlacement ||
         lastRenderedParentButtonIsEnabled != ParentButtonIsEnabled || lastRenderedAreAllButtonsDisabled != AreAllButtonsDisabled ||
         lastRenderedForReferenceTab != areButtonsForReference || lastRenderedIsNonStandardDisplay != IsNonStandardDisplay ||
-        lastRenderedCannotPlaceReason != cannotPlaceReason ) {
+        lastRenderedCannotPlaceReason != cannotPlaceReason || lastRenderedShipCapUsed != shipCapUsedNow ) {
             lastRenderedItem = item;
             lastRenderedTemplateIndex = TemplateIndex;
             lastRenderedIsForShipPlacement = IsForShipPlacement;
@@ -139,6 +143,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow {
             lastRenderedForReferenceTab = areButtonsForReference;
             lastRenderedIsNonStandardDisplay = IsNonStandardDisplay;
             lastRenderedCannotPlaceReason = cannotPlaceReason;
+            lastRenderedShipCapUsed = shipCapUsedNow;
             this.mouseOverLines.Clear();
             workingLines = item.GetTextLines(R, UnitTypeTextLinesType.Buy, Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor));
             int curHeight = 0;

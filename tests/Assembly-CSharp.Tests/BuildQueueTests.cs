@@ -68,5 +68,44 @@ namespace AssemblyCSharp.Tests
                 game.MainMenu();
             }
         }
+
+        /// <summary>
+        /// The fighter button's details count the fighters in service: after the home space dock
+        /// builds one more, the count it shows is one higher.
+        /// </summary>
+        [Fact]
+        public void BuildButtonDetailsCountABuiltFighter()
+        {
+            game.StartGame();
+            try
+            {
+                ForegroundObject dock = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.SpaceDock);
+                game.Frame();
+                dock.IsSelectedNonSim = true;
+                Game.Instance.SelectedChangedNonSim = true;
+                game.Frame();
+                GameButton fighterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.Fighter);
+                System.Func<string> shown = () =>
+                {
+                    fighterButton.HandleMouseover();
+                    game.Frame();
+                    return UnityEngine.GUI.DrawnForHost.First(item => item.Text.Contains(Language.ShipsInService2)).Text;
+                };
+                int fighters = ((ForegroundUnitType)fighterButton.Tag).ShipCapUsed;
+                Assert.Contains("(" + fighters + Language.ShipsInService1, shown());
+
+                fighterButton.DoTypeClicked(true, true);
+                for (int frame = 0; ((ForegroundUnitType)fighterButton.Tag).ShipCapUsed <= fighters; frame++)
+                {
+                    Assert.True(frame < 60 * 90, "no fighter was built");
+                    game.Frame();
+                }
+                Assert.Contains("(" + (fighters + 1) + Language.ShipsInService1, shown());
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
