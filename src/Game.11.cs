@@ -1410,6 +1410,15 @@ public partial class Game {
 				// HoverPlanet is replaced only while this block runs; it becomes null if no planet
 				// has text above it.
 				HoverPlanet = hoverPlanet;
+				// The hover path runs from the selection's planet (the current one) to the hovered
+				// planet as a right click would send the selection, that planet first. It stays
+				// empty with nothing selected, over that planet itself or with no visible route.
+				HoverPlanetPathNonSim.Clear();
+				if ( hoverPlanet != null && selectedObjs.Count > 0 && hoverPlanet != LocalCurrentPlanetNonSim ) {
+					HoverPlanetPathNonSim.AddRange( FindShortestPathBetweenPlanetsSimOrNonSim( LocalCurrentPlanetNonSim, hoverPlanet, Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ), true, false, true, false, false ) );
+					if ( HoverPlanetPathNonSim.Count > 0 )
+						HoverPlanetPathNonSim.Insert( 0, LocalCurrentPlanetNonSim );
+				}
 			}
 			if ( ShowGalaxyView ) {
 				ApplyNoZoomTransform();

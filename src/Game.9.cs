@@ -330,6 +330,7 @@ public partial class Game {
         MaxCommandMS = 0;
         GameRandomSim = null;
         lastPlanetPaths = null;
+        HoverPlanetPathNonSim.Clear();
         LastPlanetPathsGameSecond = 0;
         LastBarracksGameSecondSim = 0;
         LastBarracksPlanetIndexSim = -1;
