@@ -51,13 +51,9 @@ namespace AssemblyCSharp.Tests
             try
             {
                 ForegroundObject station = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome);
-                game.Frame();
-                station.IsSelectedNonSim = true;
-                Game.Instance.SelectedChangedNonSim = true;
-                game.Frame();
+                game.Select(station);
                 // The menu opens on the tab last chosen in its group, in this game or an earlier one.
-                Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is Buy && ((Buy)b.Tag).SubTypes.Contains(ForegroundObjectType.MatterConverter)).DoTypeClicked(true, true);
-                game.Frame();
+                game.ClickButton(b => b.Tag is Buy && ((Buy)b.Tag).SubTypes.Contains(ForegroundObjectType.MatterConverter));
                 GameButton converterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.MatterConverter);
 
                 converterButton.DoTypeClicked(true, true);
@@ -84,10 +80,7 @@ namespace AssemblyCSharp.Tests
             try
             {
                 ForegroundObject dock = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.SpaceDock);
-                game.Frame();
-                dock.IsSelectedNonSim = true;
-                Game.Instance.SelectedChangedNonSim = true;
-                game.Frame();
+                game.Select(dock);
                 GameButton fighterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.Fighter);
                 System.Func<string> shown = () =>
                 {

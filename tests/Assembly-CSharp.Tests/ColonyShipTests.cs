@@ -29,9 +29,9 @@ namespace AssemblyCSharp.Tests
                 Planet target = station.CurrentPlanet.LinkedPlanets[0];
                 foreach (ForegroundObject guard in target.FgPlayerUnits.ToList())
                     guard.Die(DeathCause.Cheat, null);
-                Select(station);
-                Click(b => b.Tag is Buy && ((Buy)b.Tag).Type == BuyCategory.Constructors);
-                Click(b => b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.ColonyShip);
+                game.Select(station);
+                game.ClickButton(b => b.Tag is Buy && ((Buy)b.Tag).Type == BuyCategory.Constructors);
+                game.ClickButton(b => b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.ColonyShip);
                 ForegroundObject ship = null;
                 for (int frame = 0; ship == null; frame++)
                 {
@@ -49,8 +49,8 @@ namespace AssemblyCSharp.Tests
                     game.Frame();
                 }
                 Game.Instance.SetCurrentPlanet(target);
-                Select(ship);
-                Click(b => b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.OrbitalCommandStation);
+                game.Select(ship);
+                game.ClickButton(b => b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.OrbitalCommandStation);
                 GameCommand place = GameCommand.Create(GameCommandType.PlaceNewShip, false);
                 place.Fill(new object[] { -1, ship.FGObjectNumber, (int)ForegroundObjectType.OrbitalCommandStation, 0, target.PlanetNumber, ship.LocationCenter.X + 1000, ship.LocationCenter.Y, 0, 0 });
                 Game.Instance.RequestGameCommand(place);
@@ -65,21 +65,6 @@ namespace AssemblyCSharp.Tests
             {
                 game.MainMenu();
             }
-        }
-
-        private void Select(ForegroundObject unit)
-        {
-            game.Frame();
-            foreach (ForegroundObject other in Game.Instance.globalFgObjectsInternal.Values)
-                other.IsSelectedNonSim = other == unit;
-            Game.Instance.SelectedChangedNonSim = true;
-            game.Frame();
-        }
-
-        private void Click(System.Func<GameButton, bool> which)
-        {
-            Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && which(b)).DoTypeClicked(true, true);
-            game.Frame();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -128,6 +129,23 @@ namespace AssemblyCSharp.Tests
             camera.SendMessage("OnGUI");
             Event.current = new Event { type = EventType.Repaint, mousePosition = mouse };
             camera.SendMessage("OnGUI");
+        }
+
+        /// <summary>Selects this unit alone, as a click on it does, with a frame before and after.</summary>
+        public void Select(ForegroundObject unit)
+        {
+            Frame();
+            foreach (ForegroundObject other in Game.Instance.globalFgObjectsInternal.Values)
+                other.IsSelectedNonSim = other == unit;
+            Game.Instance.SelectedChangedNonSim = true;
+            Frame();
+        }
+
+        /// <summary>Clicks the first shown HUD button that matches, then runs a frame.</summary>
+        public void ClickButton(Func<GameButton, bool> which)
+        {
+            Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && which(b)).DoTypeClicked(true, true);
+            Frame();
         }
 
         public void Dispose()

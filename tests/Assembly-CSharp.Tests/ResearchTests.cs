@@ -25,9 +25,7 @@ namespace AssemblyCSharp.Tests
             try
             {
                 ForegroundObject lab = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == player.Number && o.UnitData.Immutable.Type == ForegroundObjectType.ScienceLab);
-                lab.IsSelectedNonSim = true;
-                Game.Instance.SelectedChangedNonSim = true;
-                game.Frame();
+                game.Select(lab);
                 TechButton(GameButtonType.TechTypeCategory, TechType.CategoryIIthruIII).DoTypeClicked(true, true);
                 game.Frame();
                 GameButton fighterII = TechButton(GameButtonType.TechType, TechType.UnlockFighterII);
@@ -104,9 +102,7 @@ namespace AssemblyCSharp.Tests
                     game.Frame();
                     station = planet.FgPlayerUnits.FirstOrDefault(o => o.UnitData.PlayerNumber == player.Number && o.UnitData.Immutable.Type == ForegroundObjectType.AdvancedResearchStation);
                 }
-                station.IsSelectedNonSim = true;
-                Game.Instance.SelectedChangedNonSim = true;
-                game.Frame();
+                game.Select(station);
                 TechButton(GameButtonType.TechTypeCategory, TechType.CategoryUnlockShipDesignHackedBonusTypes).DoTypeClicked(true, true);
                 game.Frame();
                 GameButton design = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b.Type == GameButtonType.TechType && b.IsEnabled && !player.GetCanUseBonusType(DatabaseContent.TechShipTypes[(int)(TechType)b.Tag]));
