@@ -326,13 +326,14 @@ public class Achievement
     }
 
     /// <summary>
-    /// True when a plot or a minor faction of that name (or starting with it) was on.
+    /// True when a plot of that name (after its expansion prefix, as EXP5_Hunter) or a minor
+    /// faction of that name (or starting with it) was on.
     /// </summary>
     private static bool GetIsWonWithEnabled( string Name )
     {
-        AIPlot plot;
-        if ( TryParseEnum( Name, out plot ) )
-            return Game.Instance.Options.FirstAIPlayerPlots[(int)plot] > 0 || Game.Instance.Options.SecondAIPlayerPlots[(int)plot] > 0;
+        for ( AIPlot plot = (AIPlot)0; plot < AIPlot.Length; plot++ )
+            if ( plot.ToString() == Name || plot.ToString().EndsWith( "_" + Name ) )
+                return Game.Instance.Options.FirstAIPlayerPlots[(int)plot] > 0 || Game.Instance.Options.SecondAIPlayerPlots[(int)plot] > 0;
         for ( AIMinorFaction faction = (AIMinorFaction)0; faction < AIMinorFaction.Length; faction++ )
             if ( faction.ToString().StartsWith( Name ) && Game.Instance.Options.AIMinorFactions[(int)faction] > 0 )
                 return true;
