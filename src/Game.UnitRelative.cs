@@ -62,7 +62,8 @@ public partial class Game
         this.unitRelativePlanet = this.AddPlanet( 0, 0, 0, PlanetType.None, 0 );
         this.SetCurrentPlanet( this.unitRelativePlanet );
 
-        // Every pair of distinct fighting types; fight i belongs to core (i % cores) + 1.
+        // Every pair of distinct fighting types the game fields (none of a disabled expansion, as
+        // AddFgObject refuses them); fight i belongs to core (i % cores) + 1.
         List<ForegroundObjectType> fighters = new List<ForegroundObjectType>();
         ForegroundUnitType[] types = this.players[0].UnitTypes;
         for ( int i = 0; i < types.Length; i++ )
@@ -71,6 +72,8 @@ public partial class Game
             if ( type == null || !type.Immutable.IsInitialized )
                 continue;
             if ( type.MoveSpeed <= 0 || type.AttackPower <= 0 || type.MaxHealth <= 0 )
+                continue;
+            if ( type.Immutable.AssociatedExpansion != Expansion.None && !this.Options.EnabledExpansions[(int)type.Immutable.AssociatedExpansion] )
                 continue;
             fighters.Add( type.Immutable.Type );
         }
