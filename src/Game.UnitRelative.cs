@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The unit relative chart export, a debug tool: every mobile armed unit type fights every other
@@ -125,6 +126,10 @@ public partial class Game
             if ( defender != null )
                 this.unitRelativeDefenders.Add( defender );
         }
+        // Carriers start with an empty hold, as the game's other spawners give them one; drawing
+        // a carrier's health reads it.
+        foreach ( ForegroundObject fighter in this.unitRelativeAttackers.Concat( this.unitRelativeDefenders ) )
+            fighter.BarracksContainedUnits = new List<ForegroundObjectType>();
         // Both groups close in on each other; once in range they fight on their own.
         for ( int i = 0; i < this.unitRelativeAttackers.Count; i++ )
             this.unitRelativeAttackers[i].SetDestination( ZenmevelPoint.Create( half, 0 ), false, true );
