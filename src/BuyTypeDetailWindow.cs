@@ -260,7 +260,7 @@ public class BuyTypeDetailWindow : AbstractZenmevelWindow {
             string cachedText = line.DrawnText + line.AddedText;
             // A cost line is drawn over the same row as its text. Its y advance reuses the
             // previous measured line height instead of measuring its own text.
-            bool hasCostLine = (line.UnitTypePurposeID == (int)UnitTypeTextLinesType.Buy) && line.UnitType != null && line.UnitType.GetEffectiveHasCostLine();
+            bool hasCostLine = (line.UnitTypePurposeID == 1) && line.UnitType != null && line.UnitType.GetEffectiveHasCostLine();
             if (hasCostLine )
                 line.UnitType.RenderCostLine(Game.Instance.renderer, WindowLeftX + 5, WindowTopY + y, Game.Instance.selectedObjs );
             int width = (int)Bounds.width - 10;

@@ -933,7 +933,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                                 Button.Tag = TechType;
                                 Button.SecondaryTag = null;
                                 Button.Type = GameButtonType.TechType;
-                                Button.DrawTechCheck = SelectedPlayer.UnlockedTechTypes.Contains( TechType );
+                                Button.DrawTechCheck = SelectedPlayer.UnlockedTechTypes.Contains( TechType ) || ( CategoryTech.IsShipDesignHackingCategory && SelectedPlayer.UnlockedBonusShipTypes.Contains( ShipType ) );
                                 // Unlocked techs show a check and stay disabled. Others are
                                 // enabled once their prerequisite is unlocked or they have none.
                                 Button.IsEnabled = ( !Button.DrawTechCheck ) && ( SubTech.Prerequisite == TechType.None || SelectedPlayer.UnlockedTechTypes.Contains( SubTech.Prerequisite ) );
@@ -2284,7 +2284,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                 UnitData = SelectedPlayer.UnitTypes[(int)UnitData.Immutable.Type];
 
 
-                bool isAlreadyUnlocked = SelectedPlayer.UnlockedTechTypes.Contains( techItem.Type );
+                bool isAlreadyUnlocked = SelectedPlayer.UnlockedTechTypes.Contains( techItem.Type ) || ( techParentItem != null && techParentItem.IsShipDesignHackingCategory && SelectedPlayer.UnlockedBonusShipTypes.Contains( DatabaseContent.TechShipTypes[(int)techItem.Type] ) );
 
 
                 TechTypeDetailWindow.Instance.Item = UnitData;

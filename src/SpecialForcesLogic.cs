@@ -27,8 +27,8 @@ public class SpecialForcesLogic
 	private static readonly ZenmevelSparseLookup<ForegroundObjectType, int> tempLogging_SpecialForcesTypesSpawned = ZenmevelSparseLookup<ForegroundObjectType, int>.Create();
 	private static readonly List<ForegroundObject> temp_SpecialForcesPosts = new List<ForegroundObject>();
 	private static readonly List<ForegroundObject> temp_SpecialForcesUnits = new List<ForegroundObject>();
-	private static readonly List<ForegroundUnitType>[] temp_BuyableTypesByRole = new List<ForegroundUnitType>[9];
-	private static readonly FInt[] temp_TargetStrengthPercentageByRole = new FInt[9];
+	private static readonly List<ForegroundUnitType>[] temp_BuyableTypesByRole = new List<ForegroundUnitType>[(int)SpecialForcesShipRole.Length];
+	private static readonly FInt[] temp_TargetStrengthPercentageByRole = new FInt[(int)SpecialForcesShipRole.Length];
 	private static readonly List<ForegroundObjectType> temp_TypesToBuy = new List<ForegroundObjectType>();
 
 	#region constructor, init, and structure

@@ -104,5 +104,25 @@ namespace AssemblyCSharp.Tests
                 game.MainMenu();
             }
         }
+
+        /// <summary>The fighter button's details draw the fighter's cost row, its metal cost first.</summary>
+        [Fact]
+        public void BuildButtonDetailsShowTheFightersCost()
+        {
+            game.StartGame();
+            try
+            {
+                ForegroundObject dock = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.SpaceDock);
+                game.Select(dock);
+                GameButton fighterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.Fighter);
+                fighterButton.HandleMouseover();
+                game.Frame();
+                Assert.Contains(UnityEngine.GUI.DrawnForHost, item => item.Text == ((ForegroundUnitType)fighterButton.Tag).MetalCostString);
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
