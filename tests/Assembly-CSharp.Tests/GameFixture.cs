@@ -141,6 +141,27 @@ namespace AssemblyCSharp.Tests
             Frame();
         }
 
+        /// <summary>
+        /// A hacker of the player's that the AI planet's station and guards cannot shoot down during
+        /// its 30-second wait: it waits at home, then comes, the guards cleared, far from the station.
+        /// </summary>
+        public ForegroundObject ReadyHacker(Planet planet, ForegroundObjectType type, int playerNumber)
+        {
+            ZenmevelPoint commandStation = planet.OrbitalCommandStation.LocationCenter;
+            ForegroundObject hacker = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), commandStation.X > 0 ? -30000 : 30000, commandStation.Y > 0 ? -30000 : 30000,
+                Game.Instance.planets.First(p => p.PlayerHomePlanet == playerNumber), type, playerNumber,
+                true, false, false, false, true, true, true, ActionStatus.Normal, null);
+            for (int frame = 0; hacker.AbilityRechargeSeconds > 0 || hacker.ExistedSinceGameSecond >= Game.Instance.GameSecond - 1; frame++)
+            {
+                Assert.True(frame < 60 * 60, "the hacker did not wait out its 30 seconds");
+                Frame();
+            }
+            foreach (ForegroundObject guard in planet.FgPlayerUnits.Where(o => o != planet.OrbitalCommandStation).ToList())
+                guard.Die(DeathCause.Cheat, null);
+            hacker.SetCurrentPlanet(planet, true, true);
+            return hacker;
+        }
+
         /// <summary>Clicks the first shown HUD button that matches, then runs a frame.</summary>
         public void ClickButton(Func<GameButton, bool> which)
         {

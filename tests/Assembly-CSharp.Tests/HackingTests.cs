@@ -22,14 +22,9 @@ namespace AssemblyCSharp.Tests
         {
             game.StartGame();
             Planet planet = Game.Instance.planets.First(p => p.PlayerHomePlanet < 0 && p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.PlayerNumber >= 8);
-            // The guards would shoot the hacker down during its 30-second wait.
-            foreach (ForegroundObject guard in planet.FgPlayerUnits.Where(o => o != planet.OrbitalCommandStation).ToList())
-                guard.Die(DeathCause.Cheat, null);
-            ForegroundObject hacker = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), 0, 0, planet, ForegroundObjectType.SensorHacker, 0,
-                true, false, false, false, true, true, true, ActionStatus.Normal, null);
-            Assert.NotNull(hacker);
             try
             {
+                ForegroundObject hacker = game.ReadyHacker(planet, ForegroundObjectType.SensorHacker, 0);
                 for (int frame = 0; !planet.PreviouslyPerformedHackingTypes.Contains(HackerType.SensorHacker); frame++)
                 {
                     Assert.True(frame < 60 * 60, "the planet was not hacked");

@@ -81,20 +81,7 @@ namespace AssemblyCSharp.Tests
             try
             {
                 Planet planet = Game.Instance.planets.First(p => p.PlayerHomePlanet < 0 && p.AvailableBonusTypes.Count > 0 && p.OrbitalCommandStation != null && p.OrbitalCommandStation.UnitData.Player.Type == PlayerType.AI);
-                // The station and its guards would shoot the hacker down during its 30-second wait,
-                // so it waits at home, then comes, the guards cleared, far from the station.
-                ZenmevelPoint commandStation = planet.OrbitalCommandStation.LocationCenter;
-                ForegroundObject hacker = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), commandStation.X > 0 ? -30000 : 30000, commandStation.Y > 0 ? -30000 : 30000,
-                    Game.Instance.planets.First(p => p.PlayerHomePlanet == player.Number), ForegroundObjectType.ShipDesignHacker, player.Number,
-                    true, false, false, false, true, true, true, ActionStatus.Normal, null);
-                for (int frame = 0; hacker.AbilityRechargeSeconds > 0 || hacker.ExistedSinceGameSecond >= Game.Instance.GameSecond - 1; frame++)
-                {
-                    Assert.True(frame < 60 * 60, "the hacker did not wait out its 30 seconds");
-                    game.Frame();
-                }
-                foreach (ForegroundObject guard in planet.FgPlayerUnits.Where(o => o != planet.OrbitalCommandStation).ToList())
-                    guard.Die(DeathCause.Cheat, null);
-                hacker.SetCurrentPlanet(planet, true, true);
+                ForegroundObject hacker = game.ReadyHacker(planet, ForegroundObjectType.ShipDesignHacker, player.Number);
                 for (int frame = 0; !planet.PreviouslyPerformedHackingTypes.Contains(HackerType.ShipDesignHacker); frame++)
                 {
                     Assert.True(frame < 60 * 60, "the planet was not hacked");
