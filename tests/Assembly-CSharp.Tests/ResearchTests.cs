@@ -116,6 +116,12 @@ namespace AssemblyCSharp.Tests
                 Assert.Contains(type, planet.AvailableBonusTypes);
                 Assert.Equal(0, planet.RemainingBonusShipTypeUnlocksByPlayer[player.Number]);
                 Assert.True(player.StoredKnowledge >= knowledge, "knowledge was spent");
+                // The category checks the unlocked design, and only that one.
+                game.Select(station);
+                TechButton(GameButtonType.TechTypeCategory, TechType.CategoryUnlockShipDesignHackedBonusTypes).DoTypeClicked(true, true);
+                game.Frame();
+                Assert.All(Game.Instance.ButtonRows.SelectMany(row => row).Where(b => b != null && b.Type == GameButtonType.TechType),
+                    b => Assert.Equal(DatabaseContent.TechShipTypes[(int)(TechType)b.Tag] == type, b.DrawTechCheck));
             }
             finally
             {
