@@ -70,8 +70,8 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
-        /// The fighter button's details count the fighters in service: after the home space dock
-        /// builds one more, the count it shows is one higher.
+        /// The fighter button's details show its cost and count the fighters in service: after the
+        /// home space dock builds one more, the count it shows is one higher.
         /// </summary>
         [Fact]
         public void BuildButtonDetailsCountABuiltFighter()
@@ -90,6 +90,8 @@ namespace AssemblyCSharp.Tests
                 };
                 int fighters = ((ForegroundUnitType)fighterButton.Tag).ShipCapUsed;
                 Assert.Contains("(" + fighters + Language.ShipsInService1, shown());
+                // The details draw the fighter's cost row, its metal cost first.
+                Assert.Contains(UnityEngine.GUI.DrawnForHost, item => item.Text == ((ForegroundUnitType)fighterButton.Tag).MetalCostString);
 
                 fighterButton.DoTypeClicked(true, true);
                 for (int frame = 0; ((ForegroundUnitType)fighterButton.Tag).ShipCapUsed <= fighters; frame++)
@@ -98,26 +100,6 @@ namespace AssemblyCSharp.Tests
                     game.Frame();
                 }
                 Assert.Contains("(" + (fighters + 1) + Language.ShipsInService1, shown());
-            }
-            finally
-            {
-                game.MainMenu();
-            }
-        }
-
-        /// <summary>The fighter button's details draw the fighter's cost row, its metal cost first.</summary>
-        [Fact]
-        public void BuildButtonDetailsShowTheFightersCost()
-        {
-            game.StartGame();
-            try
-            {
-                ForegroundObject dock = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.SpaceDock);
-                game.Select(dock);
-                GameButton fighterButton = Game.Instance.ButtonRows.SelectMany(row => row).First(b => b != null && b.Tag is ForegroundUnitType && ((ForegroundUnitType)b.Tag).Immutable.Type == ForegroundObjectType.Fighter);
-                fighterButton.HandleMouseover();
-                game.Frame();
-                Assert.Contains(UnityEngine.GUI.DrawnForHost, item => item.Text == ((ForegroundUnitType)fighterButton.Tag).MetalCostString);
             }
             finally
             {

@@ -15,8 +15,8 @@ namespace AssemblyCSharp.Tests
         }
 
         /// <summary>
-        /// The science lab's Tech menu offers Fighter II; the research its button sends spends the
-        /// tech's knowledge and lets the player build Fighter IIs.
+        /// The science lab's Tech menu offers Fighter II, its details naming the knowledge needed; the
+        /// research its button sends spends the tech's knowledge and lets the player build Fighter IIs.
         /// </summary>
         [Fact]
         public void ResearchFromTheScienceLabUnlocksFighterIIAndSpendsItsCost()
@@ -32,6 +32,14 @@ namespace AssemblyCSharp.Tests
                 int cost = DatabaseContent.TechPrototypes[(int)TechType.UnlockFighterII].PurchaseCost;
                 int knowledge = player.StoredKnowledge;
                 Assert.DoesNotContain(ForegroundObjectType.FighterII, Buildable(player));
+                // Its details name the knowledge it needs, drawn beside the knowledge icon once that has loaded.
+                string needed = Language.ReqKnowledge + cost.ToString("#,###0");
+                for (int frame = 0; !UnityEngine.GUI.DrawnForHost.Any(item => item.Text == needed); frame++)
+                {
+                    Assert.True(frame < 300, "no \"" + needed + "\" in the tech's details");
+                    fighterII.HandleMouseover();
+                    game.Frame();
+                }
 
                 Research((TechType)fighterII.Tag, Game.Instance.relatedPlayer);
 
