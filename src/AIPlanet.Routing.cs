@@ -55,7 +55,7 @@ public static class AIRouting
 			for (int i = 0; i < CurrentPlanet.LinkedPlanets.Count; i++)
 			{
 				AIPlanet newWayPoint = CurrentPlanet.LinkedPlanets[i];
-				if (newWayPoint.WorkingDistanceFromTargetPlanet == -1)
+				if (newWayPoint.WorkingDistanceFromTargetPlanet == -1 || (newWayPoint.IsObstacle && newWayPoint != DestPlanet))
 					continue; // Planet is obstacle or blocked by player
 
 				if (newWayPoint.WorkingDistanceFromTargetPlanet < CurrentPlanet.WorkingDistanceFromTargetPlanet)
@@ -301,7 +301,9 @@ public static class AIRouting
 			if (! PreferFriendlyPlanets || ! isBestPreferred)
 			{
 				workingPath = FindShortestPathBetweenPlanets(StartPlanet, workingPlanet, true);
-				if (bestDest == null || (workingPath.Count < bestPath.Count))
+				bool workingReachable = workingPath.Count > 0 || StartPlanet == workingPlanet;
+				bool bestReachable = bestDest != null && (bestPath.Count > 0 || StartPlanet == bestDest);
+				if (bestDest == null || (workingReachable && (!bestReachable || workingPath.Count < bestPath.Count)))
 				{
 					bestDest = workingPlanet;
 					bestPath = workingPath;
