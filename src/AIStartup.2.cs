@@ -3289,10 +3289,10 @@ public static partial class AIStartup
                     if (num < 1)
                         num = 1;
 
-                    // Repeats passes until the quota is met. With no tech-4+ planet that has a
-                    // station this never ends.
+                    // Repeats passes until the quota is met, or until a pass places nothing.
                     while (num > 0)
                     {
+                        int numBeforePass = num;
                         foreach (Planet planet in allControlledPlanets)
                         {
                             if (planet.OrbitalCommandStation == null)
@@ -3316,6 +3316,8 @@ public static partial class AIStartup
                             if (num <= 0)
                                 break;
                         }
+                        if (num == numBeforePass)
+                            break;
                     }
 
                     SetAICapture(player, ForegroundObjectType.SubroutineAvatarSpawner);
