@@ -533,9 +533,9 @@ public static partial class AIStartup
 		int numPlayerPlanets = 0;
 		foreach ( Planet p in Game.Instance.planets ) //note this is counting /human-owned/ systems
 		{
-			// Counts systems whose home owner is 0 to 8 inclusive; this count multiplies the
+			// Counts systems whose home owner is 0 to 7 inclusive; this count multiplies the
 			// strength, so more home systems make every AI system stronger.
-			if ( p.PlayerHomePlanet >= 0 && p.PlayerHomePlanet <= 8 )
+			if ( p.PlayerHomePlanet >= 0 && p.PlayerHomePlanet < 8 )
 				numPlayerPlanets++;
 		}
 
@@ -616,7 +616,7 @@ public static partial class AIStartup
 		bool linkedToTip = false;
 		foreach ( Planet p in Planet.LinkedPlanets )
 		{
-			// Uses "< 8", unlike the "<= 8" count above, so home number 8 does not count as
+			// Uses "< 8", like the count above, so home number 8 does not count as
 			// linked.
 			if ( p.PlayerHomePlanet >= 0 && p.PlayerHomePlanet < 8 )
 			{
