@@ -310,7 +310,7 @@ public class AIUnit {
 				for ( int i = 0; i < ListToCheck.Count; i++ ) {
 					ShipToCheck = ListToCheck[i];
 					//Check the ships CURRENTLY having a weak force field (either type)
-					if ( !ShipToCheck.IsForceFieldOn && !ShipToCheck.UnitData.Immutable.IsWeakForceField )
+					if ( !ShipToCheck.IsForceFieldOn || !ShipToCheck.UnitData.Immutable.IsWeakForceField )
 						continue;
 					//The units we check for weak force fields are usually auto-on, but is possible to turn them off as well
 					if ( ShipToCheck.IsSelfBuilding || !ShipToCheck.IsBuyQueueEnabled )
