@@ -293,8 +293,11 @@ public class AchievementsWindow : AbstractZenmevelWindow {
     allTimeHighScoreGrid.ClearRowCellContents(1, true);
 
     List<PlayerGameResult> results = new List<PlayerGameResult>();
-    foreach (PlayerGameResult result in Game.Instance.GameSettings.CurrentProfile.BestMapResults.Values)
-      results.Add(result);
+    PlayerProfile profile = Game.Instance.GameSettings.CurrentProfile;
+    if (profile != null) {
+      foreach (PlayerGameResult result in profile.BestMapResults.Values)
+        results.Add(result);
+    }
 
     // Higher adjusted score first. Ties go to lower score-over-time, then shorter game time, then
     // higher player score. MAXIMUM_HIGH_SCORES_TO_SHOW is not applied, so every stored result is
