@@ -87,9 +87,9 @@ public static class AggregateTargetting
       for (TargettingLeaderListIndex = 0; TargettingLeaderListIndex < thisList.NumberOfValidElements; TargettingLeaderListIndex++)
       {
         targettingLeader = thisList.InternalArray[TargettingLeaderListIndex];
-        if (fgObject.ToBeRemoved ||
+        if (targettingLeader.ToBeRemoved ||
             fgObject.CurrentPlanet != targettingLeader.CurrentPlanet ||
-            !fgObject.IsBuyQueueEnabled)
+            !targettingLeader.IsBuyQueueEnabled)
         {
           // Removing shifts later entries down, so the index steps back to avoid skipping one; the
           // back-reference is cleared so the unit can be re-added later.
