@@ -521,7 +521,8 @@ public sealed class NetworkServerWrapper
 
                 // Direct mode sends every part now with a 3 ms pause each, which blocks the
                 // calling thread. Otherwise parts go through the queue, one per frame.
-                if ( Game.Instance.GameSettings.SkipBatchNetworkSending )
+                if ( Game.Instance.GameSettings.SkipBatchNetworkSending &&
+                     Connection.CachedMessages.Count == 0 )
                 {
                     foreach ( string message in lines )
                     {
@@ -819,6 +820,8 @@ public sealed class NetworkClientWrapper
         IsDiscovering = false;
         workingMessageType = NetworkMessageType.None;
         workingMessageData = "";
+        workingExpectedMessageLength = 0;
+        workingExpectedMessageLabelText = "";
     }
     #endregion
 
