@@ -459,7 +459,7 @@ public class ColorMath
 		Color[] TextureToCopyOverColors = TextureToCopyOver.GetPixels();
 
 		int RowFromTop = 0;
-		int ColumnFromLeft = 0;
+		int ColumnFromLeft = -1;
 
 		int RowInBottomTextureThatPixelIsCopiedInto = 0;
 		int ColumnInBottomTextureThatPixelIsCopiedInto = 0;
@@ -574,9 +574,10 @@ public class ColorMath
 	private static GameImage CreateHealthBarTexture(int Width, int HowManyTwentiethsToFill, Color BarColor, Color FillColor)
 	{
 		int TextureSideLength;
-		// The texture side is the smallest power of two at or above Width, capped at 128.
+		// The texture side is the smallest power of two at or above Width, at least 4 so the four
+		// bar rows fit, and capped at 128.
 		if (Width <= 2)
-			TextureSideLength = 2;
+			TextureSideLength = 4;
 		else if (Width <= 4)
 			TextureSideLength = 4;
 		else if (Width <= 8)
@@ -644,9 +645,9 @@ public class ColorMath
 
 	public static readonly Color Gray = Color.gray;
 
-	public static readonly Color A120Crimson = ColorMath.FromARGB(120, ColorMath.Crimson);
+	public static readonly Color A120Crimson = ColorMath.FromARGB(120, 220, 20, 60);
 
-	public static readonly Color A120DarkSlateGray = ColorMath.FromARGB(120, ColorMath.DarkSlateGray);
+	public static readonly Color A120DarkSlateGray = ColorMath.FromARGB(120, 47, 79, 79);
 
 	public static readonly Color A140Gray = FromRGB(140, 140, 140);
 
@@ -668,7 +669,7 @@ public class ColorMath
 
 	public static readonly Color A140White = FromARGB(140, 255, 255, 255);
 
-	public static readonly Color A60Plum = FromARGB(60, Plum);
+	public static readonly Color A60Plum = FromARGB(60, 221, 160, 221);
 
 	#endregion
 
@@ -758,7 +759,7 @@ public class ColorMath
 
 	public static readonly Color StrengthsF = FromRGB(168, 170, 240);
 
-	public static readonly Color StrengthsB = ColorMath.DarkSlateBlue;
+	public static readonly Color StrengthsB = FromRGB(72, 61, 139);
 
 	public static readonly Color WeaknessesF = FromRGB(238, 94, 94);
 
