@@ -73,9 +73,13 @@ public class DelayedSpriteText
 
 		this.sprite.EnsureHasBeenStarted();
 
-		if ( this.sprite.fontImage == null ||
-			 this.sprite.fontImage.Texture == null )
+		if ( this.sprite.fontImage == null )
 			 return;
+		if ( this.sprite.fontImage.Texture == null )
+		{
+			sprite.fontImage.QueueForLoading();
+			return;
+		}
 
 		if ( this.sprite.SetCharacterSize( this.CharacterSize, false ) )
 			needToLayout = true;
