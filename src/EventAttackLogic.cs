@@ -937,10 +937,12 @@ public class EventAttackLogic {
         //We also have to make sure to exclude the ones this Player type says will not be part of a wave composition
         if ( (int)unitType.Immutable.EventAttackTier < (int)EventAttackTier.Planetoid ) {
           if ( DBPlayer.AITypeData.UsesOnlyGuardians &&
+              unitType.Immutable.ShipType != ShipType.Guardian &&
               !(unitType.Immutable.IsStarship && DBPlayer.AITypeData.UsesOnlyStarships) ) {
             continue; //then forbid all NON-guardians
           }
           if ( DBPlayer.AITypeData.UsesOnlyStarships &&
+              !unitType.Immutable.IsStarship &&
               !(unitType.Immutable.ShipType == ShipType.Guardian && DBPlayer.AITypeData.UsesOnlyGuardians) ) {
             continue; //then forbid all NON-Starships
           }
