@@ -391,7 +391,7 @@ public static class FarZoomIconCombination
                     if ( currentGroup.FGObjectWithLowestHealthPercent == fgObject ) currentGroup.FGObjectWithLowestHealthPercent = null;
                     fgObject.WorkingIconGroup = null;
                     fgObjectID--;
-                    break;
+                    continue;
                 }
 
 
