@@ -133,14 +133,6 @@ public partial class ForegroundObject
                     || fg.UnitData.Immutable.Type == ForegroundObjectType.MatterConverterRemains)
                 matterConverterCount++;
         }
-        for (int i = 0; i < this.CurrentMyRollup.MyRemains.Count; i++)
-        {
-            ForegroundObject fg = this.CurrentMyRollup.Units[i];
-            if (fg.UnitData.Immutable.Type == ForegroundObjectType.EnergyCollectorRemains)
-                energyCollectorCount++;
-            if (fg.UnitData.Immutable.Type == ForegroundObjectType.MatterConverterRemains)
-                matterConverterCount++;
-        }
 
         // Auto-builds are issued only on the non-sim host, and only while the planet shows fewer
         // than 100 enemy mobile units. At most one unit of each type is requested per call, so
