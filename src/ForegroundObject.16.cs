@@ -40,7 +40,9 @@ public partial class ForegroundObject
                         // The cost is written into shotsNeeded through the ref argument. The unit
                         // being fired at is passed by ref through a local copy so that `this` is
                         // never reassigned.
-                        ObjectFiring.ComputeShotDamage( ref objectBeingFiredAt, null, ref shieldDrainAmount, ref shieldContribution, ref isHacked, ref shotsNeeded, true, true );
+                        ScrappedType oldScrapped = this.WasScrapped;
+                        ObjectFiring.ComputeShotDamage( ref objectBeingFiredAt, null, ref shieldDrainAmount, ref shieldContribution, ref isHacked, ref shotsNeeded, false, true );
+                        this.WasScrapped = oldScrapped;
                     }
                     // A module with too little counter energy is skipped, and the search moves on
                     // to the next module or the next counter.
@@ -171,11 +173,11 @@ public partial class ForegroundObject
                     chosen =
                         spawningPlayer.UnitTypes[
                             (int)buyCategory.SubTypes[Game.Instance.GameRandomSim.Next( 0, buyCategory.SubTypes.Count )] ];
-                    // A ship outside the ship cap costs a flat 1. A capped ship with strength
-                    // exactly 1 costs nothing.
+                    // A ship outside the ship cap costs a flat 1. A capped ship costs its
+                    // strength.
                     if ( !chosen.Immutable.UsesShipCap )
                         pointsToSpend -= fightersCost;
-                    else if ( chosen.StrengthIgnoringMark != Mat.One )
+                    else
                         pointsToSpend -= chosen.StrengthIgnoringMark;
                     // The random draw and budget change happen on every machine so the simulation
                     // RNG stays in sync. Only the host issues the actual spawn command.
@@ -507,11 +509,10 @@ public partial class ForegroundObject
                         {
                             if ( this.UnitData.Player.Type == PlayerType.AI )
                             {
-                                // This scans death slots starting at player 8 (the AI side). The
-                                // upper bound reuses the anger threshold constant as an index
-                                // limit.
+                                // This scans death slots starting at player 8 (the AI side) up to
+                                // the end of the per-player array.
                                 for ( int j = 8; 
-                                    j < ForegroundObject.OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; j++ )
+                                    j < planet.GameSecondOfLastViolentUnitDeathByControllingPlayer.Length; j++ )
                                 {
                                     int tickOfThatDeath = planet.GameSecondOfLastViolentUnitDeathByControllingPlayer[j];
                                     // Zero means no violent death was recorded in that slot.
