@@ -10,6 +10,7 @@ public partial class ForegroundObject {
     public void TryToFindAIGuardPostToChase() 
     {
         if ( CurrentPlanet == null ) return;
+        bool FoundTarget = false;
         TryToFindHumanCommandStationToChase_tempList.Clear();
         TryToFindHumanCommandStationToChase_tempList.Add( CurrentPlanet );
         for ( int i = 0; i < TryToFindHumanCommandStationToChase_tempList.Count; i++ )
@@ -22,7 +23,6 @@ public partial class ForegroundObject {
                     ForegroundObject FO = Current.CommandPosts[ j ];
                     if ( FO.GetHasTemporaryInvincibility() )
                         continue;
-                    bool FoundTarget = false;
                     switch( FO.UnitData.Immutable.Type )
                     {
                         case ForegroundObjectType.WormholeCommandPost:
@@ -43,7 +43,7 @@ public partial class ForegroundObject {
 
                 // A match only breaks the inner post loop, so this check is what stops the walk
                 // over further planets.
-                if ( TargetOfGalaxyWideChase != null )
+                if ( FoundTarget )
                     break;
 
                 // Neighbours are queued only from planets that themselves hold command posts, so a
