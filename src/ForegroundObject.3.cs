@@ -715,9 +715,9 @@ public partial class ForegroundObject //this is the non-sim update file
                         NewCenterAvg.X /= Count;
                         NewCenterAvg.Y /= Count;
                         FInt AngleOfNewCenter = Mat.AngleBetweenPointsRadians(NewCenterAvg, locationCenter);
-                        // Sin is paired with X and Cos with Y here, which is the reverse of the
-                        // single-field push above. Both follow the code as written.
-                        NewAttempt = ZenmevelPoint.Create(locationCenter.X + (DistanceFromCenter * Mat.Sin(AngleOfNewCenter)).IntValue, locationCenter.Y + (DistanceFromCenter * Mat.Cos(AngleOfNewCenter)).IntValue);
+                        // Cos is paired with X and Sin with Y here, the same as the
+                        // single-field push above.
+                        NewAttempt = ZenmevelPoint.Create(locationCenter.X + (DistanceFromCenter * Mat.Cos(AngleOfNewCenter)).IntValue, locationCenter.Y + (DistanceFromCenter * Mat.Sin(AngleOfNewCenter)).IntValue);
                         if (IsWrongLanding)
                         {
                             foreach (ForegroundObject Check in StrongForceFields)
