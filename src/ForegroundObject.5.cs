@@ -569,13 +569,13 @@ public partial class ForegroundObject {
                             if (obj.UnitData.Immutable.CreatesForceField && obj.IsBuyQueueEnabled) rangeToUse += obj.CurrentForceFieldRadius;
                             
                             if (Mat.ApproxDistanceBetweenPointsFast(LocationCenter, obj.LocationCenter, rangeToUse) > rangeToUse) continue;
-                            if (obj.UnitData.Immutable.IsImmuneToAreaOfEffectDamage && !obj.UnitData.Immutable.IsImmuneToImmunityToAreaOfEffectDamage) continue;
+                            if (obj.UnitData.Immutable.IsImmuneToAreaOfEffectDamage && !UnitData.Immutable.IsImmuneToImmunityToAreaOfEffectDamage) continue;
                             // Immunity to warhead damage is checked only in budget mode.
                             // Stored-power detonations still hit these units.
                             if (targetsToUse == -1 && obj.UnitData.Immutable.IsImmuneToWarheadDamage) continue;
                         }
 
-                        if (obj != oldObjectToKill && !obj.UnitData.Immutable.GetIsAutoTargetable(obj, UnitData.Player)) continue;
+                        if (obj != oldObjectToKill && !obj.UnitData.Immutable.GetIsAutoTargetable(this, UnitData.Player)) continue;
                         // The Contains check keeps a unit that appears more than once in the enemy
                         // list from being hit more than once.
                         if (!staticTempUseList_PossibleAOETargets.Contains(obj)) staticTempUseList_PossibleAOETargets.Add(obj);
