@@ -101,7 +101,7 @@ public partial class ForegroundObject{
             SpawnedUnitType = DatabaseContent.UnitTypes[ ( int ) TypeToBuild ];
 
         //now do it
-        ForegroundObject NewObject = Game.Instance.AddFgObject( NextNumber, Location.X, Location.Y, BuildingPlacement.CurrentPlanet, TypeToBuild, UnitData.PlayerNumber, false, true, false, false, false, false, false, ActionStatus.Normal, SpawnedUnitType.Immutable.ShipType == ShipType.ShipModule ? this : null, DestinationModuleIndex, false );
+        ForegroundObject NewObject = Game.Instance.AddFgObject( NextNumber, Location.X, Location.Y, BuildingPlacement.CurrentPlanet, TypeToBuild, UnitData.PlayerNumber, false, true, false, false, false, false, false, ActionStatus.Normal, SpawnedUnitType != null && SpawnedUnitType.Immutable.ShipType == ShipType.ShipModule ? this : null, DestinationModuleIndex, false );
         //always make it or silently fail
         if ( NewObject == null )
             return null;
