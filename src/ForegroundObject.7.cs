@@ -90,7 +90,7 @@
           foreach (ForegroundObject fg in regenerators)
           {
             if (fg.Health <= 0 || fg.ToBeRemoved || fg.IsSelfBuilding
-              || !fg.IsBuyQueueEnabled
+              || !fg.IsBuyQueueEnabled || !fg.HasSupply
               || (fg.TransportObjects != null &&
               fg.TransportObjects.Count >= fg.UnitData.Immutable.TransportCapacity))
             {//can't use one of these
