@@ -884,7 +884,7 @@ public partial class ForegroundObject {
                         // This is how far over the doubled allied count the enemy count is, for
                         // example 25 - 20 = 5. It feeds the spawn budget and the planet's
                         // last-autospawn record.
-                        Int32 difference = this.CurrentRollup.EnemyHumanUnits.Count - ( this.CurrentRollup.AlliedUnits.Count + this.CurrentRollup.AlliedUnits.Count );
+                        Int32 difference = this.CurrentRollup == null ? 0 : this.CurrentRollup.EnemyHumanUnits.Count - ( this.CurrentRollup.AlliedUnits.Count + this.CurrentRollup.AlliedUnits.Count );
                         if ( this.UnitData.Immutable.AIEyeBehaviorType.Contains( AIEyeBehaviorType.StandardSpawning ) ) {
                             if ( isTriggered ) {
                                 // The spawn budget is the overshoot times the strength of unit
