@@ -142,6 +142,8 @@ public class ForegroundObjectAnimator {
         }
         break;
     }
+    if ( SpriteDict != SpriteDict.None && Images.Length > 0 )
+      this.Image = Images[0];
 
     if ( FarZoomImageName != "" ) {
       //See if maybe there are sub-images...
@@ -175,9 +177,9 @@ public class ForegroundObjectAnimator {
     // Integer division happens before the float conversion, so a skip count of 0 gives 20 and a
     // skip count of 2 gives 6, not 6.67.
     float animationTime = 20 / (MaxAnimationSkipCount + 1);
-    // This reads Images.Length, so a sprite-dict value of None with an empty BaseImageName leaves
-    // Images null here.
-    counter = new Counter(animationTime, 0, Images.Length, !IsAnimationLooping, UsesRealtime);
+    // A sprite-dict value of None with an empty BaseImageName leaves Images null here, so a frame
+    // count of 0 is used then.
+    counter = new Counter(animationTime, 0, Images == null ? 0 : Images.Length, !IsAnimationLooping, UsesRealtime);
   }
   private void AddImagesFromDictionary(int DictionaryImageSize, int SpriteDictImageSize, TextureWrapMode WrapMode, ref int CurrentIndex, bool LoadImmediately) {
     // Tiles per sheet are the square of the tiles on a side, for example a 1024 sheet of 128 tiles
