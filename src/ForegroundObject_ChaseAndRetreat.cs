@@ -763,7 +763,9 @@ public partial class ForegroundObject
                         int Dummy2 = 0;
                         int Dummy3 = 0;
                         bool Dummy4 = false;
-                        ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref MissilesNeededToCounterThis, true, true ); //to get the numberOfCounterShotsNeededToStop
+                        var OldScrapped = WasScrapped;
+                        ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref MissilesNeededToCounterThis, false, true ); //to get the numberOfCounterShotsNeededToStop
+                        WasScrapped = OldScrapped;
                     }
                     if ( FM.InternalBuildPoints < MissilesNeededToCounterThis )
                         continue;
@@ -801,7 +803,9 @@ public partial class ForegroundObject
                         int Dummy2 = 0;
                         int Dummy3 = 0;
                         bool Dummy4 = false;
-                        ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref ShellsNeededToCounterThis, true, true ); //to get the numberOfCounterShotsNeededToStop
+                        var OldScrapped = WasScrapped;
+                        ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref ShellsNeededToCounterThis, false, true ); //to get the numberOfCounterShotsNeededToStop
+                        WasScrapped = OldScrapped;
                     }
                     if ( FM.InternalBuildPoints < ShellsNeededToCounterThis )
                         continue;
@@ -839,7 +843,9 @@ public partial class ForegroundObject
                         int Dummy2 = 0;
                         int Dummy3 = 0;
                         bool Dummy4 = false;
-                        ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref LasersNeededToCounterThis, true, true ); //to get the numberOfCounterShotsNeededToStop
+                        var OldScrapped = WasScrapped;
+                        ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref LasersNeededToCounterThis, false, true ); //to get the numberOfCounterShotsNeededToStop
+                        WasScrapped = OldScrapped;
                     }
                     if ( FM.InternalBuildPoints < LasersNeededToCounterThis )
                         continue;
