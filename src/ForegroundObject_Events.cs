@@ -60,11 +60,12 @@ public partial class ForegroundObject
 			}
 
 
-			List<ForegroundObject> targets = this.CurrentRollup.EnemyMobile; //get the enemy mobile list
+			List<ForegroundObject> targets = this.CurrentRollup != null ? this.CurrentRollup.EnemyMobile : null; //get the enemy mobile list
 
 			// Searching only happens while free beam slots remain. It stops the moment the slots
 			// are full, so the list can never grow beyond NumberTractorBeams.
-			if (this.TractorBeamObjects.Count < this.UnitData.Immutable.NumberTractorBeams
+			if (targets != null
+				 && this.TractorBeamObjects.Count < this.UnitData.Immutable.NumberTractorBeams
 				 && targets.Count > 0)
 			{
 				int range = this.UnitData.Immutable.TractorBeamRange;
@@ -287,7 +288,7 @@ public partial class ForegroundObject
 					if (otherObject.ShouldChaseObjectToKill
 						 && otherObject.ObjectToKill != null)
 						continue;
-					if (this.OtherObjectToMoveTowards != null)
+					if (otherObject.OtherObjectToMoveTowards != null)
 						continue;
 					if (otherObject.CoordinatingShip != null
 						 && otherObject.CoordinatingShip == this.CoordinatingShip)
