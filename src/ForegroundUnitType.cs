@@ -1078,6 +1078,7 @@ public class ForegroundUnitType {
                     if ( this.MetalCost > 0 ) {
                         if ( this.MaxHealth == 0 )
                             ZenmevelDebugging.ZenmevelDebugLog( "ForegroundObjectType." + this.Immutable.Type + " has no max health defined!", Verbosity.Silent );
+                        else
                         // The metal lost per hit point is never allowed below FInt.Smallest, so
                         // damage to a unit with a positive cost always removes some metal.
                         this.BuildMetalLostPerHitPoint = (FInt)this.MetalCost / (FInt)this.MaxHealth;
@@ -1272,6 +1273,7 @@ public class ForegroundUnitType {
         bool found = false;
         for ( int i = 0; i < Game.Instance.players.Length; i++ ) {
             Player P = Game.Instance.players[ i ];
+            if ( P == null ) continue;
             if ( !Player.AreSameTeam( P.Number, PlayerNumber ) ) continue;
             for ( int j = 0; j < P.Fabricators.Count; j++ ) {
                 ForegroundObject f = P.Fabricators[ j ];
