@@ -173,7 +173,7 @@ public partial class ForegroundUnitTypeImmutable
                     }
                 }
 
-                // Max health and gets-eaten are always raised to at least 1 here, even when the
+                // Max health is always raised to at least 1 here, even when the
                 // base is 0, but only for nonzero exponents.
                 if ( set.ScaledMaxHealth < 1 )
                     set.ScaledMaxHealth = 1;
@@ -183,7 +183,7 @@ public partial class ForegroundUnitTypeImmutable
                 if ( this.BaseRegenPerSecond >= 1 && set.ScaledRegenPerSecond < 1 )
                     set.ScaledRegenPerSecond = 1;
 
-                if ( set.ScaledGetsEatenPerSecond < 1 )
+                if ( this.BaseGetsEatenPerSecond >= 1 && set.ScaledGetsEatenPerSecond < 1 )
                     set.ScaledGetsEatenPerSecond = 1;
 
                 if ( this.BaseAttackPower >= 1 && set.ScaledAttackPower < 1 )
