@@ -74,8 +74,8 @@ public partial class Game {
 				style = LocalCurrentPlanetNonSim.StarfieldStyle;
 			}
 
-			bool showCloakers = LocalCurrentPlanetNonSim.FgPlanetaryCloakers.Count > 0 && Instance.currentVisNonSim != FoWVisibilityType.WormholesOnly;
-			Starfield.RenderStarfield( renderer, style, false, showCloakers, LocalCurrentPlanetNonSim.IsDestroyed, LocalCurrentPlanetNonSim.PlanetRotationDegreesNonSim, LocalCurrentPlanetNonSim.IsOffroad );
+			bool showCloakers = LocalCurrentPlanetNonSim != null && LocalCurrentPlanetNonSim.FgPlanetaryCloakers.Count > 0 && Instance.currentVisNonSim != FoWVisibilityType.WormholesOnly;
+			Starfield.RenderStarfield( renderer, style, false, showCloakers, LocalCurrentPlanetNonSim != null && LocalCurrentPlanetNonSim.IsDestroyed, LocalCurrentPlanetNonSim != null ? LocalCurrentPlanetNonSim.PlanetRotationDegreesNonSim : 0, LocalCurrentPlanetNonSim != null && LocalCurrentPlanetNonSim.IsOffroad );
 		}
 		#endregion
 
@@ -1485,7 +1485,8 @@ public partial class Game {
 			if ( MessagesWindow.Instance.ShouldBeDrawnNextGUIFrame )
 				messageY = Mathf.RoundToInt( MessagesWindow.Instance.Bounds.yMax ) + 10;
 
-			InGameStatsWindow.Instance.WaitingForPlayersMessageIsShowing = false;
+			if (!WaitingOnNextTurn)
+				InGameStatsWindow.Instance.WaitingForPlayersMessageIsShowing = false;
 
 			if (IsHUDEnabled && !IsExportingUnitRelativeChart) {
 				int messageOffsetY = 0;
