@@ -526,6 +526,7 @@ public partial class Game
 					if ( intVersion > GameVersion )
 					{
 						this.ShowModelessPopup( Language.Current.GetValue("LoadFailedT"), Language.Current.GetValue("LoadFailed1") + "\n" + Language.Current.GetValue("LoadFailed2") + intVersion + Language.Current.GetValue("LoadFailed3") + GameVersion + Language.Current.GetValue("LoadFailed4") + intVersion + Language.Current.GetValue("LoadFailed5"));
+						this.FreezeGameLoop = false;
 						return false;
 					}
 					
