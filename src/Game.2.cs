@@ -196,6 +196,7 @@ public partial class Game {
                                                             // each ship.
                                                             if ( Last != null && !Last.HumansCanSeeLinkTo( PlanetInPath ) ) {
                                                                 Visible = false;
+                                                                PlanetNumberList = "";
                                                                 break;
                                                             }
                                                             if ( PlanetNumberList != "" )
