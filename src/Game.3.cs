@@ -25,10 +25,15 @@ public partial class Game
                 RSR.CreateStateString(SB);
             }
             // The file is deleted first because AppendTextToFile would otherwise add to a stale
-            // file from an earlier run.
+            // file from an earlier run. It is written under a temporary name and then moved, so
+            // core 1 never sees a half-written part file.
+            string tempCoreFilename = UnitTypesCoreFilename + ".tmp";
+            if (System.IO.File.Exists(tempCoreFilename))
+                System.IO.File.Delete(tempCoreFilename);
+            Configuration.AppendTextToFile(tempCoreFilename, SB.ToString(), 0);
             if (System.IO.File.Exists(UnitTypesCoreFilename))
                 System.IO.File.Delete(UnitTypesCoreFilename);
-            Configuration.AppendTextToFile(UnitTypesCoreFilename, SB.ToString(), 0);
+            System.IO.File.Move(tempCoreFilename, UnitTypesCoreFilename);
             Application.Quit();
             return;
         }
@@ -59,6 +64,8 @@ public partial class Game
                         continue;
                     }
                     string[] lines = System.IO.File.ReadAllLines(filenames2[u]);
+                    // Deleted once read, so a later run never takes it for one of its own parts.
+                    System.IO.File.Delete(filenames2[u]);
                     // Marked as retrieved before parsing, so a file is read at most once even
                     // while other cores are still missing.
                     retrieved2[u] = true;
