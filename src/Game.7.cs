@@ -37,7 +37,7 @@ public partial class Game
                         this.removingOther.Add(o);
                 }
             currentOtherList = planet.FgResources;
-            if (this.DoFullRunOnCurrentTurn)
+            if (this.DoFullRunOnCurrentTurn && i == 1)
                 for (int k = 0; k < currentOtherList.Count; k++)
                 {
                     o = currentOtherList[k];
