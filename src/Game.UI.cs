@@ -952,10 +952,11 @@ public partial class Game
             case RunStatus.Running:
             case RunStatus.Paused:
                 break;
-            // In any other state players[PlayerNumber] is indexed without the negative check done
+            // In any other state players[PlayerNumber] is indexed with the same negative check done
             // for GameStart.
             default:
-                players[PlayerNumber].IsConnected = false;
+                if ( PlayerNumber >= 0 )
+                    players[PlayerNumber].IsConnected = false;
                 break;
         }
     }
