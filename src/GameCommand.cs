@@ -2467,7 +2467,7 @@ public struct GameCommand {
                   OffroadScenarioLogic.Instance.GrantBonusKnowledgeToAllNonChampions( onObject.UnitData.Immutable.KnowledgeGainOnCapture );
                 }
 
-                if ( onObject.UnitData.Immutable.UnlocksShipTypeOnCapture ) {
+                if ( newObject2 != null && onObject.UnitData.Immutable.UnlocksShipTypeOnCapture ) {
                   if ( newObject2.CurrentPlanet == null || !newObject2.CurrentPlanet.PreviouslyPerformedHackingTypes.Contains( HackerType.ShipDesignHacker ) ) {
                     ShipType unlockedType = recipient.UnlockBonusUnitTypeForPlayerTeam( newObject2.CurrentPlanet, false, true );
                     if ( unlockedType == ShipType.None )
