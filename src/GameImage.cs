@@ -53,13 +53,14 @@ public class GameImage : IGameImage
             // copy; otherwise the root is handed out as the repeat texture.
             if ( clampTexture == rootTexture )
             {
-                repeatTexture = new Texture2D( rootTexture.width, rootTexture.height, rootTexture.format, false );
+                repeatTexture = new Texture2D( rootTexture.width, rootTexture.height, TextureFormat.ARGB32, false );
                 repeatTexture.SetPixels( rootTexture.GetPixels() );
                 repeatTexture.Apply();
             }
             else
             {
                 repeatTexture = rootTexture;
+                repeatTexture.wrapMode = TextureWrapMode.Repeat;
             }
             return repeatTexture;
         }
@@ -72,13 +73,15 @@ public class GameImage : IGameImage
             // texture.
             if ( repeatTexture == rootTexture )
             {
-                clampTexture = new Texture2D( rootTexture.width, rootTexture.height, rootTexture.format, false );
+                clampTexture = new Texture2D( rootTexture.width, rootTexture.height, TextureFormat.ARGB32, false );
                 clampTexture.SetPixels( rootTexture.GetPixels() );
                 clampTexture.Apply();
+                clampTexture.wrapMode = TextureWrapMode.Clamp;
             }
             else
             {
                 clampTexture = rootTexture;
+                clampTexture.wrapMode = TextureWrapMode.Clamp;
             }
             return clampTexture;
         }
