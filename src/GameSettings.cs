@@ -500,10 +500,10 @@ public class GameSettings
 	}
 
 	/// <summary>
-	/// Each file is saved in four steps: rotate the old copy to .bak, then rewrite .bak from the
-	/// new text, then delete the main file and write it again. The new backup is written before the
-	/// main file is removed, so a failure in the middle still leaves one complete copy. Every disk
-	/// error is swallowed.
+	/// Each file is saved in four steps: copy the old file to .bak, then rewrite .bak from the
+	/// new text, then, only if that write succeeded, delete the main file and write it again. The
+	/// new backup is written before the main file is removed, so a failure in the middle still
+	/// leaves one complete copy. Every disk error is swallowed.
 	/// </summary>
 	public void SaveToDisk()
 	{
@@ -515,7 +515,7 @@ public class GameSettings
 			{
 				if( File.Exists( backupFile ) )
 					File.Delete( backupFile );
-				File.Move( file, backupFile );
+				File.Copy( file, backupFile );
 			}
 		}
 		catch
@@ -524,6 +524,7 @@ public class GameSettings
 
 		StringBuilder sb = new StringBuilder( );
 		WriteStateToStringBuilder( sb );
+		bool backupWritten = false;
 		try
 		{
 			if( File.Exists( backupFile ) )
@@ -537,6 +538,7 @@ public class GameSettings
 			// A trailing 0 is passed to the append call. Because the file was deleted just before,
 			// the append produces a fresh file holding only this text.
 			Configuration.AppendTextToFile( backupFile, sb.ToString( ), 0 );
+			backupWritten = true;
 		}
 		catch
 		{ //Eat exceptions for disk access
@@ -544,7 +546,7 @@ public class GameSettings
 
 		try
 		{
-			if( File.Exists( file ) )
+			if( backupWritten && File.Exists( file ) )
 				File.Delete( file );
 		}
 		catch
@@ -552,7 +554,8 @@ public class GameSettings
 		}
 		try
 		{
-			Configuration.AppendTextToFile( file, sb.ToString( ), 0 );
+			if( backupWritten )
+				Configuration.AppendTextToFile( file, sb.ToString( ), 0 );
 		}
 		catch
 		{ //Eat exceptions for disk access
@@ -565,7 +568,7 @@ public class GameSettings
 			{
 				if( File.Exists( backupFile ) )
 					File.Delete( backupFile );
-				File.Move( file, backupFile );
+				File.Copy( file, backupFile );
 			}
 		}
 		catch
@@ -574,6 +577,7 @@ public class GameSettings
 
 		sb = new StringBuilder( );
 		WriteInputBindingsStateToStringBuilder( sb );
+		bool bindingsBackupWritten = false;
 		try
 		{
 			if( File.Exists( backupFile ) )
@@ -585,6 +589,7 @@ public class GameSettings
 		try
 		{
 			Configuration.AppendTextToFile( backupFile, sb.ToString( ), 0 );
+			bindingsBackupWritten = true;
 		}
 		catch
 		{ //Eat exceptions for disk access
@@ -592,7 +597,7 @@ public class GameSettings
 
 		try
 		{
-			if( File.Exists( file ) )
+			if( bindingsBackupWritten && File.Exists( file ) )
 				File.Delete( file );
 		}
 		catch
@@ -600,7 +605,8 @@ public class GameSettings
 		}
 		try
 		{
-			Configuration.AppendTextToFile( file, sb.ToString( ), 0 );
+			if( bindingsBackupWritten )
+				Configuration.AppendTextToFile( file, sb.ToString( ), 0 );
 		}
 		catch
 		{ //Eat exceptions for disk access

@@ -2297,9 +2297,9 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
     }
 
     /// <summary>
-    /// The old file is moved to .bak, then the backup is deleted and rewritten, and the main file
-    /// is rewritten after that. Every step swallows its own errors, so a failure leaves whichever
-    /// file was last written.
+    /// The old file is copied to .bak, then the backup is deleted and rewritten, and the main file
+    /// is rewritten after that only if the backup was written. Every step swallows its own errors,
+    /// so a failure still leaves one complete copy.
     /// </summary>
     private void SaveCurrentControlSetToDisk()
     {
@@ -2316,7 +2316,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                 //This way, if saving fails, there should always be a backup, which can be copied to the normal path
                 if (File.Exists(backupFilepath))
                     File.Delete(backupFilepath);
-                File.Move(filepath, backupFilepath);
+                File.Copy(filepath, backupFilepath);
             }
         }
         catch { }
@@ -2326,24 +2326,27 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                 File.Delete(backupFilepath);
         }
         catch { }
+        bool backupWritten = false;
         try
         {
             Configuration.AppendTextToFile(backupFilepath,
                 localPlayer.GalaxySettings.SerializeToString(),
                 0);
+            backupWritten = true;
         }
         catch { }
         try
         {
-            if (File.Exists(filepath))
+            if (backupWritten && File.Exists(filepath))
                 File.Delete(filepath);
         }
         catch { }
         try
         {
-            Configuration.AppendTextToFile(filepath,
-                localPlayer.GalaxySettings.SerializeToString(),
-                0);
+            if (backupWritten)
+                Configuration.AppendTextToFile(filepath,
+                    localPlayer.GalaxySettings.SerializeToString(),
+                    0);
         }
         catch { }
 
