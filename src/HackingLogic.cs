@@ -473,17 +473,16 @@ public class HackingLogic
         }
         if (resultNumber <= 93) // 88 to 93
         {
-            // A second roll both decides whether the escalation happens at all (the chance is tier
-            // times 10 percent, so 10 to 70 percent) and then picks the outcome. Because only
-            // rolls at or below tier times 10 get this far, the percentage comments show cut
-            // points on the full 1 to 100 range, and some branches, such as beyond 20 at tier 2,
-            // can never be reached.
+            // A second roll decides whether the escalation happens at all (the chance is tier
+            // times 10 percent, so 10 to 70 percent). A fresh roll then picks the outcome, so the
+            // percentage comments show cut points on the full 1 to 100 range.
             int contributePercent = RandomToUse.NextWithInclusiveUpperBound(1, 100);
             int antagonismOrdinal = GetDescriptorOrdinalForHackingAntagonism(IsFromSim);
             if (contributePercent > antagonismOrdinal * 10)
             {
                 return Hacking_WildRollResultType.SwitchBackToNormalSpawn;
             }
+            contributePercent = RandomToUse.NextWithInclusiveUpperBound(1, 100);
             if (antagonismOrdinal <= 1)
             {
                 return Hacking_WildRollResultType.TriggerWaveOnPlanet;
