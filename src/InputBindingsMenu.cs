@@ -276,12 +276,14 @@ public class InputBindingsMenu: AbstractZenmevelWindow {
                 case InputBindingsWindowTab.WithSelectedHeroBindings:
                     this.keyBindsCurrentlyBeingWorkedWith = Game.Instance.GameSettings.Bindings.BindingsByContext[ InputContext.WithHeroSelected ];
                     break;
-                // If no context menu set is selected, the list keeps whatever the previous tab
-                // left in it, so the paging below runs on that list.
+                // If no context menu set is selected, the list is empty, so the paging below
+                // shows no rows.
                 case InputBindingsWindowTab.ContextMenuBindings:
                     ContextMenuItemSet targetItem = this.targetContextMenu.GetSelectedItem();
                     if ( targetItem != null )
                         this.keyBindsCurrentlyBeingWorkedWith = Game.Instance.GameSettings.Bindings.BindingsByContext[ targetItem.InputContext ];
+                    else
+                        this.keyBindsCurrentlyBeingWorkedWith = new List<InputBindings.InputKeyBinding>();
                     break;
                 default:
                     this.keyBindsCurrentlyBeingWorkedWith = null;
