@@ -17,7 +17,8 @@ public partial class Game
 
         // AnyTime bindings skip the running-state gate, so they still work at game start, in
         // menus and after the game ends.
-        if (this.GameSettings.Bindings.Bindings[Bind].InputContext != InputContext.AnyTime) {
+        InputBindings.InputKeyBinding binding;
+        if (!this.GameSettings.Bindings.Bindings.TryGetValue(Bind, out binding) || binding.InputContext != InputContext.AnyTime) {
             if (!CanDoFullInputCheck || Instance.IsMenuShowing || (Instance.RunStatus != RunStatus.Running && Instance.RunStatus != RunStatus.Paused))
                 return;
         }
@@ -1609,7 +1610,7 @@ public partial class Game
         }
 
         //we do this even for context menu use, as it will auto-fail, plus gives some suggeestions on potential scrolling
-        if (Instance.GameSettings.Bindings.Bindings[Bind].TriesToAutoCloseContextMenu)
+        if (Instance.GameSettings.Bindings.Bindings.ContainsKey(Bind) && Instance.GameSettings.Bindings.Bindings[Bind].TriesToAutoCloseContextMenu)
             Instance.CheckForContextMenuAutoClose();
     }
 }

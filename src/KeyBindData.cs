@@ -83,7 +83,7 @@ public class KeyBindContextMenuItem : ContextMenuItem
 			{
 				Game.Instance.PlaySound("TabChange", SoundType.Interface);
 				Game.Instance.KeyBindsActivatedByGUIAliasLastFrame.Add(keyBind);
-				if (Game.Instance.GameSettings.Bindings.Bindings[keyBind].TriesToAutoCloseContextMenu)
+				if (Game.Instance.GameSettings.Bindings.Bindings.ContainsKey(keyBind) && Game.Instance.GameSettings.Bindings.Bindings[keyBind].TriesToAutoCloseContextMenu)
 				{
 					Game.Instance.CheckForContextMenuAutoClose();
 				}
@@ -93,7 +93,7 @@ public class KeyBindContextMenuItem : ContextMenuItem
 		{
 			Game.Instance.PlaySound("TabChange", SoundType.Interface);
 			Game.Instance.KeyBindsActivatedByGUIAliasLastFrame.Add(rightClickKeyBind);
-			if (Game.Instance.GameSettings.Bindings.Bindings[rightClickKeyBind].TriesToAutoCloseContextMenu)
+			if (Game.Instance.GameSettings.Bindings.Bindings.ContainsKey(rightClickKeyBind) && Game.Instance.GameSettings.Bindings.Bindings[rightClickKeyBind].TriesToAutoCloseContextMenu)
 			{
 				Game.Instance.CheckForContextMenuAutoClose();
 			}
