@@ -120,7 +120,7 @@ public class Language
 			}
 			catch ( Exception e )
 			{
-				Configuration.WriteToErrorFile(LanguageErrorsFile,"Node add error","Error adding " + node.Attributes[ "id" ].Value + "(" + PathFile + "): " + e );
+				Configuration.WriteToErrorFile(LanguageErrorsFile,"Node add error","Error adding " + ( node.Attributes[ "id" ] == null ? "" : node.Attributes[ "id" ].Value ) + "(" + PathFile + "): " + e );
 			}
 		}
 	}
@@ -775,7 +775,7 @@ public class Language
             }
             catch ( Exception e )
             {
-                Configuration.WriteToErrorFile(LanguageErrorsFile,"Error adding node","Error adding " + node.Attributes[ "id" ].Value + "(" + PathFile + "): " + e );
+                Configuration.WriteToErrorFile(LanguageErrorsFile,"Error adding node","Error adding " + ( node.Attributes[ "id" ] == null ? "" : node.Attributes[ "id" ].Value ) + "(" + PathFile + "): " + e );
             }
         }
     }
