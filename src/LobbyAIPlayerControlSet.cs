@@ -371,9 +371,10 @@ public class LobbyAIPlayerControlSet
             this.PlayerHandicapSelect.childBounds.y = Y;
         }
         this.PlayerSecondaryAITypeSelect.IsVisible = showSecondary;
-        // Each pass resets the secondary's enabled state from visibility and host status,
-        // replacing what the AI-type accessibility setter assigned.
-        this.PlayerSecondaryAITypeSelect.IsEnabled = this.PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim;
+        // Each pass resets the secondary's enabled state from visibility, host status and the
+        // AI-type accessibility setting.
+        this.PlayerSecondaryAITypeSelect.IsEnabled = this.PlayerSecondaryAITypeSelect.IsVisible && Game.Instance.IsGameHostNonSim
+            && this.accessibility_AIType == LobbySettingAccessibility.Normal;
         this.PlayerSecondaryAITypeSelect.childBounds.x = this.PlayerAITypeSelect.childBounds.x;
         // Kept directly under the main select, even while hidden. This runs after row 9 is moved,
         // so it follows the new position.

@@ -712,11 +712,14 @@ public class LobbyPlayer : AbstractZenmevelWindow
                 aiSet.PlayerSecondaryAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)player.AITypeData.AITypes[1]]);
             else
                 aiSet.PlayerSecondaryAITypeSelect.SetSelectedItem(null);
-            aiSet.Accessibility_AIType = player.HideAITypeOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
+            // The host keeps the AI-type setting its preset gave; the hide flag only carries the
+            // hidden case, so a locked one would read back as Normal.
+            if (!Game.Instance.IsGameHostNonSim)
+                aiSet.Accessibility_AIType = player.HideAITypeOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
             aiSet.Accessibility_AIDifficulty = player.HideAIDifficultyOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
             aiSet.Accessibility_AIHandicap = player.HideHandicapOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
-            aiSet.PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
-            aiSet.PlayerSecondaryAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
+            aiSet.PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim && aiSet.Accessibility_AIType == LobbySettingAccessibility.Normal;
+            aiSet.PlayerSecondaryAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim && aiSet.Accessibility_AIType == LobbySettingAccessibility.Normal;
             aiSet.PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;
             aiSet.PlayerColorSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
             aiSet.PlayerHandicapSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
