@@ -434,9 +434,9 @@ public class LobbyPlayer : AbstractZenmevelWindow
         // before the game starts.
         if (!Game.Instance.Options.Campaign.IsDefender)
         {
-            // Sized 8, so planet.ControllingPlayer is expected to be a human player number, 0-7.
-            // Negative values mean no controller and are skipped.
-            bool[] dupPlayerCheck = new bool[8];
+            // Sized to cover every lobby slot, so planet.ControllingPlayer may be a human or AI
+            // player number. Negative values mean no controller and are skipped.
+            bool[] dupPlayerCheck = new bool[HumanPlayerControlSets.Count + AIPlayerControlSets.Count];
             foreach (Planet planet in Game.Instance.planets)
             {
                 if (planet.ControllingPlayer < 0)
