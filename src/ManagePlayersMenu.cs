@@ -90,7 +90,8 @@ public class ManagePlayersMenu : AbstractZenmevelWindow
                     if (colorsSeen.ContainsKey(lineItem.NameTextbox.GetText())) duplicateNames = true;
                     colorsSeen[lineItem.NameTextbox.GetText()] = true;
 
-                    if (hexSeen.ContainsKey(lineItem.ColorSelect.GetSelectedItem())) hexSeen[lineItem.ColorSelect.GetSelectedItem()] = true;
+                    if (hexSeen.ContainsKey(lineItem.ColorSelect.GetSelectedItem())) duplicateColors = true;
+                    hexSeen[lineItem.ColorSelect.GetSelectedItem()] = true;
 
                     // An active slot needs a real role. A null selection or HumanPlayerRole.None
                     // blocks saving.
@@ -157,10 +158,8 @@ public class ManagePlayersMenu : AbstractZenmevelWindow
                     newState = PlayerType.Closed;
 
                 HumanPlayerRoleData newRole = lineItem.RoleSelect.GetSelectedItem();
-                // Here newRole is read without a null check. That is only reached when the
-                // validation loop found no active slot with a null role, so a disabled slot with
-                // no role selected would fail at this point.
-                if (aPlayer.HumanPlayerRole != newRole.Role 
+                // A disabled slot may have no role selected; such a slot keeps its current role.
+                if (newRole != null && aPlayer.HumanPlayerRole != newRole.Role 
                     && !aPlayer.GetMayChangeToRole(newRole, newState))
                 {
                     Game.Instance.ShowModelessPopup(
@@ -195,7 +194,7 @@ public class ManagePlayersMenu : AbstractZenmevelWindow
                 HumanPlayerRoleData newRole = lineItem.RoleSelect.GetSelectedItem();
                 // The role permission is checked again, this time against the player type just
                 // written above.
-                if (aPlayer.HumanPlayerRole != newRole.Role && aPlayer.GetMayChangeToRole(newRole, aPlayer.Type))
+                if (newRole != null && aPlayer.HumanPlayerRole != newRole.Role && aPlayer.GetMayChangeToRole(newRole, aPlayer.Type))
                     aPlayer.HumanPlayerRole = newRole.Role;
             }
             this.ShouldBeDrawnNextGUIFrame = false;
