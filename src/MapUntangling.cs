@@ -49,9 +49,9 @@ public static class MapUntangling
         }
 
         #region EXP1_Snake
-        // The spiral placement runs only for Snake maps, and only when that minor faction setting
-        // is not positive.
-        if (Game.Instance.Options.MapStyle == MapStyle.EXP1_Snake && Game.Instance.Options.AIMinorFactions[23] <= 0 )
+        // The spiral placement runs only for Snake maps, only when that minor faction setting
+        // is not positive, and only for the real layout.
+        if (Game.Instance.Options.MapStyle == MapStyle.EXP1_Snake && Game.Instance.Options.AIMinorFactions[23] <= 0 && AlternateToUntangle == -1 )
         {
             ZenmevelPoint mapLocationTracker = new ZenmevelPoint();
             mapLocationTracker.X = 120;
@@ -95,9 +95,9 @@ public static class MapUntangling
                 if (planet.IsObstacle || planet.IsOffroad)
                     { currPlanet++; continue; }
 
-                // A planet with at most one link is taken as the end of the chain, and the walk
-                // starts from there.
-                if (planet.LinkedPlanets.Count <= 1)
+                // A planet with at most one non-offroad link is taken as the end of the chain, and
+                // the walk starts from there.
+                if (CountChainLinks(planet) <= 1)
                 {
                     firstPlanetInChain = currPlanet;
                     break;
@@ -106,10 +106,10 @@ public static class MapUntangling
                 currPlanet++;
             }
 
-            Planet currentPlanet = Game.Instance.planets[firstPlanetInChain];
+            Planet currentPlanet = firstPlanetInChain >= 0 ? Game.Instance.planets[firstPlanetInChain] : null;
             Planet previousPlanet = null;
 
-            while (true)
+            while (currentPlanet != null)
             {
                 // Each planet is placed at the tracker origin plus the current spiral offset.
                 ZenmevelPoint galaxyLocation = mapLocationTracker;
@@ -258,6 +258,15 @@ public static class MapUntangling
         IsUntanglingRunningNow = true;
         mapUntanglingThread = new System.Threading.Thread( mDiagram.Arrange );
         mapUntanglingThread.Start();
+    }
+
+    private static int CountChainLinks( Planet planet )
+    {
+        int count = 0;
+        for ( int i = 0; i < planet.LinkedPlanets.Count; i++ )
+            if ( !planet.LinkedPlanets[i].IsOffroad )
+                count++;
+        return count;
     }
 
     public static void StopUntanglingMap()
