@@ -258,7 +258,7 @@ public class MinorFactionLogic_ExodianBlade
         int numberOfSecondsLeft = 5000;
         FInt floor = Mat.Zero, ceiling;
 
-        // Repair phase allows 1x to 2x; target planets pin at 6x (ceiling 0 disables the cap);
+        // Repair phase allows 1x to 2x; target planets pin at 6x;
         // otherwise 2x to 6x.
         if ( repairedBladePlanet == null )
         {
@@ -272,7 +272,7 @@ public class MinorFactionLogic_ExodianBlade
             //stop on the target so the player can collect phantasm ash and other bonuses, and so the endgame can have an action-packed sequence for a bit
             LastAccumulationStep = AccumulationRate_ActiveBladeOnHomeworld;
             floor = ExoMultiplierCeiling_TravelPhase;
-            ceiling = Mat.Zero;
+            ceiling = ExoMultiplierCeiling_TravelPhase;
         }
         else if ( objectForExo.CurrentPlanet.IsCoreAIPlanet )
         {
