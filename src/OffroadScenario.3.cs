@@ -1604,10 +1604,10 @@ public partial class OffroadScenario
                                             // every 20 counts, 4000 to 6000 from itself.
                                             if ( OffroadScenarioLogic.Instance.GetNumberOfScenariosOfTypeCompletedUnsuccessfully( OffroadScenarioType.ZenithRefugeesVZenithArchitectsAndColonyShips ) > 0 )
                                             {
-                                                // The counter rises by two each second, so the
-                                                // modulo test on an odd value works only because the
-                                                // counter's parity stays fixed between checks.
-                                                if ( this.TimePassedCounter % 20 == 1 )
+                                                // The counter rises by two each second and is always
+                                                // even here, so the modulo test compares against an
+                                                // even value.
+                                                if ( this.TimePassedCounter % 20 == 0 )
                                                 {
                                                     ZenmevelPoint newPoint = Mat.GetRandomPointFromCircleCenter( Game.Instance.GameRandomSim, fgo.LocationCenter, 4000, 6000, false );
                                                     int count = ( (FInt)5 * GetDifficultyMultiplier() ).IntValue;
