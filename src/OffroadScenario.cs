@@ -127,9 +127,10 @@ public partial class OffroadScenario
 		get { return this._Stage; }
 		set
 		{
-			// The completion checks run before _Stage is updated, so they see the previous stage.
+			// The completion checks run after _Stage is updated, so they see the new stage.
 			if (this._Stage == value)
 				return;
+			this._Stage = value;
 
 			// Each timestamp is set at most once, the first time its condition holds. Later stage
 			// changes never move it.
@@ -144,8 +145,6 @@ public partial class OffroadScenario
 				if (value != OffroadScenarioStage.NotActive)
 					this.GameSecondStarted = Game.Instance.GameSecond;
 			}
-
-			this._Stage = value;
 		}
 	}
 
