@@ -1144,7 +1144,7 @@ public class OffroadScenarioLogic
             // Outside Brawl Royale, rewards can climb only one mark past what is unlocked.
             // Battleships need cruisers first.
             if ( markToReward > 3
-              && Instance.GetHighestChampionMarkUnlocked() <= 3 )
+              && Instance.GetHighestChampionMarkUnlocked() < 3 )
             {
                 markToReward = 3;
             }
