@@ -3123,9 +3123,8 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
                         Popup.Instance.Show(Language.Current.GetValue("ShipDesign_CannotApplyDesignDueToMissingTech"));
                     return false;
                 }
-            // Only the first usable ship is fully checked because of this break. The loop's type
-            // check is reached for the others only when earlier entries were skipped.
-            break;
+            // Every usable ship is checked, so all must share the type, owner and tech.
+            continue;
         }
         if (!foundAtLeastOne)
             return false;
