@@ -161,7 +161,7 @@ public partial class Planet
                         }
                     }
                 }
-                if ( PointCollidesWithAnObject && OriginalCenterPoint )
+                if ( PointCollidesWithAnObject )
                     numIterations++;
             }
         }
