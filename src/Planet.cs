@@ -513,9 +513,8 @@ public partial class Planet {
     /// <summary>This is a shortcut method for AI code, where we only need to know if we're going to eat
     /// it and don't need a specific list that also includes a count.</summary>
     public bool DoesAITeamHaveDangerousShipHere() {
-        // This is true only when the enemy dangerous units outnumber the cold-storage ones, not
-        // whenever any are present.
-        return TeamUnits[(int)PlanetTeamType.Enemy].EnemyDangerousUnits.Count > FgColdStorageDangerousUnits.Count;
+        // This is true whenever any active enemy dangerous units are present.
+        return TeamUnits[(int)PlanetTeamType.Enemy].EnemyDangerousUnits.Count > 0;
     }
 
     public bool DoesHumanTeamHaveWarpDetectorHere() {
