@@ -161,7 +161,7 @@ public class PlanetarySummaryWindow : AbstractZenmevelWindow
 				{
 					foreach ( ForegroundObject obj in list )
 					{
-						if ( obj.UnitData.Immutable.GroupIdentifierField != item.GlobalProtoType.UnitData.Immutable.GroupIdentifierField )
+						if ( item.GlobalProtoType == null || obj.UnitData.Immutable.GroupIdentifierField != item.GlobalProtoType.UnitData.Immutable.GroupIdentifierField )
 							continue;
 						if ( obj.IsSelectedNonSim )
 							obj.IsSelectedNonSim = false;
