@@ -873,10 +873,9 @@ public partial class Player
                     //Now the repair for engines
                     if (Repairer.ObjectToAssist.EngineDamage > 0)
                     {
-                        // This multiplies by the frame fraction twice, once directly and once
-                        // through MetalConversionRate, so it is slower per tick than the
-                        // multi-repair engine rate.
-                        int EngineRepairAmount = (Repairer.ObjectToAssist.UnitData.SelfEngineRepairPerSecond * Game.Instance.Options.Performance.PercentOfSecondPerFrame * Repairer.UnitData.Immutable.RepairBoostRate * MetalConversionRate).IntValue;
+                        // Engine repair here is scaled by the frame fraction once,
+                        // through MetalConversionRate, matching the multi-repair engine rate.
+                        int EngineRepairAmount = (Repairer.ObjectToAssist.UnitData.SelfEngineRepairPerSecond * Repairer.UnitData.Immutable.RepairBoostRate * MetalConversionRate).IntValue;
                         if (EngineRepairAmount < 1)
                             EngineRepairAmount = 1;
 
