@@ -227,10 +227,9 @@ public partial class Player {
                         string[] mimeEntries = fields;
                         foreach (string entry in mimeEntries) {
                             if (entry.Length <= 0) continue;
-                            // Entries are split on ':' after the payload was already split on ':',
-                            // so each entry has one part. The parts.Length >= 2 test then never
-                            // holds, and nothing is stored.
-                            string[] parts = entry.Split(':');
+                            // Each entry is "type,count". Entries with fewer than two parts are
+                            // skipped.
+                            string[] parts = entry.Split(',');
                             if (parts.Length >= 2) player.MimeSalvagedTypes[(ForegroundObjectType)Convert.ToInt32(parts[0])] = Convert.ToInt32(parts[1]);
                         }
                         break;
