@@ -973,11 +973,11 @@ public partial class Player {
             int quadraticMultiplier = 1;
             // The multiplier doubles once per wave already sent, e.g. 3 waves sent gives 8, so the
             // floor becomes 200 * 8 = 1600.
-            for(int i = 0; i < this.TotalNormalWavesSentThusFar; i++)
+            for(int i = 0; i < this.TotalNormalWavesSentThusFar && quadraticMultiplier <= 500000; i++)
                 quadraticMultiplier *= 2;
 
             // Clamping inside int keeps minimumStrength at most 200 * 500000 = 100,000,000, which
-            // fits in an int; without it the doubling loop overflows after about 31 waves.
+            // fits in an int; the doubling loop stops once past the clamp, so it cannot overflow.
             if ( quadraticMultiplier > 500000 )
                 quadraticMultiplier = 500000;
             minimumStrength *= quadraticMultiplier;
