@@ -113,15 +113,21 @@ public class ProducerConsumerQueue
         }
         if ( d_Internal != null )
         {
-            for ( int i = 0; i < d_Internal.Count; i++ )
+            try
             {
-                GeneralParameterlessQueueItem theItem = d_Internal[i];
-                // A task that throws leaves the list uncleared and the write lock still held,
-                // since there is no finally.
-                theItem.Execute();
+                for ( int i = 0; i < d_Internal.Count; i++ )
+                {
+                    GeneralParameterlessQueueItem theItem = d_Internal[i];
+                    // If a task throws, the finally below still clears the list and releases
+                    // the write lock.
+                    theItem.Execute();
+                }
             }
-            d_Internal.Clear();
-            ReleaseTasksGeneral( true );
+            finally
+            {
+                d_Internal.Clear();
+                ReleaseTasksGeneral( true );
+            }
         }
     }
     public void DoCommandTasks()
@@ -136,13 +142,19 @@ public class ProducerConsumerQueue
         }
         if ( d_Internal != null )
         {
-            for ( int i = 0; i < d_Internal.Count; i++ )
+            try
             {
-                RequestAICommandsQueueItem theItem = d_Internal[i];
-                theItem.Execute();
+                for ( int i = 0; i < d_Internal.Count; i++ )
+                {
+                    RequestAICommandsQueueItem theItem = d_Internal[i];
+                    theItem.Execute();
+                }
             }
-            d_Internal.Clear();
-            ReleaseTasksCommands( true );
+            finally
+            {
+                d_Internal.Clear();
+                ReleaseTasksCommands( true );
+            }
         }
     }
 }
