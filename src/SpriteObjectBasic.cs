@@ -24,6 +24,7 @@ public class SpriteObjectBasic
 
     protected int[] faces = new int[6];
     private Color lastColor = Color.black;
+    private bool colorSet = false;
 
     public SpriteObjectBasic()
     {
@@ -120,7 +121,8 @@ public class SpriteObjectBasic
 
     public void SetColor(Color Diffuse)
     {
-        if (Diffuse == lastColor) return;
+        if (colorSet && Diffuse == lastColor) return;
+        colorSet = true;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++) colors[i] = Diffuse;
         MeshBasic.colors = colors;
