@@ -39,6 +39,7 @@ public class SpriteObjectExtended
 
     protected int[] faces = new int[6];
     private Color lastColor = Color.black;
+    private bool colorSet = false;
 
     public SpriteObjectExtended()
     {
@@ -65,7 +66,8 @@ public class SpriteObjectExtended
 
     public void SetColor(Color Diffuse)
     {
-        if (Diffuse == lastColor) return;
+        if (colorSet && Diffuse == lastColor) return;
+        colorSet = true;
         lastColor = Diffuse;
         for (int i = 0; i < colors.Length; i++) colors[i] = Diffuse;
         MeshExtended.colors = colors;
@@ -151,12 +153,12 @@ public class SpriteObjectExtended
             //we have an indexer to work with!
             float w = BasicIndexer.Draw_WidthPercentage;
             float h = BasicIndexer.Draw_HeightPercentage;
-            float left = (BasicIndexer.Draw_IndexX) * w;
-            float Bottom = (BasicIndexer.Draw_IndexY) * h;
+            float left = (BasicIndexer.Draw_IndexX + uvXstart) * w;
+            float Bottom = (BasicIndexer.Draw_IndexY + uvYstart) * h;
             // With an indexer the span scales the cell size: pw = 3 with w = 0.25 covers 0.75 of
             // the sheet from the cell's left edge.
-            float right = left + (w * pw);
-            float Top = Bottom + (h * ph);
+            float right = (BasicIndexer.Draw_IndexX + pw) * w;
+            float Top = (BasicIndexer.Draw_IndexY + ph) * h;
 
             uvs[vZero].x = left;
             uvs[uvZero].y = Top;
