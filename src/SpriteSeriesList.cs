@@ -18,7 +18,7 @@ public class SpriteSeriesList
             // Only series already handed out since the last Reset are searched. Ones past the
             // cursor still hold stale data from an earlier frame and must be re-initialised before
             // use.
-            if (i >= CurrentSpriteSeriesIndex)
+            if (i > CurrentSpriteSeriesIndex)
             {
                 //if we past what we've been using, we should use a new one
                 break;
