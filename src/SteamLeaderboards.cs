@@ -148,6 +148,10 @@ public class SteamLeaderboards
         }
 
         SteamAPICall_t hSteamAPICall = SteamUserStats.DownloadLeaderboardEntries(m_LeaderboardHandles[(int)board], requesttype, start, start + k_nMaxLeaderboardEntries);
+        if (hSteamAPICall == SteamAPICall_t.Invalid)
+        {
+            return false;
+        }
         m_callResultDownloadedEntries.Set(hSteamAPICall);
 
         // Cleared in OnLeaderboardDownloadedEntries; until then GetCurrentState reports busy.
