@@ -264,8 +264,8 @@ public class TextScenario
             //Otherwise, we probably just went beyond the length of the file
             return null;
         } //Otherwise everything is successful, get our operation and return
-        //Last character, presumably the `;` or `}`
-        int lastIndex = readingFromIndex >= scriptText.Length ? scriptText.Length - 1 : readingFromIndex;
+        //Index just past the last character, presumably the `;` or `}`
+        int lastIndex = readingFromIndex > scriptText.Length ? scriptText.Length : readingFromIndex;
         // An empty span yields a null operation, which the caller treats as end of script.
         if (lastIndex > startingIndex)
         {
