@@ -76,9 +76,9 @@ public class ThreatFleetLogic {
 
         if (Game.Instance.CurrentTutorial != null) return;
 
-        // Runs every game second except second 0 and multiples of 21. For example, seconds 20 and
-        // 22 run, while 21 and 42 are skipped.
-        if (Game.Instance.GameSecond > 0 && Game.Instance.GameSecond % 21 != 0) {
+        // Runs only on game seconds that are positive multiples of 21. For example, seconds 21 and
+        // 42 run, while 20 and 22 are skipped.
+        if (Game.Instance.GameSecond > 0 && Game.Instance.GameSecond % 21 == 0) {
             Planet planetThatNeedsEmergencyDefensiveDeployment = null;
             for( int i = 0; i < Game.Instance.planets.Count; i++ ) {
                 Planet planet = Game.Instance.planets[i];
