@@ -1104,7 +1104,7 @@ public static class WaveLogic
                 originPlanetsList.Add(otherPlanet);
             // Player numbers below 8 are taken as non-AI; their planets are the start points of
             // the distance search.
-            if (otherPlanet.ControllingPlayer < 8)
+            if (otherPlanet.ControllingPlayer >= 0 && otherPlanet.ControllingPlayer < 8)
                 surrogateStartingPlanetsList.Add(otherPlanet);
         }
         if(originPlanetsList.Count > 0)
