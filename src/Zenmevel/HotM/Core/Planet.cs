@@ -569,9 +569,9 @@ using Zenmevel.HotM.ExternalVis;
                     // then skipped because AmountToGive is only applied outside a tutorial.
                     if (Game.Instance.CurrentTutorial != null)
                         AIPlayerToUse = AIPlayer2;
-                    else if (this.OrbitalCommandStation == null)
+                    else if (this.OrbitalCommandStation == null || this.OrbitalCommandStation.UnitData.Player.Type != PlayerType.AI)
                     {
-                        // With no command station, the AI whose salvage rose from zero more
+                        // With no AI command station, the AI whose salvage rose from zero more
                         // recently is passed over in favour of the other; on a tie the player in
                         // slot 8 is chosen.
                         if (AIPlayer2.GameSecondOfLastTimeAISalvageIncreasedFromZero > AIPlayer1.GameSecondOfLastTimeAISalvageIncreasedFromZero)
