@@ -27,6 +27,7 @@ namespace Zenmevel.HotM.ExternalVis
         private bool last_packItIn = false;
         private ZenmevelPoint last_point1 = ZenmevelPoint.ZeroZeroInstance;
         private ZenmevelPoint last_point2 = ZenmevelPoint.ZeroZeroInstance;
+        private ConstructionTemplate last_builtTemplate = null;
         #endregion
 
         #endregion
@@ -57,9 +58,9 @@ namespace Zenmevel.HotM.ExternalVis
                 ConstructionTemplate template = Game.Instance.ShipPlacementConstructionTemplate;
 
                 #region invalid/empty template. punt and see if maybe a forced refresh cleaared this up
-                // Only the default single placement template is accepted as the source; anything
-                // else empties the menu.
-                if (template == null || template != Game.Instance.DefaultSinglePlacementConstructionTemplate || template.UnitPlacements.Count <= 0)
+                // The default single placement template, or the template this menu last built, is
+                // accepted as the source; anything else, or an empty one, empties the menu.
+                if (template == null || (template != Game.Instance.DefaultSinglePlacementConstructionTemplate && template != this.last_builtTemplate) || template.UnitPlacements.Count <= 0)
                 {
                     this.MenuItems.Clear();
                     return true;
@@ -239,7 +240,7 @@ namespace Zenmevel.HotM.ExternalVis
             #endregion
 
             // Each change replaces the template completely; every point gets the same unit type.
-            Game.Instance.ShipPlacementConstructionTemplate = new ConstructionTemplate();
+            Game.Instance.ShipPlacementConstructionTemplate = this.last_builtTemplate = new ConstructionTemplate();
             foreach (ZenmevelPoint spot in list)
             {
                 ZenmevelPoint thing = spot;
