@@ -88,11 +88,12 @@ namespace Zenmevel.HotM.ExternalVis
                             break;
                         }
                     }
-                    // The first unit of an unseen type gets a new entry, and that entry's count is
-                    // raised on the next unit of the same type.
+                    // The first unit of an unseen type gets a new entry, and that entry's count
+                    // starts with this unit.
                     if (didNotFindSpot)
                     {
                         this.MenuItems.Add(new SpecialUnloadContextMenuItem(transporting.UnitData));
+                        this.MenuItems[this.MenuItems.Count - 1].TransportedCount = 1;
                         needsSorting = true;
                     }
                 }
