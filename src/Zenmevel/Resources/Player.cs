@@ -548,9 +548,9 @@ using Zenmevel.Assets.Planets;
                     }
                     // With no counted players, each spawn still places one golem instead of none.
                     if ( numberOfSlotsRequiredForEachSpawn < 1 ) numberOfSlotsRequiredForEachSpawn = 1;
-                    // The loop bound is inclusive. Each chosen planet is removed from the pool, so
+                    // The loop runs once per spawn. Each chosen planet is removed from the pool, so
                     // no planet is picked twice, and the loop stops early once the pool is empty.
-                    for ( int i = 0; i <= numberOfSpawns; i++ )
+                    for ( int i = 0; i < numberOfSpawns; i++ )
                     {
                         if ( bestPlanets.Count <= 0 ) break;
                         Planet p = bestPlanets[Game.Instance.GameRandomSim.Next( 0, bestPlanets.Count )];
