@@ -233,7 +233,6 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl {
 	/// </param>
 	public override void Render( Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft ) {
 		Rect RenderBounds = this.GetBounds( ParentBounds );
-		Rect LastDrawnRect = this.LastDrawnInWindow.Bounds;
 		float CurrentX = 0f;
 		float CurrentY = 0f;
 		this.scrollViewRect.height = this.childBounds.height - 20f;
@@ -283,11 +282,13 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl {
 				rowIndex = 0;
 				CurrentY = StartY;
 			}
-			// Turns scroll-view coordinates into window coordinates for the mouseover test. The
-			// rect is moved only after layout has advanced, so the layout is unaffected. Only the
-			// y scroll is subtracted, even though this grid scrolls sideways.
-			ContentRect.x += LastDrawnRect.x;
-			ContentRect.y += LastDrawnRect.y;
+			// Turns scroll-view coordinates into the mouse's coordinates for the mouseover test: the
+			// scroll view sits at RenderBounds. The rect is moved only after layout has advanced, so
+			// the layout is unaffected. Both the x and y scroll are subtracted, since this grid
+			// scrolls sideways.
+			ContentRect.x += RenderBounds.x;
+			ContentRect.x -= this.scrollPosition.x;
+			ContentRect.y += RenderBounds.y;
 			ContentRect.y -= this.scrollPosition.y;
 			if ( this.itemMouseoverDelegate != null && ContentRect.Contains( MousePositionFromTopLeft ) ) {
 				this.itemMouseoverDelegate( CurrentItem );
