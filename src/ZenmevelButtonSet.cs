@@ -253,10 +253,11 @@ public class ZenmevelButtonSet<ItemType> : AbstractZenmevelControl {
 			}
 			// Converts to screen space for the mouseover test. This runs after layout has
 			// advanced, so the layout is unaffected.
-			ContentRect.x += RenderBounds.x;
-			ContentRect.y += RenderBounds.y;
-			if ( !this.NeverShowScrollbar )
+			if ( !this.NeverShowScrollbar ) {
+				ContentRect.x += RenderBounds.x;
+				ContentRect.y += RenderBounds.y;
 				ContentRect.y -= scrollPosition.y;
+			}
 			if ( this.itemMouseoverDelegate != null && ContentRect.Contains( MousePositionFromTopLeft ) ) {
 				this.itemMouseoverDelegate( CurrentItem );
 			}
