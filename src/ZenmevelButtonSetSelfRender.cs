@@ -124,9 +124,10 @@ public class ZenmevelButtonSetSelfRender : AbstractZenmevelControl {
 			}
 			// This subtraction mirrors the mouse correction above, so the rect and the mouse are
 			// compared in the same space.
-			ContentRect.x -= RenderBounds.x;
-			ContentRect.y -= RenderBounds.y;
-			if ( !this.NeverShowScrollbar )
+			if ( this.NeverShowScrollbar ) {
+				ContentRect.x -= RenderBounds.x;
+				ContentRect.y -= RenderBounds.y;
+			} else
 				ContentRect.y -= scrollPosition.y;
 			if ( this.itemMouseoverDelegate != null && ContentRect.Contains( CorrectedMousePosition ) ) {
 				this.itemMouseoverDelegate( CurrentItem );
