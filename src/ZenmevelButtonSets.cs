@@ -43,7 +43,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
 
         for ( int i = 0; i < selectionStates.Count; i++ )
         {
-            if ( selectionStates[i] )
+            if ( selectionStates[i] && items[i] != null )
                 rememberedSelectionStates[items[i]] = true;
         }
     }
@@ -59,7 +59,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
 
         for ( int i = 0; i < items.Count; i++ )
         {
-            if ( rememberedSelectionStates.ContainsKey( items[i] ) )
+            if ( items[i] != null && rememberedSelectionStates.ContainsKey( items[i] ) )
                 selectionStates[i] = true;
         }
     }
@@ -89,7 +89,8 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
     public void RemoveSelectedItem( ItemType NewSelectedItem )
     {
         for ( int i = 0; i < items.Count; i++ )
-            if ( items[i].Equals( NewSelectedItem ) )
+            if ( (items[i] == null && NewSelectedItem == null) ||
+                 (items[i] != null && NewSelectedItem != null && items[i].Equals( NewSelectedItem )) )
                 selectionStates[i] = false;
     }
 
@@ -540,8 +541,6 @@ public class ZenmevelMutiSelectToggleSet<ItemType> : AbstractZenmevelControl
 
             incrementingY += toUse.height;
 
-            toUse.x += parentRect.x;
-            toUse.y += parentRect.y;
             if ( itemMouseoverDelegate != null && toUse.Contains( MousePositionFromTopLeft ) )
                 itemMouseoverDelegate( value );
         }
@@ -603,7 +602,7 @@ public class ZenmevelButtonSpinnerSet<ItemType> : AbstractZenmevelControl
 
         for ( int i = 0; i < selectionStates.Count; i++ )
         {
-            if ( selectionStates[i] > 0 )
+            if ( selectionStates[i] > 0 && items[i] != null )
                 rememberedSelectionStates[items[i]] = selectionStates[i];
         }
     }
@@ -615,7 +614,7 @@ public class ZenmevelButtonSpinnerSet<ItemType> : AbstractZenmevelControl
 
         for ( int i = 0; i < items.Count; i++ )
         {
-            if ( rememberedSelectionStates.ContainsKey( items[i] ) )
+            if ( items[i] != null && rememberedSelectionStates.ContainsKey( items[i] ) )
                 selectionStates[i] = rememberedSelectionStates[items[i]];
         }
     }
