@@ -48,6 +48,10 @@ public class ZenmevelCustomButton : AbstractZenmevelControl
 					this.IsMouseDown = false;
 				}
 			}
+			else if (Event.current.rawType == EventType.MouseUp)
+			{
+				this.IsMouseDown = false;
+			}
 		}
 		else if (GUI.Button(bounds, "", GUI.skin.customStyles[1]) && this.IsEnabled)
 		{
