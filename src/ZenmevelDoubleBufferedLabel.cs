@@ -122,10 +122,10 @@ public class ZenmevelDoubleBufferedLabel : AbstractZenmevelControl
 		else
 		{
 			if(this.CenterHorizontally)
-                this.innerRect.x = (this.innerRect.width - (float)this.texture.width) / 2f;
+                this.innerRect.x += (this.innerRect.width - (float)this.texture.width) / 2f;
 
 			if(this.CenterVertically)
-                this.innerRect.y = (this.innerRect.height - (float)this.texture.height) / 2f;
+                this.innerRect.y += (this.innerRect.height - (float)this.texture.height) / 2f;
 
             this.innerRect.x += this.TextureOffsetX;
             this.innerRect.y += this.TextureOffsetY;
