@@ -92,9 +92,8 @@ public class ChatPopup : AbstractZenmevelWindow
     }
 
     /// <summary>
-    /// Return pressed in the textbox sends the message as the Send button does. The window also
-    /// hears the key's release, and the Return that opened it comes before the textbox has the
-    /// keyboard; neither sends.
+    /// Return pressed in the textbox sends the message as the Send button does. The Return that
+    /// opened it comes before the textbox has the keyboard and does not send.
     /// </summary>
     public override void HandleKeyDown(KeyCode KeyCode, EventModifiers EventModifiers)
     {

@@ -493,7 +493,7 @@ public partial class ZenmevelGUIManager {
 				w.Render( mousePos );
 				// Every rendered window receives the key down, not only the focused one. The key
 				// code is read after Render, so a window may already have changed it.
-				if ( Event.current.keyCode != KeyCode.None ) {
+				if ( this.InitialEventType == EventType.KeyDown && Event.current.keyCode != KeyCode.None ) {
 					w.HandleKeyDown( Event.current.keyCode, Event.current.modifiers );
 				}
 				if ( w.IsAlwaysOnTop )
