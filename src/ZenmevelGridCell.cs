@@ -133,6 +133,8 @@ public class ZenmevelGridCell {
 					curMaxHeight = 0;
 					rect.x = (float)(curWidth);
 					rect.y = (float)(this.effectiveHeight);
+					curWidth = image.SpriteWidth + 1;
+					curMaxHeight = image.SpriteHeight;
 				} else {
 					rect.x = (float)curWidth;
 					rect.y = (float)this.effectiveHeight;
