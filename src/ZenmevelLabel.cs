@@ -171,10 +171,10 @@ public class ZenmevelLabel : AbstractZenmevelControl
 			}
 
 			if(this.CenterHorizontally)
-                this.innerRect.x = (this.innerRect.width - (float)width) / 2f;
+                this.innerRect.x += (this.innerRect.width - (float)width) / 2f;
 
 			if(this.CenterVertically)
-                this.innerRect.y = (this.innerRect.height - (float)height) / 2f;
+                this.innerRect.y += (this.innerRect.height - (float)height) / 2f;
 
             this.innerRect.x += this.TextureOffsetX;
             this.innerRect.y += this.TextureOffsetY;
