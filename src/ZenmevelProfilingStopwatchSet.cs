@@ -122,7 +122,11 @@ public class ZenmevelProfilingStopwatchSet
                         pair.Value.RightItem.GetSamplesAsString_Inner( Buffer, SortByMagnitudeDescending, OmitIfFewerThanThisManyMilliseconds, ClearSamples, Depth + 1 );
                 }
             if (ClearSamples)
+            {
                 pair.Value.LeftItem.Reset();
+                if ( pair.Value.RightItem != null )
+                    pair.Value.RightItem.DiscardSamples();
+            }
         }
         if ( ClearSamples )
             this.SamplesEncounteredSinceLastClear.Clear();
