@@ -61,10 +61,10 @@ public class ZenmevelRandomDrawBag<T>
         if ( internalList.Count == 0 )
             return default( T );
 
-        // Draws from 0 to totalCount inclusive and takes the first entry whose running sum reaches
-        // the draw. With counts A=2, B=3 a draw of 0, 1 or 2 gives A and 3, 4 or 5 gives B, so the
-        // first entry gets one extra chance.
-        int count = RandomToUse.NextWithInclusiveUpperBound( 0, totalCount );
+        // Draws from 1 to totalCount inclusive and takes the first entry whose running sum reaches
+        // the draw. With counts A=2, B=3 a draw of 1 or 2 gives A and 3, 4 or 5 gives B, so each
+        // entry gets as many chances as its count.
+        int count = RandomToUse.NextWithInclusiveUpperBound( 1, totalCount );
         for ( int i = 0; i < internalList.Count; i++ )
         {
             RefPair<T, int> Inner = internalList[i];
@@ -80,7 +80,7 @@ public class ZenmevelRandomDrawBag<T>
         if ( internalList.Count == 0 )
             return default( T );
 
-        int count = RandomToUse.NextWithInclusiveUpperBound( 0, totalCount );
+        int count = RandomToUse.NextWithInclusiveUpperBound( 1, totalCount );
         T result;
         for ( int i = 0; i < internalList.Count; i++ )
         {
