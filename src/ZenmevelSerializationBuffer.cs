@@ -263,13 +263,17 @@ public class ZenmevelSerializationBuffer {
                throw new System.Exception("ZenmevelCharacterBuffer.Add(float,NumberOfPlacesAfterTheDecimal) called with NumberOfPlacesAfterTheDecimal != 4; if you want numbers other than 4 supported, add the support ;)");
             case 4:
                 //see if it has a decimal portion
+                if (Item < 0) { this.Add('-'); Item = -Item; }
                 float whole = Mathf.Floor(Item);
                 int wholeInt = Mathf.RoundToInt(whole);
                 // The fraction is scaled by 10000 and rounded, then written after the whole part
-                // as a plain integer. Example: 3.25 gives whole 3 and decimal 2500, written as
+                // as four digits. Example: 3.25 gives whole 3 and decimal 2500, written as
                 // "3.2500".
                 int decimalInt = Mathf.RoundToInt((Item - whole) * 10000);
-                this.Add(wholeInt).Add('.').Add(decimalInt);
+                if (decimalInt >= 10000) { wholeInt++; decimalInt -= 10000; }
+                this.Add(wholeInt).Add('.');
+                for (int place = 1000; place > 1 && decimalInt < place; place /= 10) this.Add('0');
+                this.Add(decimalInt);
                 return this;
         }
     }
