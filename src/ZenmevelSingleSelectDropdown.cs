@@ -73,8 +73,8 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
         selectedIndex = -1;
 
         // Auto-sizing sets width and height to the largest item. An image array counts as its
-        // first texture's size times the array length on both axes, so three 16x16 images measure
-        // 48x48.
+        // first texture's width times the array length and its first texture's height, so three
+        // 16x16 images measure 48x16.
         if (this.AutoSizesToItems)
         {
             object item;
@@ -111,7 +111,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
                         if (array.Length > 0 && array[0].Texture != null)
                         {
                             float width = (array[0].Texture.width * array.Length);
-                            float height = (array[0].Texture.height * array.Length);
+                            float height = array[0].Texture.height;
                             if (maxWidth < width)
                                 maxWidth = width;
                             if (maxHeight < height)
@@ -245,7 +245,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
              this.selectedIndex >= this.items.Count )
             selectedItem = Language.NoneSelected;
         else if (itemDelegate == null)
-            selectedItem = items[selectedIndex].ToString();
+            selectedItem = items[selectedIndex] == null ? null : items[selectedIndex].ToString();
         else
         {
             selectedItem = itemDelegate(items[selectedIndex], false);
@@ -400,17 +400,16 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
             {
                 ItemType item = items[i];
                 object itemToRender = null;
-                // ToString is called without a null check, so null items throw here when filtering
-                // is on.
+                // A null item has no text, so any filter text filters it out.
                 if (itemDelegate == null)
-                    itemToRender = item.ToString();
+                    itemToRender = item == null ? null : item.ToString();
                 else
                 {
                     itemToRender = itemDelegate(item, true);
                 }
                 if (this.AllowTextFiltering &&
                     TextFiltering_Content.Length > 0 &&
-                    !itemToRender.ToString().ToLower().Contains(TextFiltering_Content.ToLower()))
+                    (itemToRender == null || !itemToRender.ToString().ToLower().Contains(TextFiltering_Content.ToLower())))
                 {
                     //this is filtered out, so don't count this one
                     continue;
@@ -524,17 +523,17 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
         // Colours therefore follow the original item positions.
         int i_asDisplay = -1;
         Texture2D tex = null;
-        // array is not reset for each item, so an image array from an earlier item carries over to
-        // later items that have no texture.
+        // array is reset for each item, like tex.
         GameImage[] array = null;
         for (int i = 0; i < items.Count; i++)
         {
             ItemType item = items[i];
             object itemToRender = null;
             tex = null;
+            array = null;
             i_asDisplay++;
             if (itemDelegate == null)
-                itemToRender = item.ToString();
+                itemToRender = item == null ? null : item.ToString();
             else
             {
                 itemToRender = itemDelegate(item, true);
@@ -545,7 +544,7 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
             }
             if (this.AllowTextFiltering &&
                 this.TextFiltering_Content.Length > 0 &&
-                !itemToRender.ToString().ToLower().Contains(this.TextFiltering_Content.ToLower()))
+                (itemToRender == null || !itemToRender.ToString().ToLower().Contains(this.TextFiltering_Content.ToLower())))
             {
                 //this is filtered out, so don't count this one
                 continue;
@@ -571,9 +570,8 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl
                     for ( int j = 0; j < array.Length; j++ )
                     {
                         GameImage gameImage = array[j];
-                        // Images here are positioned at scrollViewStatic.yMin rather than at the
-                        // row's top.
-                        Game.Instance.renderer.DrawGUIImage(gameImage, renderedX, scrollViewStatic.yMin + 2);
+                        // Images here are positioned at the row's top.
+                        Game.Instance.renderer.DrawGUIImage(gameImage, renderedX, buttonRectToReuse.yMin + 2);
                         if (gameImage.Texture != null)
                             renderedX += gameImage.Texture.width;
                     }
