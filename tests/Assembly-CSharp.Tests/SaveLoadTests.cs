@@ -67,6 +67,24 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(saved, Game.Instance.GameSecond + " " + human.StoredMetal + " " + human.StoredKnowledge);
         }
 
+        /// <summary>
+        /// A mimic AI's salvaged unit types load back with their counts.
+        /// </summary>
+        [Fact]
+        public void MimicAISalvagedTypesLoadBack()
+        {
+            game.StartGame();
+            Player ai = Game.Instance.players.First(p => p.Type == PlayerType.AI);
+            ai.AITypeData = new AITypeData(new System.Collections.Generic.List<AIType>(ai.AITypeData.AITypes) { AIType.Mime });
+            ai.MimeSalvagedTypes[ForegroundObjectType.Fighter] = 3;
+            string file = Path.Combine(GameFixture.DataFolder, "Save", "mimic.sav");
+            Game.Instance.DoSaveGame(file);
+
+            Game.Instance.DoLoadGame(file);
+            game.RunProcess();
+            Assert.Equal(3, Game.Instance.players[ai.Number].MimeSalvagedTypes[ForegroundObjectType.Fighter]);
+        }
+
         [Fact]
         public void SaveFromANewerVersionIsRefused()
         {
