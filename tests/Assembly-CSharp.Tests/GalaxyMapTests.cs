@@ -43,5 +43,29 @@ namespace AssemblyCSharp.Tests
                 game.MainMenu();
             }
         }
+
+        /// <summary>
+        /// On the galaxy map, the cursor over the first small button beside it shows that button's
+        /// tooltip.
+        /// </summary>
+        [Fact]
+        public void HoveredSmallButtonShowsItsTooltip()
+        {
+            game.StartGame();
+            try
+            {
+                Game.Instance.SwitchBetweenPlanetAndGalaxyView();
+                for (int frame = 0; frame < 5; frame++)
+                    game.Frame();
+                GameSmallButton first = Game.Instance.GalaxySmallButtons[0];
+                GUI.DrawnForHostItem button = GUI.DrawnForHost.First(item => item.Kind == "Button" && item.Rect.width == 23 && item.Rect.height == 23);
+                game.Frame(new Vector2(button.Rect.x + button.Rect.width / 2, button.Rect.y + button.Rect.height / 2));
+                Assert.Contains(GUI.DrawnForHost, item => item.Text == first.PopupText);
+            }
+            finally
+            {
+                game.MainMenu();
+            }
+        }
     }
 }
