@@ -40,6 +40,24 @@ namespace AssemblyCSharp.Tests
             }
         }
 
+        [Fact]
+        public void LanguageFileEntryWithoutIdIsLoggedAndSkipped()
+        {
+            string folder = Configuration.CurrentDirectory + "/Language/NoIdSet/";
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(folder + "main.xml", "<root><ln>no id</ln><ln id=\"One\">base</ln></root>");
+                Language language = new Language("NoIdSet", "main", false);
+
+                Assert.Equal("base", language.GetValue("One"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         /// <summary>
         /// The objectives tab of a new game draws its lines from ids passed through the objective
         /// helpers, and each line shows a tooltip under the mouse read from the id plus "_Tooltip".
