@@ -434,9 +434,9 @@ public class LobbyPlayer : AbstractZenmevelWindow
         // before the game starts.
         if (!Game.Instance.Options.Campaign.IsDefender)
         {
-            // Sized 8, so planet.ControllingPlayer is expected to be a human player number, 0-7.
-            // Negative values mean no controller and are skipped.
-            bool[] dupPlayerCheck = new bool[8];
+            // Sized to cover every lobby slot, so planet.ControllingPlayer may be a human or AI
+            // player number. Negative values mean no controller and are skipped.
+            bool[] dupPlayerCheck = new bool[HumanPlayerControlSets.Count + AIPlayerControlSets.Count];
             foreach (Planet planet in Game.Instance.planets)
             {
                 if (planet.ControllingPlayer < 0)
@@ -712,11 +712,14 @@ public class LobbyPlayer : AbstractZenmevelWindow
                 aiSet.PlayerSecondaryAITypeSelect.SetSelectedItem(AITypeData.Dictionary[(int)player.AITypeData.AITypes[1]]);
             else
                 aiSet.PlayerSecondaryAITypeSelect.SetSelectedItem(null);
-            aiSet.Accessibility_AIType = player.HideAITypeOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
+            // The host keeps the AI-type setting its preset gave; the hide flag only carries the
+            // hidden case, so a locked one would read back as Normal.
+            if (!Game.Instance.IsGameHostNonSim)
+                aiSet.Accessibility_AIType = player.HideAITypeOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
             aiSet.Accessibility_AIDifficulty = player.HideAIDifficultyOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
             aiSet.Accessibility_AIHandicap = player.HideHandicapOnGalaxyStats ? LobbySettingAccessibility.LockAndDoNotShow : LobbySettingAccessibility.Normal;
-            aiSet.PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
-            aiSet.PlayerSecondaryAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
+            aiSet.PlayerAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim && aiSet.Accessibility_AIType == LobbySettingAccessibility.Normal;
+            aiSet.PlayerSecondaryAITypeSelect.IsEnabled = Game.Instance.IsGameHostNonSim && aiSet.Accessibility_AIType == LobbySettingAccessibility.Normal;
             aiSet.PlayerAIDifficultySelect.IsEnabled = Game.Instance.IsGameHostNonSim;
             aiSet.PlayerColorSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
             aiSet.PlayerHandicapSelect.IsEnabled = Game.Instance.IsGameHostNonSim;
