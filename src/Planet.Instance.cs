@@ -411,8 +411,8 @@ public partial class Planet
             if (this.IntelSummaryBottomIndex.ContainsKey(FG.UnitData.Immutable.Animator)) this.IntelSummaryBottomIndex[FG.UnitData.Immutable.Animator].Count++;
             else
             {
-              // The Count starts at 0, and Count is incremented only for repeat units, so the
-              // displayed count for a single unit is 0.
+              // The new entry's Count starts at 1, and Count is incremented for each repeat unit;
+              // the 0 is the niche image's vertical offset.
               this.IntelSummaryBottomIndex[FG.UnitData.Immutable.Animator] = new ForegroundObjectAnimatorDisplay(FG.UnitData.Immutable.Animator, FG.UnitData.Immutable.NicheImage, 0, FG.UnitData.GetPlayerColor(FG.ActionStatus == ActionStatus.MinorFaction), FG.UnitData.Immutable.ShortName);
               this.IntelSummaryBottomList.Add(this.IntelSummaryBottomIndex[FG.UnitData.Immutable.Animator]);
             }
