@@ -532,6 +532,6 @@ public partial class Game {
             OverrideParentShipForModule,
             OverrideSlotIndexForModule,
             CancelIfCollides, false, false, false,
-            (List<ForegroundObject>)null, out _);
+            null, out _);
     }
 }

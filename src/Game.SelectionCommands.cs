@@ -19,9 +19,8 @@ public partial class Game
         if (UnitTypesCoreIndex > 1)
         {
             StringBuilder SB = new StringBuilder();
-            foreach (UnitRelativeStrengthResult relativeData in UnitRelativeStrengthResults)
+            foreach (UnitRelativeStrengthResult RSR in UnitRelativeStrengthResults)
             {
-                UnitRelativeStrengthResult RSR = (UnitRelativeStrengthResult)relativeData;
                 RSR.CreateStateString(SB);
             }
             // The file is deleted first because AppendTextToFile would otherwise add to a stale
@@ -83,9 +82,8 @@ public partial class Game
             
         }
         Dictionary<ForegroundObjectType, bool> Types = new Dictionary<ForegroundObjectType, bool>();
-        foreach (UnitRelativeStrengthResult relativeData in UnitRelativeStrengthResults)
+        foreach (UnitRelativeStrengthResult RSR in UnitRelativeStrengthResults)
         {
-            UnitRelativeStrengthResult RSR = (UnitRelativeStrengthResult)relativeData;
             Types[RSR.AttackingType] = true;
             Types[RSR.DefendingType] = true;
         }
@@ -102,9 +100,8 @@ public partial class Game
         // still give a stable column order.
         TypesList.Sort(delegate(ForegroundUnitType r1, ForegroundUnitType r2) { int retval = r1.Immutable.ShortName.CompareTo(r2.Immutable.ShortName); if (retval == 0) retval = r1.Immutable.Type.ToString().CompareTo(r2.Immutable.Type.ToString()); return retval; });
         Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>> Lookup = new Dictionary<ForegroundObjectType, Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>>();
-        foreach (UnitRelativeStrengthResult relativeData in UnitRelativeStrengthResults)
+        foreach (UnitRelativeStrengthResult RSR in UnitRelativeStrengthResults)
         {
-            UnitRelativeStrengthResult RSR = (UnitRelativeStrengthResult)relativeData;
             if (!Lookup.ContainsKey(RSR.AttackingType))
                 Lookup[RSR.AttackingType] = new Dictionary<ForegroundObjectType, UnitRelativeStrengthResult>();
             Lookup[RSR.AttackingType][RSR.DefendingType] = RSR;
@@ -450,7 +447,7 @@ public partial class Game
     {
         for (int i = 0; i < Group.Count; i++)
         {
-            ForegroundObject obj = (ForegroundObject)Group[i];
+            ForegroundObject obj = Group[i];
             if (obj.UnitData.MoveSpeed <= 0)
                 continue;
             // A group counts as having non-teleporters only if at least one moving ship does not

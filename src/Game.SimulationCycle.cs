@@ -136,7 +136,7 @@ public partial class Game
                 {
                     LastAutoSaveGameSecond = GameSecond;
                     GameCommand autosaveCommand = GameCommand.Create( GameCommandType.DoAutosave, false );
-                    autosaveCommand.Fill( (int)0 );
+                    autosaveCommand.Fill( 0 );
                     Instance.RequestGameCommand( autosaveCommand );
                     SendIngameChat( Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessLoggedInAs ) + "|" + Language.Current.GetValue( "Autosaving1" ) + new System.TimeSpan( 0, 0, GameSecond ) + Language.Current.GetValue( "Autosaving2" ), true );
                 }
@@ -809,7 +809,7 @@ public partial class Game
 
                     if ( isMyShip && IsFullStatisticsAndColdStorageTurn )
                         PlayerTotalPlanetCountSim++;
-                    for ( int t = 0; t < (int)planet.TeamUnits.Length; t++ )
+                    for ( int t = 0; t < planet.TeamUnits.Length; t++ )
                         planet.TeamUnits[t].Recalculate();
 
                     List<ForegroundObject> units = planet.FgPlayerUnits;
@@ -1851,7 +1851,7 @@ public partial class Game
                         #endregion
 
                         #region Per-Planet Allied Ownage, Paralysis,  Decolonization
-                        for ( int t = 0; t < (int)planet.TeamUnits.Length; t++ )
+                        for ( int t = 0; t < planet.TeamUnits.Length; t++ )
                         {
                             PlanetUnitRollup rollup2 = planet.TeamUnits[t];
                             if ( rollup2.TotalAmountOfFeedbackAmplificationToReceive > 0 )

@@ -1409,7 +1409,7 @@ public partial class Game
                 }
                 break;
             case KeyBind.OpenSpecialUnload:
-                ContextMenuWindow.Instance.Show((int)ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), SpecialUnloadContextMenuItemSet.Instance, true);
+                ContextMenuWindow.Instance.Show(ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, GameButtonWindow.GetTopYOfGlobalGameButtonWindow(), SpecialUnloadContextMenuItemSet.Instance, true);
                 break;
             case KeyBind.CloseContextMenu:
                 ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
@@ -1418,7 +1418,7 @@ public partial class Game
                 MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen = false;
                 break;
             case KeyBind.OpenDefaultContextMenu:
-                ContextMenuWindow.Instance.ShowDefaultIfAny((int)ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, (int)ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y, false);
+                ContextMenuWindow.Instance.ShowDefaultIfAny(ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y, false);
                 break;
             case KeyBind.OpenMoveContextMenu:
             case KeyBind.SelectionContextMenuTop_OpenMoveContextMenu:
