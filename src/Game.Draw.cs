@@ -790,7 +790,7 @@ public partial class Game {
             if (this.InputMode == InputMode.ShipPlacement && Instance.ShipPlacementConstructionTemplate != null &&
 				Instance.ShipPlacementConstructionTemplate.UnitPlacements.Count > 0 &&
 				Instance.ShipPlacementConstructionTemplate.UnitPlacements[0].RightItem != ForegroundObjectType.None ) {
-				Player coll = players[relatedPlayer];
+				Player placingPlayer = players[relatedPlayer];
 				// Placement checks are cached in the LastShipPlacementMode fields and only rerun
 				// when the cursor's world point differs from LastShipPlacementModePoint. Harvester
 				// snapping overwrites that point with the node centre, so while snapped the
@@ -835,7 +835,7 @@ public partial class Game {
 						}
 
 						if ( !LastShipPlacementModeRed ) {
-							LastShipPlacementModeRed = !coll.CanBuildTypeOnPlanet( unitType, LocalCurrentPlanetNonSim, out LastShipPlacementModeRedReason );
+							LastShipPlacementModeRed = !placingPlayer.CanBuildTypeOnPlanet( unitType, LocalCurrentPlanetNonSim, out LastShipPlacementModeRedReason );
 							if ( !LastShipPlacementModeRed &&
 								 ( buildingObject == null ||
 								   !buildingObject.UnitData.Immutable.IgnoreMustBeBuiltWithinLimitsIfThisIsConstructor ) &&
@@ -934,7 +934,7 @@ public partial class Game {
 							// cap of 0 or more. A cap of 0 or more shows the one-per-planet text
 							// even when energy was the cause.
 							LastShipPlacementModeRed = unitType.GetShipCapRemaining( LocalCurrentPlanetNonSim ) <= 0 && Options.UseShipCap ||
-													   ( coll.GetNetEnergyMinusBuffer() < unitType.EnergyUse && unitType.EnergyUse > 0 );
+													   ( placingPlayer.GetNetEnergyMinusBuffer() < unitType.EnergyUse && unitType.EnergyUse > 0 );
 							if ( LastShipPlacementModeRed ) {
 								if ( unitType.Immutable.HumanPerPlanetShipCap >= 0 )
 									LastShipPlacementModeRedReason = Language.Place_OnePerPlanet;

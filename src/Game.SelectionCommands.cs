@@ -350,83 +350,83 @@ public partial class Game
         int attackOption = ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 :
                             ( ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0 ),
             shouldForceExitForAllies = ActiveKeyBinds[(int)KeyBind.Shift] ? 1 : 0;
-        StringBuilder DWTAList         = new StringBuilder(),
-                        carrierList      = new StringBuilder(),
-                        repairOtherDWTAs = new StringBuilder(),
-                        repairOtherCarr  = new StringBuilder(),
-                        inGroupDWTAList         = new StringBuilder( ToMove.Count * 7 ),
-                        inGroupCarrierList      = new StringBuilder( ToMove.Count * 7 );
+        StringBuilder groupTransportList         = new StringBuilder(),
+                        soloTransportList      = new StringBuilder(),
+                        groupAssistList = new StringBuilder(),
+                        soloAssistList  = new StringBuilder(),
+                        groupMoveList         = new StringBuilder( ToMove.Count * 7 ),
+                        soloMoveList      = new StringBuilder( ToMove.Count * 7 );
 
-        foreach (ForegroundObject DWTA in ToMove)
+        foreach (ForegroundObject ship in ToMove)
         {
-            bool DWTAInGroupMove = DWTA.GetEffectiveShouldDefaultToGroupMoveNonSim(groupHasNonTeleporters);
+            bool isInGroupMove = ship.GetEffectiveShouldDefaultToGroupMoveNonSim(groupHasNonTeleporters);
             StringBuilder stringBuilder;
             // Right-clicking a transport that can take ships loads transportable ships. Otherwise
             // engineers that repair a single target assist the clicked ally. Everything else moves
             // to the point.
-            if ( DWTA.UnitData.Immutable.CanBeTransported && ClickedAlly != null && ClickedAlly != DWTA && (ClickedAlly.UnitData.Immutable.TransportCapacity > 0 && !ClickedAlly.IsSelfBuilding && !ClickedAlly.UnitData.Immutable.BlocksShipsFromEnteringTransport))
-                stringBuilder = DWTAInGroupMove ? DWTAList : carrierList;
-            else if ( DWTA.UnitData.Immutable.EngineeringRange > 0 && !DWTA.UnitData.Immutable.RepairsAllNearby && ClickedAlly != null && ClickedAlly != DWTA )
-                stringBuilder = DWTAInGroupMove ? repairOtherDWTAs : repairOtherCarr;
+            if ( ship.UnitData.Immutable.CanBeTransported && ClickedAlly != null && ClickedAlly != ship && (ClickedAlly.UnitData.Immutable.TransportCapacity > 0 && !ClickedAlly.IsSelfBuilding && !ClickedAlly.UnitData.Immutable.BlocksShipsFromEnteringTransport))
+                stringBuilder = isInGroupMove ? groupTransportList : soloTransportList;
+            else if ( ship.UnitData.Immutable.EngineeringRange > 0 && !ship.UnitData.Immutable.RepairsAllNearby && ClickedAlly != null && ClickedAlly != ship )
+                stringBuilder = isInGroupMove ? groupAssistList : soloAssistList;
             else 
-                stringBuilder = DWTAInGroupMove ? inGroupDWTAList : inGroupCarrierList;
+                stringBuilder = isInGroupMove ? groupMoveList : soloMoveList;
             if ( stringBuilder.Length > 0 )
                 stringBuilder.Append( ",");
-            stringBuilder.Append( DWTA.FGObjectNumber );
+            stringBuilder.Append( ship.FGObjectNumber );
         }
 
         GameCommand command;
-        if (ClickedAlly != null && DWTAList.Length > 0)
+        if (ClickedAlly != null && groupTransportList.Length > 0)
         {
             command = GameCommand.Create( GameCommandType.SetTransportTarget, false);
-            command.Fill(DWTAList, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable );
+            command.Fill(groupTransportList, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable );
             RequestGameCommand( command );
         }
-        if (ClickedAlly != null && carrierList.Length > 0)
+        if (ClickedAlly != null && soloTransportList.Length > 0)
         {
             command = GameCommand.Create( GameCommandType.SetTransportTarget, false);
-            command.Fill(carrierList, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, 0, 0 );
+            command.Fill(soloTransportList, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, 0, 0 );
             RequestGameCommand( command );
         }
-        if (ClickedAlly != null && repairOtherDWTAs.Length > 0)
+        if (ClickedAlly != null && groupAssistList.Length > 0)
         {
             command = GameCommand.Create( GameCommandType.SetAssistTarget, false);
-            command.Fill(repairOtherDWTAs, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable );
+            command.Fill(groupAssistList, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable );
             RequestGameCommand( command );
         }
-        if (ClickedAlly != null && repairOtherCarr.Length > 0)
+        if (ClickedAlly != null && soloAssistList.Length > 0)
         {
             command = GameCommand.Create( GameCommandType.SetAssistTarget, false);
-            command.Fill(repairOtherCarr, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, 0, 0 );
+            command.Fill(soloAssistList, ClickedAlly.FGObjectNumber, attackOption, shouldForceExitForAllies, 0, 0 );
             RequestGameCommand( command );
         }
 
         ZenmevelPoint point = CommandPoint;
-        if (inGroupDWTAList.Length > 0)
+        if (groupMoveList.Length > 0)
         {
             if (isFreeRoamingDefenderMove)
             {
                 command = GameCommand.Create( GameCommandType.SetFormation, false);
-                command.Fill(inGroupDWTAList, point.X, point.Y, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable, isFreeRoamingDefenderMove ? 1 : 0);
+                command.Fill(groupMoveList, point.X, point.Y, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable, isFreeRoamingDefenderMove ? 1 : 0);
             }
             else
             {
                 command = GameCommand.Create( GameCommandType.SetMoveDestination, false);
-                command.Fill(inGroupDWTAList, point.X, point.Y, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable);
+                command.Fill(groupMoveList, point.X, point.Y, attackOption, shouldForceExitForAllies, slowestBoostable, slowestNonBoostable);
             }
             RequestGameCommand( command );
         }
-        if (inGroupCarrierList.Length > 0)
+        if (soloMoveList.Length > 0)
         {
             if (isFreeRoamingDefenderMove)
             {
                 command = GameCommand.Create( GameCommandType.SetFormation, false);
-                command.Fill(inGroupCarrierList, point.X, point.Y, attackOption, shouldForceExitForAllies, 0, 0, isFreeRoamingDefenderMove ? 1 : 0);
+                command.Fill(soloMoveList, point.X, point.Y, attackOption, shouldForceExitForAllies, 0, 0, isFreeRoamingDefenderMove ? 1 : 0);
             }
             else
             {
                 command = GameCommand.Create( GameCommandType.SetMoveDestination, false);
-                command.Fill(inGroupCarrierList, point.X, point.Y, attackOption, shouldForceExitForAllies, 0, 0);
+                command.Fill(soloMoveList, point.X, point.Y, attackOption, shouldForceExitForAllies, 0, 0);
             }
             RequestGameCommand( command );
         }

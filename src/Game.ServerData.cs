@@ -40,26 +40,26 @@ public partial class Game
 
 						foreach (string CommandData in Commands)
 						{
-                            GameCommand Instance = GameCommand.CreateFromStateString(CommandData);
+                            GameCommand Command = GameCommand.CreateFromStateString(CommandData);
 
-                            if ((Instance.Data != null) && (Instance.Data != null))
+                            if ((Command.Data != null) && (Command.Data != null))
                             {
-                                switch (Instance.Type)
+                                switch (Command.Type)
                                 {
                                     case GameCommandType.GiveUnits:
                                         #region
-                                        int MyInt = Instance.GetInt(0);
+                                        int NegatedUnitCount = Command.GetInt(0);
 
-                                        if (MyInt >= -1)
+                                        if (NegatedUnitCount >= -1)
                                         {
-                                            Instance.Data[0] = GetNextFGObjectNumber().ToString();
+                                            Command.Data[0] = GetNextFGObjectNumber().ToString();
                                         }
                                         else
                                         {
                                             StringBuilder sb = new StringBuilder();
                                             bool IsFirst = true;
 
-                                            for (int i = 0; i > MyInt; --i)
+                                            for (int i = 0; i > NegatedUnitCount; --i)
                                             {
                                                 if (IsFirst)
                                                     IsFirst = false;
@@ -69,7 +69,7 @@ public partial class Game
                                                 sb.Append(GetNextFGObjectNumber());
                                             }
 
-                                            Instance.Data[0] = sb.ToString();
+                                            Command.Data[0] = sb.ToString();
                                         }
                                         #endregion
                                         break;
@@ -84,17 +84,17 @@ public partial class Game
                                     case GameCommandType.RebuildShip:
                                     case GameCommandType.AIReplaceModule:
                                     case GameCommandType.AICreateBarracks:
-                                        Instance.Data[0] = GetNextFGObjectNumber().ToString();
+                                        Command.Data[0] = GetNextFGObjectNumber().ToString();
                                         break;
                                     case GameCommandType.AutoCreateUnitOutside:
                                     case GameCommandType.SpawnEventAttack:
                                     case GameCommandType.PlaceConstructionTemplate:
                                         {
-                                            int Count = Instance.GetInt(0);
+                                            int Count = Command.GetInt(0);
 
                                             if (Count >= -1)
                                             {
-                                                Instance.Data[0] = GetNextFGObjectNumber().ToString();
+                                                Command.Data[0] = GetNextFGObjectNumber().ToString();
                                             }
                                             else
                                             {
@@ -112,13 +112,13 @@ public partial class Game
                                                     ++Count;
                                                 }
 
-                                                Instance.Data[0] = sbReturn.ToString();
+                                                Command.Data[0] = sbReturn.ToString();
                                             }
                                         }
                                         break;
                                 }
 
-                                ServerCommands.Add(Instance);
+                                ServerCommands.Add(Command);
                             }
 						}
 					}
@@ -184,7 +184,7 @@ public partial class Game
 					string EnabledExpansions = Parts[3];
 
 					Player p = players[FromPlayerNumber];
-					for (int aeis = 0; aeis < p.AvailableExpansions.Length; aeis = aeis + 1) p.AvailableExpansions[aeis] = false;
+					for (int expansionIndex = 0; expansionIndex < p.AvailableExpansions.Length; expansionIndex = expansionIndex + 1) p.AvailableExpansions[expansionIndex] = false;
 
 					if (EnabledExpansions.Length > 0)
 					{

@@ -413,7 +413,7 @@ public partial class Game
                         // global increment is applied.
                         if ( Options.AutoAIProgressAmount > 0 && Options.AutoAIProgressMinutes > 0 && Instance.GameSecond % 60 == 0 )
                         {
-                            bool shouldIncrementHardly = false;
+                            bool shouldIncrement = false;
                             foreach ( Player player in players )
                             {
                                 // If a player's last increment lies in the future, it is clamped
@@ -421,9 +421,9 @@ public partial class Game
                                 if ( player.LastAutoAIProgressIncrementGameSecond > Instance.GameSecond )
                                     player.LastAutoAIProgressIncrementGameSecond = Instance.GameSecond; //time probably got set backward
                                 if ( ( Instance.GameSecond - player.LastAutoAIProgressIncrementGameSecond ) >= ( 60 * Options.AutoAIProgressMinutes ) )
-                                    shouldIncrementHardly = true;
+                                    shouldIncrement = true;
                             }
-                            if ( shouldIncrementHardly )
+                            if ( shouldIncrement )
                                 Player.ProcessAutoAIProgressionIncrement( Options.AutoAIProgressAmount );
                         }
                     }
@@ -1016,9 +1016,9 @@ public partial class Game
                                                 int techLevel = 1;
                                                 if ( planet.ControllingPlayer >= 0 )
                                                 {
-                                                    Player political = Instance.players[planet.ControllingPlayer];
-                                                    if ( political.AITechLevel > techLevel )
-                                                        techLevel = political.AITechLevel;
+                                                    Player controllingPlayer = Instance.players[planet.ControllingPlayer];
+                                                    if ( controllingPlayer.AITechLevel > techLevel )
+                                                        techLevel = controllingPlayer.AITechLevel;
                                                 }
                                                 switch ( techLevel )
                                                 {

@@ -12,7 +12,7 @@ public partial class Game
     /// </summary>
     public void PopulateJunk( bool PopulateMinor, int CallNumber )
     {
-        bool impartial = true; //forces this to be deterministic, within reason.
+        bool UseOldRandom = true; //every draw here takes the old-style scaling path
         int GalaxySize = Options.OriginalStartingHumanPlayers;
         // All three generators share one seed but keep separate streams. MinorRand is drawn only
         // when PopulateMinor is set, so keeping it apart leaves capsule and wormhole placement the
@@ -66,14 +66,14 @@ public partial class Game
                     // fresh generators from the same seed, so its draws repeat the first pass's
                     // sequences from the start.
                     if ( CallNumber > 1 )
-                        Num = SystemWideRand.NextNewOrOld( 0, GalaxySize, impartial ); //add more sites
+                        Num = SystemWideRand.NextNewOrOld( 0, GalaxySize, UseOldRandom ); //add more sites
                     else if ( WasOffroad )
-                        Num = LocalRand.NextNewOrOld( 4, 10, impartial );
+                        Num = LocalRand.NextNewOrOld( 4, 10, UseOldRandom );
                     else
                     {
-                        Num = LocalRand.NextNewOrOld( 0, 5, impartial );
+                        Num = LocalRand.NextNewOrOld( 0, 5, UseOldRandom );
                         if ( GalaxySize > 1 )
-                            Num += SystemWideRand.NextNewOrOld( 0, GalaxySize, impartial ); //add more sites
+                            Num += SystemWideRand.NextNewOrOld( 0, GalaxySize, UseOldRandom ); //add more sites
                     }
                 }
 
@@ -81,8 +81,8 @@ public partial class Game
                 {
                     // Roll sets both how many minor objects surround this capsule and, through
                     // Scatter, how far they spread.
-                    Roll = LocalRand.NextNewOrOld( LAYER_NORMAL, 150, impartial );
-                    Scatter = Roll * LocalRand.NextNewOrOld( 5, LAYER_NORMAL, impartial );
+                    Roll = LocalRand.NextNewOrOld( LAYER_NORMAL, 150, UseOldRandom );
+                    Scatter = Roll * LocalRand.NextNewOrOld( 5, LAYER_NORMAL, UseOldRandom );
                     if (Planet.OnLoadOnly_MetalDepositPoints != null && Planet.OnLoadOnly_MetalDepositPoints.Count > index1)
                     {
                         Sample = Planet.OnLoadOnly_MetalDepositPoints[index1];
@@ -93,8 +93,8 @@ public partial class Game
                         // Generated sites land in a ring between 6000 and 45000 from the planet
                         // centre. The capsule is then scattered up to Scatter away from that
                         // sample.
-                        Sample = Mat.GetRandomPointFromCircleCenter( LocalRand, ZenmevelPoint.Create(0,0), 6000, 45000, impartial ); //tighten the start
-                        LocationCenter = Mat.GetRandomPointFromCircleCenter( LocalRand, Sample, 0, Scatter, impartial );
+                        Sample = Mat.GetRandomPointFromCircleCenter( LocalRand, ZenmevelPoint.Create(0,0), 6000, 45000, UseOldRandom ); //tighten the start
+                        LocationCenter = Mat.GetRandomPointFromCircleCenter( LocalRand, Sample, 0, Scatter, UseOldRandom );
                         // The 16-unit shift applies only to generated points; preset deposit
                         // points are used exactly as given.
                         LocationCenter.X -= 16;
@@ -109,9 +109,9 @@ public partial class Game
                         {
                             // The enum must define Junk1 up to the highest value this can return.
                             // Enum.Parse throws on a name that is not defined.
-                            int MinorRoll = MinorRand.NextNewOrOld( 1, 39, impartial );
-                            LocationCenter = Mat.GetRandomPointFromCircleCenter( MinorRand, Sample, 0, Scatter, impartial );
-                            Rotation = Mat.DegreesToRadiansF((FInt) MinorRand.NextNewOrOld( 0, 360, impartial ));
+                            int MinorRoll = MinorRand.NextNewOrOld( 1, 39, UseOldRandom );
+                            LocationCenter = Mat.GetRandomPointFromCircleCenter( MinorRand, Sample, 0, Scatter, UseOldRandom );
+                            Rotation = Mat.DegreesToRadiansF((FInt) MinorRand.NextNewOrOld( 0, 360, UseOldRandom ));
                             // Minor junk goes into CurrentList, so it never blocks later capsule
                             // placement.
                             Obj = DatabaseContent.GetNewReusableObject( LocationCenter.X, LocationCenter.Y, Planet, ( ForegroundObjectType ) Enum.Parse( typeof( ForegroundObjectType ), "Junk" + MinorRoll ) );
@@ -123,7 +123,7 @@ public partial class Game
 
             // Wormholes.
             if ( CallNumber <= 1 )
-                Planet.SpawnNecessaryWormholes( impartial, LocalRand, CurrentList, true );
+                Planet.SpawnNecessaryWormholes( UseOldRandom, LocalRand, CurrentList, true );
             #endregion
 
             IterationCountdown--;
@@ -154,21 +154,21 @@ public partial class Game
             }
 
             if ( CallNumber > 1 )
-                Num = SystemWideRand.NextNewOrOld( 0, GalaxySize, impartial ); //add more sites
+                Num = SystemWideRand.NextNewOrOld( 0, GalaxySize, UseOldRandom ); //add more sites
             else if ( WasOffroad )
             {
                 // Home planets are topped up toward about 12 capsules. With 5 existing, the draw
                 // starts at 7. With 15 existing, the draw goes negative and is raised to 2, so a
                 // home planet always gets at least two more.
                 Num = 12 - Planet.FgEnergyCapsules.Count;
-                Num = LocalRand.NextNewOrOld( Num, Num + 2, impartial );
+                Num = LocalRand.NextNewOrOld( Num, Num + 2, UseOldRandom );
                 if ( Num < 2 ) Num = 2;
             }
             else
             {
-                Num = LocalRand.NextNewOrOld( 0, 5, impartial );
+                Num = LocalRand.NextNewOrOld( 0, 5, UseOldRandom );
                 if ( GalaxySize > 1 )
-                    Num += SystemWideRand.NextNewOrOld( 0, GalaxySize, impartial ); //add more sites
+                    Num += SystemWideRand.NextNewOrOld( 0, GalaxySize, UseOldRandom ); //add more sites
             }
 
             for ( int index1 = 0; index1 < Num; index1++ )
@@ -180,7 +180,7 @@ public partial class Game
                 // LocalRand, so the number of attempts shifts every later draw on that stream.
                 while ( LookForNewSite )
                 {
-                    LocationCenter = Mat.GetRandomPointFromCircleCenter( LocalRand, ZenmevelPoint.Create(0,0), 25000, 50000, impartial ); //tighten the start
+                    LocationCenter = Mat.GetRandomPointFromCircleCenter( LocalRand, ZenmevelPoint.Create(0,0), 25000, 50000, UseOldRandom ); //tighten the start
                     LookForNewSite = false;
                     foreach ( OtherObject Location in CurrentList )
                     {
@@ -198,8 +198,8 @@ public partial class Game
                 }
                 // This pass uses a smaller spread than the first loop. Roll is at most 50 and the
                 // multiplier is 3 to 6.
-                Roll = LocalRand.NextNewOrOld( LAYER_NORMAL, 50, impartial );
-                Scatter = Roll * LocalRand.NextNewOrOld( 3, 6, impartial );
+                Roll = LocalRand.NextNewOrOld( LAYER_NORMAL, 50, UseOldRandom );
+                Scatter = Roll * LocalRand.NextNewOrOld( 3, 6, UseOldRandom );
                 Sample = LocationCenter;
                 LocationCenter = Sample;
                 LocationCenter.X -= 8;
@@ -213,9 +213,9 @@ public partial class Game
                     {
                         // The enum must define Rock1 up to the highest value this can return.
                         // Enum.Parse throws on a missing name.
-                        int MinorRoll = MinorRand.NextNewOrOld( 1, 13, impartial );
-                        LocationCenter = Mat.GetRandomPointFromCircleCenter( MinorRand, Sample, 0, Scatter, impartial );
-                        Rotation = Mat.DegreesToRadiansF( ( FInt )MinorRand.NextNewOrOld( 0, 360, impartial ) );
+                        int MinorRoll = MinorRand.NextNewOrOld( 1, 13, UseOldRandom );
+                        LocationCenter = Mat.GetRandomPointFromCircleCenter( MinorRand, Sample, 0, Scatter, UseOldRandom );
+                        Rotation = Mat.DegreesToRadiansF( ( FInt )MinorRand.NextNewOrOld( 0, 360, UseOldRandom ) );
                         Obj = DatabaseContent.GetNewReusableObject( LocationCenter.X, LocationCenter.Y, Planet, ( ForegroundObjectType ) Enum.Parse( typeof( ForegroundObjectType ), "Rock" + MinorRoll ) );
                         Obj.RotationRadians = Rotation;
                     }
@@ -240,7 +240,7 @@ public partial class Game
             // Styles are handed out consecutively from a random start and wrap from 14000000 back
             // to 1. Planets therefore get distinct styles unless there are more than 14000000 of
             // them.
-            int StarfieldAssignment = MinorRand.NextNewOrOld( 1, 14000000, impartial );
+            int StarfieldAssignment = MinorRand.NextNewOrOld( 1, 14000000, UseOldRandom );
             foreach ( Planet Planet in PlanetsShuffle )
             {
                 Planet.StarfieldStyle = StarfieldAssignment;

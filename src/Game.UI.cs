@@ -484,17 +484,17 @@ public partial class Game
 
             if ( Instance.LocalCurrentPlanetNonSim != null )
             {
-                Planet plan = Instance.LocalCurrentPlanetNonSim;
+                Planet planet = Instance.LocalCurrentPlanetNonSim;
                 sb.Append( "Planet: Subcommander: " ).Append(
-                    plan.SubcommanderType.ToString() );
-                if ( plan.PreviouslyPerformedHackingTypes.Count > 0 )
+                    planet.SubcommanderType.ToString() );
+                if ( planet.PreviouslyPerformedHackingTypes.Count > 0 )
                 {
                     sb.Append( " previous_hacks:" );
-                    for ( int i = 0; i < plan.PreviouslyPerformedHackingTypes.Count; i++ )
+                    for ( int i = 0; i < planet.PreviouslyPerformedHackingTypes.Count; i++ )
                     {
                         if ( i > 0 )
                             sb.Append( "," );
-                        sb.Append( plan.PreviouslyPerformedHackingTypes[i].ToString() );
+                        sb.Append( planet.PreviouslyPerformedHackingTypes[i].ToString() );
                     }
                 }
                 sb.AppendLine();

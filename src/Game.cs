@@ -293,30 +293,30 @@ public partial class Game
                                 Instance.RequestGameCommand(command);
                             }
                         }
-                        StringBuilder builder4 = new StringBuilder();
+                        StringBuilder idList = new StringBuilder();
                         // In efficient mode, every selected unit is sent again, even ones already
                         // in the group. Otherwise those units are skipped to keep the command
                         // short.
-                        bool flag6 = ActiveKeyBinds[(int)KeyBind.ModifierToMakeControlGroupEfficient];
+                        bool isEfficient = ActiveKeyBinds[(int)KeyBind.ModifierToMakeControlGroupEfficient];
                         foreach (ForegroundObject f in selectedUnitsByObjID.Values)
                         {
-                        if (f.ControlGroup != null && f.ControlGroup[ctrlID] && !flag6)//don't set it for ones that already have it, unless it's an efficient one
+                        if (f.ControlGroup != null && f.ControlGroup[ctrlID] && !isEfficient)//don't set it for ones that already have it, unless it's an efficient one
                                 continue;
-                            if (builder4.Length > 0)
+                            if (idList.Length > 0)
                             {
-                            builder4.Append(",");
+                            idList.Append(",");
                             }
-                            builder4.Append(f.FGObjectNumber);
+                            idList.Append(f.FGObjectNumber);
                         }
                         // No command goes out when the list is empty.
-                        if (builder4.Length > 0)
+                        if (idList.Length > 0)
                         {
                             GameCommand command = GameCommand.Create(GameCommandType.SetControlGroup);
                             command.Fill(new object[3]
                             {
                                 ctrlID,
-                                builder4.ToString(),
-                                flag6
+                                idList.ToString(),
+                                isEfficient
                             }//notice that we do not really need to set a group count.  
                              //    If a single unit gets missed, it probably will be picked up 
                              //    by the group count check in the client reaction to the command.
@@ -362,18 +362,18 @@ public partial class Game
                     {
                         if (!ActiveKeyBinds[(int)KeyBind.RemoveFromControlGroup])
                         {
-                            // flag7 picks which side to act on: units omitted from group
+                            // useOmittedUnits picks which side to act on: units omitted from group
                             // selection, or normal units. Only one side is selected per press.
-                            bool flag7 = ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionUseOmittedUnitsInstead];
+                            bool useOmittedUnits = ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionUseOmittedUnitsInstead];
                             // Without the union modifier, selected units on this planet that do
                             // not belong to the group's chosen side are deselected. With it, they
                             // stay selected.
                             if (!ActiveKeyBinds[(int)KeyBind.MakeControlGroupSelectionAdditive])
                             {
-                                List<ForegroundObject> list3 = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
-                                foreach (ForegroundObject f in list3)
+                                List<ForegroundObject> planetUnits = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
+                                foreach (ForegroundObject f in planetUnits)
                                 {
-                                    if (f.IsSelectedNonSim && (f.ControlGroup == null || !f.ControlGroup[ctrlID] || f.UnitData.Immutable.IsOmittedFromControlGroupSelection != flag7))
+                                    if (f.IsSelectedNonSim && (f.ControlGroup == null || !f.ControlGroup[ctrlID] || f.UnitData.Immutable.IsOmittedFromControlGroupSelection != useOmittedUnits))
                                         f.IsSelectedNonSim = false;
                                 }
                             }
@@ -382,89 +382,89 @@ public partial class Game
                             // returns early, skipping the context-menu auto-close below.
                             if (isDoubleClicked)
                             {
-                                bool flag8 = false;
+                                bool hasMemberHere = false;
                                 foreach (ForegroundObject f in ctrlGroup)
                                 {
                                     if (f.CurrentPlanet != LocalCurrentPlanetNonSim || f.Health <= 0 || f.ToBeRemoved)
                                         continue;
-                                    if (f.UnitData.Immutable.IsOmittedFromControlGroupSelection != flag7)
+                                    if (f.UnitData.Immutable.IsOmittedFromControlGroupSelection != useOmittedUnits)
                                         continue;
-                                    flag8 = true;
+                                    hasMemberHere = true;
                                     break;
                                 }
-                                if (flag8)
+                                if (hasMemberHere)
                                 {
                                     SetViewportCenteredOnSelectedUnits();
                                     return;
                                 }
                             }
                             // Collects the planets that hold members of the chosen side. Members
-                            // selected on other planets are deselected. flag9 records that some
+                            // selected on other planets are deselected. hasSelectedMemberHere records that some
                             // member is already selected here.
-                            List<Planet> list4 = new List<Planet>();
-                            bool flag9 = false;
+                            List<Planet> memberPlanets = new List<Planet>();
+                            bool hasSelectedMemberHere = false;
                             foreach (ForegroundObject f in ctrlGroup)
                             {
                                 if (f.CurrentPlanet == null || f.Health <= 0 || f.ToBeRemoved)
                                     continue;
-                                if (f.UnitData.Immutable.IsOmittedFromControlGroupSelection != flag7)
+                                if (f.UnitData.Immutable.IsOmittedFromControlGroupSelection != useOmittedUnits)
                                     continue;
                                 if (f.IsSelectedNonSim)
                                 {
                                     if (f.CurrentPlanet == LocalCurrentPlanetNonSim)
                                     {
-                                        flag9 = true;
+                                        hasSelectedMemberHere = true;
                                         continue;
                                     }
                                     f.IsSelectedNonSim = false;
                                 }
-                                if (!list4.Contains(f.CurrentPlanet))
-                                    list4.Add(f.CurrentPlanet);
+                                if (!memberPlanets.Contains(f.CurrentPlanet))
+                                    memberPlanets.Add(f.CurrentPlanet);
                             }
                             // Planets are sorted by number, and the first one at or after the
                             // current planet is chosen. If none qualifies, it wraps to the lowest.
                             // Example: members on planets 2, 5 and 9 with the current planet 6
                             // gives planet 9; with the current planet 10 it gives planet 2.
-                            list4.Sort((Planet s1, Planet s2) => s1.PlanetNumber.CompareTo(s2.PlanetNumber));
-                            Planet p2 = null;
-                            if (list4.Count > 0)
+                            memberPlanets.Sort((Planet s1, Planet s2) => s1.PlanetNumber.CompareTo(s2.PlanetNumber));
+                            Planet targetPlanet = null;
+                            if (memberPlanets.Count > 0)
                             {
-                                foreach (Planet p in list4)
+                                foreach (Planet p in memberPlanets)
                                 {
                                     if (p.PlanetNumber >= LocalCurrentPlanetNonSim.PlanetNumber)
                                     {
-                                        p2 = p;
+                                        targetPlanet = p;
                                         break;
                                     }
                                 }
-                                if (p2 == null)
-                                    p2 = list4[0];
+                                if (targetPlanet == null)
+                                    targetPlanet = memberPlanets[0];
                             }
                             // No planet means no live members of the chosen side. The method
                             // returns without auto-closing the context menu.
-                            if (p2 == null)
+                            if (targetPlanet == null)
                                 return;
-                            bool flag10 = LocalCurrentPlanetNonSim != p2;
+                            bool isChangingPlanet = LocalCurrentPlanetNonSim != targetPlanet;
                             // When members are already selected here, jumping to another planet
                             // takes a triple press, so a single press does not pull the view away.
-                            if (flag10 && flag9 != false && !isTripleClicked)
+                            if (isChangingPlanet && hasSelectedMemberHere != false && !isTripleClicked)
                                 return;
-                            if (flag10)
+                            if (isChangingPlanet)
                             {
                                 // Deselects everything on the old planet before switching. Unless
                                 // the add modifier is held, it also clears the new planet's
                                 // selection after the switch.
-                                List<ForegroundObject> list5 = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
-                                foreach (ForegroundObject f in list5)
+                                List<ForegroundObject> planetUnits = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
+                                foreach (ForegroundObject f in planetUnits)
                                 {
                                     if (f.IsSelectedNonSim)
                                         f.IsSelectedNonSim = false;
                                 }
-                                SetCurrentPlanet(p2, GameSettings.RestoreZoomWhenActivatingControlGroup);
+                                SetCurrentPlanet(targetPlanet, GameSettings.RestoreZoomWhenActivatingControlGroup);
                                 if (!ActiveKeyBinds[(int)KeyBind.MakeControlGroupAssignmentAdditive])
                                 {
-                                    list5 = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
-                                    foreach (ForegroundObject f in list5)
+                                    planetUnits = Instance.LocalCurrentPlanetNonSim.FgPlayerUnits;
+                                    foreach (ForegroundObject f in planetUnits)
                                     {
                                         if (f.IsSelectedNonSim)
                                             f.IsSelectedNonSim = false;
@@ -478,10 +478,10 @@ public partial class Game
                             // camera recenters only when the planet changed.
                             foreach (ForegroundObject f in ctrlGroup)
                             {
-                                if (f.CurrentPlanet == LocalCurrentPlanetNonSim && f.UnitData.Immutable.IsOmittedFromControlGroupSelection == flag7)
+                                if (f.CurrentPlanet == LocalCurrentPlanetNonSim && f.UnitData.Immutable.IsOmittedFromControlGroupSelection == useOmittedUnits)
                                     f.IsSelectedNonSim = true;
                             }
-                            if (flag10)
+                            if (isChangingPlanet)
                                 SetViewportCenteredOnSelectedUnits();
                         }
                     }
