@@ -711,7 +711,7 @@ public partial class Game
             // Time is accumulated until at least 0.032 seconds have passed, so each zoom step is
             // big enough not to round to zero in fixed point. At 60 fps about two frames are
             // summed before any step.
-            accumulatedCheckZoomTicks += RealFullDeltaTime; //MUST be real, not game fide, because time already marches on in pause mode
+            accumulatedCheckZoomTicks += RealFullDeltaTime; //MUST be real, not game time, because time already marches on in pause mode
             if ( accumulatedCheckZoomTicks < 0.032f )
                 return;
             adjustedSpeed = FInt.CreateFromDoubleNonSim( adjustedSpeed.ToDoubleNonSim() * accumulatedCheckZoomTicks );
