@@ -368,11 +368,11 @@ public static class AIRouting
 
 			P.WorkingDifficultyOfAttackingThisPlanet = 0;
 
-			FInt planetAAA = P.GetHumanLocalAndNearbyMobileStrength();
-			planetAAA /= AITactics.GetOverallAIEagernessToAttackMultiplier(null);
+			FInt humanStrength = P.GetHumanLocalAndNearbyMobileStrength();
+			humanStrength /= AITactics.GetOverallAIEagernessToAttackMultiplier(null);
 			// Human strength is discounted by attack eagerness before the AI's own strength is
 			// subtracted, and a negative result is clamped to 0.
-			P.WorkingBalanceOfPowerOnThisPlanet = (planetAAA - P.GetAILocalStrength()).IntValue;
+			P.WorkingBalanceOfPowerOnThisPlanet = (humanStrength - P.GetAILocalStrength()).IntValue;
 			if (P.WorkingBalanceOfPowerOnThisPlanet < 0)
 				P.WorkingBalanceOfPowerOnThisPlanet = 0;
 		}

@@ -235,7 +235,7 @@ public class AIPlayer
 		if (OldUnitType == null)
 			return OldType;
 
-		int North_NewLevel = OldUnitType.Immutable.ShipLevel + 1;
+		int NewLevel = OldUnitType.Immutable.ShipLevel + 1;
 
 		ForegroundUnitType CurrentType;
 		for (int i = 0; i < this.UnitTypes.Length; ++i)
@@ -247,7 +247,7 @@ public class AIPlayer
 			if (CurrentType.Immutable.ShipType != OldUnitType.Immutable.ShipType)
 				continue;
 
-			if (CurrentType.Immutable.ShipLevel == North_NewLevel)
+			if (CurrentType.Immutable.ShipLevel == NewLevel)
 				return CurrentType.Immutable.Type;
 		}
 

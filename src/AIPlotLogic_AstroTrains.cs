@@ -48,21 +48,21 @@ public class AIPlotLogic_AstroTrains
     /// </summary>
     public void ReadStateFromString( string SerializedString )
     {
-        string[] Springs = SerializedString.Split( ',' );
+        string[] Parts = SerializedString.Split( ',' );
 
         int nextValue = 1;
 
-        int count = System.Convert.ToInt32( Springs[nextValue++] );
+        int count = System.Convert.ToInt32( Parts[nextValue++] );
         for ( int i = 0; i < count; i++ )
         {
-            int Count = System.Convert.ToInt32( Springs[nextValue++] );
+            int Count = System.Convert.ToInt32( Parts[nextValue++] );
             List<int> newList = new List<int>();
             for ( int j = 0; j < Count; j++ )
-                newList.Add( System.Convert.ToInt32( Springs[nextValue++] ) );
+                newList.Add( System.Convert.ToInt32( Parts[nextValue++] ) );
             TrainIDGroups.Add( newList );
         }
-        FirstPlayerCargoTrainDeliveryCounter = System.Convert.ToInt32( Springs[nextValue++] );
-        SecondPlayerCargoTrainDeliveryCounter = System.Convert.ToInt32( Springs[nextValue++] );
+        FirstPlayerCargoTrainDeliveryCounter = System.Convert.ToInt32( Parts[nextValue++] );
+        SecondPlayerCargoTrainDeliveryCounter = System.Convert.ToInt32( Parts[nextValue++] );
     }
 
     /// <summary>

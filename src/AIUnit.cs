@@ -916,8 +916,8 @@ public class AIUnit {
 			AILoop.debugBuffer_LogAILogicConcerningUnitID.Add("IsAttackingCommandStation: ").Add(olderIsAttackingCommandStation).Add(" => ").Add(IsAttackingCommandStation).Add(Environment.NewLine);
 
 		AIUnit olderTargetOfGalaxyWideChase = this.TargetOfGalaxyWideChase;
-		int ntargetOfGalaxyWideChaseNumber = unitUpdate.TargetOfGalaxyWideChaseNumber;
-		this.TargetOfGalaxyWideChase = AILoop.Instance.TryGetAIUnit(ntargetOfGalaxyWideChaseNumber);
+		int targetOfGalaxyWideChaseNumber = unitUpdate.TargetOfGalaxyWideChaseNumber;
+		this.TargetOfGalaxyWideChase = AILoop.Instance.TryGetAIUnit(targetOfGalaxyWideChaseNumber);
 		if ( logThisLocalAIShip && olderTargetOfGalaxyWideChase != this.TargetOfGalaxyWideChase )
 			AILoop.debugBuffer_LogAILogicConcerningUnitID.Add("TargetOfGalaxyWideChase: ").Add(olderTargetOfGalaxyWideChase==null?"null":olderTargetOfGalaxyWideChase.FGObjectNumber + " " + olderTargetOfGalaxyWideChase.UnitData.Immutable.Type).Add(" => ").Add( TargetOfGalaxyWideChase==null?"null":TargetOfGalaxyWideChase.FGObjectNumber + " " + TargetOfGalaxyWideChase.UnitData.Immutable.Type ).Add(Environment.NewLine);
 
