@@ -16,7 +16,7 @@ public partial class Game {
         this.SkipNextMouseUp = false;
 
         //if the right mouse button is pressed while the alt modifier key is down, show all the default context menus by default - this does not fire mouse up events
-        if ( ActiveKeyBinds[161] && ClickType == ClickType.Right ) {
+        if ( ActiveKeyBinds[(int)KeyBind.OpenDefaultContextMenuWhenHeldWithRightClick] && ClickType == ClickType.Right ) {
             ContextMenuWindow.Instance.ShowDefaultIfAny(
                 ZenmevelMouseInput.NonGUIInstance.ScreenPoint.X, ZenmevelMouseInput.NonGUIInstance.ScreenPoint.Y, false ); //if the right mouse button is pressed while the alt modifier key is down, show all the default context menus by default - this does not fire mouse up events
         } else {
@@ -59,11 +59,11 @@ public partial class Game {
                         //found one that could be planet - select it
                         ClickedOnAPlanet = true;
 
-                        // Keys 8 and 9 in the player's own alternate layout mean a layout drag;
-                        // key 9 picks up the planet to drag and no mode action runs.
+                        // Alt or Shift in the player's own alternate layout mean a layout drag;
+                        // Shift picks up the planet to drag and no mode action runs.
                         if ( Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer == Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) ) {
-                            if ( ( ActiveKeyBinds[8] || ActiveKeyBinds[9] ) && ClickType == ClickType.Left ) {
-                                if ( ActiveKeyBinds[9] )
+                            if ( ( ActiveKeyBinds[(int)KeyBind.Alt] || ActiveKeyBinds[(int)KeyBind.Shift] ) && ClickType == ClickType.Left ) {
+                                if ( ActiveKeyBinds[(int)KeyBind.Shift] )
                                     Instance.PlanetCurrentlyBeingDragged = planet;
                                 break;
                             }
@@ -87,7 +87,7 @@ public partial class Game {
                                 gc.Fill( new object[] { Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ), index, planet.PlanetNumber } );
                                 RequestGameCommand( gc );
 
-                                if ( !ActiveKeyBinds[9] )
+                                if ( !ActiveKeyBinds[(int)KeyBind.Shift] )
                                     this.InputMode = InputMode.Normal;
 
                                 break;
@@ -108,7 +108,7 @@ public partial class Game {
                                     gc2.Fill( new object[] { Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ), 600000, 600000, planet.PlanetNumber } );
                                     RequestGameCommand( gc2 );
 
-                                    if ( !ActiveKeyBinds[9] )
+                                    if ( !ActiveKeyBinds[(int)KeyBind.Shift] )
                                         this.InputMode = InputMode.Normal;
                                 } else {
                                     this.InputMode = InputMode.Normal;
@@ -121,9 +121,9 @@ public partial class Game {
                                         planet.IsFindSelected = !planet.IsFindSelected;
                                     } else if ( ClickType == ClickType.Right ) {
                                         string PlanetNumberList = "";
-                                        // Key 130 gives write code 2 and key 131 gives 1; 130 wins
-                                        // if both are held.
-                                        int WriteCode = ActiveKeyBinds[130] ? 2 : ActiveKeyBinds[131] ? 1 : 0;
+                                        // The free-roaming defender modifier gives write code 2 and the
+                                        // attack-move modifier gives 1; the first wins if both are held.
+                                        int WriteCode = ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0;
 
                                         foreach ( Planet FoundOrigin in planets ) {
                                             Planet FoundOriginPlanet = FoundOrigin;
@@ -169,7 +169,7 @@ public partial class Game {
                                         planet.IsFindSelected = !planet.IsFindSelected;
                                     } else if ( ClickType == ClickType.Right ) {
                                         string PlanetNumberList = "";
-                                        int WriteCode = ActiveKeyBinds[130] ? 2 : ActiveKeyBinds[131] ? 1 : 0;
+                                        int WriteCode = ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] ? 2 : ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] ? 1 : 0;
 
                                         foreach ( Planet FoundOrigin in planets ) {
                                             Planet FoundOriginPlanet = FoundOrigin;
@@ -254,9 +254,9 @@ public partial class Game {
                         #region normal mode
                         Planet prelinkPlanet = null;
                         #region check wormhole
-                        // Key 144 lets a left click on a wormhole jump to its visible endpoint; a
+                        // The GoThroughWormhole key lets a left click on a wormhole jump to its visible endpoint; a
                         // right click keeps the endpoint as a move target for the selection.
-                        if ( ActiveKeyBinds[144] ) {
+                        if ( ActiveKeyBinds[(int)KeyBind.GoThroughWormhole] ) {
                             foreach ( OtherObject wormhole in LocalCurrentPlanetNonSim.FgWormholes ) {
                                 if ( wormhole.MobileData.WormholeData.WormholeEndpoint == null )
                                     continue;
@@ -330,7 +330,7 @@ public partial class Game {
                                     SendWormholeCommand( prelinkPlanet, false );
                                 else if ( validTargetUnderCursor )
                                     SendAttackCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint );
-                                else if ( !this.ActiveKeyBinds[133] ) //disabled this with the shift key being held down
+                                else if ( !this.ActiveKeyBinds[(int)KeyBind.OpenMovementMenuModifier] ) //disabled this with the shift key being held down
                                     SendMoveCommand( ZenmevelMouseInput.NonGUIInstance.WorldPoint, targetableUnderCursor );
                             }
                         }
@@ -396,9 +396,9 @@ public partial class Game {
 
                                         WasSelected = Temp.IsSelectedNonSim;
 
-                                        // With key 8 held, a double click deselects the matching
+                                        // With Alt held, a double click deselects the matching
                                         // units instead of selecting them.
-                                        Temp.IsSelectedNonSim = !this.ActiveKeyBinds[8];
+                                        Temp.IsSelectedNonSim = !this.ActiveKeyBinds[(int)KeyBind.Alt];
 
                                         if ( WasSelected != Temp.IsSelectedNonSim )
                                             PlaySoundIfNotPlaying( "SelectUnits", SoundType.Interface );
@@ -428,7 +428,7 @@ public partial class Game {
                                 gc.Fill( new object[] { Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ), ZenmevelMouseInput.NonGUIInstance.WorldPoint.X, ZenmevelMouseInput.NonGUIInstance.WorldPoint.Y, LocalCurrentPlanetNonSim.PlanetNumber } );
                                 RequestGameCommand( gc );
 
-                                if ( !ActiveKeyBinds[9] )
+                                if ( !ActiveKeyBinds[(int)KeyBind.Shift] )
                                     this.InputMode = InputMode.Normal;
                             }
                         } else
@@ -472,7 +472,7 @@ public partial class Game {
             if ( Instance.GetLocalPlayer( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ).GetMaySelectHomeworlds() ) {
 
 
-                if ( ActiveKeyBinds[39] ) {
+                if ( ActiveKeyBinds[(int)KeyBind.SelectOrDeselectAllStartingPlanetsInLobby] ) {
                     // -999 marks no claim; -1 releases a homeworld and a player number claims it.
                     int newController = -999;
                     if ( ClickType == ClickType.Left )
@@ -480,7 +480,7 @@ public partial class Game {
                     else if ( ClickType == ClickType.Right )
                         newController = -1;
 
-                    // Key 39 applies the claim or release to every unowned valid starting planet
+                    // The SelectOrDeselectAllStartingPlanetsInLobby key applies the claim or release to every unowned valid starting planet
                     // at once.
                     if ( newController > -999 )
                         foreach ( Planet p in tempPlanets )
@@ -547,8 +547,8 @@ public partial class Game {
 
                                     bool isFarZoom = GetIsFarZoom();
                                     bool deselectConflict = false;
-                                    bool addOnly = ActiveKeyBinds[9];
-                                    bool toggle = ActiveKeyBinds[8];
+                                    bool addOnly = ActiveKeyBinds[(int)KeyBind.Shift];
+                                    bool toggle = ActiveKeyBinds[(int)KeyBind.Alt];
 
                                     for ( int i = fgPlayerUnits.Count - 1; i >= 0; i-- ) {
                                         ForegroundObject fgo = fgPlayerUnits[i];
@@ -703,7 +703,7 @@ public partial class Game {
                                 } else { //fire multiple single type placements
                                     // The two modifier keys place 5 or 10 copies at the cursor;
                                     // unit types marked DisallowMultiPlace are kept to one.
-                                    int mouseOffset = ActiveKeyBinds[141] ? 5 : ActiveKeyBinds[142] ? 10 : 1;
+                                    int mouseOffset = ActiveKeyBinds[(int)KeyBind.BuildModifier_Build5] ? 5 : ActiveKeyBinds[(int)KeyBind.BuildModifier_Build10] ? 10 : 1;
                                     ForegroundObjectType type = Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem;
 
                                     ForegroundUnitType actType = null;
@@ -733,10 +733,10 @@ public partial class Game {
                                 // Backdating by five minutes means the next click is not held back
                                 // by the 300 ms gap.
                                 this.LastShipPlacementModeTime = DateTime.Now.AddMinutes( -5 );
-                                // Holding key 9 keeps placement mode active for repeated drops;
+                                // Holding Shift keeps placement mode active for repeated drops;
                                 // otherwise the single template's type is cleared and it becomes
                                 // the active template again.
-                                if ( !ActiveKeyBinds[9] ) {
+                                if ( !ActiveKeyBinds[(int)KeyBind.Shift] ) {
                                     InputMode = InputMode.Normal;
                                     Instance.DefaultSinglePlacementConstructionTemplate.UnitPlacements[0].RightItem = ForegroundObjectType.None;
                                     Instance.ShipPlacementConstructionTemplate = Instance.DefaultSinglePlacementConstructionTemplate;
@@ -773,21 +773,21 @@ public partial class Game {
         //apply the control ctrl-1 through shift+ctrl+reback
         bool[] filtersEnabled = new bool[6];
         bool anyFilter = false;
-        if ( ActiveKeyBinds[23] ) { //ctrl
+        if ( ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1] ) { //ctrl
             // Holding ctrl with any of the six level keys turns every level filter on first, then
             // each held key switches its own level back off; the held levels are the ones kept and
             // all other levels are deselected.
-            if ( ActiveKeyBinds[24] || ActiveKeyBinds[25] || ActiveKeyBinds[LAYER_SECONDARY] || ActiveKeyBinds[27] || ActiveKeyBinds[28] || ActiveKeyBinds[29] ) {
+            if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel0_UKB1] || ActiveKeyBinds[(int)KeyBind.FilterMarkLevel1_UKB1] || ActiveKeyBinds[(int)KeyBind.FilterMarkLevel2_UKB1] || ActiveKeyBinds[(int)KeyBind.FilterMarkLevel3_UKB1] || ActiveKeyBinds[(int)KeyBind.FilterMarkLevel4_UKB1] || ActiveKeyBinds[(int)KeyBind.FilterMarkLevel5_UKB1] ) {
                 anyFilter = true;
                 // With no level key held, anyFilter stays false and no unit is dropped by level
                 // even though every entry here would be true.
                 for ( int i = 0; i < filtersEnabled.Length; i++ ) filtersEnabled[i] = true;
-                if ( ActiveKeyBinds[24] ) filtersEnabled[0] = false;
-                if ( ActiveKeyBinds[25] ) filtersEnabled[1] = false;
-                if ( ActiveKeyBinds[LAYER_SECONDARY] ) filtersEnabled[2] = false;
-                if ( ActiveKeyBinds[27] ) filtersEnabled[3] = false;
-                if ( ActiveKeyBinds[28] ) filtersEnabled[4] = false;
-                if ( ActiveKeyBinds[29] ) filtersEnabled[5] = false;
+                if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel0_UKB1] ) filtersEnabled[0] = false;
+                if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel1_UKB1] ) filtersEnabled[1] = false;
+                if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel2_UKB1] ) filtersEnabled[2] = false;
+                if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel3_UKB1] ) filtersEnabled[3] = false;
+                if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel4_UKB1] ) filtersEnabled[4] = false;
+                if ( ActiveKeyBinds[(int)KeyBind.FilterMarkLevel5_UKB1] ) filtersEnabled[5] = false;
             }
         }
 
@@ -801,11 +801,11 @@ public partial class Game {
         }
 
         //corvette keys
-        if ( ActiveKeyBinds[23] && ActiveKeyBinds[30] ) { //ctrl and w
+        if ( ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1] && ActiveKeyBinds[(int)KeyBind.FilterHasEngineDamage_UKB1] ) { //ctrl and w
             foreach ( ForegroundObject fgo in NewlySelected ) {
-                // Ctrl+W alone keeps only units with engine damage; adding the LAYER_HIDDEN key
+                // Ctrl+W alone keeps only units with engine damage; adding the ReverseEngineDamageFilter key
                 // flips it to keep only undamaged engines.
-                if ( ActiveKeyBinds[LAYER_HIDDEN] ) {
+                if ( ActiveKeyBinds[(int)KeyBind.ReverseEngineDamageFilter_UKB1] ) {
                     if ( fgo.EngineDamage > 0 )
                         fgo.IsSelectedNonSim = false;
                 } else {
@@ -816,9 +816,9 @@ public partial class Game {
         }
 
         FInt healthFilter = Mat.Zero;
-        if ( ActiveKeyBinds[23] ) { //ctrl
-            if ( ActiveKeyBinds[32] ) healthFilter = FInt.FromParts( 0, 333 );
-            else if ( ActiveKeyBinds[33] ) healthFilter = FInt.FromParts( 0, 666 );
+        if ( ActiveKeyBinds[(int)KeyBind.ActivateSelectionFilter_UKB1] ) { //ctrl
+            if ( ActiveKeyBinds[(int)KeyBind.FilterLessThanThirdHealth_UKB1] ) healthFilter = FInt.FromParts( 0, 333 );
+            else if ( ActiveKeyBinds[(int)KeyBind.FilterLessThanTwoThirdsHealth_UKB1] ) healthFilter = FInt.FromParts( 0, 666 );
         }
 
         if ( healthFilter > 0 ) {
@@ -832,7 +832,7 @@ public partial class Game {
         }
 
         //if we are applying a health filter, or selecting by civilian, don't apply military filtering; applying that would be irritating
-        if ( ActiveKeyBinds[145] ) TryFilterToMilitary = false;
+        if ( ActiveKeyBinds[(int)KeyBind.SkipMilitaryRelatedExclusionWithDragSelection] ) TryFilterToMilitary = false;
         // Military filtering is skipped under a health filter or the civilian key so that picking
         // damaged or civilian units is not undone by the later pass.
         if ( healthFilter > 0 ) TryFilterToMilitary = false;

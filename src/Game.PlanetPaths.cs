@@ -161,15 +161,15 @@ public partial class Game
 		}
 
 		int extraGroundSpecialHandling = 0;
-		// Key binds 130 and 131 are checked in that order, so if both are held, 130 wins and the
-		// value is 2.
-		if ( ActiveKeyBinds[130] )
+		// The free-roaming defender and attack-move modifiers are checked in that order, so if both
+		// are held, the first wins and the value is 2.
+		if ( ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier] )
 			extraGroundSpecialHandling = 2;
-		else if ( ActiveKeyBinds[131] )
+		else if ( ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier] )
 			extraGroundSpecialHandling = 1;
 
 		int extraHoldSpecialHandling = 0;
-		if ( ActiveKeyBinds[9] )
+		if ( ActiveKeyBinds[(int)KeyBind.Shift] )
 			extraHoldSpecialHandling = 1;
 		
 		if ( teleporterList.Length > 0 )
@@ -201,7 +201,7 @@ public partial class Game
 	private void SendWormholeCommand(Planet DestinationPlanet, bool IsImplicitWormholeChoice = false)
 	{
 		List<ForegroundObject> units = LocalCurrentPlanetNonSim.FgPlayerUnits;
-		bool wasShiftPressed = ActiveKeyBinds[9];
+		bool wasShiftPressed = ActiveKeyBinds[(int)KeyBind.Shift];
 		List<ForegroundObject> selectedUnitsForOrder = new List<ForegroundObject>();
 		int minDefaultGroupMoveSpeedNonSim = 0;
 		int minDefaultGroupMoveSpeedNonSimImmune = 0;
@@ -263,9 +263,9 @@ public partial class Game
 		}
 
 		int extraSpecialHandling = 0;
-		if (ActiveKeyBinds[130])
+		if (ActiveKeyBinds[(int)KeyBind.FreeRoamingDefenderMoveModifier])
 			extraSpecialHandling = 2;
-		else if (ActiveKeyBinds[131])
+		else if (ActiveKeyBinds[(int)KeyBind.AttackMove_Modifier])
 			extraSpecialHandling = 1;
 
 		if (teleporterList.Length > 0)

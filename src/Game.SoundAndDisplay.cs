@@ -445,8 +445,8 @@ public partial class Game
         {
             DrawGame();
             miniMap.DrewMiniMapLastFrame = false; //must come after the DrawGame() call, so we know that it was set
-            if ( ActiveKeyBinds[160] || MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen ||
-                ( ZenmevelMouseInput.NonGUIInstance.MiddleBeingHeldDown && ActiveKeyBinds[159] ) ) DrawMinimap();
+            if ( ActiveKeyBinds[(int)KeyBind.ToggleMinimap] || MapButtonContextMenuItemSet.Instance.ForcingMinimapOpen ||
+                ( ZenmevelMouseInput.NonGUIInstance.MiddleBeingHeldDown && ActiveKeyBinds[(int)KeyBind.MakeMiddleMouseScrollingUseMiniMapScale] ) ) DrawMinimap();
         }
         else
         {
