@@ -264,7 +264,7 @@ public partial class ForegroundObject{
             if ( ShouldBatchAutoExplore || ShouldBatchAutoScoutPicket )
             {
                 // Null planet asks for the ship cap remaining anywhere.
-                bool ShipCapHasSpaceInSomewhere = NewObject.UnitData.GetShipCapRemaining( ( Planet ) null ) > 0;
+                bool ShipCapHasSpaceInSomewhere = NewObject.UnitData.GetShipCapRemaining( null ) > 0;
                 if ( !ShipCapHasSpaceInSomewhere )
                 {
                     for ( int i = 0; i < this.BuyQueue.Count; i++ )
@@ -276,7 +276,7 @@ public partial class ForegroundObject{
                             continue; //not the right type
                         // A queued scout type with cap left anywhere means more scouts are still
                         // coming, so the batch dispatch waits.
-                        if ( URT.GetShipCapRemaining( ( Planet ) null ) > 0 )
+                        if ( URT.GetShipCapRemaining( null ) > 0 )
                         {
                             ShipCapHasSpaceInSomewhere = true;
                             break;
@@ -1015,7 +1015,7 @@ public partial class ForegroundObject{
         // is killed.
         if ( transportingObject != null && transportingObject.UnitData.Immutable.SwallowsEnemyShips && NewTransport == null && HasFlag( ForegroundObjectFlags.IsCurrentlyNotCountingForUnitCountsDueToSwallowed ) )
         {
-            if ( UnitData.GetShipCapRemaining( ( Planet ) null ) <= 0 && Health > 0 )
+            if ( UnitData.GetShipCapRemaining( null ) <= 0 && Health > 0 )
             { //no room left under the unit cap for this released unit, so it dies
                 SetHealth( 0, true, false, false, transportingObject );
                 Die( DeathCause.SpireMawAttrition, transportingObject );

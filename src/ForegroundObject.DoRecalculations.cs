@@ -122,7 +122,7 @@ public partial class ForegroundObject {
                     // it arrives through the command stream.
                     if ( Game.Instance.IsGameHostNonSim ) {
                         GameCommand gc = GameCommand.Create( GameCommandType.GiveUnits, false );
-                        gc.Fill( -1, this.FGObjectNumber, this.CurrentPlanet.OrbitalCommandStation.UnitData.PlayerNumber, (Int32)1 );
+                        gc.Fill( -1, this.FGObjectNumber, this.CurrentPlanet.OrbitalCommandStation.UnitData.PlayerNumber, 1 );
                         Game.Instance.RequestGameCommand( gc );
                     }
                 }
