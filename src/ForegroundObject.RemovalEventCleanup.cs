@@ -20,10 +20,9 @@ public partial class ForegroundObject {
             else SetGuardingObject(null, true);
         }
         // These three values are saved before SetCurrentPlanet(null) runs, because every later
-        // step reads the old target, planet and rollup through these locals. oldPlayer holds a
-        // Planet, not a Player.
+        // step reads the old target, planet and rollup through these locals.
         ForegroundObject oldObjectToKill = ObjectToKill;
-        Planet oldPlayer = CurrentPlanet;
+        Planet oldPlanet = CurrentPlanet;
         PlanetUnitRollup oldRollup = CurrentRollup;
         SetCurrentPlanet(null, true, true);
         SetObjectToAssist(null, "rem");
@@ -45,7 +44,7 @@ public partial class ForegroundObject {
                 ForegroundObject ship = TransportObjects[TransportObjects.Count - 1];
                 ship.CheckForSwallowingRelatedUnitTypeCountUpdates(null);
                 TransportObjects.RemoveAt(TransportObjects.Count - 1);
-                ship.SetCurrentPlanet(oldPlayer, true, true);
+                ship.SetCurrentPlanet(oldPlanet, true, true);
                 ship.LocationCenter = LocationCenter;
                 // Carried units keep temporary cloaking from a cloaked carrier.
                 if (CloakingLevel != CloakingLevel.None) ship.InheritTemporaryCloakingFromParentObject();
@@ -85,7 +84,7 @@ public partial class ForegroundObject {
                     if (!MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown()) {
                         GameCommand chaosOfProjectVermilionScenario = GameCommand.Create(GameCommandType.AIBuyShip, false);
                         chaosOfProjectVermilionScenario.Fill(new object[] { -1, 608,
-                            UnitData.PlayerNumber, oldPlayer.PlanetNumber,
+                            UnitData.PlayerNumber, oldPlanet.PlanetNumber,
                             LocationCenter.X, LocationCenter.Y, -1 });
                         Game.Instance.RequestGameCommand(chaosOfProjectVermilionScenario);
 
@@ -102,7 +101,7 @@ public partial class ForegroundObject {
                     if (UnitData.Immutable.PositiveAIProgressionOnDeath > 0) Player.IncrementAIProgression(UnitData.Immutable.PositiveAIProgressionOnDeath, Language.Current.GetValue("AIPChangeDescription_Death") + " " + UnitData.Immutable.ShortName);
                     if (!Game.Instance.Options.AIMods[9]) {
                         if (UnitData.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI > 0) Player.IncrementAIPFloor(UnitData.Immutable.AIPFloorIncreaseOnDeathIfNonLazyAI, Language.Current.GetValue("AIPChangeDescription_Death") + " " + UnitData.Immutable.ShortName);
-                        if (UnitData.Immutable.TriggersExoOfThisBudgetOnDeathIfNonLazyAI > 0 && !MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown()) SpecialLogic_CoreGameShenanigans.Instance.HandleDeathOfCorePost(oldPlayer);
+                        if (UnitData.Immutable.TriggersExoOfThisBudgetOnDeathIfNonLazyAI > 0 && !MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown()) SpecialLogic_CoreGameShenanigans.Instance.HandleDeathOfCorePost(oldPlanet);
                     }
                     if (UnitData.Immutable.TriggersExoOfThisBudgetTimesAIPOnDeathIfVengefulAI > 0 && !MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown()) {
                         if (UnitData.Player.AITypeData.IsVengeful) {
@@ -112,7 +111,7 @@ public partial class ForegroundObject {
                             int tantrumBudget = (UnitData.Immutable.TriggersExoOfThisBudgetTimesAIPOnDeathIfVengefulAI * UnitData.Player.AIProgressionLevelEffective * tantrumFactor).IntValue;
                             if (Game.Instance.GameSettings.EnableAdvancedLogging) {
                                 string where = "null";
-                                if (oldPlayer != null) where = oldPlayer.Name;
+                                if (oldPlanet != null) where = oldPlanet.Name;
                                 ZenmevelCharacterBuffer reply = new ZenmevelCharacterBuffer();
                                 reply.Add("Triggering Vengeful Spawn due to death of ").Add(UnitData.Immutable.Type.ToString()).Add(" (#").Add(FGObjectNumber).Add(")");
                                 reply.Add(" on ").Add(where).Add("; Game Time: ").Add(Configuration.ToTimespanString(Game.Instance.GameSecond));
@@ -143,21 +142,21 @@ public partial class ForegroundObject {
                     }
                     // Each auto-creation cycle runs on the planet the unit died on. Without a
                     // planet, no cycles run.
-                    if (UnitData.Immutable.OnDeath_DoesThisManyAutoCreationCyclesImmediately > 0 && oldPlayer != null) {
-                        for (int i = 0; i < UnitData.Immutable.OnDeath_DoesThisManyAutoCreationCyclesImmediately; i++) DoOneExecutionOfAutoCreatesInsideLogic(true, oldPlayer);
+                    if (UnitData.Immutable.OnDeath_DoesThisManyAutoCreationCyclesImmediately > 0 && oldPlanet != null) {
+                        for (int i = 0; i < UnitData.Immutable.OnDeath_DoesThisManyAutoCreationCyclesImmediately; i++) DoOneExecutionOfAutoCreatesInsideLogic(true, oldPlanet);
                     }
                 }
                 int killNegativeAIP = UnitData.GetEffectiveKillNegativeAIP();
                 switch (UnitData.Immutable.Type) {
                     case ForegroundObjectType.AISuperTerminal: {
-                            if (oldPlayer != null) {
-                                if (oldPlayer.SuperterminalTicksToDoAfterSuperterminalDies > 0) {
+                            if (oldPlanet != null) {
+                                if (oldPlanet.SuperterminalTicksToDoAfterSuperterminalDies > 0) {
                                     int ignoredForNow = 0;
-                                    oldPlayer.DoSuperterminalHackResponseTick(LocationCenter, ref ignoredForNow, true);
+                                    oldPlanet.DoSuperterminalHackResponseTick(LocationCenter, ref ignoredForNow, true);
                                 }
                                 // The count of pending ticks is cleared after the optional final
                                 // response, so it never carries past this death.
-                                oldPlayer.SuperterminalTicksToDoAfterSuperterminalDies = 0;
+                                oldPlanet.SuperterminalTicksToDoAfterSuperterminalDies = 0;
                             }
                             break;
                         }
@@ -191,8 +190,8 @@ public partial class ForegroundObject {
                     case ForegroundObjectType.AIBarracks: {
                             // Contained units are released only when the unit still has a planet
                             // and something is loaded.
-                            if (BarracksContainedUnits != null && BarracksContainedUnits.Count > 0 && oldPlayer != null) {
-                                CarrierOrBarracksDeploy(oldPlayer, oldRollup, player, 0, false);
+                            if (BarracksContainedUnits != null && BarracksContainedUnits.Count > 0 && oldPlanet != null) {
+                                CarrierOrBarracksDeploy(oldPlanet, oldRollup, player, 0, false);
                             }
                             break;
                         }
@@ -211,7 +210,7 @@ public partial class ForegroundObject {
                                 // tech level, the planet's original AI tech level, and the unit's
                                 // ship level.
                                 int waveStrength = UnitData.Player.AITechLevel;
-                                if (oldPlayer.AIOriginalTechLevel > waveStrength) waveStrength = oldPlayer.AIOriginalTechLevel;
+                                if (oldPlanet.AIOriginalTechLevel > waveStrength) waveStrength = oldPlanet.AIOriginalTechLevel;
                                 if (UnitData.Immutable.ShipLevel > waveStrength) waveStrength = UnitData.Immutable.ShipLevel;
                                 Planet targetPlanet = WaveLogic.GetTargetPlanetForCounterWave(player, UnitData.Immutable.ShipLevel);
                                 if (targetPlanet != null) {
@@ -251,7 +250,7 @@ public partial class ForegroundObject {
                     switch (WasScrapped) {
                         case ScrappedType.NotScrapped:
                         case ScrappedType.Scrapped:
-                        case ScrappedType.DeathEffectsDisabled: MinorFactionLogic_DarkSpire.Instance.ProcessDeathOfUnitOn(this, oldPlayer); break;
+                        case ScrappedType.DeathEffectsDisabled: MinorFactionLogic_DarkSpire.Instance.ProcessDeathOfUnitOn(this, oldPlanet); break;
                     }
                 }
                 if (Game.Instance.Options.AIMinorFactions[9] > 0) {
@@ -259,11 +258,11 @@ public partial class ForegroundObject {
                         case ScrappedType.NotScrapped:
                         case ScrappedType.Scrapped:
                         case ScrappedType.DeathEffectsDisabled:
-                        case ScrappedType.KilledByDevourerOrEnemyToAllEnclave: MinorFactionLogic_RoamingEnclaves.Instance.ProcessDeathOfUnitOn(this, oldPlayer); break;
+                        case ScrappedType.KilledByDevourerOrEnemyToAllEnclave: MinorFactionLogic_RoamingEnclaves.Instance.ProcessDeathOfUnitOn(this, oldPlanet); break;
                     }
                 }
-                if (oldPlayer != null && oldPlayer.FgExperienceGainingUnits.Count > 0) {
-                    int experienceAmount = GetExperienceThatShouldBeGrantedForKill(oldPlayer);
+                if (oldPlanet != null && oldPlanet.FgExperienceGainingUnits.Count > 0) {
+                    int experienceAmount = GetExperienceThatShouldBeGrantedForKill(oldPlanet);
                     if (experienceAmount > 0) {
                         // The flags are cleared for every player slot, so each player gains
                         // experience for this kill at most once, however many of their units
@@ -271,8 +270,8 @@ public partial class ForegroundObject {
                         for (int i = 0; i < staticTemp_HasPlayerReceivedExperienceForThis.Length; i++) {
                             staticTemp_HasPlayerReceivedExperienceForThis[i] = false; //reset this, as we haven't gotten any yet
                         }
-                        for (int i = 0; i < oldPlayer.FgExperienceGainingUnits.Count; i++) {
-                            ForegroundObject expGainer = oldPlayer.FgExperienceGainingUnits[i];
+                        for (int i = 0; i < oldPlanet.FgExperienceGainingUnits.Count; i++) {
+                            ForegroundObject expGainer = oldPlanet.FgExperienceGainingUnits[i];
                             // For non-minor units and one-sided allies, gainers on the dead unit's
                             // own team are skipped. Units that are allied to all never grant
                             // experience.
@@ -338,24 +337,24 @@ public partial class ForegroundObject {
                 }
             }
 
-            if (oldPlayer != null) {
+            if (oldPlanet != null) {
                 // Level 1 destroys this planet. Level 2 also destroys every linked planet. Any
                 // higher level destroys every planet that is not an obstacle or off-road.
                 if (UnitData.Immutable.NuclearExplosionLevelOnDeath > 0) {
                     if (WasScrapped != ScrappedType.DeathEffectsDisabled) {
                         switch (UnitData.Immutable.NuclearExplosionLevelOnDeath) {
                             case 1: {
-                                    oldPlayer.DestroyPlanet(true, true, true, true, true);
+                                    oldPlanet.DestroyPlanet(true, true, true, true, true);
                                     break;
                                 }
                             case 2: {
-                                    if (oldPlayer.LinkedPlanets != null) {
-                                        foreach (Planet linkedPlanet in oldPlayer.LinkedPlanets) {
+                                    if (oldPlanet.LinkedPlanets != null) {
+                                        foreach (Planet linkedPlanet in oldPlanet.LinkedPlanets) {
                                             Planet planet = linkedPlanet;
                                             planet.DestroyPlanet(true, true, true, true, true);
                                         }
                                     }
-                                    oldPlayer.DestroyPlanet(true, true, true, true, true);
+                                    oldPlanet.DestroyPlanet(true, true, true, true, true);
                                     break;
                                 }
                             default: {
@@ -372,18 +371,18 @@ public partial class ForegroundObject {
                     // For AI command stations, the rules are checked in order and the first match
                     // wins: scorched earth, then the option flag, then the home-station explosion.
                     if (player.Type == PlayerType.AI) {
-                        if (player.AITypeData.GetsScorchedEarthLogic) oldPlayer.DestroyPlanet(true, true, false, false, true);
-                        else if (Game.Instance.Options.AIMods[4]) oldPlayer.DestroyPlanet(false, true, true, false, false);
-                        else if (UnitData.Immutable.IsAIHomeCommandStation) oldPlayer.DoNuclearExplosion();
+                        if (player.AITypeData.GetsScorchedEarthLogic) oldPlanet.DestroyPlanet(true, true, false, false, true);
+                        else if (Game.Instance.Options.AIMods[4]) oldPlanet.DestroyPlanet(false, true, true, false, false);
+                        else if (UnitData.Immutable.IsAIHomeCommandStation) oldPlanet.DoNuclearExplosion();
                     } else {
                         // When a command station is replaced, allied units keep their cloaking.
                         if (WasScrapped != ScrappedType.Replaced) {
-                            PlanetUnitRollup rollupOfDeadUnit = oldPlayer.TeamUnits[0]; //we can assume these are all one rollup because they're all player-aligned
+                            PlanetUnitRollup rollupOfDeadUnit = oldPlanet.TeamUnits[0]; //we can assume these are all one rollup because they're all player-aligned
                             for (int i = 0; i < rollupOfDeadUnit.AlliedUnits.Count; i++) {
-                                ForegroundObject aliedCommand = rollupOfDeadUnit.AlliedUnits[i];
+                                ForegroundObject alliedUnit = rollupOfDeadUnit.AlliedUnits[i];
                                 // Allied units that depend on the command station lose cloaking
                                 // for 15 seconds.
-                                if (aliedCommand.UnitData.Immutable.LosesCloakingWhenFriendlyCommandStationDies) aliedCommand.CloakingNoneSeconds = 15;
+                                if (alliedUnit.UnitData.Immutable.LosesCloakingWhenFriendlyCommandStationDies) alliedUnit.CloakingNoneSeconds = 15;
                             }
                         }
                     }
@@ -393,7 +392,7 @@ public partial class ForegroundObject {
                         case ForegroundObjectType.OrbitalCommandStationHomeCore:
                         case ForegroundObjectType.OrbitalCommandStationHomeCoreII:
                         case ForegroundObjectType.OrbitalCommandStationHomeCoreIII:
-                            oldPlayer.DoNuclearExplosion();
+                            oldPlanet.DoNuclearExplosion();
                             break;
                     }
                 }
@@ -401,7 +400,7 @@ public partial class ForegroundObject {
                 if (UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome) {
                     // -1 marks the player as having no home planet. Then every other home command
                     // station of the same owner dies with this one.
-                    oldPlayer.PlayerHomePlanet = -1;
+                    oldPlanet.PlayerHomePlanet = -1;
                     foreach (Planet gPlan in Game.Instance.planets) {
                         Planet planet = gPlan;
                         if (planet.OrbitalCommandStation != null && planet.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome && planet.OrbitalCommandStation.UnitData.PlayerNumber == UnitData.PlayerNumber) {
@@ -412,8 +411,8 @@ public partial class ForegroundObject {
                 }
                 // EMP and tachyon pulses cover the whole planet and are skipped when death effects
                 // are disabled.
-                if (UnitData.Immutable.EMPSecondsOnDeath > 0 && WasScrapped != ScrappedType.DeathEffectsDisabled) oldPlayer.HitPlanetWithEMP(this, UnitData.Immutable.EMPSecondsOnDeath);
-                if (UnitData.Immutable.TachyonSecondsOnDeath > 0 && WasScrapped != ScrappedType.DeathEffectsDisabled) oldPlayer.HitPlanetWithTachyon(this, UnitData.Immutable.TachyonSecondsOnDeath);
+                if (UnitData.Immutable.EMPSecondsOnDeath > 0 && WasScrapped != ScrappedType.DeathEffectsDisabled) oldPlanet.HitPlanetWithEMP(this, UnitData.Immutable.EMPSecondsOnDeath);
+                if (UnitData.Immutable.TachyonSecondsOnDeath > 0 && WasScrapped != ScrappedType.DeathEffectsDisabled) oldPlanet.HitPlanetWithTachyon(this, UnitData.Immutable.TachyonSecondsOnDeath);
                 if (UnitData.Immutable.ExplosionsEqualsDeath && WasScrapped != ScrappedType.DeathEffectsDisabled) {
                     List<ForegroundObject> enemiesThatAreNearby = oldRollup.GetEnemyAutoUnitsForObject(this, true);
                     // Counted-target mode is used when there are secondary shots or a target cap.
@@ -536,7 +535,7 @@ public partial class ForegroundObject {
                     // not treat that unit specially.
                     ObjectThatTriggeredAreaDamage = null;
                     if (UnitData.Immutable.ShipType == ShipType.Launched_Missile) Game.Instance.PlaySound("NuclearExplosion", SoundType.Explosion);
-                    AddSpecialCentralExplosionSim(oldPlayer, UnitData.Immutable.ExplosionType, UnitData.Immutable.ExplosionRange);
+                    AddSpecialCentralExplosionSim(oldPlanet, UnitData.Immutable.ExplosionType, UnitData.Immutable.ExplosionRange);
                 }
 
                 if ((UnitData.Immutable.ExplosionAfterDeathPower > 0 || UnitData.Immutable.StoresDetonationPowerByAttacking) && WasScrapped != ScrappedType.DeathEffectsDisabled) {
@@ -651,21 +650,21 @@ public partial class ForegroundObject {
                     staticTempUseList_PossibleAOETargets.Clear();
                     ObjectThatTriggeredAreaDamage = null;
                     if (UnitData.Immutable.ShipType == ShipType.Launched_Missile) Game.Instance.PlaySound("NuclearExplosion", SoundType.Explosion);
-                    AddSpecialCentralExplosionSim(oldPlayer, UnitData.Immutable.ExplosionAfterDeathType, UnitData.Immutable.ExplosionAfterDeathRange);
+                    AddSpecialCentralExplosionSim(oldPlanet, UnitData.Immutable.ExplosionAfterDeathType, UnitData.Immutable.ExplosionAfterDeathRange);
                 }
                 if (UnitData.Immutable.OnScrap_ContributesHealthTo != ForegroundObjectType.None && WasScrapped == ScrappedType.Scrapped) {
                     // Scrapping adds this unit's full max health to the first unit of the
                     // configured type on the same planet. Plain deaths give nothing.
-                    ForegroundObject obj = oldPlayer.GetFirstShipOfType(UnitData.Immutable.OnScrap_ContributesHealthTo);
+                    ForegroundObject obj = oldPlanet.GetFirstShipOfType(UnitData.Immutable.OnScrap_ContributesHealthTo);
                     if (obj != null) {
                         obj.SetHealth(obj.Health + UnitData.MaxHealth, false, false, true);
                     }
                 }
-                if (PlayerOverloadingAmounts != null) OtherObject.CheckForOverloadingOnDeath(this, oldPlayer);
-                if (UnitData.Immutable.ShipType == ShipType.Command_Station && oldPlayer != null) {
+                if (PlayerOverloadingAmounts != null) OtherObject.CheckForOverloadingOnDeath(this, oldPlanet);
+                if (UnitData.Immutable.ShipType == ShipType.Command_Station && oldPlanet != null) {
                     if (player.Type == PlayerType.AI) {
-                        oldPlayer.TriggerAlarms();
-                        foreach (Planet planet in oldPlayer.LinkedPlanets) {
+                        oldPlanet.TriggerAlarms();
+                        foreach (Planet planet in oldPlanet.LinkedPlanets) {
                             Planet otherPlanet = planet;
                             otherPlanet.TriggerAlarms();
                         }
@@ -734,7 +733,7 @@ public partial class ForegroundObject {
                     case ScrappedType.NotScrapped:
                     case ScrappedType.DeathEffectsDisabled:
                     case ScrappedType.KilledByDevourerOrEnemyToAllEnclave: {
-                            PlanetUnitRollup rollup = oldPlayer.TeamUnits[Player.PlayerToTeam(UnitData.PlayerNumber)];
+                            PlanetUnitRollup rollup = oldPlanet.TeamUnits[Player.PlayerToTeam(UnitData.PlayerNumber)];
                             rollup.LostAlliedUnits++;
                             break;
                         }
