@@ -63,8 +63,7 @@ public partial class ForegroundObject {
             if (UnitData.Immutable.IsAIHomeCommandStation || UnitData.Immutable.IsMobileAIHomeCommand) {
                 int aiCount = 0;
                 foreach (Player ply in Game.Instance.players) {
-                    Player defeatedPlayer = ply;
-                    if (defeatedPlayer.Type == PlayerType.AI && defeatedPlayer.CommandStationsHome.Count > 0) aiCount++;
+                    if (ply.Type == PlayerType.AI && ply.CommandStationsHome.Count > 0) aiCount++;
                 }
                 // Victory journal text is written only once no AI player has a home command
                 // station left.
@@ -163,9 +162,8 @@ public partial class ForegroundObject {
                     case ForegroundObjectType.AICoProcessor: {
                             int coprocessorPlayers = 0;
                             foreach (Player ply in Game.Instance.players) {
-                                Player aiPlayer = ply;
-                                if (aiPlayer.Type != PlayerType.AI) continue;
-                                coprocessorPlayers += aiPlayer.UnitTypeCounts[503];
+                                if (ply.Type != PlayerType.AI) continue;
+                                coprocessorPlayers += ply.UnitTypeCounts[503];
                             }
                             // If any AI player still counts units in slot 503, the AIP rises by 20
                             // instead, and killNegativeAIP keeps the unit's own value.
@@ -242,8 +240,7 @@ public partial class ForegroundObject {
                 if (killNegativeAIP > 0 && UnitData.Player.Type == PlayerType.AI && !Game.IsUILess) {
                     Player.AddAIProgressionAlert(-killNegativeAIP, Game.Instance.GameSecond, Language.Current.GetValue("AIPChangeDescription_DeathAIOnly") + " " + UnitData.Immutable.ShortName);
                     foreach (Player ply in Game.Instance.players) {
-                        Player aiPlayer = ply;
-                        aiPlayer.NegativeAIProgressionOffset += killNegativeAIP;
+                        ply.NegativeAIProgressionOffset += killNegativeAIP;
                     }
                 }
                 if (Game.Instance.Options.AIMinorFactions[21] > 0) {
@@ -350,16 +347,14 @@ public partial class ForegroundObject {
                             case 2: {
                                     if (oldPlanet.LinkedPlanets != null) {
                                         foreach (Planet linkedPlanet in oldPlanet.LinkedPlanets) {
-                                            Planet planet = linkedPlanet;
-                                            planet.DestroyPlanet(true, true, true, true, true);
+                                            linkedPlanet.DestroyPlanet(true, true, true, true, true);
                                         }
                                     }
                                     oldPlanet.DestroyPlanet(true, true, true, true, true);
                                     break;
                                 }
                             default: {
-                                    foreach (Planet gPlan in Game.Instance.planets) {
-                                        Planet planet = gPlan;
+                                    foreach (Planet planet in Game.Instance.planets) {
                                         if (planet.IsObstacle || planet.IsOffroad) continue;
                                         planet.DestroyPlanet(true, true, true, true, true);
                                     }
@@ -401,8 +396,7 @@ public partial class ForegroundObject {
                     // -1 marks the player as having no home planet. Then every other home command
                     // station of the same owner dies with this one.
                     oldPlanet.PlayerHomePlanet = -1;
-                    foreach (Planet gPlan in Game.Instance.planets) {
-                        Planet planet = gPlan;
+                    foreach (Planet planet in Game.Instance.planets) {
                         if (planet.OrbitalCommandStation != null && planet.OrbitalCommandStation.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome && planet.OrbitalCommandStation.UnitData.PlayerNumber == UnitData.PlayerNumber) {
                             planet.OrbitalCommandStation.SetHealth(0, false, false, false);
                             planet.OrbitalCommandStation.Die(DeathCause.NonHomeCommandStationsDieWithHomeCommand, null);
@@ -665,8 +659,7 @@ public partial class ForegroundObject {
                     if (player.Type == PlayerType.AI) {
                         oldPlanet.TriggerAlarms();
                         foreach (Planet planet in oldPlanet.LinkedPlanets) {
-                            Planet otherPlanet = planet;
-                            otherPlanet.TriggerAlarms();
+                            planet.TriggerAlarms();
                         }
                         // The voice alert for a lost planet plays only for non-home AI stations
                         // that truly died. Scrapped or replaced stations stay silent.
