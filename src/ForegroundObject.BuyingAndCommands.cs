@@ -128,9 +128,8 @@ public partial class ForegroundObject{
         //if we are not grouped, forget about it!
         if ( BuildingPlacement.ControlGroup != null && NewObject.UnitData.Immutable.ShipType != ShipType.ShipModule )
         {
-            // The loop bound reuses OLD_TARGET_LIST_THRESHOLD_IN_SECONDS as the number of control
-            // group slots copied; if that constant changes, so does the count of groups inherited.
-            for ( int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++ )
+            // All ten control group slots are copied.
+            for ( int i = 0; i < 10; i++ )
             {
                 // The tracker is only created once a slot is examined, so a builder with no set
                 // groups still leaves the new unit holding an empty tracker.
