@@ -768,8 +768,8 @@ public partial class ForegroundObject{
         ForegroundObject BestTarget = null;
 
         int Overkill;
-        bool BestIgnoresShields = false;
-        bool AttackIgnoresShields;
+        bool BestIsLesserClass = false;
+        bool CandidateIsLesserClass;
         ForegroundObject Candidate;
 
         #region Filter Down Best Candidates
@@ -796,58 +796,58 @@ public partial class ForegroundObject{
             // A candidate counts as a lesser class when sniper shots already bring it to zero or
             // below, or when engine damage is prioritised and its engines are at or under the
             // floor.
-            AttackIgnoresShields = Candidate.HealthAfterSniperShots <= 0 || ( UnitData.Immutable.PrioritizesEngineDamage && Candidate.EngineHealthPercentageAfterShots.RawValue <= UnitData.Immutable.EngineDamagePercentFloor.RawValue );
+            CandidateIsLesserClass = Candidate.HealthAfterSniperShots <= 0 || ( UnitData.Immutable.PrioritizesEngineDamage && Candidate.EngineHealthPercentageAfterShots.RawValue <= UnitData.Immutable.EngineDamagePercentFloor.RawValue );
 
             // Spreading and paralysis types also treat targets already attacked at least as much
             // as the best as lesser, so attackers fan out.
-            if ( UnitData.Immutable.PrioritizesSpreadingAcrossTargets && !AttackIgnoresShields )
+            if ( UnitData.Immutable.PrioritizesSpreadingAcrossTargets && !CandidateIsLesserClass )
             {
                 if ( BestTarget != null )
                 {
                     if ( Candidate.TargetedBy >= BestTarget.TargetedBy )
-                        AttackIgnoresShields = true; //avg case -- just mark it if we're better
+                        CandidateIsLesserClass = true; //avg case -- just mark it if we're better
                     else
-                        BestIgnoresShields = true; //do not allow promotion in a lower class for being under-assaulted
+                        BestIsLesserClass = true; //do not allow promotion in a lower class for being under-assaulted
                 }
                 else
                 {
                     if ( Candidate.TargetedBy > 0 )
-                        AttackIgnoresShields = true; //already targeted by someone, so spread out
+                        CandidateIsLesserClass = true; //already targeted by someone, so spread out
                 }
             }
 
             //check for paralysis attacks
-            if ( UnitData.Immutable.AttackParalysisSeconds > 0 && !AttackIgnoresShields )
+            if ( UnitData.Immutable.AttackParalysisSeconds > 0 && !CandidateIsLesserClass )
             {
                 if ( BestTarget != null )
                 {
                     if ( Candidate.TargetedByParalyzers >= BestTarget.TargetedByParalyzers )
-                        AttackIgnoresShields = true; //avg case -- just mark it if we're better
+                        CandidateIsLesserClass = true; //avg case -- just mark it if we're better
                     else
-                        BestIgnoresShields = true; //do not allow promotion in a lower class for being under-paralyzed
+                        BestIsLesserClass = true; //do not allow promotion in a lower class for being under-paralyzed
                 }
                 else
                 {
                     if ( Candidate.TargetedByParalyzers > 0 )
-                        AttackIgnoresShields = true; //don't do overkill on paralysis attacks, because the point there is to prevent things from moving as a whole
+                        CandidateIsLesserClass = true; //don't do overkill on paralysis attacks, because the point there is to prevent things from moving as a whole
                 }
             }
 
             if ( BestTarget == null )
             {
                 BestTarget = Candidate;
-                BestIgnoresShields = AttackIgnoresShields;
+                BestIsLesserClass = CandidateIsLesserClass;
             }
             else
             {
                 // A candidate in the better class always replaces a best target in the lesser
                 // class.
-                if ( BestIgnoresShields && !AttackIgnoresShields )
+                if ( BestIsLesserClass && !CandidateIsLesserClass )
                 {
                     BestTarget = Candidate;
-                    BestIgnoresShields = AttackIgnoresShields;
+                    BestIsLesserClass = CandidateIsLesserClass;
                 }
-                else if ( BestIgnoresShields == AttackIgnoresShields )
+                else if ( BestIsLesserClass == CandidateIsLesserClass )
                 {
                     //both are alike, so compare by how many already target them
                     if ( UnitData.Immutable.AttackParalysisSeconds > 0 )
@@ -864,9 +864,9 @@ public partial class ForegroundObject{
                     if ( useAggressiveFocusFiringAlgorithm ? Overkill < 0 : Overkill >= 5 )
                     {
                         BestTarget = Candidate;
-                        BestIgnoresShields = AttackIgnoresShields;
+                        BestIsLesserClass = CandidateIsLesserClass;
                     }
-                    else if ( !UnitData.Immutable.ShotIsMelee && !BestIgnoresShields ) //if we're weapons, take the first half-way viable thingy and go for it; if melee, profit from more variety and skip this break
+                    else if ( !UnitData.Immutable.ShotIsMelee && !BestIsLesserClass ) //if we're weapons, take the first half-way viable thingy and go for it; if melee, profit from more variety and skip this break
                         break;
                 }
             }
@@ -875,7 +875,7 @@ public partial class ForegroundObject{
             // than the best target's.
             if ( !useAggressiveFocusFiringAlgorithm )
             { //early abort if this is already assigned to someone, to prevent overkill
-                if ( BestTarget != null && !BestIgnoresShields )
+                if ( BestTarget != null && !BestIsLesserClass )
                 {
                     if ( UnitData.Immutable.AttackParalysisSeconds > 0 )
                     {
