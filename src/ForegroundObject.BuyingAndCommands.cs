@@ -976,12 +976,10 @@ public partial class ForegroundObject{
                     this.SetCurrentPlanet( null, true, true );
                     if ( this.Modules != null )
                     {
-                        ForegroundObject Module;
                         foreach ( ForegroundObject mod in this.Modules )
                         {
-                            Module = mod;
-                            if ( Module != null )
-                                Module.SetCurrentPlanet( null, true, true );
+                            if ( mod != null )
+                                mod.SetCurrentPlanet( null, true, true );
                         }
                     }
                 }
