@@ -150,7 +150,7 @@ public partial class ForegroundObject
 
         int playerNumber = this.UnitData.PlayerNumber;
         // Player numbers below 8 form one alliance group for the tests below.
-        bool BelongsToParsanum = playerNumber < 8;
+        bool isHumanSide = playerNumber < 8;
         // Direct-placement units never reserve other units' destinations.
         bool waypointTakenIntoAccount = this.UnitData.Immutable.CollidesWithDestination && !this.UnitData.Immutable.BuiltViaDirectPlacement;
 
@@ -177,7 +177,7 @@ public partial class ForegroundObject
                         int otherPlayerNumber = fgUnit.UnitData.PlayerNumber;
                         
                         // Checks for AI alliance
-                        workingBecauseOfAlliance = BelongsToParsanum == (otherPlayerNumber < 8);
+                        workingBecauseOfAlliance = isHumanSide == (otherPlayerNumber < 8);
 
                         // fg.DestinationPoint is a ZenmevelPoint, contains 2 ints
                         if (workingBecauseOfAlliance &&
