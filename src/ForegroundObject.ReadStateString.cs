@@ -613,8 +613,8 @@ public partial class ForegroundObject //this is the non-sim update file
 
         // The old position is kept so the movement delta can be applied to tractored objects and
         // the beam point, and for the wrong-landing fallback.
-        int A = locationCenter.X;
-        int B = locationCenter.Y;
+        int OldX = locationCenter.X;
+        int OldY = locationCenter.Y;
 
         if (locationCenter.X != X || locationCenter.Y != Y)
             IsSettledAtLocation = false;
@@ -645,8 +645,8 @@ public partial class ForegroundObject //this is the non-sim update file
                 // When the unit ends up within roughly 1000 of where it started, it is treated as
                 // a "wrong landing". In that case the per-field push below runs for every
                 // intersecting field, not just the first. If the averaged push still lands inside
-                // a field, the unit is sent back to its start point (A, B).
-                if(Mat.VeryBasicWrongRange(locationCenter, ZenmevelPoint.Create(A, B)) < 1000)
+                // a field, the unit is sent back to its start point (OldX, OldY).
+                if(Mat.VeryBasicWrongRange(locationCenter, ZenmevelPoint.Create(OldX, OldY)) < 1000)
                 {
                     IsWrongLanding = true;
                 }
@@ -735,8 +735,8 @@ public partial class ForegroundObject //this is the non-sim update file
 
                                 // The averaged push would still overlap a field on a wrong
                                 // landing, so the unit returns to its pre-move position.
-                                NewAttempt.X = A;
-                                NewAttempt.Y = B;
+                                NewAttempt.X = OldX;
+                                NewAttempt.Y = OldY;
                                 break;
                             }
                         }
@@ -793,8 +793,8 @@ public partial class ForegroundObject //this is the non-sim update file
 
             // Tractored objects move by the same delta as this unit. This includes any push-out
             // applied above, because the delta is taken from the final position.
-            int TotalXDifference = locationCenter.X - A;
-            int TotalYDifference = locationCenter.Y - B;
+            int TotalXDifference = locationCenter.X - OldX;
+            int TotalYDifference = locationCenter.Y - OldY;
             for (int i = 0; i < TractorBeamObjects.Count; i++)
             {
                 ForegroundObject o = TractorBeamObjects[i];
@@ -811,8 +811,8 @@ public partial class ForegroundObject //this is the non-sim update file
 
                 // The beam endpoint is shifted by the same delta so a per-frame beam stays aligned
                 // with the ship.
-                P.X = P.X + (locationCenter.X - A);
-                P.Y = P.Y + (locationCenter.Y - B);
+                P.X = P.X + (locationCenter.X - OldX);
+                P.Y = P.Y + (locationCenter.Y - OldY);
 
                 BeamWeaponPoint = P;
             }
