@@ -29,8 +29,7 @@ public partial class ForegroundObject //this is the non-sim update file
                 //want to read new values as we go, in case there's an error!
                 bool SpecialSituationExitCode = false;
                 //updated path
-                string SA = (StateString);
-                string[] StringArray = SA.Split('|');
+                string[] StringArray = StateString.Split('|');
                 string Field = "";
                 string[] FieldArray = null;
                 ForegroundObjectType AssignMeType = ForegroundObjectType.None;
