@@ -390,16 +390,16 @@ public partial class ForegroundObject {
                     // distance is computed. Player ships far from the origin are slowed: beyond
                     // 160000 to speed 1, beyond 100000 to 8, beyond 80000 to 16. The outermost
                     // matching band is tested first.
-                    Int32 basic = Mat.VeryBasicWrongRange( this.LocationCenter, Mat.ZeroPoint );
-                    if ( basic > 160000 && this.EffectiveMoveSpeed > 1 ) {
+                    Int32 roughDistanceFromOrigin = Mat.VeryBasicWrongRange( this.LocationCenter, Mat.ZeroPoint );
+                    if ( roughDistanceFromOrigin > 160000 && this.EffectiveMoveSpeed > 1 ) {
                         if ( Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, Mat.ZeroPoint, 160000 ) > 160000 ) {
                             this.EffectiveMoveSpeed = 1;
                         }
-                    } else if ( basic > 100000 && this.EffectiveMoveSpeed > 8 ) {
+                    } else if ( roughDistanceFromOrigin > 100000 && this.EffectiveMoveSpeed > 8 ) {
                         if ( Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, Mat.ZeroPoint, 100000 ) > 100000 ) {
                             this.EffectiveMoveSpeed = 8;
                         }
-                    } else if ( basic > 80000 && this.EffectiveMoveSpeed > 16 ) {
+                    } else if ( roughDistanceFromOrigin > 80000 && this.EffectiveMoveSpeed > 16 ) {
                         if ( Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, Mat.ZeroPoint, 80000 ) > 80000 ) {
                             this.EffectiveMoveSpeed = 16;
                         }
