@@ -120,10 +120,10 @@ public class Compressor
                 byte[] array = new byte[4096];
                 while (true)
                 {
-                    int num = zi.Read(array, 0, array.Length);
-                    if (num > 0)
+                    int bytesRead = zi.Read(array, 0, array.Length);
+                    if (bytesRead > 0)
                     {
-                        mso.Write(array, 0, num);
+                        mso.Write(array, 0, bytesRead);
                     }
                     else
                     {

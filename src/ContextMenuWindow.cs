@@ -233,20 +233,20 @@ public class ContextMenuWindow : AbstractZenmevelWindow
 
 	private void Resize()
 	{
-		int a = buttonSet.GetItems().Count;
+		int visibleRows = buttonSet.GetItems().Count;
 		// Height covers 1 to 20 rows of 26 pixels; more items scroll.
-		if (a > maxButtonsToShowAtOnce)
+		if (visibleRows > maxButtonsToShowAtOnce)
 		{
-			a = maxButtonsToShowAtOnce;
+			visibleRows = maxButtonsToShowAtOnce;
 		}
-		if (a < 1)
+		if (visibleRows < 1)
 		{
-			a = 1;
+			visibleRows = 1;
 		}
 		// Set before SetHeight and again after; an empty explanation lets buttons start at the
 		// label's top instead of below it.
 		buttonSet.childBounds.y = subclassExplanationLabel.childBounds.yMax + 2f;
-		buttonSet.SetHeight(a * 26);
+		buttonSet.SetHeight(visibleRows * 26);
 		buttonSet.childBounds.y = ((!(subclassExplanationLabel.GetText() == "")) ? (subclassExplanationLabel.childBounds.yMax + 2f) : subclassExplanationLabel.childBounds.y);
 		SetFromControls();
 	}
@@ -254,32 +254,32 @@ public class ContextMenuWindow : AbstractZenmevelWindow
 	private void TryForPosition(int X, int Y, bool PositionIsForBottomLeft)
 	{
 		BottomAlign = (PositionIsForBottomLeft ? Y : 0);
-		int num = (int)Bounds.width;
-		int num2 = X;
-		int num3 = num2 + num;
+		int windowWidth = (int)Bounds.width;
+		int left = X;
+		int right = left + windowWidth;
 		// Keeps a 10 pixel margin from the right and bottom screen edges, e.g. width 400 at X 1700
 		// on a 1920 screen is shifted left by 190 to X 1510.
-		int num4 = num3 - (Game.Instance.ActualWidth - 10);
-		if (num4 > 0)
+		int overflowRight = right - (Game.Instance.ActualWidth - 10);
+		if (overflowRight > 0)
 		{
-			num2 -= num4;
+			left -= overflowRight;
 		}
-		int num5 = (int)Bounds.height;
-		int num6 = Y;
+		int windowHeight = (int)Bounds.height;
+		int top = Y;
 		if (PositionIsForBottomLeft)
 		{
 			// For bottom alignment Y is the bottom edge, so the top is Y minus height.
-			num6 -= num5;
+			top -= windowHeight;
 		}
-		int num7 = num6 + num5;
-		int num8 = num7 - (Game.Instance.ActualHeight - 10);
-		if (num8 > 0)
+		int bottom = top + windowHeight;
+		int overflowBottom = bottom - (Game.Instance.ActualHeight - 10);
+		if (overflowBottom > 0)
 		{
 			// Only shifts up or left; a window larger than the screen can still extend off the top
 			// or left.
-			num6 -= num8;
+			top -= overflowBottom;
 		}
-		SetPosition(num2, num6);
+		SetPosition(left, top);
 	}
 
 	private void ClearMultiStageInputFields()
