@@ -517,7 +517,7 @@ public partial class ForegroundObject
                             {
                                 continue;
                             }
-                            if (fobEnemy.Health <= 0 || fobEnemy.ToBeRemoved || fobEnemy.UnitData.Immutable.IsInvincible || Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, fobEnemy.LocationCenter, (int)explosionRadius) > (int)explosionRadius || (fobEnemy.UnitData.Immutable.IsImmuneToAreaOfEffectDamage && !this.UnitData.Immutable.IsImmuneToImmunityToAreaOfEffectDamage) || fobEnemy.CloakingLevel == CloakingLevel.Full || !fobEnemy.UnitData.Immutable.GetIsAutoTargetable(this, this.UnitData.Player))
+                            if (fobEnemy.Health <= 0 || fobEnemy.ToBeRemoved || fobEnemy.UnitData.Immutable.IsInvincible || Mat.ApproxDistanceBetweenPointsFast(this.LocationCenter, fobEnemy.LocationCenter, explosionRadius) > explosionRadius || (fobEnemy.UnitData.Immutable.IsImmuneToAreaOfEffectDamage && !this.UnitData.Immutable.IsImmuneToImmunityToAreaOfEffectDamage) || fobEnemy.CloakingLevel == CloakingLevel.Full || !fobEnemy.UnitData.Immutable.GetIsAutoTargetable(this, this.UnitData.Player))
                             {
                                 continue;
                             }
@@ -534,7 +534,7 @@ public partial class ForegroundObject
                         while (numHitsRemaining > 0)
                         {
                             staticTempUseList_WorkingHitForcefields.Clear();
-                            if (this.TryHitTargetWithAreaDamage(this.ObjectToKill, (int)explosionRadius, staticTempUseList_WorkingHitForcefields))
+                            if (this.TryHitTargetWithAreaDamage(this.ObjectToKill, explosionRadius, staticTempUseList_WorkingHitForcefields))
                             {
                                 numHitsRemaining--;
                                 somethingWasHit = true;
@@ -552,7 +552,7 @@ public partial class ForegroundObject
                                 {
                                     if (target.ProtectingForceField == null || !staticTempUseList_WorkingHitForcefields.Contains(target.ProtectingForceField))
                                     {
-                                        if (this.TryHitTargetWithAreaDamage(target, (int)explosionRadius, staticTempUseList_WorkingHitForcefields))
+                                        if (this.TryHitTargetWithAreaDamage(target, explosionRadius, staticTempUseList_WorkingHitForcefields))
                                         {
                                             somethingWasHit = true;
                                             numHitsRemaining--;

@@ -10,7 +10,7 @@ public partial class ForegroundObject
 	bool CheckAIRemoveUnusedFGTypeOnLoad(Planet PlanetToBe, ref ForegroundObjectType Type, int PlayerNumber, int FGVersion)
 	{
 		if (Game.Instance.players[PlayerNumber].Type != PlayerType.AI) return false;
-		switch ((ForegroundObjectType)Type)
+		switch (Type)
 		{
 			case ForegroundObjectType.Turret:
 			case ForegroundObjectType.SniperTurret:
