@@ -321,9 +321,9 @@ public partial class ForegroundObject
         {
             PlayerControlGroupSettings localGroup;
             PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
-            // Control-group flags and per-group settings are indexed together up to this bound.
-            // Both arrays must hold at least that many entries.
-            for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+            // Control-group flags and per-group settings are indexed together over the 10 control
+            // groups. Both arrays must hold at least that many entries.
+            for (int i = 0; i < 10; i++)
             {
                 if (!this.ControlGroup[i])
                     continue;
@@ -382,7 +382,7 @@ public partial class ForegroundObject
         {
             PlayerControlGroupSettings localGroup;
             PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
-            for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+            for (int i = 0; i < 10; i++)
             {
                 if (!this.ControlGroup[i])
                     continue;
@@ -429,7 +429,7 @@ public partial class ForegroundObject
         {
             PlayerControlGroupSettings localGroup;
             PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
-            for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+            for (int i = 0; i < 10; i++)
             {
                 if (!this.ControlGroup[i])
                     continue;
@@ -490,7 +490,7 @@ public partial class ForegroundObject
         bool shouldBeOnByOverride = false;
         // Any group set to OverrideOff wins over everything. Otherwise any OverrideOn turns kiting
         // on even for short-range units.
-        for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+        for (int i = 0; i < 10; i++)
         {
             if (!this.ControlGroup[i])
                 continue;
@@ -534,7 +534,7 @@ public partial class ForegroundObject
 
         PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
         bool forceOn = false;
-        for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+        for (int i = 0; i < 10; i++)
         {
             if (!this.ControlGroup[i])
                 continue;
@@ -568,7 +568,7 @@ public partial class ForegroundObject
 
         PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
         bool forceOn = false;
-        for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+        for (int i = 0; i < 10; i++)
         {
             if (!this.ControlGroup[i])
                 continue;
@@ -601,7 +601,7 @@ public partial class ForegroundObject
         int lowestMToC = 0;
         PlayerControlGroupSettings localGroup;
         PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
-        for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+        for (int i = 0; i < 10; i++)
         {
             if (!this.ControlGroup[i])
                 continue;
@@ -622,7 +622,7 @@ public partial class ForegroundObject
             return false;
         PlayerControlGroupSettings localGroup;
         PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
-        for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+        for (int i = 0; i < 10; i++)
         {
             if (!this.ControlGroup[i])
                 continue;
@@ -638,7 +638,7 @@ public partial class ForegroundObject
             return false;
         PlayerControlGroupSettings localGroup;
         PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
-        for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+        for (int i = 0; i < 10; i++)
         {
             if (!this.ControlGroup[i])
                 continue;

@@ -923,13 +923,13 @@ public partial class ForegroundObject
 
             {
                 // target supply first
-                if (s1.HasSupply && !s1.UnitData.Immutable.IsImmuneToParalysisAttacks && s1.ParalysisSeconds < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS && 
-                    (!s2.HasSupply || s2.UnitData.Immutable.IsImmuneToParalysisAttacks || s2.ParalysisSeconds >= OLD_TARGET_LIST_THRESHOLD_IN_SECONDS))
+                if (s1.HasSupply && !s1.UnitData.Immutable.IsImmuneToParalysisAttacks && s1.ParalysisSeconds < 10 && 
+                    (!s2.HasSupply || s2.UnitData.Immutable.IsImmuneToParalysisAttacks || s2.ParalysisSeconds >= 10))
                 {
                     return -1;
                 }
-                if (s2.HasSupply && !s2.UnitData.Immutable.IsImmuneToParalysisAttacks && s2.ParalysisSeconds < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS &&
-                    (!s1.HasSupply || s1.UnitData.Immutable.IsImmuneToParalysisAttacks || s1.ParalysisSeconds >= OLD_TARGET_LIST_THRESHOLD_IN_SECONDS))
+                if (s2.HasSupply && !s2.UnitData.Immutable.IsImmuneToParalysisAttacks && s2.ParalysisSeconds < 10 &&
+                    (!s1.HasSupply || s1.UnitData.Immutable.IsImmuneToParalysisAttacks || s1.ParalysisSeconds >= 10))
                 {
                     return 1;
                 }

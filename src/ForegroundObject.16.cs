@@ -416,16 +416,16 @@ public partial class ForegroundObject
             else
             {
                 shouldActuallyAutoBuild = this.UnitData.Immutable.IsAlwaysAngry;
-                // This compares GameSecond against a version constant as it stands.
-                if ( !shouldActuallyAutoBuild && Game.Instance.GameSecond > ForegroundObject.FgVersionToWrite )
+                // Recent anger is only looked at once the game is past its 11th second.
+                if ( !shouldActuallyAutoBuild && Game.Instance.GameSecond > 11 )
                 {
-                    // The unit stays angry for OLD_TARGET_LIST_THRESHOLD_IN_SECONDS after it or
-                    // its guarded object was last angered.
-                    if ( Game.Instance.GameSecond - this.LastAngeredGameSecond < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS )
+                    // The unit stays angry for 10 seconds after it or its guarded object was last
+                    // angered.
+                    if ( Game.Instance.GameSecond - this.LastAngeredGameSecond < 10 )
                         shouldActuallyAutoBuild = true;
                     if ( this.GuardingObject != null &&
                         Game.Instance.GameSecond - this.GuardingObject.LastAngeredGameSecond <
-                            OLD_TARGET_LIST_THRESHOLD_IN_SECONDS )
+                            10 )
                         shouldActuallyAutoBuild = true;
                 }
                 // Having a kill target counts as anger, and so does a guarded object that has one.
@@ -517,7 +517,7 @@ public partial class ForegroundObject
                                     int tickOfThatDeath = planet.GameSecondOfLastViolentUnitDeathByControllingPlayer[j];
                                     // Zero means no violent death was recorded in that slot.
                                     if ( tickOfThatDeath > 0 &&
-                                         Game.Instance.GameSecond - tickOfThatDeath < ForegroundObject.OLD_TARGET_LIST_THRESHOLD_IN_SECONDS )
+                                         Game.Instance.GameSecond - tickOfThatDeath < 10 )
                                     {
                                         shouldActuallyAutoBuild = true;
                                         this.LastAngeredGameSecond = Game.Instance.GameSecond;

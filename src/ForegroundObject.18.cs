@@ -565,10 +565,9 @@ public partial class ForegroundObject {
             {//minor faction movable unit
                 if (Planet.IsOffroad)
                 {
-                    // Dividing by OLD_TARGET_LIST_THRESHOLD_IN_SECONDS reuses that constant as a
-                    // reduction factor; integer division truncates, so small values can drop to
-                    // zero before the clamp below restores the floor of 1.
-                    granted /= OLD_TARGET_LIST_THRESHOLD_IN_SECONDS;
+                    // Offroad kills grant a tenth; integer division truncates, so small values can
+                    // drop to zero before the clamp below restores the floor of 1.
+                    granted /= 10;
                     if (granted < 1)
                         granted = 1;
                 }

@@ -133,7 +133,7 @@ public partial class ForegroundObject
                     if (CloakingLevel == CloakingLevel.None || Game.Instance.TestMode)
                     {//debug only - show counts
                         ZenmevelPoint ScreenTarget = Game.Instance.PointToCursor(locationCenter.X, locationCenter.Y - UnitData.Immutable.Animator.Image.SpriteHalfHeight);
-                        ScreenTarget.X += OLD_TARGET_LIST_THRESHOLD_IN_SECONDS;
+                        ScreenTarget.X += 10;
                         R.DrawDelayedGUIText("S:" + -1 + "/" + FailedToFindAttackTarget + "\nAI:" + LastAISyncCycleNonSim, ScreenTarget.X, ScreenTarget.Y, ColorMath.LightGreen, FontType.MediumInfo, DrawIn.ScreenUnits);
                     }
                 }
@@ -299,9 +299,9 @@ public partial class ForegroundObject
                 ShipLevelImagesToDraw.Clear();
                 if (ControlGroup != null)
                 {
-                    // ControlGroup and ControlGroupImages must both hold at least
-                    // OLD_TARGET_LIST_THRESHOLD_IN_SECONDS entries.
-                    for (int i = 0; i < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS; i++)
+                    // ControlGroup and ControlGroupImages must both hold at least 10 entries, one
+                    // per control group.
+                    for (int i = 0; i < 10; i++)
                     {
                         if (ControlGroup[i] && UnitData.PlayerNumber == Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor))
                             ShipLevelImagesToDraw.Add(ControlGroupImages[i]);

@@ -156,10 +156,8 @@ public partial class ForegroundObject
 			case ForegroundObjectType.LightningTorpedoFrigateIII:
 			case ForegroundObjectType.LightningTorpedoFrigateIV:
 			case ForegroundObjectType.CoreLightningTorpedoFrigate:
-				// This compares the save's version number against
-				// OLD_TARGET_LIST_THRESHOLD_IN_SECONDS, so the cutoff is whatever that constant
-				// holds.
-				if (FGVersion < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS) return true;
+				// Dropped from saves older than version 10.
+				if (FGVersion < 10) return true;
 				break;
 		}
 		
