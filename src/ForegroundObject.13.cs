@@ -274,16 +274,16 @@ public partial class ForegroundObject
             {
                 for ( int i = 0; i < this.CurrentPlanet.CommandPosts.Count; i++ )
                 {
-                    ForegroundObject forceField = this.CurrentPlanet.CommandPosts[i];
+                    ForegroundObject commandPost = this.CurrentPlanet.CommandPosts[i];
 
-                    if ( !Player.AreSameTeam( forceField.UnitData.PlayerNumber, this.UnitData.PlayerNumber ) )
+                    if ( !Player.AreSameTeam( commandPost.UnitData.PlayerNumber, this.UnitData.PlayerNumber ) )
                         continue;
 
-                    forceField.WorkingRange = Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, forceField.LocationCenter );
+                    commandPost.WorkingRange = Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, commandPost.LocationCenter );
                     if ( closestSafeThing == null )
-                        closestSafeThing = forceField;
-                    else if ( closestSafeThing.WorkingRange > forceField.WorkingRange )
-                        closestSafeThing = forceField;
+                        closestSafeThing = commandPost;
+                    else if ( closestSafeThing.WorkingRange > commandPost.WorkingRange )
+                        closestSafeThing = commandPost;
                 }
             }
 
@@ -323,7 +323,7 @@ public partial class ForegroundObject
         {//go find something
             List<ForegroundObject> possibilities = this.CurrentRollup.EnemyRemainsAndMines;
             bool isAI = this.UnitData.Player.Type == PlayerType.AI;
-            int AISapperRange = 0;
+            int cleanupRangeLimit = 0;
             // Only human units that are not free-roaming get a range cap, and only if they have a
             // secondary engineering range and no unit chart export is running. A cap of 0 means
             // unlimited.
@@ -331,7 +331,7 @@ public partial class ForegroundObject
                  !this.IsFreeRoaming &&
                  this.UnitData.Immutable.SecondaryEngineeringRange > 0 &&
                  !Game.Instance.IsExportingUnitRelativeChart )
-                AISapperRange = this.UnitData.Immutable.SecondaryEngineeringRange;
+                cleanupRangeLimit = this.UnitData.Immutable.SecondaryEngineeringRange;
             toReturn = 1;
             // Mines are cleared only on planets whose orbital command station belongs to this
             // ship's team.
@@ -353,8 +353,8 @@ public partial class ForegroundObject
                     continue;//if the remains is not in range, don't try to repair it.
                 // The distance is stored on the candidate and compared below, so it is only
                 // meaningful within this loop.
-                remains.WorkingDistance = Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, remains.LocationCenter, AISapperRange );//mutating this obj here as it's a new temp
-                if ( AISapperRange > 0 && AISapperRange < remains.WorkingDistance )
+                remains.WorkingDistance = Mat.ApproxDistanceBetweenPointsFast( this.LocationCenter, remains.LocationCenter, cleanupRangeLimit );//mutating this obj here as it's a new temp
+                if ( cleanupRangeLimit > 0 && cleanupRangeLimit < remains.WorkingDistance )
                     continue;
 
                 // Picks the strictly nearest candidate; on ties the earlier one in the list wins.
@@ -411,17 +411,17 @@ public partial class ForegroundObject
                 if ( otherObj.AssistingObjects != null && otherObj.AssistingObjects.Count > 0 )
                 {
                     //don't swallow if we have an ally assigned to it
-                    bool doesIt = false;
+                    bool allyAlreadyAssigned = false;
                     for ( int assignedI = 0; assignedI < otherObj.AssistingObjects.Count; assignedI++ )
                     {
                         if ( Player.AreSameTeam( otherObj.AssistingObjects[assignedI].UnitData.Player.Number,
                                          this.UnitData.Player.Number ) )
                         {
-                            doesIt = true;
+                            allyAlreadyAssigned = true;
                             break;
                         }
                     }
-                    if ( doesIt )
+                    if ( allyAlreadyAssigned )
                         continue;
                 }
 
@@ -822,9 +822,9 @@ public partial class ForegroundObject
     /// </summary>
     private int TryFindAssistTarget(bool isFRDRangeLimited = false){
       int toReturn = 0;
-      bool AssistQueuesPref = this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistQueues;
-      bool MilitaryCast = this.UnitData.Player.GalaxySettings.EngineersPreferNonMilitary;
-      bool HPCast = this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistLowPowerShips;
+      bool doNotAutoAssistQueues = this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistQueues;
+      bool preferNonMilitary = this.UnitData.Player.GalaxySettings.EngineersPreferNonMilitary;
+      bool doNotAutoAssistLowPowerShips = this.UnitData.Player.GalaxySettings.EngineersDoNotAutoAssistLowPowerShips;
       bool isObjToAssistUnset;
       // The current target is dropped if it left the planet, died, is itself a stalled repairer,
       // is self-building without its buy queue enabled, or, when not set by the player, was
@@ -974,12 +974,12 @@ public partial class ForegroundObject
                     { //damaged repair available things are additionally checked for engineer assignment size
                         if ( otherObj.LastDamagedGameSecond + ( otherObj.UnitData.Player.Type != PlayerType.AI ? 6 : 30 ) >= Game.Instance.GameSecond )
                             continue;//only repair things that haven't taken any recent damage
-                    } else if ( !otherObj.IsSelfBuilding && !( otherObj.HasAssistableBuildQueue && !AssistQueuesPref ) ) {
+                    } else if ( !otherObj.IsSelfBuilding && !( otherObj.HasAssistableBuildQueue && !doNotAutoAssistQueues ) ) {
                         continue;
                     }
                     // With the low-power setting on, units whose buy queue is not enabled are
                     // skipped.
-                    if ( HPCast && !otherObj.IsBuyQueueEnabled == true )
+                    if ( doNotAutoAssistLowPowerShips && !otherObj.IsBuyQueueEnabled == true )
                       continue; // "Assist low power ships" is respected.
                     if ( otherObj.LastDamagedGameSecond + ( otherObj.UnitData.Player.Type != PlayerType.AI ? 6 : 30 ) >= Game.Instance.GameSecond )
                         continue;//only repair things that haven't taken any recent damage
@@ -1000,7 +1000,7 @@ public partial class ForegroundObject
                     {
                         if ( target.IsBuyQueueEnabled && !otherObj.IsBuyQueueEnabled )
                             continue;
-                        if ( MilitaryCast &&
+                        if ( preferNonMilitary &&
                              !target.UnitData.Immutable.IsUnofficialMobileMilitary &&
                              otherObj.UnitData.Immutable.IsUnofficialMobileMilitary )
                             continue;
@@ -1033,7 +1033,7 @@ public partial class ForegroundObject
                         otherIsPreferable = true;
                     else
                     {
-                        otherIsPreferable = GetIsObjPreferableToOtherObj( MilitaryCast, teleporting, target, targetMetalCost, targetWasEngineDamaged, targetWasDamagedAndIrreplaceable, otherObj, otherObjMetal, otherObjHasTakenSubstantialEngineDamage, otherObjIsDamagedAndIrreplaceable );
+                        otherIsPreferable = GetIsObjPreferableToOtherObj( preferNonMilitary, teleporting, target, targetMetalCost, targetWasEngineDamaged, targetWasDamagedAndIrreplaceable, otherObj, otherObjMetal, otherObjHasTakenSubstantialEngineDamage, otherObjIsDamagedAndIrreplaceable );
                     }
                     if ( otherIsPreferable )
                     {

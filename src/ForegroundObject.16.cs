@@ -705,10 +705,9 @@ public partial class ForegroundObject
                     commandStationIsFriendly = commandStation != null && commandStation.UnitData.PlayerNumber >= 8;
                 else
                     commandStationIsFriendly = commandStation != null && commandStation.UnitData.PlayerNumber < 8;
-                // Despite its name, this is true when stored points exceed the room above the
-                // spawn minimum. For example, with 100 points per ship, a max of 10 and a minimum
-                // of 4, that means above 600.
-                bool resourceIsLow = this.InternalBuildPoints > this.UnitData.AbstractedAutoFactoryBuildPointsPerShip * (this.UnitData.AbstractedAutoFactoryMaxShipsQuasiStored - this.UnitData.AbstractedAutoFactoryMinimumShipsForSpawn);
+                // True when stored points exceed the room above the spawn minimum. For example,
+                // with 100 points per ship, a max of 10 and a minimum of 4, that means above 600.
+                bool hasAmpleStoredPoints = this.InternalBuildPoints > this.UnitData.AbstractedAutoFactoryBuildPointsPerShip * (this.UnitData.AbstractedAutoFactoryMaxShipsQuasiStored - this.UnitData.AbstractedAutoFactoryMinimumShipsForSpawn);
                 // This takes the lowest of the current health and both pending-damage health
                 // values.
                 int healthToConsider = health;
@@ -721,7 +720,7 @@ public partial class ForegroundObject
                 // example, 8000 max health gives 6000.
                 int enemyCSHealthThresholdToRetreat = UnitData.MaxHealth - ( UnitData.MaxHealth >> ENEMY_CS_DAMAGE_RACK_UP_QUANT );
                 bool canAuthorizeRepairDueToEnemyCSHealth = healthToConsider < enemyCSHealthThresholdToRetreat;
-                if ( commandStationIsFriendly && (!resourceIsLow || canAuthorizeRepairDueToEnemyCSHealth) )
+                if ( commandStationIsFriendly && (!hasAmpleStoredPoints || canAuthorizeRepairDueToEnemyCSHealth) )
                 {
                     if ( Mat.IsPointEmpty( this.DestinationPoint ) )
                     {
@@ -748,7 +747,7 @@ public partial class ForegroundObject
                 {
                     if ( this.CurrentCommands != null && this.CurrentCommands.Count > 0 )
                     {
-                        bool hasPortal = false;
+                        bool hasInvalidOrder = false;
                         bool commandStationIsCorrectlyEnemy = false;
                         // Only the last wormhole order decides whether the station is correctly an
                         // enemy. A non-wormhole order or a missing target planet forces a clear.
@@ -757,13 +756,13 @@ public partial class ForegroundObject
                             UnitCommand rc = CurrentCommands[i];
                             if ( rc.Type != UnitCommandType.Wormhole )
                             {
-                                hasPortal = true;
+                                hasInvalidOrder = true;
                                 break;
                             }
                             if ( rc.TargetPlanet == null )
                             {
                                 // Target planet does not exist
-                                hasPortal = true;
+                                hasInvalidOrder = true;
                                 break;
                             }
                             //By up here we can guarantee that the thing will have a variable "TargetPlanet"
@@ -774,7 +773,7 @@ public partial class ForegroundObject
                                 commandStationIsCorrectlyEnemy = rc.TargetPlanet.OrbitalCommandStation != null &&
                                     rc.TargetPlanet.OrbitalCommandStation.UnitData.Player.Type != PlayerType.AI;
                         }
-                        if ( hasPortal || !commandStationIsCorrectlyEnemy )
+                        if ( hasInvalidOrder || !commandStationIsCorrectlyEnemy )
                             this.ClearCommands( true, false, false, true );
                     }
                     tryToGoHome = true;
@@ -844,9 +843,9 @@ public partial class ForegroundObject
                     {
                         for ( int j = 0; j < p.LinkedPlanets.Count; j++ )
                         {
-                            Planet chosenDestination = p.LinkedPlanets[j];
-                            if ( !ProcessMinorFactionNeinzulEnclaveMainThreadLogic_tempPlanetList.Contains( chosenDestination ) )
-                                ProcessMinorFactionNeinzulEnclaveMainThreadLogic_tempPlanetList.Add( chosenDestination );
+                            Planet linkedPlanet = p.LinkedPlanets[j];
+                            if ( !ProcessMinorFactionNeinzulEnclaveMainThreadLogic_tempPlanetList.Contains( linkedPlanet ) )
+                                ProcessMinorFactionNeinzulEnclaveMainThreadLogic_tempPlanetList.Add( linkedPlanet );
                         }
                     }
                 }
@@ -1028,9 +1027,9 @@ public partial class ForegroundObject
             }
             for ( int j = 0; j < p.LinkedPlanets.Count; j++ )
             {
-                Planet chosenDestination = p.LinkedPlanets[j];
-                if ( !TryToFindHumanCommandStationToChase_tempList.Contains( chosenDestination ) )
-                    TryToFindHumanCommandStationToChase_tempList.Add( chosenDestination );
+                Planet linkedPlanet = p.LinkedPlanets[j];
+                if ( !TryToFindHumanCommandStationToChase_tempList.Contains( linkedPlanet ) )
+                    TryToFindHumanCommandStationToChase_tempList.Add( linkedPlanet );
             }
         }
         // If no planet is found, the current chase target is left unchanged.

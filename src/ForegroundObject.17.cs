@@ -139,10 +139,10 @@ public partial class ForegroundObject {
         if (IsFarZoom && UnitData.Immutable.ShipType == ShipType.ShipModule) {
             this.CursorIsOver = false;
         } else {
-            int LocalPlayerCallType = Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor);
+            int localPlayerNumber = Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor);
 
             // If we're not the owner and we're cloaked, no selecting.
-            if (!Player.AreSameTeam(this.UnitData.PlayerNumber, LocalPlayerCallType)) {
+            if (!Player.AreSameTeam(this.UnitData.PlayerNumber, localPlayerNumber)) {
 
                 // If fully cloaked then never allow to select
                 if (this.CloakingLevel == CloakingLevel.Full) {
@@ -168,10 +168,10 @@ public partial class ForegroundObject {
                 ZenmevelPoint refroundedPoint = Game.Instance.PointToCursor( this.LocationCenter );
                 // The far-zoom hit circle uses the icon's half height as its radius, measured in
                 // screen points rather than world units.
-                int halfWidth = this.UnitData.Immutable.Animator.FarZoomImage.SpriteHalfHeight;
+                int halfHeight = this.UnitData.Immutable.Animator.FarZoomImage.SpriteHalfHeight;
 
-                int distance = Mat.ApproxDistanceBetweenPointsFast(ZenmevelMouseInput.NonGUIInstance.ScreenPoint, refroundedPoint, halfWidth);
-                this.CursorIsOver = distance <= halfWidth;
+                int distance = Mat.ApproxDistanceBetweenPointsFast(ZenmevelMouseInput.NonGUIInstance.ScreenPoint, refroundedPoint, halfHeight);
+                this.CursorIsOver = distance <= halfHeight;
                 return;
             } else {
                 int distance = Mat.ApproxDistanceBetweenPointsFast(ZenmevelMouseInput.NonGUIInstance.WorldPoint, this.LocationCenter, this.UnitData.Immutable.LoneUnitRadius);
@@ -256,12 +256,12 @@ public partial class ForegroundObject {
     public void Render( UnityRenderer R, int RenderPhase, DrawLayer Layer ) {
         CloakingLevel displayAsCloakedLevel = this.CloakingLevel;
 
-        bool biggerPlayer = this.GetIsOnPlayersTeam( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) );
+        bool showAsFriendly = this.GetIsOnPlayersTeam( Game.Instance.GetLocalPlayerNumber( GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor ) );
         // In test mode, key bind 5 reveals cloaked units as if they were friendly.
         if ( Game.Instance.TestMode && Game.Instance.ActiveKeyBinds[ 5 ] )
-            biggerPlayer = true;
+            showAsFriendly = true;
 
-        if ( displayAsCloakedLevel == CloakingLevel.Full && !biggerPlayer )
+        if ( displayAsCloakedLevel == CloakingLevel.Full && !showAsFriendly )
             return; //cloaked away? Don't render
 
         if (R.IsFarZoom) {
@@ -280,7 +280,7 @@ public partial class ForegroundObject {
             }
             else if (RenderPhase >= 1) {
 
-                if (displayAsCloakedLevel == CloakingLevel.None || biggerPlayer)
+                if (displayAsCloakedLevel == CloakingLevel.None || showAsFriendly)
                 {
                     if (RenderPhase == 1) {
                         this.UnitData.GetCurrentFarZoomIcon(ActionStatus).Render( R, refroundedPoint.X, refroundedPoint.Y, CalculateBorderColor(), this.FadeInAmount,
@@ -304,7 +304,7 @@ public partial class ForegroundObject {
 
             if (displayAsCloakedLevel != CloakingLevel.None) this.UnitData.Immutable.LoneUnitRadiusCircle.RenderStealth(R, locationCenter, ColorMath.White, DrawFrom.CenterGameUnits, DrawLayer.MainShipUnderlaysBySeries);
 
-            if (displayAsCloakedLevel == CloakingLevel.None || biggerPlayer) {
+            if (displayAsCloakedLevel == CloakingLevel.None || showAsFriendly) {
                 // Draw needed resources  ...  Note, this is on a separate RenderPhase from the actual icon, because we want it to
                 // render sorted (behind) other units.
                 if (this.UnitData.Immutable.HasBuildQueue && this.BuildImage != null && this.StoredBuildMetal > 0 &&
@@ -312,14 +312,14 @@ public partial class ForegroundObject {
                 {
                     // Stored metal becomes an alpha value, clamped to 0..255. For example, 40%
                     // built gives 255 * 0.4 = 102.
-                    int Distance = ( 255 * UnitData.GetBuildPercent( this.StoredBuildMetal ) ).IntValue;
-                    if (Distance > 255) Distance = 255; else if (Distance < 0) Distance = 0;
-                    R.DrawImage(this.BuildImage, this.locationCenter.X, this.locationCenter.Y, ColorMath.FromARGB(Distance, ColorMath.White), ShaderType.Normal, this.rotationDegreesNonSim, DrawFrom.CenterGameUnits, DrawLayer.MainShipUnderlaysBySeries );
+                    int Alpha = ( 255 * UnitData.GetBuildPercent( this.StoredBuildMetal ) ).IntValue;
+                    if (Alpha > 255) Alpha = 255; else if (Alpha < 0) Alpha = 0;
+                    R.DrawImage(this.BuildImage, this.locationCenter.X, this.locationCenter.Y, ColorMath.FromARGB(Alpha, ColorMath.White), ShaderType.Normal, this.rotationDegreesNonSim, DrawFrom.CenterGameUnits, DrawLayer.MainShipUnderlaysBySeries );
                 }
             }
         }
         else if (RenderPhase >= 1) {
-            if (displayAsCloakedLevel == CloakingLevel.None || biggerPlayer) {
+            if (displayAsCloakedLevel == CloakingLevel.None || showAsFriendly) {
                 // Red marks a unit that is paralysed, held still even though it can move, failing
                 // to assist its build, or unsupplied. It applies only when
                 // Circle.UseAltColorForBuilding is set.
