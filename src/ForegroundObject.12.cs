@@ -589,16 +589,15 @@ public partial class ForegroundObject
         return galaxyDefaultOn;
     }
     /// <summary>
-    /// Uses the highest threshold among the unit's groups, despite the variable name. Spending is
-    /// suspended when that threshold exceeds stored metal. With no groups, or all thresholds at 0,
-    /// it never suspends.
+    /// Uses the highest threshold among the unit's groups. Spending is suspended when that
+    /// threshold exceeds stored metal. With no groups, or all thresholds at 0, it never suspends.
     /// </summary>
     public bool GetEffectiveShouldSuspendSpendingDueToLowReserves()
     {
         if (this.ControlGroup == null)
             return false;
 
-        int lowestMToC = 0;
+        int highestMToC = 0;
         PlayerControlGroupSettings localGroup;
         PlayerControlGroupSettings[] settingsList = this.UnitData.Player.PerControlGroupSettings;
         for (int i = 0; i < 10; i++)
@@ -606,11 +605,11 @@ public partial class ForegroundObject
             if (!this.ControlGroup[i])
                 continue;
             localGroup = settingsList[i];
-            if (lowestMToC < localGroup.SuspendBuildingIfMPlusCLessThan)
-                lowestMToC = localGroup.SuspendBuildingIfMPlusCLessThan;
+            if (highestMToC < localGroup.SuspendBuildingIfMPlusCLessThan)
+                highestMToC = localGroup.SuspendBuildingIfMPlusCLessThan;
         }
 
-        return lowestMToC > this.UnitData.Player.StoredMetal.IntValue;
+        return highestMToC > this.UnitData.Player.StoredMetal.IntValue;
     }
     /// <summary>
     /// True if any of the unit's control groups has batch auto-explore set. Units with no group
