@@ -93,7 +93,7 @@ public partial class ForegroundObject
 
         if ( this.UnitData.Immutable.SpawnsShipsOnDeath )
         {
-            // A negative KillingPlayer means no player got the kill, so spawnsVia a killer are
+            // A negative KillingPlayer means no player got the kill, so spawns through a killer are
             // skipped unless a later case names a player.
             Player spawningPlayer = KillingPlayer >= 0
                 ? Game.Instance.players[KillingPlayer] : null;

@@ -442,7 +442,7 @@ public partial class ForegroundObject {
 
         if (hasCounter)
         {
-            // While the targeting-lines modifier key is held, the ring follows the mouse's world
+            // While the show-ranges-at-cursor key is held, the ring follows the mouse's world
             // position instead of the unit.
             ZenmevelPoint center = Game.Instance.ActiveKeyBinds[(int)KeyBind.DisplayShowRangesAtCursor] ? ZenmevelMouseInput.NonGUIInstance.WorldPoint : this.LocationCenter;
             int range = this.UnitData.Immutable.CounterShooterRadius;

@@ -324,7 +324,7 @@ public partial class ForegroundObject
                 }
             }
 
-            // The research overlay hides everything after the badges for every unit.
+            // Holding the hide-text-popups key hides everything after the badges for every unit.
             if (Game.Instance.ActiveKeyBinds[(int)KeyBind.HideAllShipTextPopups])
                 return;
             if (Player.AreSameTeam(UnitData.PlayerNumber, Game.Instance.GetLocalPlayerNumber(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor)) && ActionStatus == ActionStatus.Normal)
