@@ -97,15 +97,15 @@ public class GameButtonWindow: AbstractZenmevelWindow
     {
         //final all buttons into our own list, for display.
         int row = 0;
-        int buttonSetSuff = 0;
+        int usedButtonSetCount = 0;
         int maxTotalWidth = 0;
         bool anyButtons = false;
         // Rows are scanned in order and each row with at least one visible button of this category
         // fills the next button set, so empty rows never leave a blank strip in the panel.
-        while ( row < Game.Instance.ButtonRows.Count && buttonSetSuff < this.buttonSets.Count )
+        while ( row < Game.Instance.ButtonRows.Count && usedButtonSetCount < this.buttonSets.Count )
         {
             GameButton[] buttonRow = Game.Instance.ButtonRows[row];
-            ZenmevelButtonSetSelfRender buttonSet = this.buttonSets[buttonSetSuff];
+            ZenmevelButtonSetSelfRender buttonSet = this.buttonSets[usedButtonSetCount];
 
             tempButtonList.Clear();
             int totalRowWidth = 0;
@@ -147,7 +147,7 @@ public class GameButtonWindow: AbstractZenmevelWindow
                 // Each slot is 40 pixels wide, matching SetWidthPerItem in SubclassInit.
                 buttonSet.SetWidth( 40 * totalRowWidth );
 
-                buttonSetSuff++;
+                usedButtonSetCount++;
 
                 if ( maxTotalWidth < totalRowWidth )
                     maxTotalWidth = totalRowWidth;
@@ -158,11 +158,11 @@ public class GameButtonWindow: AbstractZenmevelWindow
 
         // The first filled set goes highest: with three filled sets the y values are 110, 60 and
         // 10, 50 pixels apart. When nothing was filled this starts at -40 but no set is shown.
-        int posY = 10 + 50 * (buttonSetSuff - 1);
+        int posY = 10 + 50 * (usedButtonSetCount - 1);
         for ( int buttonSetIndex = 0; buttonSetIndex < this.buttonSets.Count; buttonSetIndex++ )
         {
             ZenmevelButtonSetSelfRender buttonSet = this.buttonSets[buttonSetIndex];
-            if ( buttonSetIndex >= buttonSetSuff )
+            if ( buttonSetIndex >= usedButtonSetCount )
             {
                 buttonSet.IsVisible = false;
                 buttonSet.childBounds.y = 0;

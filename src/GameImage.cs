@@ -573,12 +573,12 @@ public class GameImage : IGameImage
                 return DelayedRenderer.GetNextMatHSVAdditive( this.id, this.texture );
             case FinalShaderType.DontDrawAtAll:
             case FinalShaderType.Normal:
-                bool dd = false;
+                bool onlyDirectDraws = false;
                 // DontDrawAtAll falls through to the normal material here. OnlyDoDirectDraws turns
                 // every normal draw into an immediate one.
                 if (Game.Instance.GameSettings != null)
-                    dd = Game.Instance.GameSettings.OnlyDoDirectDraws;
-                if ( IsForImmediateDraw || dd )
+                    onlyDirectDraws = Game.Instance.GameSettings.OnlyDoDirectDraws;
+                if ( IsForImmediateDraw || onlyDirectDraws )
                 {
                     return DelayedRenderer.GetNextMatNormalImmediate( this.id, this.texture );
                 }
