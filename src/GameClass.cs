@@ -181,43 +181,43 @@ public partial class Game {
     public void CalculateAIStrengthsForPlanetOwnerSimOnly( Planet OwnerPlanet ) {
         if ( OwnerPlanet == null ) return;
 
-        List<Planet> planetsControlledByAI = new List<Planet>();
+        List<Planet> planetsControlledByHumans = new List<Planet>();
         foreach ( Planet p in Game.Instance.planets ) {
             Planet planet = p;
-            // Player slots 0 through 7 are treated as AI-controlled here. A negative
-            // ControllingPlayer, or slot 8 and up, is left out of the distance sources.
-            if ( planet.ControllingPlayer >= 0 && planet.ControllingPlayer < 8 ) planetsControlledByAI.Add(planet);
+            // Player slots 0 through 7 are the human players. A negative ControllingPlayer, or
+            // an AI slot (8 and up), is left out of the distance sources.
+            if ( planet.ControllingPlayer >= 0 && planet.ControllingPlayer < 8 ) planetsControlledByHumans.Add(planet);
         }
 
-        int num = OwnerPlanet.ControllingPlayer;
+        int ownerPlayerNumber = OwnerPlanet.ControllingPlayer;
         List<Planet> planetsCopy2 = Game.Instance.planets;
-        // Distances are measured from the AI-held planets gathered above. Each planet's
+        // Distances are measured from the human-held planets gathered above. Each planet's
         // DistanceFromOtherPlanet is read below, so this call must run before both loops.
-        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(OwnerPlanet.ControllingPlayer, false, false, false, planetsControlledByAI.ToArray());
+        MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(OwnerPlanet.ControllingPlayer, false, false, false, planetsControlledByHumans.ToArray());
         int maxDistance = 0;
         foreach ( Planet p in planetsCopy2 ) {
             Planet planet = p;
-            if ( planet.ControllingPlayer != num ) continue;
+            if ( planet.ControllingPlayer != ownerPlayerNumber ) continue;
             if ( maxDistance < planet.DistanceFromOtherPlanet ) maxDistance = planet.DistanceFromOtherPlanet;
         }
         int reverseDist = 0;
         foreach ( Planet p in planetsCopy2 ) {
             Planet planet = p;
-            if ( planet.ControllingPlayer != num ) continue;
+            if ( planet.ControllingPlayer != ownerPlayerNumber ) continue;
             // Measures how far below the maximum distance this planet sits. Planets close to
-            // AI-held planets get a large value here.
+            // human-held planets get a large value here.
             reverseDist = maxDistance - planet.DistanceFromOtherPlanet;
-            // Floors reverseDist at 2, so the farthest planets never reach 0 before the inversion
-            // and cap at 98. With maxDistance 10, a planet at distance 9 gives 1, is raised to 2,
+            // Floors reverseDist at 2, so the farthest planets never reach 0 before the inversion.
+            // With maxDistance 10, a planet at distance 9 gives 1, is raised to 2,
             // scales to 20, and ends at 80.
             if ( reverseDist < 2 ) reverseDist = 2;
             // Rescales the distance into a 0 to 100 band against the farthest owned planet.
             // Example: maxDistance 10, distance 3 gives reverseDist 7, so 70, then 100 - 70 = 30.
-            // The nearest planets get the highest strength after the inversion. If maxDistance is
+            // The nearest planets get the lowest strength after the inversion. If maxDistance is
             // 0, every owned planet sits at distance 0 and the divide is by zero.
             planet.AIStrengthLevel = ((FInt)reverseDist / (FInt)maxDistance * 100).IntValue;
             if ( planet.AIStrengthLevel > 100 ) planet.AIStrengthLevel = 100;
-            planet.AIStrengthLevel = 100 - planet.AIStrengthLevel; //higher dist = lower strength
+            planet.AIStrengthLevel = 100 - planet.AIStrengthLevel; //higher reverseDist = lower strength
         }
     }
     
