@@ -623,7 +623,7 @@ public static partial class AIStartup
                         List<ForegroundObjectType> typesToChoose;
                         // Tech level picks the unit pool. Levels 2 to 4 use categories 2 to 4,
                         // level 5 uses 17, and anything else uses 1.
-                        switch ((int)planet.AIOriginalTechLevel)
+                        switch (planet.AIOriginalTechLevel)
                         {
                             case 2: typesToChoose = player.AIBuyCategoriesBase[2].SubTypes; break;
                             case 3: typesToChoose = player.AIBuyCategoriesBase[3].SubTypes; break;
