@@ -743,7 +743,7 @@ public class ForegroundUnitType {
                                                                             ProtectingForcefield.EffectiveArmorBoostedCount, 
                                                                             ProtectingForcefield.ArmorDamage, 
                                                                             ProtectingForcefield.Health, 
-                                                                            (ForegroundObject)null );
+                                                                            null );
         }
 
         int toReturn = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
@@ -770,7 +770,7 @@ public class ForegroundUnitType {
                                                                             ProtectingForcefield.EffectiveArmorBoostedCount, 
                                                                             0, 
                                                                             ProtectingForcefield.GetHealth( false ), 
-                                                                            (AIUnit)null );
+                                                                            null );
         }
 
         int toReturn = this.GetAttackPowerAgainstThisInner(AttackingUnit.UnitData, ArmorBoost, ArmorDamage, Health);
@@ -1443,7 +1443,7 @@ public class ForegroundUnitType {
                 effectiveNicheYOffset = this.Immutable.NicheImageYOffsetOnFullsize;
             }
             else if ( this.Immutable.ShipLevel > 0 && !this.Immutable.OmitMarkNumerals && (this.Immutable.ShipLevel > 1 || !Game.Instance.GameSettings.OmitMarkINumerals) )
-                effectiveNiche = ForegroundObject.ShipLevelImages[(int) this.Immutable.ShipLevel];
+                effectiveNiche = ForegroundObject.ShipLevelImages[this.Immutable.ShipLevel];
             FarZoomIcon farZoomIcon = FarZoomIcon.GetFarZoomIcon(playerColor, this.Immutable.Animator.FarZoomBorderImage, this.Immutable.Animator.FarZoomImage, effectiveNiche, effectiveNicheYOffset);
             curBySelectedType[this.Immutable.Type] = farZoomIcon;
             ForegroundObject.AllFarZoomIcons.Add(farZoomIcon);
