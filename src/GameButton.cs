@@ -842,7 +842,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                     if ( this.Tag == null || !( this.Tag is BuyQueueItem ) )
                         return;
                     BuyQueueItem BTI = (BuyQueueItem)Tag;
-                    UnitData = (ForegroundUnitType)DatabaseContent.FgPrototypes[(int)BTI.TypeToBuild].UnitData;
+                    UnitData = DatabaseContent.FgPrototypes[(int)BTI.TypeToBuild].UnitData;
 
                     this.CenterText = UnitData.Immutable.ButtonText;
 
@@ -901,7 +901,7 @@ public class GameButton : IGameButton, IBoundedSelfRenderer {
                         if ( subTypes != null ) {
                             bool FirstSubType = true;
                             foreach ( TechType subType in subTypes ) {
-                                TechType TechType = (TechType)subType;
+                                TechType TechType = subType;
                                 if ( DatabaseContent.TechPrototypes[(int)TechType] == null )
                                     continue;
                                 if ( DatabaseContent.TechShipTypes[(int)TechType] == global::ShipType.None )
