@@ -418,7 +418,7 @@ public struct GameCommand {
           return;
         ForegroundObject existingModule = moduleOwner.Modules[moduleIndex];
         if ( existingModule != null ) {
-          ForegroundObjectType existingModuleType = ( ForegroundObjectType )(int)GetInt( 3 );
+          ForegroundObjectType existingModuleType = ( ForegroundObjectType )GetInt( 3 );
           if ( existingModule.UnitData.Immutable.Type == existingModuleType ) {
             //it's the same as we thought it'd be, so just blow it away
             Game.Instance.players[existingModule.UnitData.PlayerNumber].Stats.LogSoldShip();
@@ -431,8 +431,8 @@ public struct GameCommand {
         }
         if ( moduleOwner.Modules[moduleIndex] == null ) {
           //we're good to go
-          int forPlayerNumber = ( int )GetInt( 0 );
-          ForegroundObjectType intendedType = ( ForegroundObjectType )(int)GetInt( 4 );
+          int forPlayerNumber = GetInt( 0 );
+          ForegroundObjectType intendedType = ( ForegroundObjectType )GetInt( 4 );
           ForegroundObject newLiveModule = Game.Instance.AddFgObject( forPlayerNumber, moduleOwner.LocationCenter.X, moduleOwner.LocationCenter.Y, moduleOwner.CurrentPlanet, intendedType, moduleOwner.UnitData.PlayerNumber, false, false, true, true, false, true, true, moduleOwner.ActionStatus, moduleOwner, moduleIndex );
           if ( newLiveModule != null ) {
             if ( newLiveModule.UnitData.Immutable.EffectsLostBuiltAndScore )
@@ -450,7 +450,7 @@ public struct GameCommand {
         int forFgObject = GetInt( 0 );
         if ( forFgObject < 0 )
           return;
-        ForegroundObjectType unitType = ( ForegroundObjectType )(int)GetInt( 1 );
+        ForegroundObjectType unitType = ( ForegroundObjectType )GetInt( 1 );
         int onBehalfOfPlayerNumber2 = GetInt( 2 );
         int ownerPlanetNumber = GetInt( 3 );
         string carriedUnitsString = GetString( 6 );
@@ -884,7 +884,7 @@ public struct GameCommand {
         if ( fgObject != null ) {
           if ( fgObject.CurrentPlanet != null 
               && !fgObject.ToBeRemoved ) {
-            ForegroundObjectType unitType = ( ForegroundObjectType )(int)GetInt( 1 );
+            ForegroundObjectType unitType = ( ForegroundObjectType )GetInt( 1 );
             int adjustBy = GetInt(2);
             int moveBy = GetInt(3);
             int targetInProgressEditingItemNumber = -1;
@@ -911,7 +911,7 @@ public struct GameCommand {
         int forFgObject = GetInt( 0 );
         if ( forFgObject < 0 )
           return;
-        ForegroundObjectType unitType = ( ForegroundObjectType )(int)GetInt( 1 );
+        ForegroundObjectType unitType = ( ForegroundObjectType )GetInt( 1 );
         int ownerPlanetNumber = GetInt( 3 );
         int parentObjectNumber = GetInt( 6 );
         int onBehalfOfPlayerNumber2 = GetInt( 2 );
@@ -1224,7 +1224,7 @@ public struct GameCommand {
           return;
         Player reclaimingPlayer = Game.Instance.players[onBehalfOfPlayerNumber2];
         
-        ForegroundObjectType reclaimUnitType = ( ForegroundObjectType )( int )GetInt( 6 );
+        ForegroundObjectType reclaimUnitType = ( ForegroundObjectType )GetInt( 6 );
         if ( reclaimingPlayer.UnitTypes[( int )reclaimUnitType] == null )
           return;
         ForegroundUnitType reclaimType = reclaimingPlayer.UnitTypes[( int )reclaimUnitType];
