@@ -1800,11 +1800,11 @@ public static partial class AIStartup
                         if (planet.OrbitalCommandStation == null || planet.ControllingPlayer != player.Number)
                             continue;
 
-                        int nimbus = 0;
+                        int canOnlyPickFirstTypeBeforeGuardPostCount = 0;
 
                         //false in this one because it's not supposed to be a guard post 
                         if (player.AITypeData.UsesNormalGuardPostsInsteadOfWormholeGuardPosts)
-                            eyesAvailable = AISubcommanderTypeData.Lookup[(int)planet.SubcommanderType].GetNonCoreGuardPostTypes(planet, mapRandom, out nimbus);
+                            eyesAvailable = AISubcommanderTypeData.Lookup[(int)planet.SubcommanderType].GetNonCoreGuardPostTypes(planet, mapRandom, out canOnlyPickFirstTypeBeforeGuardPostCount);
 
                         numEach = numToSeed;
                         // Original home planets get 3 more per wormhole and core planets 1 more. A
@@ -1814,7 +1814,7 @@ public static partial class AIStartup
                         if (planet.IsCoreAIPlanet)
                             numEach++;
 
-                        bool addExtraWormholeHat = nimbus > 0;
+                        bool addExtraWormholeHat = canOnlyPickFirstTypeBeforeGuardPostCount > 0;
 
                         foreach (OtherObject fgo in planet.FgWormholes)
                         {
