@@ -325,9 +325,9 @@ public static partial class AIStartup
                     bool useAIEye = false;
                     if (plan.PlayerHomePlanet >= 0)
                     {
-                        // Category 72 is the home-planet guard post list. Home planets also allow
-                        // AI-eye picks.
-                        typesToChooseNonEye = player.AIBuyCategoriesBase[72].SubTypes;
+                        // Home planets pick from the core guard post list and also allow AI-eye
+                        // picks.
+                        typesToChooseNonEye = player.AIBuyCategoriesBase[(int)BuyCategory.AICoreGuardPosts].SubTypes;
                         useAIEye = true;
                     }
                     else
@@ -338,19 +338,19 @@ public static partial class AIStartup
                         useAIEye = false;
                     }
 
-                    // With no subcommander list, this falls back to category 72 and allows eyes,
-                    // the same as a home planet.
+                    // With no subcommander list, this falls back to core guard posts and allows
+                    // eyes, the same as a home planet.
                     if (typesToChooseNonEye == null)
                     {
                         numToUseFirstType = 0;
-                        typesToChooseNonEye = player.AIBuyCategoriesBase[72].SubTypes;
+                        typesToChooseNonEye = player.AIBuyCategoriesBase[(int)BuyCategory.AICoreGuardPosts].SubTypes;
                         useAIEye = true; ;
                     }
 
-                    typesToChooseEye = player.AIBuyCategoriesBase[127].SubTypes;
+                    typesToChooseEye = player.AIBuyCategoriesBase[(int)BuyCategory.AIHomeworld_ReallyReallyMeanStructures].SubTypes;
 
                     int visitorsToBuy;
-                    // Visitor picks come from category 127 and are mixed in among the normal
+                    // Visitor picks come from typesToChooseEye and are mixed in among the normal
                     // posts. Higher difficulty gives more: 9 or more gives 3, 8 gives 2 or 3, 7
                     // gives 1 or 2, and lower gives 0 or 1.
                     if (useAIEye)
@@ -585,7 +585,7 @@ public static partial class AIStartup
                 Configuration.Randomize(allControlledPlanets, mapRandom);
                 Configuration.Randomize(allControlledPlanets, mapRandom);
 
-                // Core and home barracks get 24 extra movers from category 83 before the main
+                // Core and home barracks get 24 extra movers from AIGuardiansV before the main
                 // fill.
                 int flatUnitsPlus = 24; //up to veer tier
                 int unitsToFill;
@@ -621,20 +621,20 @@ public static partial class AIStartup
                     {
                         bar.BarracksContainedUnits = new List<ForegroundObjectType>(flatUnitsPlus + unitsToFill);
                         List<ForegroundObjectType> typesToChoose;
-                        // Tech level picks the unit pool. Levels 2 to 4 use categories 2 to 4,
-                        // level 5 uses 17, and anything else uses 1.
+                        // Tech level picks the unit pool. Levels 2 to 4 use categories II to IV,
+                        // level 5 uses Core, and anything else uses I.
                         switch (planet.AIOriginalTechLevel)
                         {
-                            case 2: typesToChoose = player.AIBuyCategoriesBase[2].SubTypes; break;
-                            case 3: typesToChoose = player.AIBuyCategoriesBase[3].SubTypes; break;
-                            case 4: typesToChoose = player.AIBuyCategoriesBase[4].SubTypes; break;
-                            case 5: typesToChoose = player.AIBuyCategoriesBase[17].SubTypes; break;
-                            default: typesToChoose = player.AIBuyCategoriesBase[1].SubTypes; break;
+                            case 2: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.II].SubTypes; break;
+                            case 3: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.III].SubTypes; break;
+                            case 4: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.IV].SubTypes; break;
+                            case 5: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.Core].SubTypes; break;
+                            default: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.I].SubTypes; break;
                         }
 
                         if (planet.IsCoreAIPlanet || planet.PlayerHomePlanet >= 0)
                         {
-                            List<ForegroundObjectType> typesToChoosePerpetualHut = player.AIBuyCategoriesBase[83].SubTypes;
+                            List<ForegroundObjectType> typesToChoosePerpetualHut = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansV].SubTypes;
                             if (typesToChoosePerpetualHut.Count > 0)
                             {
                                 for (int i2 = 0; i2 < flatUnitsPlus; i2++)
@@ -1448,7 +1448,7 @@ public static partial class AIStartup
                     if (numEyes < 1)
                         numEyes = 1;
 
-                    List<ForegroundObjectType> eyesAvailable = player.AIBuyCategoriesBase[134].SubTypes;
+                    List<ForegroundObjectType> eyesAvailable = player.AIBuyCategoriesBase[(int)BuyCategory.AIEyes].SubTypes;
 
                     ForegroundObjectType chosenType;
                     foreach (Planet planet in allControlledPlanets)
@@ -1644,10 +1644,10 @@ public static partial class AIStartup
                         bool tryAddBonusMines;
                         if (planet.PlayerHomePlanet >= 0 || planet.IsCoreAIPlanet)
                         {
-                            // Core and home planets use category 34, tech-2 planets use 33, and
-                            // the rest use 32. The counts scale with StartupEffectiveAIDifficulty,
-                            // not AIDifficulty.
-                            typesNonMine = player.AIBuyCategoriesBase[34].SubTypes; //four
+                            // Core and home planets use WormholeDefenseCore, tech-2 planets use
+                            // WormholeDefenseII, and the rest use WormholeDefenseI. The counts scale
+                            // with StartupEffectiveAIDifficulty, not AIDifficulty.
+                            typesNonMine = player.AIBuyCategoriesBase[(int)BuyCategory.WormholeDefenseCore].SubTypes; //four
                             buyCount = player.StartupEffectiveAIDifficulty.IntValue;
                             // Next's upper bound is exclusive, so buyCountMax is at most 2 *
                             // buyCount - 1. When buyCount is 0 this call returns 0.
@@ -1660,7 +1660,7 @@ public static partial class AIStartup
                         }
                         else if (planet.AIUpgradeTechLevelAmount == 2)
                         {
-                            typesNonMine = player.AIBuyCategoriesBase[33].SubTypes; //three
+                            typesNonMine = player.AIBuyCategoriesBase[(int)BuyCategory.WormholeDefenseII].SubTypes; //three
                             buyCount = (player.StartupEffectiveAIDifficulty / 2).IntValue;
                             buyCountMax = mapRandom.Next(buyCount, buyCount + (player.StartupEffectiveAIDifficulty / 2).IntValue);
                             mineBuyNum = (player.StartupEffectiveAIDifficulty * FInt.FromParts(0, 800)).IntValue;
@@ -1672,7 +1672,7 @@ public static partial class AIStartup
                         }
                         else if (planet.AIUpgradeTechLevelAmount == 1)
                         {
-                            typesNonMine = player.AIBuyCategoriesBase[32].SubTypes; //two
+                            typesNonMine = player.AIBuyCategoriesBase[(int)BuyCategory.WormholeDefenseI].SubTypes; //two
                             buyCount = (player.StartupEffectiveAIDifficulty / 3).IntValue;
                             buyCountMax = mapRandom.Next(buyCount, buyCount + (player.StartupEffectiveAIDifficulty / 3).IntValue);
                             mineBuyNum = (player.StartupEffectiveAIDifficulty * FInt.FromParts(0, 600)).IntValue;
@@ -1689,7 +1689,7 @@ public static partial class AIStartup
                             if (mapRandom.Next(0, 100) > player.AIDifficulty * 3)
                                 continue;
 
-                            typesNonMine = player.AIBuyCategoriesBase[32].SubTypes; //two
+                            typesNonMine = player.AIBuyCategoriesBase[(int)BuyCategory.WormholeDefenseI].SubTypes; //two
                             buyCount = (player.StartupEffectiveAIDifficulty / 4).IntValue;
                             buyCountMax = mapRandom.Next(buyCount, buyCount + (player.StartupEffectiveAIDifficulty / 4).IntValue);
                             mineBuyNum = (player.StartupEffectiveAIDifficulty * FInt.FromParts(0, 400)).IntValue;
@@ -1700,8 +1700,8 @@ public static partial class AIStartup
                             tryAddBonusMines = false;
                         }
 
-                        // The mine category is fixed at 54 for every planet tier.
-                        List<ForegroundObjectType> typesMine = player.AIBuyCategoriesBase[54].SubTypes; //mines
+                        // The mine category is the same for every planet tier.
+                        List<ForegroundObjectType> typesMine = player.AIBuyCategoriesBase[(int)BuyCategory.Mines].SubTypes; //mines
 
                         if (player.AITypeData.GetsMineEnthusiastLogic)
                         {
@@ -1963,16 +1963,16 @@ public static partial class AIStartup
                             continue;
 
                         if (planet.PlayerHomePlanet >= 0 || planet.IsCoreAIPlanet)
-                            typesToChoose = player.AIBuyCategoriesBase[83].SubTypes;
+                            typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansV].SubTypes;
                         else
                         {
                             switch (planet.AIOriginalTechLevel)
                             {
-                                case 2: typesToChoose = player.AIBuyCategoriesBase[79].SubTypes; break;
-                                case 3: typesToChoose = player.AIBuyCategoriesBase[80].SubTypes; break;
-                                case 4: typesToChoose = player.AIBuyCategoriesBase[81].SubTypes; break;
-                                case 5: typesToChoose = player.AIBuyCategoriesBase[82].SubTypes; break;
-                                default: typesToChoose = player.AIBuyCategoriesBase[79].SubTypes; break;
+                                case 2: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansI].SubTypes; break;
+                                case 3: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansII].SubTypes; break;
+                                case 4: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansIII].SubTypes; break;
+                                case 5: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansIV].SubTypes; break;
+                                default: typesToChoose = player.AIBuyCategoriesBase[(int)BuyCategory.AIGuardiansI].SubTypes; break;
                             }
                         }
 
@@ -2224,7 +2224,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[12] >= 1 || Game.Instance.Options.AIMinorFactions[13] >= 1 || Game.Instance.Options.AIMinorFactions[14] >= 1))
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsEasy] >= 1 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsModerate] >= 1 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BrokenGolemsHard] >= 1))
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.ArmoredGolemBroken))
                 {
@@ -2335,7 +2335,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[18] >= 1 || Game.Instance.Options.AIMinorFactions[19] >= 1 || Game.Instance.Options.AIMinorFactions[20] >= 1))
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.ZenithRemnant] && !Game.Instance.Options.Campaign.IsDefender && (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BotnetGolemEasy] >= 1 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BotnetGolemModerate] >= 1 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.BotnetGolemHard] >= 1))
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.BotnetGolemBroken))
                 {
@@ -2603,9 +2603,9 @@ public static partial class AIStartup
                         if (fgo.UnitData.Immutable.IsFoldout || fgo.UnitData.Immutable.DoNotSeedIntoNewGames)
                             continue;
 
-                        // Needler controllers are checked against category 198 instead of their
+                        // Needler controllers are checked against CoreTurret instead of their
                         // own category.
-                        Buy b = DatabaseContent.BuyCategories[198];
+                        Buy b = DatabaseContent.BuyCategories[(int)BuyCategory.CoreTurret];
                         if (b.SubTypes.Contains(fgo.UnitData.Immutable.BuildLimitedToType))
                             typesToDo.Add(fgo.UnitData.Immutable.Type);
                     }
@@ -2628,7 +2628,7 @@ public static partial class AIStartup
                 }
             }
 
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] && Game.Instance.Options.AIMinorFactions[23] >= 1)
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] && Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NomadPlanets] >= 1)
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.NomadBeaconBroken))
                 {
@@ -3165,7 +3165,7 @@ public static partial class AIStartup
 
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.DevourerGolem))
                 {
-                    if (Game.Instance.Options.AIMinorFactions[6] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDevourer] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
                     {
                         MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(player.Number, false, false, false, allNonMinorControlledPlanets.ToArray());
                         Configuration.Randomize(allControlledPlanets, mapRandom);
@@ -3197,7 +3197,7 @@ public static partial class AIStartup
 
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.ZenithTradeShip))
                 {
-                    if (Game.Instance.Options.AIMinorFactions[3] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithTraders] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
                     {
                         Configuration.Randomize(allControlledPlanets, mapRandom);
                         Configuration.Randomize(allControlledPlanets, mapRandom);
@@ -3222,7 +3222,7 @@ public static partial class AIStartup
 
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.DysonSphereGolem))
                 {
-                    if (Game.Instance.Options.AIMinorFactions[5] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ZenithDysonSphere] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
                     {
                         MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(player.Number, false, false, false, allWormholeRelevantPlanets.ToArray());
                         Configuration.Randomize(allNonNeutralPlanets, mapRandom);
@@ -3284,7 +3284,7 @@ public static partial class AIStartup
                     // Avatar spawners scale with the number of tech-4+ planets. At least one is
                     // placed.
                     FInt scalar = (Game.Instance.Options.TotalPlayerRoleCausedDifficultyModifier) * (FInt)count;
-                    scalar = scalar * (AIPlotData.Dictionary[3].GetAIPlotIntensityMultiplier(player.Number));
+                    scalar = scalar * (AIPlotData.Dictionary[(int)AIPlot.EXP2_Subroutines].GetAIPlotIntensityMultiplier(player.Number));
                     int num = scalar.IntValue;
                     if (num < 1)
                         num = 1;
@@ -3875,7 +3875,7 @@ public static partial class AIStartup
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.NeinzulMinorFactionSilo))
                 {
 
-                    if (Game.Instance.Options.AIMinorFactions[7] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 20)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulRocketryCorps] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 20)
                     {
                         MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(player.Number, false, false, false, allNonMinorControlledPlanets.ToArray());
                         Configuration.Randomize(allNonNeutralPlanets, mapRandom);
@@ -3883,7 +3883,7 @@ public static partial class AIStartup
                         Configuration.Randomize(allNonNeutralPlanets, mapRandom);
 
                         FInt flatPercentSfsCommandPostsToSeed = FInt.FromParts(0, 160);
-                        switch (Game.Instance.Options.AIMinorFactions[7])
+                        switch (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.NeinzulRocketryCorps])
                         {
                             case 1: flatPercentSfsCommandPostsToSeed = FInt.FromParts(0, 40); break;
                             case 2: flatPercentSfsCommandPostsToSeed = FInt.FromParts(0, 80); break;
@@ -3977,7 +3977,7 @@ public static partial class AIStartup
 
             if (Game.Instance.Options.EnabledExpansions[(int)Expansion.LightOfTheSpire])
             {
-                if (Game.Instance.Options.AIMinorFactions[15] >= 1 || Game.Instance.Options.AIMinorFactions[16] >= 1 || Game.Instance.Options.AIMinorFactions[17] >= 1)
+                if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftEasy] >= 1 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftModerate] >= 1 || Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpirecraftHard] >= 1)
                 {
                     if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.Reptite))
                     {
@@ -4052,17 +4052,17 @@ public static partial class AIStartup
                                 typesToPickFrom = null;
                                 switch(reptiteLevel)
                                 {
-                                    case 6: typesToPickFrom = player.AIBuyCategoriesBase[100].SubTypes; flatUsage = red1; minDistance = 8; numHatsPerPlanet = mapRandom.Next(6, 8);
+                                    case 6: typesToPickFrom = player.AIBuyCategoriesBase[(int)BuyCategory.AsteroidsVI].SubTypes; flatUsage = red1; minDistance = 8; numHatsPerPlanet = mapRandom.Next(6, 8);
                                         break;
-                                    case 5: typesToPickFrom = player.AIBuyCategoriesBase[99].SubTypes; flatUsage = red2; minDistance = 8; numHatsPerPlanet = mapRandom.Next(3, 8);
+                                    case 5: typesToPickFrom = player.AIBuyCategoriesBase[(int)BuyCategory.AsteroidsV].SubTypes; flatUsage = red2; minDistance = 8; numHatsPerPlanet = mapRandom.Next(3, 8);
                                         break;
-                                    case 4: typesToPickFrom = player.AIBuyCategoriesBase[98].SubTypes; flatUsage = red3; minDistance = 8; numHatsPerPlanet = mapRandom.Next(3, 12);
+                                    case 4: typesToPickFrom = player.AIBuyCategoriesBase[(int)BuyCategory.AsteroidsIV].SubTypes; flatUsage = red3; minDistance = 8; numHatsPerPlanet = mapRandom.Next(3, 12);
                                         break;
-                                    case 3: typesToPickFrom = player.AIBuyCategoriesBase[97].SubTypes; flatUsage = red4; minDistance = 5; numHatsPerPlanet = mapRandom.Next(3, 12);
+                                    case 3: typesToPickFrom = player.AIBuyCategoriesBase[(int)BuyCategory.AsteroidsIII].SubTypes; flatUsage = red4; minDistance = 5; numHatsPerPlanet = mapRandom.Next(3, 12);
                                         break;
-                                    case 2: typesToPickFrom = player.AIBuyCategoriesBase[96].SubTypes; flatUsage = red5; minDistance = 3; numHatsPerPlanet = mapRandom.Next(3, 16);
+                                    case 2: typesToPickFrom = player.AIBuyCategoriesBase[(int)BuyCategory.AsteroidsII].SubTypes; flatUsage = red5; minDistance = 3; numHatsPerPlanet = mapRandom.Next(3, 16);
                                         break;
-                                    case 1: typesToPickFrom = player.AIBuyCategoriesBase[95].SubTypes; flatUsage = red6; minDistance = 2; numHatsPerPlanet = mapRandom.Next(3, 16);
+                                    case 1: typesToPickFrom = player.AIBuyCategoriesBase[(int)BuyCategory.AsteroidsI].SubTypes; flatUsage = red6; minDistance = 2; numHatsPerPlanet = mapRandom.Next(3, 16);
                                         break;
                                 }
 
@@ -4136,7 +4136,7 @@ public static partial class AIStartup
 
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.SpireCivilianLeaderOutpost))
                 {
-                    if (Game.Instance.Options.AIMinorFactions[11] >= 1)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.SpireCivilianLeaders] >= 1)
                     {
                         MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(player.Number, false, false, false, allNonMinorControlledPlanets.ToArray());
                         Configuration.Randomize(allControlledPlanets, mapRandom);
@@ -4246,9 +4246,9 @@ public static partial class AIStartup
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.DarkSpireVengeanceSpawner))
                 {
-                    if (Game.Instance.Options.AIMinorFactions[21] >= 1 && player.Number == 8)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] >= 1 && player.Number == 8)
                     {
-                        int darkSpiresToSeed = Game.Instance.Options.AIMinorFactions[21] * 2;
+                        int darkSpiresToSeed = Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.DarkSpire] * 2;
                         MapGenerator.FindDistancesFromOtherPlanetsSimOrNonSim(player.Number, false, false, false, allWormholeRelevantPlanets.ToArray());
                         Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                         Configuration.Randomize(allNonNeutralPlanets, mapRandom);
@@ -4289,7 +4289,7 @@ public static partial class AIStartup
             {
                 if (!player.AIUnitCapturablePopulation.Contains(ForegroundObjectType.ShowdownDevice))
                 {
-                    if (Game.Instance.Options.AIMinorFactions[22] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
+                    if (Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ShowdownDevices] >= 1 && player.Number == 8 && numNonObstaclesAndOffroadPlanets >= 30)
                     {
                         int numTerminals = 4;
 
@@ -4343,7 +4343,7 @@ public static partial class AIStartup
             }
 
             bool generateWithExodianBlade = false;
-            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] && Game.Instance.Options.AIMinorFactions[24] > 0 && player.Number == 8)
+            if (Game.Instance.Options.EnabledExpansions[(int)Expansion.DestroyerOfWorlds] && Game.Instance.Options.AIMinorFactions[(int)AIMinorFaction.ExodianBlade] > 0 && player.Number == 8)
                 generateWithExodianBlade = true;
 
             if (generateWithExodianBlade)
