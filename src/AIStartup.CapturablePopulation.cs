@@ -810,15 +810,15 @@ public static partial class AIStartup
                 // Fallback passes. Pass 1 needs distance 1 or more and excludes home and core
                 // planets. Pass 2 sets count to 0, which drops every filter. The loop ends when
                 // the quota is met or a pass adds nothing.
-                int dist = -1;
+                int placedBeforeUnlimitedPass = -1;
                 int count = 2;
-                while (sortieNum < basesToSeed && dist != sortieNum)
+                while (sortieNum < basesToSeed && placedBeforeUnlimitedPass != sortieNum)
                 {
                     Configuration.Randomize(tempPlanetList, mapRandom);
                     Configuration.Randomize(tempPlanetList, mapRandom);
                     Configuration.Randomize(tempPlanetList, mapRandom);
                     if (count <= 0)
-                        dist = sortieNum;
+                        placedBeforeUnlimitedPass = sortieNum;
                     count--;
                     foreach (Planet planet in tempPlanetList)
                     {
@@ -891,15 +891,15 @@ public static partial class AIStartup
                         break;
                 }
 
-                int dist = -1;
+                int placedBeforeUnlimitedPass = -1;
                 int count = 2;
-                while (sortieNum < basesToSeed && dist != sortieNum)
+                while (sortieNum < basesToSeed && placedBeforeUnlimitedPass != sortieNum)
                 {
                     Configuration.Randomize(tempPlanetList, mapRandom);
                     Configuration.Randomize(tempPlanetList, mapRandom);
                     Configuration.Randomize(tempPlanetList, mapRandom);
                     if (count <= 0)
-                        dist = sortieNum;
+                        placedBeforeUnlimitedPass = sortieNum;
                     count--;
                     foreach (Planet planet in tempPlanetList)
                     {
@@ -2283,17 +2283,17 @@ public static partial class AIStartup
                         }
 
                         //sometimes we have more planets than we need... let's try to follow that less bad spiral pattern from earlier
-                        int dist = -1;
+                        int placedBeforeUnlimitedPass = -1;
                         int count = 2;
                         // Pass 1 needs distance 1 or more and no home planet. Pass 2 drops both.
                         // The loop stops when a pass adds nothing.
-                        while (golemsUsed < golemCount && dist != golemsUsed) //basically, it allows up to two distances; then removes all distance restrictions
+                        while (golemsUsed < golemCount && placedBeforeUnlimitedPass != golemsUsed) //basically, it allows up to two distances; then removes all distance restrictions
                         {
                             Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                             Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                             Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                             if (count <= 0)
-                                dist = golemsUsed; //if we do 3 passes without finding any new planets, we quitto - saves CPU
+                                placedBeforeUnlimitedPass = golemsUsed; //if we do 3 passes without finding any new planets, we quitto - saves CPU
                             count--;
                             foreach (Planet planet in allNonNeutralPlanets)
                             {
@@ -2386,16 +2386,16 @@ public static partial class AIStartup
                         }
 
                         //sometimes we have more planets than we need... let's try to follow that less bad spiral pattern from earlier
-                        int dist = -1;
+                        int placedBeforeUnlimitedPass = -1;
                         // count 3 gives bands of 2 to 3 hops, then 1 to 2, then no limit.
                         int count = 3;
-                        while (golemsUsed < golemCount && dist != golemsUsed) //basically, it allows up to two distances; then removes all distance restrictions
+                        while (golemsUsed < golemCount && placedBeforeUnlimitedPass != golemsUsed) //basically, it allows up to two distances; then removes all distance restrictions
                         {
                             Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                             Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                             Configuration.Randomize(allNonNeutralPlanets, mapRandom);
                             if (count <= 0)
-                                dist = golemsUsed; //if we do 3 passes without finding any new planets, we quitto - saves CPU
+                                placedBeforeUnlimitedPass = golemsUsed; //if we do 3 passes without finding any new planets, we quitto - saves CPU
                             count--;
                             foreach (Planet planet in allNonNeutralPlanets)
                             {
