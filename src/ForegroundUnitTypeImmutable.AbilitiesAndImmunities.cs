@@ -333,48 +333,48 @@ public partial class ForegroundUnitTypeImmutable
     /// </summary>
     public void CalculateUnhittableTypes()
     {
-        var shottype_index = 0;
+        var target_type_index = 0;
 
         for (int d = 0; d < DatabaseContent.ImmutableUnitTypes.Length; d++)
         {
             // Empty slots in the database are skipped and their entries are left as they were.
-            var t1 = DatabaseContent.ImmutableUnitTypes[d]; if (t1 == null) continue;
+            var target_type = DatabaseContent.ImmutableUnitTypes[d]; if (target_type == null) continue;
 
-            shottype_index = (int)t1.Type;
+            target_type_index = (int)target_type.Type;
 
             // Each target entry is cleared first, so running this again reflects the current flags
             // and never keeps an old true value.
-            this.UnhittableTypes[shottype_index] = false;
+            this.UnhittableTypes[target_type_index] = false;
 
             // The conditions form one else-if chain. The first match marks the target as
             // unhittable and the order does not change the result, since every branch only sets
             // the value to true. Invincible targets are always unhittable.
-            if (t1.IsInvincible) UnhittableTypes[shottype_index] = true;
-            else if (t1.ImmuneToElectricShots && ShotIsElectric) UnhittableTypes[shottype_index] = true;
-            else if (t1.Bulletproof && ShotIsShell) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToMissiles && ShotIsMissile) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToDarkMatter && ShotIsDarkMatter) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToAntimatterBombs && ShotIsAntimatterBomb) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToMassDriver && ShotIsMassDriver) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToArtillery && ShotIsArtillery) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToSnipers && ShotIsSniperBlockable) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToBlades && ShotIsBlades) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToFusionCutter && ShotIsFusionCutter) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToAreaOfEffectDamage && (ShotIsAreaOfEffect || ExplosionsEqualsDeath) && !CanShootAOEImmuneTargetsDirectly && !IsImmuneToImmunityToAreaOfEffectDamage) UnhittableTypes[shottype_index] = true;
-            else if (t1.IsImmuneToLineAttackDamage && (ShotIsBeamWeapon || BeamWeaponStrengthConsumedByDoingDamage)) UnhittableTypes[shottype_index] = true;
-            else if (InstaKillsLowerShips && t1.ImmuneToBeingInstaKilled) UnhittableTypes[shottype_index] = true;
-            else if (InstaKillsCloakedShips && (!t1.HasCloaking || t1.ImmuneToBeingInstaKilled)) UnhittableTypes[shottype_index] = true;
-            else if (InstaKillsWarheads && t1.ShipType != ShipType.Launched_Missile) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitNonReclaimableShips && t1.IsImmuneToReclamation) UnhittableTypes[shottype_index] = true;
-            else if (IsZombieReclamator && (t1.BaseMoveSpeed <= 0 || t1.BaseAttackPower <= 0)) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitNonMobileMilitary && !t1.IsUnofficialMobileMilitary) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitCoreShips && t1.ShipLevel >= 5) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitHeroShips && t1.IsHeroShip) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitTractorImmuneShips && t1.IsImmuneToTractorBeams) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitFleetShips && t1.BaseMoveSpeed > 0 && !t1.IsStarship && !t1.IsTurret && t1.IsUnhittableByShipsThatCannotHitFleetShips) UnhittableTypes[shottype_index] = true;
-            else if (IsUnableToHitNonStarships && !t1.IsStarship) UnhittableTypes[shottype_index] = true;
-            else if (Type == ForegroundObjectType.OrbitalMassDriver && (t1.IsImmuneToMassDriver || (!t1.IsStarship && t1.ShipType != ShipType.Golem && t1.ShipType != ShipType.Guardian && t1.ShipType != ShipType.AISentinel && t1.ShipType != ShipType.Carrier))) UnhittableTypes[shottype_index] = true;
-            else if (MustNeverBeAbleToFreeAIShips && t1.IsUnhittableByShipsThatShouldNotFreeAIShips) UnhittableTypes[shottype_index] = true;
+            if (target_type.IsInvincible) UnhittableTypes[target_type_index] = true;
+            else if (target_type.ImmuneToElectricShots && ShotIsElectric) UnhittableTypes[target_type_index] = true;
+            else if (target_type.Bulletproof && ShotIsShell) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToMissiles && ShotIsMissile) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToDarkMatter && ShotIsDarkMatter) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToAntimatterBombs && ShotIsAntimatterBomb) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToMassDriver && ShotIsMassDriver) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToArtillery && ShotIsArtillery) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToSnipers && ShotIsSniperBlockable) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToBlades && ShotIsBlades) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToFusionCutter && ShotIsFusionCutter) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToAreaOfEffectDamage && (ShotIsAreaOfEffect || ExplosionsEqualsDeath) && !CanShootAOEImmuneTargetsDirectly && !IsImmuneToImmunityToAreaOfEffectDamage) UnhittableTypes[target_type_index] = true;
+            else if (target_type.IsImmuneToLineAttackDamage && (ShotIsBeamWeapon || BeamWeaponStrengthConsumedByDoingDamage)) UnhittableTypes[target_type_index] = true;
+            else if (InstaKillsLowerShips && target_type.ImmuneToBeingInstaKilled) UnhittableTypes[target_type_index] = true;
+            else if (InstaKillsCloakedShips && (!target_type.HasCloaking || target_type.ImmuneToBeingInstaKilled)) UnhittableTypes[target_type_index] = true;
+            else if (InstaKillsWarheads && target_type.ShipType != ShipType.Launched_Missile) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitNonReclaimableShips && target_type.IsImmuneToReclamation) UnhittableTypes[target_type_index] = true;
+            else if (IsZombieReclamator && (target_type.BaseMoveSpeed <= 0 || target_type.BaseAttackPower <= 0)) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitNonMobileMilitary && !target_type.IsUnofficialMobileMilitary) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitCoreShips && target_type.ShipLevel >= 5) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitHeroShips && target_type.IsHeroShip) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitTractorImmuneShips && target_type.IsImmuneToTractorBeams) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitFleetShips && target_type.BaseMoveSpeed > 0 && !target_type.IsStarship && !target_type.IsTurret && target_type.IsUnhittableByShipsThatCannotHitFleetShips) UnhittableTypes[target_type_index] = true;
+            else if (IsUnableToHitNonStarships && !target_type.IsStarship) UnhittableTypes[target_type_index] = true;
+            else if (Type == ForegroundObjectType.OrbitalMassDriver && (target_type.IsImmuneToMassDriver || (!target_type.IsStarship && target_type.ShipType != ShipType.Golem && target_type.ShipType != ShipType.Guardian && target_type.ShipType != ShipType.AISentinel && target_type.ShipType != ShipType.Carrier))) UnhittableTypes[target_type_index] = true;
+            else if (MustNeverBeAbleToFreeAIShips && target_type.IsUnhittableByShipsThatShouldNotFreeAIShips) UnhittableTypes[target_type_index] = true;
         }
     }
 }
