@@ -265,18 +265,18 @@ public partial class Planet
             }
           }
 
-          ShipType ds;
+          ShipType reportedShipType;
           // Tachyon-immune units always report as PermaCloaked. Any enemy planetary cloaker on the
           // planet collapses every other enemy unit into the single Cloaked bucket, so the real
           // types stay hidden.
-          if (FG.UnitData.Immutable.IsImmuneToTachyonBeams) ds = ShipType.PermaCloaked;
-          else ds = hasEnemyPlanetaryCloakers ? ShipType.Cloaked : FG.UnitData.Immutable.IntelShipTypeEnemyTeam;
+          if (FG.UnitData.Immutable.IsImmuneToTachyonBeams) reportedShipType = ShipType.PermaCloaked;
+          else reportedShipType = hasEnemyPlanetaryCloakers ? ShipType.Cloaked : FG.UnitData.Immutable.IntelShipTypeEnemyTeam;
 
-          if (this.WorkingShipCountData.ContainsKey(ds)) this.WorkingShipCountData[ds].ShipCount++;
+          if (this.WorkingShipCountData.ContainsKey(reportedShipType)) this.WorkingShipCountData[reportedShipType].ShipCount++;
           else
           {
-            ShipCountData Data = new ShipCountData(ds);
-            this.WorkingShipCountData[ds] = Data;
+            ShipCountData Data = new ShipCountData(reportedShipType);
+            this.WorkingShipCountData[reportedShipType] = Data;
             this.WorkingShipCountList.Add(Data);
           }
         }
