@@ -1408,7 +1408,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
         // Name is capped at 13 characters and the abbreviation at 6. Both use serialization-safe
         // text so they survive SerializeToString.
         this.designNameTextbox.MaxTextLength = 13;
-        this.designNameTextbox.OnChangeDelegate = delegate(string T, string T2)
+        this.designNameTextbox.OnChangeDelegate = delegate(string OldValue, string NewValue)
         {
             this.haveUnsavedDesignChanges = true;
         };
@@ -1419,7 +1419,7 @@ public class PerPlayerControlsWindow : AbstractZenmevelWindow
         this.AddControlToCurrentTab(textbox);
         this.designAbbreviationTextbox.ValidationType = ZenmevelTextboxValidationType.SERIALIZATION_SAFE_TEXT;
         this.designAbbreviationTextbox.MaxTextLength = 6;
-        this.designAbbreviationTextbox.OnChangeDelegate = delegate(string T, string T2)
+        this.designAbbreviationTextbox.OnChangeDelegate = delegate(string OldValue, string NewValue)
         {
             this.haveUnsavedDesignChanges = true;
         };
