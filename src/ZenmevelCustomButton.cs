@@ -68,18 +68,18 @@ public class ZenmevelCustomButton : AbstractZenmevelControl
 		// The image is drawn only on the repaint pass.
 		if (this.Image != null && Game.IsLastOnGUICallBeforeActualRepaint)
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float imageOffsetX = 0f;
+			float imageOffsetY = 0f;
 			// Centering uses childBounds, not the drawn bounds. For example, a 100-wide area with
 			// a 40-wide texture gives an offset of 30 before ImageDrawingOffsetX is added.
 			if (this.IsImageCentered && this.Image.Texture != null)
 			{
-				num = (this.childBounds.width - this.Image.Texture.width) / 2f;
-				num2 = (this.childBounds.height - this.Image.Texture.height) / 2f;
+				imageOffsetX = (this.childBounds.width - this.Image.Texture.width) / 2f;
+				imageOffsetY = (this.childBounds.height - this.Image.Texture.height) / 2f;
 			}
-			num += (float)this.ImageDrawingOffsetX;
-			num2 += (float)this.ImageDrawingOffsetY;
-			Game.Instance.renderer.DrawGUIImage(this.Image, bounds.x + num, bounds.y + num2);
+			imageOffsetX += (float)this.ImageDrawingOffsetX;
+			imageOffsetY += (float)this.ImageDrawingOffsetY;
+			Game.Instance.renderer.DrawGUIImage(this.Image, bounds.x + imageOffsetX, bounds.y + imageOffsetY);
 		}
 		ZenmevelGUIManager.Instance.DrawTextViaRenderer(bounds, this.text, this.FontType, true, true);
 		base.TryMouseoverEvent(bounds, MousePositionFromTopLeft);
