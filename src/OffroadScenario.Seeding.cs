@@ -209,15 +209,15 @@ public partial class OffroadScenario
                     FInt innerMoonUp = this.SafeAddAngle( angle, 90 );
                     FInt innerMoonRight = this.SafeAddAngle( angle, 180 );
                     FInt innerMoonDown = this.SafeAddAngle( angle, 270 );
-                    ZenmevelPoint offers;
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonUp );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonRight );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonDown );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    ZenmevelPoint spawnLocation;
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonUp );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonRight );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonDown );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
 
                     this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, enclaveInnerLeft, ForegroundObjectType.NeinzulAstridStarbaseLarge, 1 );
                     // Turning the enclave's outward angle by 180 aims its satellites back at the
@@ -227,12 +227,12 @@ public partial class OffroadScenario
                     FInt innerEnclaveAngleLeft = innerEnclaveAngle;
                     FInt innerEnclaveAngleUp = this.SafeAddAngle( innerEnclaveAngle, -40 );
                     FInt innerEnclaveAngleDown = this.SafeAddAngle( innerEnclaveAngle, 40 );
-                    offers = Mat.GetPointFromCircleCenter( enclaveInnerLeft, range, innerEnclaveAngleLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.NeinzulAstridStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( enclaveInnerLeft, range, innerEnclaveAngleUp );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.NeinzulAstridStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( enclaveInnerLeft, range, innerEnclaveAngleDown );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.NeinzulAstridStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( enclaveInnerLeft, range, innerEnclaveAngleLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.NeinzulAstridStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( enclaveInnerLeft, range, innerEnclaveAngleUp );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.NeinzulAstridStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( enclaveInnerLeft, range, innerEnclaveAngleDown );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.NeinzulAstridStarbaseSmall, 1 );
 
                     // The dark spire enclave is a mirror of the astrid one on the other side,
                     // using the same satellite spread.
@@ -241,12 +241,12 @@ public partial class OffroadScenario
                     innerEnclaveAngleLeft = innerEnclaveAngle;
                     innerEnclaveAngleUp = this.SafeAddAngle( innerEnclaveAngle, -40 );
                     innerEnclaveAngleDown = this.SafeAddAngle( innerEnclaveAngle, 40 );
-                    offers = Mat.GetPointFromCircleCenter( enclaveInnerRight, range, innerEnclaveAngleLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.DarkSpireStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( enclaveInnerRight, range, innerEnclaveAngleUp );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.DarkSpireStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( enclaveInnerRight, range, innerEnclaveAngleDown );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.DarkSpireStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( enclaveInnerRight, range, innerEnclaveAngleLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.DarkSpireStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( enclaveInnerRight, range, innerEnclaveAngleUp );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.DarkSpireStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( enclaveInnerRight, range, innerEnclaveAngleDown );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.DarkSpireStarbaseSmall, 1 );
                 }
                 break;
             case OffroadScenarioType.MournersArcade:
@@ -272,8 +272,8 @@ public partial class OffroadScenario
                     int angle_distance = Mat.DistanceBetweenPoints( wormhole.LocationCenter, ZenmevelPoint.ZeroZeroInstance );
                     // Stopping 5000 short of the full center distance puts the mourner base just
                     // before the planet center on the wormhole side.
-                    ZenmevelPoint offers = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, angle_distance - 5000, angle );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.NeinzulMournerStarbaseSmall, 1 );
+                    ZenmevelPoint spawnLocation = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, angle_distance - 5000, angle );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.NeinzulMournerStarbaseSmall, 1 );
 
                     // Twenty prison controllers are scattered in a ring between 20000 and 40000
                     // from the center. They draw from the seeding Random passed in, so the same
@@ -311,14 +311,14 @@ public partial class OffroadScenario
                     int angle_distance = Mat.DistanceBetweenPoints( wormhole.LocationCenter, ZenmevelPoint.ZeroZeroInstance );
                     // The large spire base stops 20000 short of the center, so it sits between the
                     // wormhole and the center.
-                    ZenmevelPoint offers = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, angle_distance - 20000, angle );
+                    ZenmevelPoint spawnLocation = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, angle_distance - 20000, angle );
 
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.GraySpireStarbaseLarge, 1 );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.GraySpireStarbaseLarge, 1 );
 
                     // The small base stops only 5000 short, on the same line, which puts it 15000
                     // deeper than the large base toward the center.
-                    ZenmevelPoint surroundingLeft = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, angle_distance - 5000, angle );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, surroundingLeft, ForegroundObjectType.GraySpireStarbaseSmall, 1 );
+                    ZenmevelPoint smallBaseLocation = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, angle_distance - 5000, angle );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, smallBaseLocation, ForegroundObjectType.GraySpireStarbaseSmall, 1 );
                 }
                 break;
             case OffroadScenarioType.ZenithRefugeesVZenithArchitectsAndColonyShips:
@@ -352,28 +352,28 @@ public partial class OffroadScenario
                     FInt innerMoonUpRight = this.SafeAddAngle( angle, 120 );
                     FInt innerMoonDownLeft = this.SafeAddAngle( angle, 240 );
                     FInt innerMoonDownRight = this.SafeAddAngle( angle, 300 );
-                    ZenmevelPoint offers;
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonUpLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonUpRight );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonDownLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range, innerMoonDownRight );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    ZenmevelPoint spawnLocation;
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonUpLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonUpRight );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonDownLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range, innerMoonDownRight );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithRefugeeStarbaseSmall, 1 );
 
                     // The architect outposts go on the same four bearings, 17000 further out
                     // (29000 from the refugee base). Each architect outpost sits directly behind a
                     // refugee satellite.
                     int additionalOuterRange = 17000;
-                    offers = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonUpLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonUpRight );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonDownLeft );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
-                    offers = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonDownRight );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offers, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonUpLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonUpRight );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonDownLeft );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
+                    spawnLocation = Mat.GetPointFromCircleCenter( body, range + additionalOuterRange, innerMoonDownRight );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, spawnLocation, ForegroundObjectType.ZenithArchitectStarbaseSmall, 1 );
                 }
                 break;
             case OffroadScenarioType.HumanRebelsRoamingEnclaveRescue:
