@@ -85,7 +85,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         // Changing the toggle only sets forceUpdateOfDataGrid, so the grid is rebuilt on the next
         // refresh rather than right away. Returning true lets the new toggle value take effect.
         AddControlToCurrentTab(resourceFlowBreakoutSummaryModeToggle = AddToggle(300, 26, Language.Current.GetValue("resourceFlowBreakoutSummaryModeToggle"),
-            delegate(bool A_1) { this.forceUpdateOfDataGrid = true; return true; }));
+            delegate(bool NewValue) { this.forceUpdateOfDataGrid = true; return true; }));
         resourceFlowBreakoutSummaryModeToggle.SetMouseoverDelegate(delegate { ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("resourceFlowBreakoutSummaryModeToggle_Tooltip"), TooltipLinePriorityType.Normal); });
 
         StartAddingControlsToTab(StatsWindowTab.GalaxyStats);
@@ -217,7 +217,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         objectivesTextlineSet.AlwaysShowScrollbar = false;
         objectivesTextlineSet.CenterTextHorizontally = false;
         objectivesTextlineSet.SetGetGUIStyleForItemDelegate(
-            delegate(TextLine A_0)
+            delegate(TextLine Item)
             { return MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyleLinks.Label]; });
 
         StartAddingControlsToTab(StatsWindowTab.Chat);
@@ -237,7 +237,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         chatTextlineSet.AlwaysShowScrollbar = false;
         chatTextlineSet.CenterTextHorizontally = false;
         chatTextlineSet.SetGetGUIStyleForItemDelegate(
-            delegate(TextLine A_0)
+            delegate(TextLine Item)
             { return MainCameraLogic.Instance.CurrentSkin.customStyles[(int)CustomStyleLinks.Label]; });
 
         BeginRow();
@@ -253,7 +253,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         // This list starts with no items. Changing the unit type, the comparison type or any
         // filter only marks the opponent data as needing a refresh.
         AddControlToCurrentTab(referenceUnitTypeSelect = AddSingleSelect(350, 26, null,
-            delegate(ForegroundUnitType A_1, ForegroundUnitType A_2) { referencePossibleOpponentsDataNeedsRefresh = true; },
+            delegate(ForegroundUnitType NewSelection, ForegroundUnitType OldSelection) { referencePossibleOpponentsDataNeedsRefresh = true; },
             delegate(ForegroundUnitType Item, bool IsForExpandedList) {
                 // The ship cap is shown in brackets only for ship-cap units, and only when the
                 // comparison is CapVsOne or CapVsCap. This reads the comparison select, which is
@@ -297,7 +297,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             comparisonTypeList.Add((ReferenceComparisonType)i);
         AddControlToCurrentTab(AddLabel(80, 40, Language.Current.GetValue("Reference_referenceComparisonTypeSelect")));
         AddControlToCurrentTab(referenceComparisonTypeSelect = AddSingleSelect(200, 26, comparisonTypeList,
-            delegate(ReferenceComparisonType A_1, ReferenceComparisonType A_2) { referencePossibleOpponentsDataNeedsRefresh = true; },
+            delegate(ReferenceComparisonType NewSelection, ReferenceComparisonType OldSelection) { referencePossibleOpponentsDataNeedsRefresh = true; },
             delegate(ReferenceComparisonType Item, bool IsForExpandedList) {return Language.Current.GetValue("ReferenceComparisonType_" + Item); }));
         referenceComparisonTypeSelect.SetSelectedItem(ReferenceComparisonType.OneVsOne);
 
@@ -309,7 +309,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             markFilterList.Add((ReferenceMarkFilter)i);
         AddControlToCurrentTab(AddLabel(50, 40, Language.Current.GetValue("Reference_referenceMarkFilterSelect")));
         AddControlToCurrentTab(referenceMarkFilterSelect = AddSingleSelect(200, 26, markFilterList,
-            delegate(ReferenceMarkFilter A_1, ReferenceMarkFilter A_2) { referencePossibleOpponentsDataNeedsRefresh = true; },
+            delegate(ReferenceMarkFilter NewSelection, ReferenceMarkFilter OldSelection) { referencePossibleOpponentsDataNeedsRefresh = true; },
             delegate(ReferenceMarkFilter Item, bool IsForExpandedList) {return Language.Current.GetValue("ReferenceMarkFilter_" + Item); }));
         referenceMarkFilterSelect.SetSelectedItem(ReferenceMarkFilter.NoFilter);
         AddControlToCurrentTab(AddLabel(20, 20, "")); 
@@ -319,7 +319,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             categoryFilterList.Add((ReferenceCategoryFilter)i);
         AddControlToCurrentTab(AddLabel(55, 40, Language.Current.GetValue("Reference_referenceCategoryFilterSelect")));
         AddControlToCurrentTab(referenceCategoryFilterSelect = AddSingleSelect(200, 26, categoryFilterList,
-            delegate(ReferenceCategoryFilter A_1, ReferenceCategoryFilter A_2) { referencePossibleOpponentsDataNeedsRefresh = true; },
+            delegate(ReferenceCategoryFilter NewSelection, ReferenceCategoryFilter OldSelection) { referencePossibleOpponentsDataNeedsRefresh = true; },
             delegate(ReferenceCategoryFilter Item, bool IsForExpandedList) {return Language.Current.GetValue("ReferenceCategory_" + Item); }));
         referenceCategoryFilterSelect.SetSelectedItem(ReferenceCategoryFilter.NonWarheadCombatants);
         AddControlToCurrentTab(AddLabel(20, 20, "")); 
@@ -329,7 +329,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
             scopeFilterList.Add((ReferenceScopeFilter)i);
         AddControlToCurrentTab(AddLabel(50, 40, Language.Current.GetValue("Reference_referenceScopeSelect")));
         AddControlToCurrentTab(referenceScopeFilterSelect = AddSingleSelect(200, 26, scopeFilterList,
-            delegate(ReferenceScopeFilter A_1, ReferenceScopeFilter A_2) { referencePossibleOpponentsDataNeedsRefresh = true; },
+            delegate(ReferenceScopeFilter NewSelection, ReferenceScopeFilter OldSelection) { referencePossibleOpponentsDataNeedsRefresh = true; },
             delegate(ReferenceScopeFilter Item, bool IsForExpandedList) {return Language.Current.GetValue("ReferenceScope_" + Item); }));
         referenceScopeFilterSelect.SetSelectedItem(ReferenceScopeFilter.ShipsICanBuild);
         EndRow();
