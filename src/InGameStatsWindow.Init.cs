@@ -8,10 +8,9 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
     protected override void SubclassInit()
     {
         BeginRow();
-        // Builds every tab button in enum order, covering values 0 through 11. Any new tab value
-        // at 12 or above gets no button unless this bound is raised, and tabButtons must have room
-        // for each value used as an index.
-        for (StatsWindowTab tab = StatsWindowTab.Scores; (int)tab < 12; tab++)
+        // Builds every tab button in enum order, one for each value below Length. tabButtons must
+        // have room for each value used as an index.
+        for (StatsWindowTab tab = StatsWindowTab.Scores; (int)tab < (int)StatsWindowTab.Length; tab++)
         {
             // StatsMilitary and every tab after it go on a second row of buttons, so the position
             // of StatsMilitary in the enum decides where the button rows split.
@@ -290,10 +289,10 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         AddControlToCurrentTab(AddLabel(20, 20, "")); 
 
         List<ReferenceComparisonType> comparisonTypeList = new List<ReferenceComparisonType>();
-        // The loop bounds in this group, 4, 7, 7 and 10, must equal the number of values in each
-        // enum, because every value is built by casting an int. A larger bound would add labels
-        // for values that do not exist.
-        for ( int i = 0; i < 4; i++ )
+        // Each list in this group is built by casting every int below the enum's Length member,
+        // so values placed after Length (such as ReferenceComparisonType.Count and ThreatRange)
+        // are not listed.
+        for ( int i = 0; i < (int)ReferenceComparisonType.Length; i++ )
             comparisonTypeList.Add((ReferenceComparisonType)i);
         AddControlToCurrentTab(AddLabel(80, 40, Language.Current.GetValue("Reference_referenceComparisonTypeSelect")));
         AddControlToCurrentTab(referenceComparisonTypeSelect = AddSingleSelect(200, 26, comparisonTypeList,
@@ -305,7 +304,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         BeginRow();
 
         List<ReferenceMarkFilter> markFilterList = new List<ReferenceMarkFilter>();
-        for ( int i = 0; i < 7; i++ )
+        for ( int i = 0; i < (int)ReferenceMarkFilter.Length; i++ )
             markFilterList.Add((ReferenceMarkFilter)i);
         AddControlToCurrentTab(AddLabel(50, 40, Language.Current.GetValue("Reference_referenceMarkFilterSelect")));
         AddControlToCurrentTab(referenceMarkFilterSelect = AddSingleSelect(200, 26, markFilterList,
@@ -315,7 +314,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         AddControlToCurrentTab(AddLabel(20, 20, "")); 
 
         List<ReferenceCategoryFilter> categoryFilterList = new List<ReferenceCategoryFilter>();
-        for ( int i = 0; i < 7; i++ )
+        for ( int i = 0; i < (int)ReferenceCategoryFilter.Length; i++ )
             categoryFilterList.Add((ReferenceCategoryFilter)i);
         AddControlToCurrentTab(AddLabel(55, 40, Language.Current.GetValue("Reference_referenceCategoryFilterSelect")));
         AddControlToCurrentTab(referenceCategoryFilterSelect = AddSingleSelect(200, 26, categoryFilterList,
@@ -325,7 +324,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
         AddControlToCurrentTab(AddLabel(20, 20, "")); 
 
         List<ReferenceScopeFilter> scopeFilterList = new List<ReferenceScopeFilter>();
-        for ( int i = 0; i < 10; i++ )
+        for ( int i = 0; i < (int)ReferenceScopeFilter.Length; i++ )
             scopeFilterList.Add((ReferenceScopeFilter)i);
         AddControlToCurrentTab(AddLabel(50, 40, Language.Current.GetValue("Reference_referenceScopeSelect")));
         AddControlToCurrentTab(referenceScopeFilterSelect = AddSingleSelect(200, 26, scopeFilterList,
