@@ -16,7 +16,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow {
     protected override bool SubclassPreRender()
     {
         this.CenterWindow();
-        this.SetY((int)ResourceWindow.Instance.Bounds.yMax + MAX_ROWS_PER_PAGE);
+        this.SetY((int)ResourceWindow.Instance.Bounds.yMax + 15);
         if(CurrentTab == InGameStatsWindow.StatsWindowTab.ResourceFlowBreakout)
         {
             bool isSummaryMode = this.resourceFlowBreakoutSummaryModeToggle.GetIsOn();
