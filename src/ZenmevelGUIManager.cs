@@ -159,7 +159,7 @@ public partial class ZenmevelGUIManager {
 		NextWindowIDsByTier[ (int)Tier ] = NextWindowIDsByTier[ (int)Tier ] + 1;
 		return result;
 	}
-	public bool GetHasOpenWindow( bool IncludePaletteStyleWindows, bool IncludeWindowsThatAllowTitleScreenWindowOpeningButtons, bool IncludeWindwosThatAllowSettingsButton ) {
+	public bool GetHasOpenWindow( bool IncludePaletteStyleWindows, bool IncludeWindowsThatAllowTitleScreenWindowOpeningButtons, bool IncludeWindowsThatAllowSettingsButton ) {
 		for ( int i = 0; i < AllWindows.Count; i++ ) {
 			AbstractZenmevelWindow w = AllWindows[i];
 			// Tooltip-style windows never count. Each flag set to false excludes windows that have
@@ -167,7 +167,7 @@ public partial class ZenmevelGUIManager {
 			if ( w.ShouldBeDrawnNextGUIFrame && !w.IsTooltipStyleWindow && 
 				( IncludePaletteStyleWindows || !w.IsPaletteStyleWindow ) &&
 				( IncludeWindowsThatAllowTitleScreenWindowOpeningButtons || !w.AllowsTitleScreenWindowOpeningButtons ) &&
-                !( !IncludeWindwosThatAllowSettingsButton && w.AllowsSettingsButton ) )
+                !( !IncludeWindowsThatAllowSettingsButton && w.AllowsSettingsButton ) )
                 return true;
 		}
 		return false;
@@ -624,9 +624,9 @@ public partial class ZenmevelGUIManager {
 				//try putting it on above the cursor, 
 				//ASSUMING that it can just barely fit there
 				//if it can't fit, just leave it where it is
-				float prob = mousePos.y - 30 - tooltipWindowBoxBounds.height;
-				if ( prob > 0 )
-					tooltipWindowBoxBounds.y = prob;
+				float yAboveCursor = mousePos.y - 30 - tooltipWindowBoxBounds.height;
+				if ( yAboveCursor > 0 )
+					tooltipWindowBoxBounds.y = yAboveCursor;
 			}
 		}
 
