@@ -37,7 +37,7 @@ public class PlanetUnitRollup
         PlanetUnitRollup.workingRanges.Clear();
         // When the planet has AI gravity jammers, only units that pass GetIsOnPlayersTeam(8) take
         // part in the check below. All others keep their previous redundancy flag.
-        bool flag = this.Planet != null && this.Planet.FgAIGravityJammers.Count > 0;
+        bool planetHasAIGravityJammers = this.Planet != null && this.Planet.FgAIGravityJammers.Count > 0;
         for (int i = 0; i < this.EnemyGravitations.Count; i++)
         {
             ForegroundObject foregroundObject = this.EnemyGravitations[i];
@@ -45,13 +45,13 @@ public class PlanetUnitRollup
             // entirely, so their IsFunctionRedundant flag is left unchanged rather than reset.
             if (!((!foregroundObject.IsBuyQueueEnabled || foregroundObject.ParalysisSeconds > 0) || foregroundObject.HasSupply == false))
             {
-                if (!flag || foregroundObject.GetIsOnPlayersTeam(8))
+                if (!planetHasAIGravityJammers || foregroundObject.GetIsOnPlayersTeam(8))
                 {
                     foregroundObject.IsFunctionRedundant = false;
                     // The unit type number is stored in RangeData.Radius. Ranges are matched by
                     // type, not by any distance value, so two units only shadow each other when
                     // they are of the same type.
-                    int num = (int)foregroundObject.UnitData.Immutable.Type;
+                    int typeNumber = (int)foregroundObject.UnitData.Immutable.Type;
                     // List order decides which unit survives. The first unit of a type at a spot
                     // registers a range, and later units of that type within LoneUnitRadius of it
                     // are flagged redundant. For example, with units A, B and C of one type where
@@ -60,7 +60,7 @@ public class PlanetUnitRollup
                     for (int j = 0; j < PlanetUnitRollup.workingRanges.Count; j++)
                     {
                         RangeData rangeData = PlanetUnitRollup.workingRanges[j];
-                        if (rangeData.Radius == num)
+                        if (rangeData.Radius == typeNumber)
                         {
                             // The radius used is the current unit's LoneUnitRadius, measured
                             // against the centre of the range that was registered first.
@@ -914,16 +914,16 @@ public class PlanetUnitRollup
 	{
 		List<ForegroundObject> shipsOfType = AlliedShipsByType[(int)Type];
 		if (shipsOfType == null) return 0;
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < shipsOfType.Count; i++)
 		{
 			var Unit = shipsOfType[i];
 			if (Unit.AIBehaviorType == AIBehaviorType.PlantaryRoamer || (Unit.GuardingObject != null && Unit.CoordinatingShip == null))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 	/// <summary>
 	/// Narrows the allied per-type list to a single owning player. Returns zero when the type has
@@ -933,14 +933,14 @@ public class PlanetUnitRollup
 	{
 		List<ForegroundObject> shipsOfType = AlliedShipsByType[(int)Type];
 		if (shipsOfType == null) return 0;
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < shipsOfType.Count; i++)
 		{
 			var Unit = shipsOfType[i];
 			if (Unit.UnitData.PlayerNumber == PlayerNumber)
-				num++;
+				count++;
 		}
-		return num;
+		return count;
 	}
 
 	public int GetNumberOfAlliedShipsOfType(ForegroundObjectType Type)
@@ -1292,11 +1292,11 @@ public class PlanetUnitRollup
 	{
 		if (Dictionary != null)
 		{
-			int[] array = new int[Dictionary.Keys.Count];
-			Dictionary.Keys.CopyTo(array, 0);
-			for (int i = 0; i < array.Length; i++)
+			int[] keys = new int[Dictionary.Keys.Count];
+			Dictionary.Keys.CopyTo(keys, 0);
+			for (int i = 0; i < keys.Length; i++)
 			{
-				Dictionary[array[i]] = null;
+				Dictionary[keys[i]] = null;
 			}
 			Dictionary.Clear();
 		}
