@@ -123,7 +123,7 @@ public class SelectionDescriptionWindow : AbstractZenmevelWindow {
                 return content;
             } );
         this.buttonSet.AlwaysShowScrollbar = false;
-        this.buttonSet.SetGetGUIStyleForItemDelegate((ForegroundUnitType A_0) => {
+        this.buttonSet.SetGetGUIStyleForItemDelegate((ForegroundUnitType Item) => {
             return MainCameraLogic.Instance.CurrentSkin.customStyles[1];
         });
 
