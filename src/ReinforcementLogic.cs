@@ -246,7 +246,7 @@ public static class ReinforcementLogic
                 // This logging pass repeats the skip rule and priority bonuses from the selection
                 // loop above, so it must be kept in step with that loop by hand.
                 int skippedCount = 0;
-                bool hasSeenSort2Priing = false;
+                bool hasSeenAlertedPlanet = false;
                 bool hasDoneShowNotAlertedLine = false;
                 for ( int sort = 0; sort < 2; sort++ )
                 {
@@ -273,10 +273,10 @@ public static class ReinforcementLogic
                             continue;
                         }
 
-                        if ( hasSeenSort2Priing == true && hasDoneShowNotAlertedLine == false && !planet.IsLikelyToReinforce )
+                        if ( hasSeenAlertedPlanet == true && hasDoneShowNotAlertedLine == false && !planet.IsLikelyToReinforce )
                             Player.tempBuffer_ReinforcementsLoggingMainThread.Add( "= (if it gets down here and was able to reinforce any of them, it goes back to the top of the list and tries them again.)" ).Add( Environment.NewLine );
 
-                        hasSeenSort2Priing = hasSeenSort2Priing || planet.IsLikelyToReinforce;
+                        hasSeenAlertedPlanet = hasSeenAlertedPlanet || planet.IsLikelyToReinforce;
                         hasDoneShowNotAlertedLine = hasDoneShowNotAlertedLine || !planet.IsLikelyToReinforce;
 
                         if ( hasDoneShowNotAlertedLine == true && planet.IsLikelyToReinforce )
