@@ -76,23 +76,23 @@ public partial class OffroadScenario
                     int wide_range_maximum_angle = 25;
                     int wide_range = marauderZoneRange / 2;
                     FInt angleFromWormhole;
-                    ZenmevelPoint bodyOfferPoint;
-                    ZenmevelPoint offerPoint;
+                    ZenmevelPoint ringBaseLocation;
+                    ZenmevelPoint midpointBaseLocation;
 
                     // Each satellite pair has a base on the ring plus a second base at the
                     // midpoint between the ring base and the center. This fills in the line
                     // between them.
                     angleFromWormhole = this.SafeAddAngle( angleToHead, Random.Next( tight_range_minimum_angle, tight_range_maximum_angle ) );
-                    bodyOfferPoint = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, tight_range, angleFromWormhole );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, bodyOfferPoint, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
-                    // offerPoint starts from the zero point and then has both coordinates
+                    ringBaseLocation = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, tight_range, angleFromWormhole );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, ringBaseLocation, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
+                    // midpointBaseLocation starts from the zero point and then has both coordinates
                     // overwritten, so only the averaged midpoint is kept.
-                    offerPoint = ZenmevelPoint.ZeroZeroInstance;
+                    midpointBaseLocation = ZenmevelPoint.ZeroZeroInstance;
                     // This is integer division, so a midpoint between odd-summed coordinates
                     // rounds toward zero. For example, X values 0 and 20001 give 10000.
-                    offerPoint.X = ( wormhole.LocationCenter.X + bodyOfferPoint.X ) / 2;
-                    offerPoint.Y = ( wormhole.LocationCenter.Y + bodyOfferPoint.Y ) / 2;
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offerPoint, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
+                    midpointBaseLocation.X = ( wormhole.LocationCenter.X + ringBaseLocation.X ) / 2;
+                    midpointBaseLocation.Y = ( wormhole.LocationCenter.Y + ringBaseLocation.Y ) / 2;
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, midpointBaseLocation, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
 
                     // The mid cluster swings to the positive side of the heading by roughly 45 to
                     // 55 degrees.
@@ -101,12 +101,12 @@ public partial class OffroadScenario
                     // of through SafeAddAngle.
                     if ( angleFromWormhole > 360 )
                         angleFromWormhole -= 360;
-                    bodyOfferPoint = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, mid_range, angleFromWormhole );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, bodyOfferPoint, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
-                    offerPoint = ZenmevelPoint.ZeroZeroInstance;
-                    offerPoint.X = ( wormhole.LocationCenter.X + bodyOfferPoint.X ) / 2;
-                    offerPoint.Y = ( wormhole.LocationCenter.Y + bodyOfferPoint.Y ) / 2;
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offerPoint, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
+                    ringBaseLocation = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, mid_range, angleFromWormhole );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, ringBaseLocation, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
+                    midpointBaseLocation = ZenmevelPoint.ZeroZeroInstance;
+                    midpointBaseLocation.X = ( wormhole.LocationCenter.X + ringBaseLocation.X ) / 2;
+                    midpointBaseLocation.Y = ( wormhole.LocationCenter.Y + ringBaseLocation.Y ) / 2;
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, midpointBaseLocation, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
 
                     // The wide cluster swings to the negative side, so it lands opposite the mid
                     // cluster around the heading.
@@ -115,12 +115,12 @@ public partial class OffroadScenario
                     // range.
                     if ( angleFromWormhole < 0 )
                         angleFromWormhole += 360;
-                    bodyOfferPoint = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, wide_range, angleFromWormhole );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, bodyOfferPoint, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
-                    offerPoint = ZenmevelPoint.ZeroZeroInstance;
-                    offerPoint.X = ( wormhole.LocationCenter.X + bodyOfferPoint.X ) / 2;
-                    offerPoint.Y = ( wormhole.LocationCenter.Y + bodyOfferPoint.Y ) / 2;
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offerPoint, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
+                    ringBaseLocation = Mat.GetPointFromCircleCenter( wormhole.LocationCenter, wide_range, angleFromWormhole );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, ringBaseLocation, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
+                    midpointBaseLocation = ZenmevelPoint.ZeroZeroInstance;
+                    midpointBaseLocation.X = ( wormhole.LocationCenter.X + ringBaseLocation.X ) / 2;
+                    midpointBaseLocation.Y = ( wormhole.LocationCenter.Y + ringBaseLocation.Y ) / 2;
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, midpointBaseLocation, ForegroundObjectType.HumanMinerStarbaseSmall, 1 );
 
                     // The marauder capital is placed before its satellites. The satellites below
                     // are measured from it, not from the wormhole.
@@ -137,32 +137,32 @@ public partial class OffroadScenario
                     angleFromWormhole = angleToHead + Random.Next( tight_range_minimum_angle, tight_range_maximum_angle );
                     if ( angleFromWormhole > 360 )
                         angleFromWormhole -= 360;
-                    bodyOfferPoint = Mat.GetPointFromCircleCenter( forwardOfWormholeTarget, tight_range, angleFromWormhole );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, bodyOfferPoint, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
-                    offerPoint = ZenmevelPoint.ZeroZeroInstance;
-                    offerPoint.X = ( forwardOfWormholeTarget.X + bodyOfferPoint.X ) / 2;
-                    offerPoint.Y = ( forwardOfWormholeTarget.Y + bodyOfferPoint.Y ) / 2;
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offerPoint, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
+                    ringBaseLocation = Mat.GetPointFromCircleCenter( forwardOfWormholeTarget, tight_range, angleFromWormhole );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, ringBaseLocation, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
+                    midpointBaseLocation = ZenmevelPoint.ZeroZeroInstance;
+                    midpointBaseLocation.X = ( forwardOfWormholeTarget.X + ringBaseLocation.X ) / 2;
+                    midpointBaseLocation.Y = ( forwardOfWormholeTarget.Y + ringBaseLocation.Y ) / 2;
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, midpointBaseLocation, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
 
                     angleFromWormhole = angleToHead + Random.Next( mid_range_minimum_angle, mid_range_maximum_angle );
                     if ( angleFromWormhole > 360 )
                         angleFromWormhole -= 360;
-                    bodyOfferPoint = Mat.GetPointFromCircleCenter( forwardOfWormholeTarget, mid_range, angleFromWormhole );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, bodyOfferPoint, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
-                    offerPoint = ZenmevelPoint.ZeroZeroInstance;
-                    offerPoint.X = ( forwardOfWormholeTarget.X + bodyOfferPoint.X ) / 2;
-                    offerPoint.Y = ( forwardOfWormholeTarget.Y + bodyOfferPoint.Y ) / 2;
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offerPoint, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
+                    ringBaseLocation = Mat.GetPointFromCircleCenter( forwardOfWormholeTarget, mid_range, angleFromWormhole );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, ringBaseLocation, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
+                    midpointBaseLocation = ZenmevelPoint.ZeroZeroInstance;
+                    midpointBaseLocation.X = ( forwardOfWormholeTarget.X + ringBaseLocation.X ) / 2;
+                    midpointBaseLocation.Y = ( forwardOfWormholeTarget.Y + ringBaseLocation.Y ) / 2;
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, midpointBaseLocation, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
 
                     angleFromWormhole = angleToHead - Random.Next( wide_range_minimum_angle, wide_range_maximum_angle );
                     if ( angleFromWormhole < 0 )
                         angleFromWormhole += 360;
-                    bodyOfferPoint = Mat.GetPointFromCircleCenter( forwardOfWormholeTarget, wide_range, angleFromWormhole );
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, bodyOfferPoint, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
-                    offerPoint = ZenmevelPoint.ZeroZeroInstance;
-                    offerPoint.X = ( forwardOfWormholeTarget.X + bodyOfferPoint.X ) / 2;
-                    offerPoint.Y = ( forwardOfWormholeTarget.Y + bodyOfferPoint.Y ) / 2;
-                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, offerPoint, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
+                    ringBaseLocation = Mat.GetPointFromCircleCenter( forwardOfWormholeTarget, wide_range, angleFromWormhole );
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, ringBaseLocation, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
+                    midpointBaseLocation = ZenmevelPoint.ZeroZeroInstance;
+                    midpointBaseLocation.X = ( forwardOfWormholeTarget.X + ringBaseLocation.X ) / 2;
+                    midpointBaseLocation.Y = ( forwardOfWormholeTarget.Y + ringBaseLocation.Y ) / 2;
+                    this.Helper_SpawnMinorFactionOrFirstNormalPlayerUnit( Planet, midpointBaseLocation, ForegroundObjectType.HumanMarauderStarbaseSmall, 1 );
                 }
                 break;
             case OffroadScenarioType.ZenithRefugeesVsNeinzulAstridsVsDarkSpire:
