@@ -159,15 +159,15 @@ public static class ShapeMoveFunctions {
 		run = sin * distanceToUse;
 
 		bool gatherNewPoints = false;
-		ZenmevelPoint prunedPoint;
+		ZenmevelPoint stepOffset;
 		while ( !gatherNewPoints ) {
-			prunedPoint.X = (int)rise;
-			prunedPoint.Y = (int)run;
+			stepOffset.X = (int)rise;
+			stepOffset.Y = (int)run;
 			gatherNewPoints = false;
-			if ( Mat.DistanceBetweenPoints( ZenmevelPoint.ZeroZeroInstance, prunedPoint ) > NecessaryDistanceBetweenPoints ) {
-				prunedPoint.X = (int)( rise * 2d );
-				prunedPoint.Y = (int)( run * 2d );
-				if ( Mat.DistanceBetweenPoints( ZenmevelPoint.ZeroZeroInstance, prunedPoint ) > NecessaryDistanceBetweenPoints * 2 )
+			if ( Mat.DistanceBetweenPoints( ZenmevelPoint.ZeroZeroInstance, stepOffset ) > NecessaryDistanceBetweenPoints ) {
+				stepOffset.X = (int)( rise * 2d );
+				stepOffset.Y = (int)( run * 2d );
+				if ( Mat.DistanceBetweenPoints( ZenmevelPoint.ZeroZeroInstance, stepOffset ) > NecessaryDistanceBetweenPoints * 2 )
 					gatherNewPoints = true;
 			}
 			if ( !gatherNewPoints ) {
@@ -212,23 +212,23 @@ public static class ShapeMoveFunctions {
 		bool isRight = EndingPoint.X > StartingPoint.X; //going to the right?
 		bool isUp = EndingPoint.Y > StartingPoint.Y; //going to the up?
 
-		ZenmevelPoint portableGadget;
+		ZenmevelPoint candidatePoint;
 		for ( int i = 0; i < ExactPointsRequired; i++ ) {
-			portableGadget.X = StartingPoint.X + (int)System.Math.Round( rise * i, 0 );
-			portableGadget.Y = StartingPoint.Y + (int)System.Math.Round( run * i, 0 );
+			candidatePoint.X = StartingPoint.X + (int)System.Math.Round( rise * i, 0 );
+			candidatePoint.Y = StartingPoint.Y + (int)System.Math.Round( run * i, 0 );
 			// Points past the endpoint on either axis are skipped rather than clamped, so fewer
 			// than ExactPointsRequired may be added.
-			if ( isRight && portableGadget.X > EndingPoint.X ) {
+			if ( isRight && candidatePoint.X > EndingPoint.X ) {
                 continue;
-			} else if ( !isRight && portableGadget.X < EndingPoint.X ) {
+			} else if ( !isRight && candidatePoint.X < EndingPoint.X ) {
                 continue;
-			} else if ( isUp && portableGadget.Y > EndingPoint.Y ) {
+			} else if ( isUp && candidatePoint.Y > EndingPoint.Y ) {
                 continue;
-			} else if ( !isUp && portableGadget.Y < EndingPoint.Y ) {
+			} else if ( !isUp && candidatePoint.Y < EndingPoint.Y ) {
                 continue;
 			}
             
-            listToFill.Add( portableGadget );
+            listToFill.Add( candidatePoint );
         }
 	}
 
