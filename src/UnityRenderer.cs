@@ -110,7 +110,7 @@ public class UnityRenderer {
         if (RotationDegrees < 0)
             RotationDegrees += 360;
 
-        Vector3 channelSeries;
+        Vector3 scaleVector;
         float renderScale = 1.0f;
         if (UseRenderScale) {
             renderScale = this.RenderScale;
@@ -120,9 +120,9 @@ public class UnityRenderer {
             // screen origin instead of each sprite shrinking in place.
             X = Mathf.RoundToInt(X * renderScale);
             Y = Mathf.RoundToInt(Y * renderScale);
-            channelSeries = new Vector3(renderScale, renderScale, 1);
+            scaleVector = new Vector3(renderScale, renderScale, 1);
         } else {
-            channelSeries = new Vector3(1, 1, 1);
+            scaleVector = new Vector3(1, 1, 1);
         }
         float spriteHalfHeight = Img.SpriteHalfHeight;
         float spriteHalfWidth = Img.SpriteHalfWidth;
@@ -228,7 +228,7 @@ public class UnityRenderer {
                     finalShader,
                     pos,
                     rotation,
-                    channelSeries,
+                    scaleVector,
                     DiffuseColor,
                     NextHueShift
                 );
@@ -240,7 +240,7 @@ public class UnityRenderer {
                     finalShader,
                     pos,
                     rotation,
-                    channelSeries,
+                    scaleVector,
                     DiffuseColor,
                     FlipX,
                     FlipY,
@@ -255,7 +255,7 @@ public class UnityRenderer {
                     finalShader,
                     pos,
                     rotation,
-                    channelSeries,
+                    scaleVector,
                     DiffuseColor,
                     FlipX,
                     FlipY,
@@ -275,7 +275,7 @@ public class UnityRenderer {
                     finalShader,
                     pos,
                     rotation,
-                    channelSeries,
+                    scaleVector,
                     DiffuseColor,
                     FlipX,
                     FlipY,
@@ -353,7 +353,7 @@ public class UnityRenderer {
         // draws the image at twice its size with the same centre anchoring.
         float spriteHalfWidth = Img.SpriteHalfWidth * Scale;
         float spriteHalfHeight = Img.SpriteHalfHeight * Scale;
-        Vector3 channelSeries;
+        Vector3 scaleVector;
         if (UseRenderScale) {
             spriteHalfWidth *= RenderScale;
             spriteHalfHeight *= RenderScale;
@@ -361,9 +361,9 @@ public class UnityRenderer {
             // matches the integer overload.
             X = Mathf.RoundToInt(X * RenderScale);
             Y = Mathf.RoundToInt(Y * RenderScale);
-            channelSeries = new Vector3(RenderScale * Scale, RenderScale * Scale, 1);
+            scaleVector = new Vector3(RenderScale * Scale, RenderScale * Scale, 1);
         } else {
-            channelSeries = new Vector3(Scale, Scale, 1);
+            scaleVector = new Vector3(Scale, Scale, 1);
         }
 
         float fx = 0f;
@@ -429,7 +429,7 @@ public class UnityRenderer {
             finalShader,
             pos,
             rotation,
-            channelSeries,
+            scaleVector,
             DiffuseColor,
             NextHueShift
         );
