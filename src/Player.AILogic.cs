@@ -160,13 +160,13 @@ using Zenmevel.Assets.Planets;
                                     GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, false );
                                     command.Fill( new object[]
                                     {
-                                        (int)-1, //dev account
+                                        -1, //dev account
                                         (int)spawnType,//testToCreate
-                                        (int)Number,//playerNumber
-                                        (int)spawnPlanet.PlanetNumber,//faux targetPlanet number
-                                        (int)Configuration.NonSimRandom.Next( 4000, 10000), //faux locationX
-                                        (int)Configuration.NonSimRandom.Next( 4000, 10000), //faux locationY
-                                        (int)-33 //code
+                                        Number,//playerNumber
+                                        spawnPlanet.PlanetNumber,//faux targetPlanet number
+                                        Configuration.NonSimRandom.Next( 4000, 10000), //faux locationX
+                                        Configuration.NonSimRandom.Next( 4000, 10000), //faux locationY
+                                        -33 //code
                                     } );
                                     Game.Instance.RequestGameCommand( command );
                                 }
@@ -263,13 +263,13 @@ using Zenmevel.Assets.Planets;
                                 GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, false );
                                 command.Fill( new object[]
                                 {
-                                    (int)-1, //dev account
+                                    -1, //dev account
                                     (int)spawnType,//testToCreate
-                                    (int)Number,//playerNumber
-                                    (int)planet.PlanetNumber,//faux targetPlanet number
-                                    (int)Configuration.NonSimRandom.Next( 4000, 10000), //faux locationX
-                                    (int)Configuration.NonSimRandom.Next( 4000, 10000), //faux locationY
-                                    (int)-460 //code
+                                    Number,//playerNumber
+                                    planet.PlanetNumber,//faux targetPlanet number
+                                    Configuration.NonSimRandom.Next( 4000, 10000), //faux locationX
+                                    Configuration.NonSimRandom.Next( 4000, 10000), //faux locationY
+                                    -460 //code
                                 } );
                                 Game.Instance.RequestGameCommand( command );
                             }
@@ -347,13 +347,13 @@ using Zenmevel.Assets.Planets;
                                 GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, false );
                                 command.Fill( new object[]
                                 {
-                                    (int)-1, //dev account
+                                    -1, //dev account
                                     (int)spawnType,//testToCreate
-                                    (int)Number,//playerNumber
-                                    (int)planet.PlanetNumber,//faux targetPlanet number
-                                    (int)Configuration.NonSimRandom.Next( 4000, 10000), //faux locationX
-                                    (int)Configuration.NonSimRandom.Next( 4000, 10000), //faux locationY
-                                    (int)-570 //code
+                                    Number,//playerNumber
+                                    planet.PlanetNumber,//faux targetPlanet number
+                                    Configuration.NonSimRandom.Next( 4000, 10000), //faux locationX
+                                    Configuration.NonSimRandom.Next( 4000, 10000), //faux locationY
+                                    -570 //code
                                 } );
                                 Game.Instance.RequestGameCommand( command );
                             }
@@ -466,13 +466,13 @@ using Zenmevel.Assets.Planets;
                     GameCommand command = GameCommand.Create( GameCommandType.AIBuyShip, false );
                     command.Fill( new object[]
                     {
-                        (int)-1, //dev account
+                        -1, //dev account
                         (int)placementType,//testToCreate
-                        (int)Number,//playerNumber
-                        (int)heroPlanet.PlanetNumber,//faux targetPlanet number
+                        Number,//playerNumber
+                        heroPlanet.PlanetNumber,//faux targetPlanet number
                         point.X, //faux locationX
                         point.Y, //faux locationY
-                        (int)-1 //code
+                        -1 //code
                     } );
                     Game.Instance.RequestGameCommand( command );
                 }
