@@ -589,11 +589,11 @@ using Zenmevel.HotM.ExternalVis;
                     if (AIPlayerToUse.AIDifficulty >= DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS)
                         DifficultyMultiplier = Mat.One;
                     else if (AIPlayerToUse.AIDifficulty >= 9)
-                        DifficultyMultiplier = (FInt)0.7 + (FInt)0.3 * (FInt)(AIPlayerToUse.AIDifficulty - 9);
+                        DifficultyMultiplier = (FInt)0.7 + (FInt)0.3 * (AIPlayerToUse.AIDifficulty - 9);
                     else if (AIPlayerToUse.AIDifficulty >= 8)
-                        DifficultyMultiplier = (FInt)0.5 + (FInt)0.2 * (FInt)(AIPlayerToUse.AIDifficulty - 8);
+                        DifficultyMultiplier = (FInt)0.5 + (FInt)0.2 * (AIPlayerToUse.AIDifficulty - 8);
                     else if (AIPlayerToUse.AIDifficulty >= 7)
-                        DifficultyMultiplier = (FInt)0.35 + (FInt)0.15 * (FInt)(AIPlayerToUse.AIDifficulty - 7);
+                        DifficultyMultiplier = (FInt)0.35 + (FInt)0.15 * (AIPlayerToUse.AIDifficulty - 7);
                     else
                         DifficultyMultiplier = ((FInt)0.05) * AIPlayerToUse.AIDifficulty;
 
