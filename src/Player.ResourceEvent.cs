@@ -751,12 +751,12 @@ using Zenmevel.Games400BC;
                                                 WaveLogic.TriggerNormalWave(this, ForegroundObjectType.None, targetPlanetID, Game.Instance.GameSecond + 240, false, Mat.One * GetBaseWaveStrength(null), true, -1, Language.Current.GetValue("HackingWave"), WaveOverrideType.None);
                                                 break;
                                             case Hacking_WildRollResultType.TriggerMiniExo:
-                                                EventAttackLogic.Instance.TriggerQuickExo(5000, false, (Planet)null);
+                                                EventAttackLogic.Instance.TriggerQuickExo(5000, false, null);
                                                 TextLine textLine = new TextLine("", Language.Current.GetValue("HackingResponse_SmallExo"), FontType.ChatText, ColorMath.LightRed);
                                                 ZenmevelGUIManager.Instance.AddLocalMessage(textLine);
                                                 break;
                                             case Hacking_WildRollResultType.TriggerExo:
-                                                EventAttackLogic.Instance.TriggerQuickExo(25000, false, (Planet)null);
+                                                EventAttackLogic.Instance.TriggerQuickExo(25000, false, null);
                                                 textLine = new TextLine("", Language.Current.GetValue("HackingResponse_NonSmallExo"), FontType.ChatText, ColorMath.LightRed);
                                                 ZenmevelGUIManager.Instance.AddLocalMessage(textLine);
                                                 break;
