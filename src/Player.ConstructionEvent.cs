@@ -965,7 +965,7 @@ public partial class Player
                 // The array index is cast to AIPlot, so plot entries must line up with the enum
                 // order. Entries below 1 queue nothing.
                 if (Game.Instance.Options.FirstAIPlayerPlots[i] >= 1)
-                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot,(int)Number, (AIPlot)i, Game.Instance.Options.FirstAIPlayerPlots[i]));
+                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot,Number, (AIPlot)i, Game.Instance.Options.FirstAIPlayerPlots[i]));
             }
         }
         else if (Number == (int)PlayerEnum.S1_NeinzulQPlayer)
@@ -973,7 +973,7 @@ public partial class Player
             for (int i = 0; i < Game.Instance.Options.SecondAIPlayerPlots.Length; i++)
             {
                 if (Game.Instance.Options.SecondAIPlayerPlots[i] >= 1)
-                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot, (int)Number, (AIPlot)i, Game.Instance.Options.SecondAIPlayerPlots[i]));
+                    AILoop.Instance.QueueAICommand(AICommand.Create(AICommandType.AddPlot, Number, (AIPlot)i, Game.Instance.Options.SecondAIPlayerPlots[i]));
             }
         }
     }

@@ -588,7 +588,7 @@ public partial class Player {
                     sb.Append(':');
                 sb.Append((int)pair.Key)
                   .Append(",")
-                  .Append((int)pair.Value);
+                  .Append(pair.Value);
             }
             if (sb.Length > 0)
                 this.AddStateStringValueByStringBuilder(Builder, startingBuilderLength, "29", sb);

@@ -483,7 +483,7 @@ public partial class Player {
         // 3*halfTime. Longer intervals are progressively less likely.
         while ( !valid ) {
             seed += crossPlanetInterval;
-            int result = (Int32)Game.Instance.GameRandomSim.Next( 0, halfTime * 3 );
+            int result = Game.Instance.GameRandomSim.Next( 0, halfTime * 3 );
             if ( result < seed ) valid = true;
         }
         return seed;
