@@ -294,7 +294,6 @@ public partial class Planet
                 }                
                 p.DestroyPlanet( true, true, true, true, true, true, true );                
 
-                //Suggestion #286
                 if ( p == Game.Instance.LocalCurrentPlanetNonSim )
                 {
                     if ( PlanetToSetPlayerTo != null &&
