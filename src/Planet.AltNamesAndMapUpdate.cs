@@ -201,12 +201,12 @@ public partial class Planet {
 		else
 			this.DisplayOnly_EffectiveGalaxyLocationCenter = this.DisplayOnly_AlternateGalaxyLayoutLocationCenters[ Game.Instance.IndexOfAlternateGalaxyLayoutViewInUseByLocalPlayer ];
 
-		// The lobby map takes off a 30 unit margin and shifts Y by the maximum layout count, while
+		// The lobby map takes off a 30 unit margin and adds 10 to Y, while
 		// the main map adds a 15 unit margin after scaling.
 		if ( LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame )
 			this.DisplayOnly_EffectiveGalaxyLocationCenter = ZenmevelPoint.Create(
 				((this.DisplayOnly_EffectiveGalaxyLocationCenter.X - 30) / Game.Instance.WidthScaleFGalaxyLobby).IntValue, 
-				Planet.DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS + ((this.DisplayOnly_EffectiveGalaxyLocationCenter.Y - 30) / Game.Instance.HeightScaleFGalaxyLobby).IntValue );
+				10 + ((this.DisplayOnly_EffectiveGalaxyLocationCenter.Y - 30) / Game.Instance.HeightScaleFGalaxyLobby).IntValue );
 		else
 			this.DisplayOnly_EffectiveGalaxyLocationCenter = ZenmevelPoint.Create( 15 + (this.DisplayOnly_EffectiveGalaxyLocationCenter.X / Game.Instance.WidthScaleFGalaxy).IntValue
 				,15 + (this.DisplayOnly_EffectiveGalaxyLocationCenter.Y / Game.Instance.HeightScaleFGalaxy).IntValue );

@@ -322,11 +322,11 @@ public partial class Planet
 					break;
 				}
 			}
-			int max_ALTERNATE_GALAXY_LAYOUTS = Planet.DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS;
+			int roleRollRange = 10;
 			// The roll chooses the role list to prefer for the primary type. In this first table
 			// anti-bomber covers rolls 0 to 2. A roll with no matching case leaves the preference
 			// null, so the pick comes from all types.
-			int roll = Game.Instance.GameRandomSim.Next(0, max_ALTERNATE_GALAXY_LAYOUTS);
+			int roll = Game.Instance.GameRandomSim.Next(0, roleRollRange);
 			List<ShipType> tryThisList = null;
 			switch (roll)
 			{
@@ -356,7 +356,7 @@ public partial class Planet
 			shipType = Planet.Helper_PickReinforcementType(allTypes, tryThisList, new ShipType[0]);
 			// Each slot takes a fresh roll from the simulation generator, so the order of these
 			// calls affects every later random draw in the sim.
-			roll = Game.Instance.GameRandomSim.Next(0, max_ALTERNATE_GALAXY_LAYOUTS);
+			roll = Game.Instance.GameRandomSim.Next(0, roleRollRange);
 			tryThisList = null;
 			switch (roll)
 			{
@@ -387,7 +387,7 @@ public partial class Planet
 			{
 				shipType
 			});
-			roll = Game.Instance.GameRandomSim.Next(0, max_ALTERNATE_GALAXY_LAYOUTS);
+			roll = Game.Instance.GameRandomSim.Next(0, roleRollRange);
 			tryThisList = null;
 			switch (roll)
 			{
@@ -997,7 +997,7 @@ public partial class Planet
 			this.SubcommanderType = (AISubcommanderType)Convert.ToInt32(parts[index]);
 			index++;
 		}
-		if (version >= Planet.DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS)
+		if (version >= 10)
 		{
 			this.LastCarrierDeployedSecondSim = Convert.ToInt32(parts[index]);
 			index++;

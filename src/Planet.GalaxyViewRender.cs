@@ -271,10 +271,10 @@ public partial class Planet
                     }
 
                     // The marker for player notes is drawn only in game, at a diagonal offset of
-                    // DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS up and to the right of the centre.
+                    // 10 up and to the right of the centre.
                     if (this.Notes != "" && IsForLobby == false)
                         R.DrawImage(WarpIconImage,
-                            point.X + DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS, point.Y - DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS,
+                            point.X + 10, point.Y - 10,
                             Circle.UseAltColorForBuilding ? ColorMath.Yellow : ColorMath.Orange, ShaderType.AdditiveDouble, GalaxyRotationDegreesNonSim,
                             DrawFrom.CenterScreen,
                             DrawLayer.GalaxyViewPlanetsOverlay3BySeries);
@@ -362,7 +362,7 @@ public partial class Planet
                             // never shows.
                             if (shipCount > 0)
                                 R.DrawDelayedGUITextAutosized(toShow,
-                                    point.X, point.Y + DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS,
+                                    point.X, point.Y + 10,
                                     1000, AnchorLocation.Down,
                                     ColorMath.LightRed, FontType.SmallInfo,
                                     DrawIn.ScreenUnits, -1);

@@ -460,10 +460,10 @@ using Zenmevel.HotM.ExternalVis;
             {
                 ZenmevelPoint TestPoint;
                 int distanceSum;
-                // The angle steps by DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS degrees round a
+                // The angle steps by 10 degrees round a
                 // circle of the given radius, and the point whose nearest wormhole is farthest
                 // away wins.
-                for (int i = 0; i < 360; i += Planet.DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS)
+                for (int i = 0; i < 360; i += 10)
                 {
                     TestPoint = Mat.GetPointFromCircleCenter(TargetWormholePoint, (FInt)Distance, (FInt)i);
                     // Starts high so Math.Min yields the distance to the closest wormhole; with no
@@ -585,8 +585,8 @@ using Zenmevel.HotM.ExternalVis;
                     FInt DifficultyMultiplier;
                     // Piecewise difficulty scale: below 7 it is 0.05 per level (e.g. 6 gives 0.3);
                     // 7 gives 0.35, 8 gives 0.5, 9 gives 0.7, and levels at or above
-                    // DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS get the full multiplier of one.
-                    if (AIPlayerToUse.AIDifficulty >= DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS)
+                    // 10 get the full multiplier of one.
+                    if (AIPlayerToUse.AIDifficulty >= 10)
                         DifficultyMultiplier = Mat.One;
                     else if (AIPlayerToUse.AIDifficulty >= 9)
                         DifficultyMultiplier = (FInt)0.7 + (FInt)0.3 * (AIPlayerToUse.AIDifficulty - 9);

@@ -149,7 +149,7 @@ public partial class Planet
                                     ? 12000
                                     : numIterations < 5
                                           ? 6000
-                                          : numIterations < DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS
+                                          : numIterations < 10
                                                 ? 1200 : 600
                                 : 200;
 

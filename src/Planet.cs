@@ -212,9 +212,7 @@ public partial class Planet {
                 else if (this.Type == PlanetType.AsteroidBelt) return 70;
                 else return 110;
             } else {
-                // For non-obstacles this reuses the layout count constant, which gives a blocking
-                // radius of 10.
-                return Planet.DisplayOnly_MAX_ALTERNATE_GALAXY_LAYOUTS;
+                return 10;
             }
         }
     }
