@@ -920,8 +920,7 @@ public partial class Player
     /// </summary>
     private bool GetCanAffordMetalCost(FInt MetalCost)
     {
-        FInt Math_Subtraction = MetalCost;
-        if (Math_Subtraction > Mat.Zero && Math_Subtraction > StoredMetal)
+        if (MetalCost > Mat.Zero && MetalCost > StoredMetal)
         {
             return false;
         }
