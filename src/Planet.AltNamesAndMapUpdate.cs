@@ -51,14 +51,14 @@ public partial class Planet {
 		}
 	}
 
-	public void SetAltNameFromList( MersenneTwister Rand, bool UseOldRandomo ) {
+	public void SetAltNameFromList( MersenneTwister Rand, bool UseOldRandom ) {
 		// Once the list is used up, planets keep the names they already have.
 		if ( this.IsObstacle || Planet.CurrentAltPlanetNames == null || Planet.CurrentAltPlanetNames.Count < 1 )
 			return;
 
 		// The upper bound is the list count, so index stays within the list as entries are
 		// removed.
-		int index = Rand.NextNewOrOld( 0, Planet.CurrentAltPlanetNames.Count, UseOldRandomo );
+		int index = Rand.NextNewOrOld( 0, Planet.CurrentAltPlanetNames.Count, UseOldRandom );
 
 		this.Name = Planet.CurrentAltPlanetNames[ index ];
 

@@ -358,12 +358,12 @@ public partial class Planet
                 HackingLogic.temp_HackingResponseLoggingBuffer.Add( Environment.NewLine ).Add( "since is post response, spawnStrength *= this.SuperterminalTicksToDoAfterSuperterminalDies * 0.084 = " ).Add( spawnStrength.ReadableString );
             }
         }
-        ZenmevelPoint customPointSpawnLocaction = ZenmevelPoint.ZeroZeroInstance;
+        ZenmevelPoint customPointSpawnLocation = ZenmevelPoint.ZeroZeroInstance;
         if ( !IsPostResponse )
         {
             int MaxSpawnRolls = HackingLogic.Instance.GetMaxNumberOfRollsForSuperterminalHackSpawn( true, IsPostResponse );
             int numSpawnRolls = 0;
-            FInt skippedFor500 = spawnStrength;
+            FInt baseSpawnStrength = spawnStrength;
             bool earlyOutRolls = false;
             bool didSuperterminalSurge = false;
             while ( numSpawnRolls < MaxSpawnRolls && !earlyOutRolls )
@@ -380,27 +380,27 @@ public partial class Planet
                     case Hacking_WildRollResultType.ShortRangeWarpJump:
                         {
                             //skip location, increase spawn
-                            if ( customPointSpawnLocaction.X != 0 || customPointSpawnLocaction.Y != 0 )
+                            if ( customPointSpawnLocation.X != 0 || customPointSpawnLocation.Y != 0 )
                             {
-                                spawnStrength += skippedFor500 * FInt.FromParts( 0, 500 );
+                                spawnStrength += baseSpawnStrength * FInt.FromParts( 0, 500 );
                             }
                             else
                             {
-                                customPointSpawnLocaction.X = Game.Instance.GameRandomSim.Next( 5000, 50000 );
-                                customPointSpawnLocaction.Y = Game.Instance.GameRandomSim.Next( 5000, 50000 );
+                                customPointSpawnLocation.X = Game.Instance.GameRandomSim.Next( 5000, 50000 );
+                                customPointSpawnLocation.Y = Game.Instance.GameRandomSim.Next( 5000, 50000 );
                                 //if we got too close to the center of the map, just shunt us back out, whatever
-                                int overDist = 50000 - customPointSpawnLocaction.X - customPointSpawnLocaction.Y;
+                                int overDist = 50000 - customPointSpawnLocation.X - customPointSpawnLocation.Y;
                                 if ( overDist > 0 )
                                 {
                                     if ( Game.Instance.GameRandomSim.NextBool() )
-                                        customPointSpawnLocaction.X += overDist;
+                                        customPointSpawnLocation.X += overDist;
                                     else
-                                        customPointSpawnLocaction.Y += overDist;
+                                        customPointSpawnLocation.Y += overDist;
                                 }
                                 if ( Game.Instance.GameRandomSim.NextBool() )
-                                    customPointSpawnLocaction.X = -customPointSpawnLocaction.X;
+                                    customPointSpawnLocation.X = -customPointSpawnLocation.X;
                                 if ( Game.Instance.GameRandomSim.NextBool() )
-                                    customPointSpawnLocaction.Y = -customPointSpawnLocaction.Y;
+                                    customPointSpawnLocation.Y = -customPointSpawnLocation.Y;
                             }
                             break;
                         }
@@ -409,7 +409,7 @@ public partial class Planet
                             //increase spawn
                             if ( didSuperterminalSurge)
                             {
-                                spawnStrength += skippedFor500 * FInt.FromParts( 0, 500 );
+                                spawnStrength += baseSpawnStrength * FInt.FromParts( 0, 500 );
                             }
                             else
                             {
@@ -432,8 +432,8 @@ public partial class Planet
                     HackingLogic.temp_HackingResponseLoggingBuffer.Add( Environment.NewLine ).Add( "wild-roll:" ).Add( results.ToString() ).Add( ", spawnStrength = " ).Add( spawnStrength.ReadableString );
             }
         }
-        if ( customPointSpawnLocaction.X == 0 && customPointSpawnLocaction.Y == 0 )
-            customPointSpawnLocaction = TerminalLocation;
+        if ( customPointSpawnLocation.X == 0 && customPointSpawnLocation.Y == 0 )
+            customPointSpawnLocation = TerminalLocation;
 
         int TechLevel = 1;
         FInt TechJumpBaseCost = ( FInt )500;//This is different than the main spawn cost - we don't want to scale it with the number of players, as the # here is the base cost of a good ship to buy with our insanely powerful money compared to the player's
@@ -490,7 +490,7 @@ public partial class Planet
                 if ( Game.Instance.IsGameHostNonSim )
                 {
                     GameCommand cmd = GameCommand.Create( GameCommandType.AIBuyShip, false );
-                    cmd.Fill( -1, ( int )SpawnedUType.Immutable.Type, AIToSpawn.Number, this.PlanetNumber, customPointSpawnLocaction.X, customPointSpawnLocaction.Y, -165 );
+                    cmd.Fill( -1, ( int )SpawnedUType.Immutable.Type, AIToSpawn.Number, this.PlanetNumber, customPointSpawnLocation.X, customPointSpawnLocation.Y, -165 );
                     Game.Instance.RequestGameCommand( cmd );
                 }
             }
@@ -513,8 +513,8 @@ public partial class Planet
             for ( int i = 0; i < numPairsInThisSpawn; i++ )
             {
                 ForegroundObjectType fType = HackingLogic.temp_HackingResponseTypesSpawned.GetPairByIndex( i ).Key;
-                int numB4Part = HackingLogic.temp_HackingResponseTypesSpawned.GetPairByIndex( i ).Value;
-                for ( int a = 0; a < numB4Part; a++ )
+                int numOfThisType = HackingLogic.temp_HackingResponseTypesSpawned.GetPairByIndex( i ).Value;
+                for ( int a = 0; a < numOfThisType; a++ )
                 {
                     if ( sb == null )
                     {
@@ -528,7 +528,7 @@ public partial class Planet
                     sb.Append(( int )fType);
                     numInThisCarrier++;
 
-                    if ( numInThisCarrier >= threshhold || ( i >= ( numPairsInThisSpawn - 1 ) && a >= ( numB4Part - 1 ) ) )
+                    if ( numInThisCarrier >= threshhold || ( i >= ( numPairsInThisSpawn - 1 ) && a >= ( numOfThisType - 1 ) ) )
                     {
                         if ( sb.Length > 0 )
                         {
@@ -536,7 +536,7 @@ public partial class Planet
                             {
                                 GameCommand cmd = GameCommand.Create(
                                     GameCommandType.AICreateBarracks, true );
-                                cmd.Fill( -1, ( int )Carrier, AIToSpawn.Number, this.PlanetNumber, customPointSpawnLocaction.X, customPointSpawnLocaction.Y,
+                                cmd.Fill( -1, ( int )Carrier, AIToSpawn.Number, this.PlanetNumber, customPointSpawnLocation.X, customPointSpawnLocation.Y,
                                           sb.ToString() );
                                 Game.Instance.RequestGameCommand( cmd );
                             }
@@ -547,7 +547,7 @@ public partial class Planet
                 }
             }
         }
-        HackingLogic.Instance.CheckForPunishTheNumericTransgressor( this, customPointSpawnLocaction, AIToSpawn.Number );
+        HackingLogic.Instance.CheckForPunishTheNumericTransgressor( this, customPointSpawnLocation, AIToSpawn.Number );
 
         if ( Game.Instance.GameSettings.EnableAdvancedLogging )
         {
