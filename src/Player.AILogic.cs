@@ -37,13 +37,13 @@ using Zenmevel.Assets.Planets;
 
         private void CheckForHeroicAIChampionSpawn()
         {
-            bool AlwaysTrue = false;
+            bool SkipChecksForTesting = false;
             int ModulusValue = 25;
             
-            if ( Game.Instance.GameSecond % ModulusValue == 0 || AlwaysTrue )
+            if ( Game.Instance.GameSecond % ModulusValue == 0 || SkipChecksForTesting )
             {
                 int CheckForChampionDelayAfterNewGame = 60;
-                if ( Game.Instance.GameSecond > CheckForChampionDelayAfterNewGame || AlwaysTrue )
+                if ( Game.Instance.GameSecond > CheckForChampionDelayAfterNewGame || SkipChecksForTesting )
                 {
                     // The counter grows by 25 per qualifying check, which is also the check
                     // spacing. Reaching 1200 therefore takes about 1200 game seconds after the
@@ -51,7 +51,7 @@ using Zenmevel.Assets.Planets;
                     ChampionCounter += ModulusValue;
 
                     int CounterAmount = 1200;
-                    if ( ChampionCounter >= CounterAmount || AlwaysTrue )
+                    if ( ChampionCounter >= CounterAmount || SkipChecksForTesting )
                     {
                         CheckForPreservationWardenOrChampionSpawn_PossibleSpawnPlanets.Clear();
                         bool ThereIsAtLeast1HumanPlanetWithNoHero = false;
@@ -179,39 +179,39 @@ using Zenmevel.Assets.Planets;
         }
         private void CheckForDefensiveNemesisChampionSpawn()
         {
-            bool AlwaysTrue = false;
+            bool SkipChecksForTesting = false;
             // The modulus is offset by player number, so different AI players check on different
             // seconds.
             int ModulusValue = 55 + Number;
-            if ( Game.Instance.GameSecond % ModulusValue == 0 || AlwaysTrue )
+            if ( Game.Instance.GameSecond % ModulusValue == 0 || SkipChecksForTesting )
             {
                 // For example, 4 champions × difficulty 7 × mark 3 = 84, halved to 42. At an
                 // effective progression of 60 this becomes 42 × 0.7 = 29.4. Any zero factor stops
                 // the check before the halving.
-                FInt Numerator = (FInt)OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame();
-                Numerator *= this.AIDifficulty;
-                Numerator *= OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
-                if ( Numerator <= FInt.Zero ) return;
-                Numerator /= 2;
+                FInt TargetChampionCount = (FInt)OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame();
+                TargetChampionCount *= this.AIDifficulty;
+                TargetChampionCount *= OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
+                if ( TargetChampionCount <= FInt.Zero ) return;
+                TargetChampionCount /= 2;
                 //less steep scaling
                 if ( this.AIProgressionLevelEffective >= 150 )
-                    Numerator = (FInt)1;
+                    TargetChampionCount = (FInt)1;
                 else if ( this.AIProgressionLevelEffective >= 130 )
-                    Numerator *= FInt.FromParts( 0, 100 );
+                    TargetChampionCount *= FInt.FromParts( 0, 100 );
                 else if ( this.AIProgressionLevelEffective >= 110 )
-                    Numerator *= FInt.FromParts( 0, 250 );
+                    TargetChampionCount *= FInt.FromParts( 0, 250 );
                 else if ( this.AIProgressionLevelEffective >= 90 )
-                    Numerator *= FInt.FromParts( 0, 400 );
+                    TargetChampionCount *= FInt.FromParts( 0, 400 );
                 else if ( this.AIProgressionLevelEffective >= 70 )
-                    Numerator *= FInt.FromParts( 0, 550 );
+                    TargetChampionCount *= FInt.FromParts( 0, 550 );
                 else if ( this.AIProgressionLevelEffective >= 50 )
-                    Numerator *= FInt.FromParts( 0, 700 );
+                    TargetChampionCount *= FInt.FromParts( 0, 700 );
                 else if ( this.AIProgressionLevelEffective >= 30 )
-                    Numerator *= FInt.FromParts( 0, 850 );
+                    TargetChampionCount *= FInt.FromParts( 0, 850 );
                 // At least one defender is always wanted once the product is positive. From 150
                 // progression upward the target is exactly 1.
-                if ( Numerator < (FInt)1 )
-                    Numerator = (FInt)1;
+                if ( TargetChampionCount < (FInt)1 )
+                    TargetChampionCount = (FInt)1;
                 int currentChampionCount = 0;
                 Planet planet = this.AIPlayerOnly_GetHomeworld();
                 if ( planet == null ) return;
@@ -235,7 +235,7 @@ using Zenmevel.Assets.Planets;
                     }
                     currentChampionCount++;
                 }
-                if ( currentChampionCount < Numerator || AlwaysTrue )
+                if ( currentChampionCount < TargetChampionCount || SkipChecksForTesting )
                 {
                     ForegroundObjectType spawnType;
                     switch ( Game.Instance.GameRandomSim.NextWithInclusiveUpperBound(1, 4) )
@@ -248,11 +248,11 @@ using Zenmevel.Assets.Planets;
                     if ( spawnType != ForegroundObjectType.None )
                     {
                         //uses planet
-                        int numberOfSpawns = ( Numerator - currentChampionCount ).IntValue;
+                        int numberOfSpawns = ( TargetChampionCount - currentChampionCount ).IntValue;
                         // Each check tops up at most a tenth of the target, and at least one. For
                         // example, a target of 29.4 with 0 present spawns 2 now, and more on later
                         // checks.
-                        int maxToSpawnPerCheck = ( Numerator / 10 ).IntValue;
+                        int maxToSpawnPerCheck = ( TargetChampionCount / 10 ).IntValue;
                         if ( maxToSpawnPerCheck < 1 ) maxToSpawnPerCheck = 1;
                         if ( numberOfSpawns > maxToSpawnPerCheck )
                             numberOfSpawns = maxToSpawnPerCheck;
@@ -280,28 +280,28 @@ using Zenmevel.Assets.Planets;
         }
         private void CheckForOffensiveNemesisChampionSpawn()
         {
-            bool AlwaysTrue = false;
+            bool SkipChecksForTesting = false;
             // Offensive champions never appear in the first hour. If no scenario has finished yet,
             // either way, they wait until three hours.
-            if ( Game.Instance.GameSecond < 60 * 60 && !AlwaysTrue )
+            if ( Game.Instance.GameSecond < 60 * 60 && !SkipChecksForTesting )
                 return;
             if ( OffroadScenarioLogic.Instance.GetNumberOfScenariosCompletedSuccessfullyOrUnsuccessfully() <= 0 )
-                if ( Game.Instance.GameSecond < ( 60 * 3 * 60 ) && !AlwaysTrue )
+                if ( Game.Instance.GameSecond < ( 60 * 3 * 60 ) && !SkipChecksForTesting )
                     return;
             int ModulusValue = 289 + Number;
-            if ( Game.Instance.GameSecond % ModulusValue == 0 || AlwaysTrue )
+            if ( Game.Instance.GameSecond % ModulusValue == 0 || SkipChecksForTesting )
             {
-                FInt Numerator = (FInt)OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame();
+                FInt TargetChampionCount = (FInt)OffroadScenarioLogic.Instance.GetNumberOfChampionsInGame();
                 // Difficulty is scaled by /7 here, so at difficulty 7 the factor is 1. For
                 // example, 4 champions × 1 × mark 2 = 8, halved to 4.
-                Numerator *= ( this.AIDifficulty / (FInt)7 );
-                Numerator *= OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
-                if ( Numerator <= FInt.Zero ) return;
-                Numerator /= 2;
+                TargetChampionCount *= ( this.AIDifficulty / (FInt)7 );
+                TargetChampionCount *= OffroadScenarioLogic.Instance.GetHighestChampionMarkUnlocked();
+                if ( TargetChampionCount <= FInt.Zero ) return;
+                TargetChampionCount /= 2;
                 // Player 8 always gets at least one once the product is positive. Other players
                 // can end up with a target below 1, which spawns nothing.
-                if ( Numerator < (FInt)1 && Number == 8 )
-                    Numerator = (FInt)1;
+                if ( TargetChampionCount < (FInt)1 && Number == 8 )
+                    TargetChampionCount = (FInt)1;
                 int currentChampionCount = 0;
                 Planet planet = this.AIPlayerOnly_GetHomeworld();
                 if ( planet == null ) return;
@@ -322,7 +322,7 @@ using Zenmevel.Assets.Planets;
                             break;
                     }
                 }
-                if ( currentChampionCount < Numerator || AlwaysTrue )
+                if ( currentChampionCount < TargetChampionCount || SkipChecksForTesting )
                 {
                     ForegroundObjectType spawnType;
                     switch ( Game.Instance.GameRandomSim.NextWithInclusiveUpperBound(1, 4) )
@@ -335,8 +335,8 @@ using Zenmevel.Assets.Planets;
                     if ( spawnType != ForegroundObjectType.None )
                     {
                         //uses planet
-                        int numberOfSpawns = ( Numerator - currentChampionCount ).IntValue;
-                        int maxToSpawnPerCheck = ( Numerator / 10 ).IntValue;
+                        int numberOfSpawns = ( TargetChampionCount - currentChampionCount ).IntValue;
+                        int maxToSpawnPerCheck = ( TargetChampionCount / 10 ).IntValue;
                         if ( maxToSpawnPerCheck < 1 ) maxToSpawnPerCheck = 1;
                         if ( numberOfSpawns > maxToSpawnPerCheck )
                             numberOfSpawns = maxToSpawnPerCheck;
