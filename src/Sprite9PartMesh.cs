@@ -44,10 +44,10 @@ public class Sprite9PartMesh
         lastColor = Diffuse;
         // The colors getter hands back an array, so the edited array has to be assigned back for
         // the mesh to change.
-        Color[] witness = mesh.colors;
-        for ( int i = 0; i < witness.Length; i++ )
-            witness[i] = Diffuse;
-        mesh.colors = witness;
+        Color[] colors = mesh.colors;
+        for ( int i = 0; i < colors.Length; i++ )
+            colors[i] = Diffuse;
+        mesh.colors = colors;
     }
     public void SetFromDefinition(Sprite9PartMeshDefinition Def, Color Diffuse, float X, float Y, int Width, int Height)
     {

@@ -138,19 +138,19 @@ public class UnitTypeSelectionWindow : AbstractZenmevelWindow
         referencePossibleOpponentsGrid.FreezeFirstRow = false;
         referencePossibleOpponentsGrid.OverallClickDelegate = new ZenmevelGridClickDelegate(ReferenceGridOverallClickHandler);
         referencePossibleOpponentsGrid.OverallMouseoverDelegate = new ZenmevelGridMouseoverDelegate(ReferenceGridOverallMouseoverHandler);
-        int col_20 = 300;
+        int columnWidth = 300;
         ZenmevelGridColumnDefinition column;
         column = referencePossibleOpponentsGrid.AddColumn();
-        column.MinimumWidth = col_20;
-        column.MaximumWidth = col_20 + 10;
+        column.MinimumWidth = columnWidth;
+        column.MaximumWidth = columnWidth + 10;
 
         column = referencePossibleOpponentsGrid.AddColumn();
-        column.MinimumWidth = col_20;
-        column.MaximumWidth = col_20 + 10;
+        column.MinimumWidth = columnWidth;
+        column.MaximumWidth = columnWidth + 10;
 
         column = referencePossibleOpponentsGrid.AddColumn();
-        column.MinimumWidth = col_20;
-        column.MaximumWidth = col_20 + 10;
+        column.MinimumWidth = columnWidth;
+        column.MaximumWidth = columnWidth + 10;
 
         AddLabel(20, 40, "");
 
