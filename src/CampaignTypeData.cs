@@ -77,8 +77,8 @@ public class CampaignTypeData
         for (CampaignType value = CampaignType.Conquest; (int)value < 8; value++)
         {
             type = new CampaignTypeData(value);
-            List.Add(type as CampaignTypeData);
-            Dictionary.Add(value, type as CampaignTypeData);
+            List.Add(type);
+            Dictionary.Add(value, type);
             if (value == CampaignType.Conquest)
                 DefaultData = type;
         }

@@ -47,8 +47,8 @@ public class CombatStyleData
         for (CombatStyle value = CombatStyle.Normal; (int)value <= 2; value++)
         {
             type = new CombatStyleData(value);
-            List.Add(type as CombatStyleData);
-            Dictionary.Add(value, type as CombatStyleData);
+            List.Add(type);
+            Dictionary.Add(value, type);
         }
     }
 	

@@ -150,8 +150,8 @@ public class MapStyleEntry
         for (MapStyle value = MapStyle.Simple; (int)value < 24; value++)
         {
             type = new MapStyleEntry(value);
-            List.Add(type as MapStyleEntry);
-            Dictionary.Add(value, type as MapStyleEntry);
+            List.Add(type);
+            Dictionary.Add(value, type);
         }
     }
 }

@@ -29,8 +29,8 @@ public class OptionalShipCategoryData
         for (OptionalShipCategory value = OptionalShipCategory.Cloaking; (int)value < 12; value++)
         {
             type = new OptionalShipCategoryData(value);
-            List.Add(type as OptionalShipCategoryData);
-            OptionalShipCategoryData.Dictionary[(int)value] = type as OptionalShipCategoryData;
+            List.Add(type);
+            OptionalShipCategoryData.Dictionary[(int)value] = type;
         }
     }
 }

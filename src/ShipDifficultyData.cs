@@ -31,10 +31,10 @@ public class ShipDifficultyData
         for (ShipDifficulty value = ShipDifficulty.Simple; (int)value <= 2; value++)
         {
             type = new ShipDifficultyData(value);
-            List.Add(type as ShipDifficultyData);
-            Dictionary.Add(value, type as ShipDifficultyData);
+            List.Add(type);
+            Dictionary.Add(value, type);
             if (value == ShipDifficulty.Simple)
-                TrialList.Add(type as ShipDifficultyData);
+                TrialList.Add(type);
         }
     }
 

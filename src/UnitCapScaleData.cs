@@ -155,8 +155,8 @@ public class UnitCapScaleData
         for (UnitCapScaleType value = UnitCapScaleType.Low; (int)value <= (int)LargestOrdinal; value++)
         {
             type = new UnitCapScaleData(value);
-            List.Add(type as UnitCapScaleData);
-            Dictionary[(int)value] = type as UnitCapScaleData;
+            List.Add(type);
+            Dictionary[(int)value] = type;
         }
 
         // List is ordered by WaveFleetShipOverflow ascending, smallest caps first, whatever the
