@@ -7,10 +7,10 @@ using UnityEngine;
 public class BonusShipTypeDetailWindow : AbstractZenmevelWindow
 {
     public static BonusShipTypeDetailWindow Instance = new BonusShipTypeDetailWindow();
-    public ForegroundObject BonusShipPrototype = (ForegroundObject)null;
+    public ForegroundObject BonusShipPrototype = null;
 
     private List<TextLine> mouseOverLines = new List<TextLine>();
-    private ForegroundObject lastRenderedBonusShipPrototype = (ForegroundObject)null;
+    private ForegroundObject lastRenderedBonusShipPrototype = null;
 
     private BonusShipTypeDetailWindow()
         : base(WindowOrderTier.Top)

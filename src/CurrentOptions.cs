@@ -155,7 +155,7 @@ public class CurrentOptions
     }
 
     // Combat
-    public ShipDifficulty AvailableShips = (ShipDifficulty)ShipDifficulty.Simple;
+    public ShipDifficulty AvailableShips = ShipDifficulty.Simple;
 
     // @NOTE: With the switch to using the now differently-define "Complex" Ship Difficulty as the proper "Medium Combat",
     // it has made "Medium" Combat somewhat of a duplicate as both use the Guardians-style defenses. So, with the major changes

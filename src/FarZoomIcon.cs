@@ -109,7 +109,7 @@ public class FarZoomIcon
 			GameImage Overlay = BorderColorTextures[(int)BorderColor];
 			
 
-			R.DrawImage(Overlay, (int)CenterX, (int)CenterY, FadeInColor, ShaderType.Normal, RotationDegrees, DrawFrom.CenterScreen, Layer);
+			R.DrawImage(Overlay, CenterX, CenterY, FadeInColor, ShaderType.Normal, RotationDegrees, DrawFrom.CenterScreen, Layer);
 	}
 
 

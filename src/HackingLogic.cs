@@ -66,7 +66,7 @@ public class HackingLogic
 
     public void SerializeStateToStringBuilder(StringBuilder Builder)
     {
-        Builder.Append((int)CurrentSerializationVersion);
+        Builder.Append(CurrentSerializationVersion);
         Builder.Append(',').Append(this.TotalNumberOfSuperTerminalTicks);
         Builder.Append(',').Append(this.TotalAmountOfKnowledgeRaided);
         Builder.Append(',').Append(this.TotalShipDesignHacks);
@@ -82,7 +82,7 @@ public class HackingLogic
         Builder.Append(',').Append(this.TotalSensorHacks);
         Builder.Append(',').Append(this.TotalBeaconHacks);
         Builder.Append(',').Append(this.TotalExileSurveys);
-        Builder.Append(',').Append((int)DownloadedDesigns.Count);
+        Builder.Append(',').Append(DownloadedDesigns.Count);
         for (int i = 0; i < DownloadedDesigns.Count; i++)
             Builder.Append(',').Append((int)DownloadedDesigns[i]);
     }

@@ -116,12 +116,12 @@ public class SpriteObjectExtended
             if (ExtendedUVX.Equals(Width))
                 uvXstart = 1f;
             else
-                uvXstart = ((float)Width - (float)ExtendedUVX) / (float)Width;
+                uvXstart = ((float)Width - ExtendedUVX) / (float)Width;
         if (!ExtendedUVY.Equals(0f))
             if (ExtendedUVY.Equals(Height))
                 uvYstart = 1f;
             else
-                uvYstart = ((float)ExtendedUVY) / (float)Height;
+                uvYstart = ExtendedUVY / (float)Height;
 
         // Shifting the end by the start keeps the span at pw, e.g. 0.75 to 3.75 for three repeats.
         pw += uvXstart;
