@@ -124,7 +124,7 @@ public class BonusShipSelectionWindow : AbstractZenmevelWindow
         // Called even when the planet is null; then every enabled bonus type is offered and no
         // current ship is listed.
         List<ShipType> possibleBonusShipTypes = GetPossibleBonusShipTypes(RelatedPlanet);
-        possibleBonusShipTypes.Sort((Comparison<ShipType>)((Left, Right) => ShipTypeData.Dictionary[(int)Left].Name.CompareTo(ShipTypeData.Dictionary[(int)Right].Name)));
+        possibleBonusShipTypes.Sort((Left, Right) => ShipTypeData.Dictionary[(int)Left].Name.CompareTo(ShipTypeData.Dictionary[(int)Right].Name));
         buttons.AddItem(ShipType.None);
         for (int index = 0; index < possibleBonusShipTypes.Count; ++index)
             buttons.AddItem(possibleBonusShipTypes[index]);

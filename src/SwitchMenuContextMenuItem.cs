@@ -23,7 +23,7 @@ public class SwitchMenuContextMenuItem : ContextMenuItem
 
 			// A null target set closes the menu instead of switching to another set.
 			if ( menuToSwitchTo == null )
-				( ( AbstractZenmevelWindow )ContextMenuWindow.Instance ).ShouldBeDrawnNextGUIFrame = false;
+				ContextMenuWindow.Instance.ShouldBeDrawnNextGUIFrame = false;
 			else
 				ContextMenuWindow.Instance.SwitchTo( this.menuToSwitchTo );
 		}
