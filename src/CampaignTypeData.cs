@@ -74,7 +74,7 @@ public class CampaignTypeData
     public static void Initialize()
     {
         CampaignTypeData type;
-        for (CampaignType value = CampaignType.Conquest; (int)value < 8; value++)
+        for (CampaignType value = CampaignType.Conquest; value < CampaignType.Length; value++)
         {
             type = new CampaignTypeData(value);
             List.Add(type);

@@ -20,13 +20,13 @@ public class OptionalShipCategoryData
     /// Indexed by the category's int value and sized for values 0 through 11, matching the loop
     /// bound in Initialize.
     /// </summary>
-    public static readonly OptionalShipCategoryData[] Dictionary = new OptionalShipCategoryData[12];
+    public static readonly OptionalShipCategoryData[] Dictionary = new OptionalShipCategoryData[(int)OptionalShipCategory.Length];
     public static readonly List<OptionalShipCategoryData> List = new List<OptionalShipCategoryData>();
 
     public static void Initialize()
     {
         OptionalShipCategoryData type;
-        for (OptionalShipCategory value = OptionalShipCategory.Cloaking; (int)value < 12; value++)
+        for (OptionalShipCategory value = OptionalShipCategory.Cloaking; value < OptionalShipCategory.Length; value++)
         {
             type = new OptionalShipCategoryData(value);
             List.Add(type);
