@@ -1085,7 +1085,7 @@ public class LobbyOptions : AbstractZenmevelWindow {
         foreach (MapStyleEntry entry in MapStyleEntry.List) {
             // An entry with no associated expansion (value 0) is always offered. The others need
             // their expansion in tempExpansions.
-            if ((int)entry.AssociatedExpansion == 0 || tempExpansions.Contains(entry.AssociatedExpansion))
+            if (entry.AssociatedExpansion == Expansion.None || tempExpansions.Contains(entry.AssociatedExpansion))
                 tempMapStyleEntries.Add(entry);
         }
 
@@ -1102,7 +1102,7 @@ public class LobbyOptions : AbstractZenmevelWindow {
     private void InitializeCampaignTypeList() {
         tempCampaignTypeDatas.Clear();
         foreach (CampaignTypeData entry in CampaignTypeData.List) {
-            if ((int)entry.AssociatedExpansion == 0 || tempExpansions.Contains(entry.AssociatedExpansion))
+            if (entry.AssociatedExpansion == Expansion.None || tempExpansions.Contains(entry.AssociatedExpansion))
                 tempCampaignTypeDatas.Add(entry);
         }
 
@@ -1122,7 +1122,7 @@ public class LobbyOptions : AbstractZenmevelWindow {
         tempPreviousMinorFactions.Clear();
 
         foreach (AIMinorFactionData entry in AIMinorFactionData.List) {
-            if ((int)entry.AssociatedExpansion == 0 || tempExpansions.Contains(entry.AssociatedExpansion)) {
+            if (entry.AssociatedExpansion == Expansion.None || tempExpansions.Contains(entry.AssociatedExpansion)) {
                 tempMinorFactions.Add(entry);
 
                 // Read the current values before SetItems and ClearSelection wipe them.
@@ -1202,7 +1202,7 @@ public class LobbyOptions : AbstractZenmevelWindow {
         tempPreviousSecondPlayerAIPlots.Clear();
 
         foreach (AIPlotData entry in AIPlotData.List) {
-            if ((int)entry.AssociatedExpansion == 0 || tempExpansions.Contains(entry.AssociatedExpansion)) {
+            if (entry.AssociatedExpansion == Expansion.None || tempExpansions.Contains(entry.AssociatedExpansion)) {
                 tempAIPlots.Add(entry);
 
                 if (FirstAIPlayerPlotsToggleSet.GetCurrentValueOf(entry) > 0) {
