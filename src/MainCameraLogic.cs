@@ -391,14 +391,14 @@ public class MainCameraLogic : MonoBehaviour
 		}
 		// Seconds between simulation frames. A value of 0 or below means one frame per Update,
 		// which is always the case during GameStart.
-		float num = -1f;
+		float simFrameInterval = -1f;
 		if (Game.Instance.RunStatus == RunStatus.GameStart)
 		{
 			Application.targetFrameRate = 30;
 		}
 		else if (Game.Instance.Options == null || Game.Instance.Options.Performance == null)
 		{
-			num = 0.66f;
+			simFrameInterval = 0.66f;
 			Application.targetFrameRate = 30;
 		}
 		else
@@ -406,89 +406,89 @@ public class MainCameraLogic : MonoBehaviour
 			// Positive speeds shorten the interval and negative speeds lengthen it. For example,
 			// TargetTiming 0.1 at speed 3 gives 0.07 s, and at speed -8 gives 0.2 s. Speeds of 10
 			// or more use 0.05, and speeds below -9 use 3.5.
-			num = Game.Instance.Options.Performance.TargetTiming;
+			simFrameInterval = Game.Instance.Options.Performance.TargetTiming;
 			Application.targetFrameRate = Game.Instance.Options.Performance.TargetFramerate;
 			if (Game.Instance.GameSpeed > 0)
 			{
-				float num2 = 1f;
+				float speedUpFactor = 1f;
 				switch (Game.Instance.GameSpeed)
 				{
 					case 1:
-						num2 = 0.87f;
+						speedUpFactor = 0.87f;
 						break;
 					case 2:
-						num2 = 0.8f;
+						speedUpFactor = 0.8f;
 						break;
 					case 3:
-						num2 = 0.7f;
+						speedUpFactor = 0.7f;
 						break;
 					case 4:
-						num2 = 0.6f;
+						speedUpFactor = 0.6f;
 						break;
 					case 5:
-						num2 = 0.5f;
+						speedUpFactor = 0.5f;
 						break;
 					case 6:
-						num2 = 0.4f;
+						speedUpFactor = 0.4f;
 						break;
 					case 7:
-						num2 = 0.3f;
+						speedUpFactor = 0.3f;
 						break;
 					case 8:
-						num2 = 0.2f;
+						speedUpFactor = 0.2f;
 						break;
 					case 9:
-						num2 = 0.1f;
+						speedUpFactor = 0.1f;
 						break;
 					default:
-						num2 = 0.05f;
+						speedUpFactor = 0.05f;
 						break;
 				}
-				num *= num2;
+				simFrameInterval *= speedUpFactor;
 			}
 			else if (Game.Instance.GameSpeed < 0)
 			{
-				float num3 = 1f;
+				float slowDownFactor = 1f;
 				switch (Game.Instance.GameSpeed)
 				{
 					case -1:
-						num3 = 1.05f;
+						slowDownFactor = 1.05f;
 						break;
 					case -2:
-						num3 = 1.1f;
+						slowDownFactor = 1.1f;
 						break;
 					case -3:
-						num3 = 1.15f;
+						slowDownFactor = 1.15f;
 						break;
 					case -4:
-						num3 = 1.2f;
+						slowDownFactor = 1.2f;
 						break;
 					case -5:
-						num3 = 1.4f;
+						slowDownFactor = 1.4f;
 						break;
 					case -6:
-						num3 = 1.6f;
+						slowDownFactor = 1.6f;
 						break;
 					case -7:
-						num3 = 1.8f;
+						slowDownFactor = 1.8f;
 						break;
 					case -8:
-						num3 = 2f;
+						slowDownFactor = 2f;
 						break;
 					case -9:
-						num3 = 2.4f;
+						slowDownFactor = 2.4f;
 						break;
 					default:
-						num3 = 3.5f;
+						slowDownFactor = 3.5f;
 						break;
 				}
-				num *= num3;
+				simFrameInterval *= slowDownFactor;
 			}
 			else
 			{
 				// At speed 0 the interval is still trimmed to 97%.
-				float num4 = 0.97f;
-				num *= num4;
+				float zeroSpeedFactor = 0.97f;
+				simFrameInterval *= zeroSpeedFactor;
 			}
 		}
 		// The limiter stopwatch is started once, then restarted before each batch of simulation
@@ -498,50 +498,50 @@ public class MainCameraLogic : MonoBehaviour
 			Game.SimFrameLimiterStopwatch.Reset();
 			Game.SimFrameLimiterStopwatch.Start();
 		}
-		bool flag = true;
-		if (num <= 0f)
+		bool shouldRunSimFrames = true;
+		if (simFrameInterval <= 0f)
 		{
 			Game.TimeRemainingForNextFrame = 0f;
 		}
 		else
 		{
-			// TimeRemainingForNextFrame is an accumulator. Adding num keeps leftover time, so the
+			// TimeRemainingForNextFrame is an accumulator. Adding simFrameInterval keeps leftover time, so the
 			// average rate holds even when Update intervals vary.
 			Game.TimeRemainingForNextFrame -= Time.deltaTime;
 			if (Game.TimeRemainingForNextFrame > 0f)
 			{
-				flag = false;
+				shouldRunSimFrames = false;
 			}
 			else
 			{
-				Game.TimeRemainingForNextFrame += num;
+				Game.TimeRemainingForNextFrame += simFrameInterval;
 			}
 		}
 		// Input, network and display sizing run on every Update, including ones that skip the
 		// simulation frame.
-		bool flag2 = this.MainUpdateLogic();
-		if (flag)
+		bool fullUpdateRan = this.MainUpdateLogic();
+		if (shouldRunSimFrames)
 		{
 			Game.SimFrameLimiterStopwatch.Reset();
 			Game.SimFrameLimiterStopwatch.Start();
-			bool flag3 = false;
+			bool ranHyperspeed = false;
 			// Hyperspeed applies only when exactly one of the first 8 player slots is Open or
 			// Player. It then runs frames back to back for 250 ms of each Update. This assumes
 			// players has at least 8 entries.
 			if (Game.Instance.RunStatus == RunStatus.Running && Game.Instance.GameSpeed >= 10)
 			{
-				int num5 = 0;
+				int openOrPlayerSlots = 0;
 				for (int i = 0; i < 8; i++)
 				{
 					Player player = Game.Instance.players[i];
 					if (player.Type == PlayerType.Open || player.Type == PlayerType.Player)
 					{
-						num5++;
+						openOrPlayerSlots++;
 					}
 				}
-				if (num5 == 1)
+				if (openOrPlayerSlots == 1)
 				{
-					flag3 = true;
+					ranHyperspeed = true;
 					Game.HyperspeedStopwatch.Stop();
 					Game.HyperspeedStopwatch.Reset();
 					Game.HyperspeedStopwatch.Start();
@@ -552,9 +552,9 @@ public class MainCameraLogic : MonoBehaviour
 					Game.HyperspeedStopwatch.Stop();
 				}
 			}
-			if (!flag3)
+			if (!ranHyperspeed)
 			{
-				if (num <= 0f)
+				if (simFrameInterval <= 0f)
 				{
 					this.OuterRunFrame();
 				}
@@ -563,13 +563,13 @@ public class MainCameraLogic : MonoBehaviour
 					this.OuterRunFrame();
 					// Catch-up is capped. After about 6 extra frames, or 125 ms of work, the debt
 					// is cleared so a slow machine does not fall further behind.
-					int num6 = 5;
+					int catchUpFramesLeft = 5;
 					while (Game.TimeRemainingForNextFrame < 0f)
 					{
-						Game.TimeRemainingForNextFrame += num;
+						Game.TimeRemainingForNextFrame += simFrameInterval;
 						this.OuterRunFrame();
-						num6--;
-						if (num6 < 0 || Game.SimFrameLimiterStopwatch.ElapsedMilliseconds >= 125L)
+						catchUpFramesLeft--;
+						if (catchUpFramesLeft < 0 || Game.SimFrameLimiterStopwatch.ElapsedMilliseconds >= 125L)
 						{
 							Game.TimeRemainingForNextFrame = 0f;
 							Game.SimFrameLimiterStopwatch.Reset();
@@ -579,13 +579,13 @@ public class MainCameraLogic : MonoBehaviour
 				}
 			}
 		}
-		if (!Game.IsUILess && flag2)
+		if (!Game.IsUILess && fullUpdateRan)
 		{
 			Game.Instance.ScrollHandling();
 		}
 		// The display is rebuilt only when something requested a redraw, or when the galaxy view
 		// is shown.
-		if (flag2 && (Game.IsThereAnyReasonToDrawAFrameRightNow || Game.Instance.ShowGalaxyView))
+		if (fullUpdateRan && (Game.IsThereAnyReasonToDrawAFrameRightNow || Game.Instance.ShowGalaxyView))
 		{
 			Game.Instance.UpdateDisplay(true);
 			Game.IsThereAnyReasonToDrawAFrameRightNow = false;
@@ -598,14 +598,14 @@ public class MainCameraLogic : MonoBehaviour
 		this.HandleMouseFronmUpdate();
 		try
 		{
-			int num = Mathf.CeilToInt(base.camera.pixelWidth);
-			int num2 = Mathf.CeilToInt(base.camera.pixelHeight);
+			int cameraWidth = Mathf.CeilToInt(base.camera.pixelWidth);
+			int cameraHeight = Mathf.CeilToInt(base.camera.pixelHeight);
 			// Display variables are rebuilt when the camera size changes, and also when the lobby
 			// options ask for it.
-			if (Game.Instance.ActualWidth != num || Game.Instance.ActualHeight != num2 || LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame)
+			if (Game.Instance.ActualWidth != cameraWidth || Game.Instance.ActualHeight != cameraHeight || LobbyOptions.Instance.ShouldBeDrawnNextGUIFrame)
 			{
-				Game.Instance.ActualWidth = num;
-				Game.Instance.ActualHeight = num2;
+				Game.Instance.ActualWidth = cameraWidth;
+				Game.Instance.ActualHeight = cameraHeight;
 				Game.Instance.InitializeDisplayVariablesFromDeviceDimensions();
 			}
 			Game.Instance.SetOrthographicPerfect();
@@ -741,23 +741,23 @@ public class MainCameraLogic : MonoBehaviour
 			Game.FramesPerSecond[0] = 0;
 		}
 		Game.FramesPerSecond[0]++;
-		float num = 0f;
-		float num2 = 0f;
-		int num3 = 0;
+		float framesPerSecondTotal = 0f;
+		float sampleCount = 0f;
+		int framesInSlot = 0;
 		// Slot 0 and empty slots are left out of the average. For example, the history [12, 30, 0,
 		// 28] averages to (30 + 28) / 2 = 29.
 		for (int j = 1; j < Game.FramesPerSecond.Length; j++)
 		{
-			num3 = Game.FramesPerSecond[j];
-			if (num3 != 0)
+			framesInSlot = Game.FramesPerSecond[j];
+			if (framesInSlot != 0)
 			{
-				num += (float)num3;
-				num2 += 1f;
+				framesPerSecondTotal += (float)framesInSlot;
+				sampleCount += 1f;
 			}
 		}
-		if (num2 > 0f)
+		if (sampleCount > 0f)
 		{
-			Game.AverageFramesPerSecond = num / num2;
+			Game.AverageFramesPerSecond = framesPerSecondTotal / sampleCount;
 		}
 		DelayedRenderer.RenderAll(false);
 	}
