@@ -91,83 +91,83 @@ public class MapGenerator
 		}
 		case MapStyle.EXP1_Tree:
 		{
-			int iii2 = 0;
+			int failedGrowthAttempts = 0;
 			makeHubsIfTheyDontExist = false;
 			runAlgorithmToFixPlanetsWithTooManyLinks = false;
 			PreRenderObstacles();
-			int jjj2 = planetNumber;
+			int planetNumberAfterObstacles = planetNumber;
 			// This grows trees from the last non-obstacle planet until the target count is reached
 			// or 100 growth attempts fail. The target includes the obstacles already placed,
-			// because jjj2 counts them.
-			while (planetNumber < NumberOfPlanets + jjj2 && iii2 < 100)
+			// because planetNumberAfterObstacles counts them.
+			while (planetNumber < NumberOfPlanets + planetNumberAfterObstacles && failedGrowthAttempts < 100)
 			{
 				// Each round restarts from a random spot, and growth steps are measured from
 				// lastPoint.
 				lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, 984), mapRandom.Next(40, 726));
-				Planet PlanetToToss2 = null;
-				while (PlanetToToss2 == null)
+				Planet growFromPlanet = null;
+				while (growFromPlanet == null)
 				{
 					if (planets.Count > 0)
 					{
-						PlanetToToss2 = planets[planets.Count - 1];
-						if (PlanetToToss2.IsObstacle)
+						growFromPlanet = planets[planets.Count - 1];
+						if (growFromPlanet.IsObstacle)
 						{
-							PlanetToToss2 = null;
+							growFromPlanet = null;
 						}
 					}
 					else
 					{
-						PlanetToToss2 = null;
+						growFromPlanet = null;
 					}
 					// With no ordinary planet yet, one root is grown first. The loop repeats until
 					// a root exists, so a map where no root fits would never leave this loop.
-					if (PlanetToToss2 == null && !RenderMethodTree(1, 0, null))
+					if (growFromPlanet == null && !RenderMethodTree(1, 0, null))
 					{
-						iii2++;
+						failedGrowthAttempts++;
 					}
 				}
 				// Spokes below use more branches with depth 0 or 1, so they make star-shaped fans.
 				// Trees use 2 to 7 branches, nesting up to 17 deep.
-				if (!RenderMethodTree(mapRandom.Next(2, 8), mapRandom.Next(2, 18), PlanetToToss2))
+				if (!RenderMethodTree(mapRandom.Next(2, 8), mapRandom.Next(2, 18), growFromPlanet))
 				{
-					iii2++;
+					failedGrowthAttempts++;
 				}
 			}
 			break;
 		}
 		case MapStyle.EXP1_Spokes:
 		{
-			int iii3 = 0;
+			int failedGrowthAttempts = 0;
 			makeHubsIfTheyDontExist = false;
 			runAlgorithmToFixPlanetsWithTooManyLinks = false;
 			PreRenderObstacles();
-			int jjj3 = planetNumber;
-			while (planetNumber < NumberOfPlanets + jjj3 && iii3 < 100)
+			int planetNumberAfterObstacles = planetNumber;
+			while (planetNumber < NumberOfPlanets + planetNumberAfterObstacles && failedGrowthAttempts < 100)
 			{
 				lastPoint = ZenmevelPoint.Create(mapRandom.Next(40, 984), mapRandom.Next(40, 726));
-				Planet PlanetToToss3 = null;
-				while (PlanetToToss3 == null)
+				Planet growFromPlanet = null;
+				while (growFromPlanet == null)
 				{
 					if (planets.Count > 0)
 					{
-						PlanetToToss3 = planets[planets.Count - 1];
-						if (PlanetToToss3.IsObstacle)
+						growFromPlanet = planets[planets.Count - 1];
+						if (growFromPlanet.IsObstacle)
 						{
-							PlanetToToss3 = null;
+							growFromPlanet = null;
 						}
 					}
 					else
 					{
-						PlanetToToss3 = null;
+						growFromPlanet = null;
 					}
-					if (PlanetToToss3 == null && !RenderMethodTree(1, 0, null))
+					if (growFromPlanet == null && !RenderMethodTree(1, 0, null))
 					{
-						iii3++;
+						failedGrowthAttempts++;
 					}
 				}
-				if (!RenderMethodTree(mapRandom.Next(5, 20), mapRandom.Next(0, 1), PlanetToToss3))
+				if (!RenderMethodTree(mapRandom.Next(5, 20), mapRandom.Next(0, 1), growFromPlanet))
 				{
-					iii3++;
+					failedGrowthAttempts++;
 				}
 			}
 			break;
@@ -2227,7 +2227,7 @@ public class MapGenerator
 					circleList[circleList.Count - 1].AddLinkedPlanet(circleList[0]);
 				}
 				Helper_ConnectPlanetLists(existingCircleList, circleList);
-				List<Planet> thingInCrook = new List<Planet>();
+				List<Planet> singlePlanetList = new List<Planet>();
 				for (int i = 0; i < circleList.Count; i++)
 				{
 					Planet planet2 = circleList[i];
@@ -2238,10 +2238,10 @@ public class MapGenerator
 					{
 						continue;
 					}
-					thingInCrook.Clear();
-					thingInCrook.Add(planet2);
-					Helper_ConnectPlanetLists(existingCircleList, thingInCrook);
-					thingInCrook.Clear();
+					singlePlanetList.Clear();
+					singlePlanetList.Add(planet2);
+					Helper_ConnectPlanetLists(existingCircleList, singlePlanetList);
+					singlePlanetList.Clear();
 				}
 				existingCircleList.Clear();
 				circleList.Clear();
