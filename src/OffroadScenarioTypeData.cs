@@ -190,17 +190,17 @@ public class OffroadScenarioTypeData
                 if ( data.DoesNotShowUpUntilXScenariosGenerated > 0 && data.DoesNotShowUpUntilXScenariosGenerated > OffroadScenarioLogic.Instance.GetNumberOfScenariosGenerated() )
                     continue;
 
-                bool atLeastOneThingThatIsNotCompleta = false;
+                bool hasIncompletePrerequisite = false;
                 // Stops at the first incomplete prerequisite; an empty list passes.
                 for ( int j = 0; j < data.DoesNotShowUpUntilTheseScenariosCompleted.Count; j++ )
                 {
                     if ( OffroadScenarioLogic.Instance.GetHasThisTypeOfScenarioBeenCompleted( data.DoesNotShowUpUntilTheseScenariosCompleted[j] ) )
                         continue; //completed, this one is good
 
-                    atLeastOneThingThatIsNotCompleta = true;
+                    hasIncompletePrerequisite = true;
                     break;
                 }
-                if ( atLeastOneThingThatIsNotCompleta )
+                if ( hasIncompletePrerequisite )
                     continue; //at least one thing had to be completed, and it wasn't, so we're not available
 
                 int numberGenerated = OffroadScenarioLogic.Instance.GetNumberOfScenariosGeneratedOfType( data.Type );
