@@ -33,7 +33,7 @@ public class ZenmevelCharacterBuffer
 				this.buffer[this.indexOfNextCharacter++] = '-';
 				Item = -Item;
 			}
-			int num = 0;
+			int digitCount = 0;
 			while (Item > 0)
 			{
 				char value;
@@ -73,13 +73,13 @@ public class ZenmevelCharacterBuffer
 					value = '0';
 					break;
 				}
-				this.temporaryIntReadingArray[num++] = value;
+				this.temporaryIntReadingArray[digitCount++] = value;
 				Item /= 10;
 			}
 			// Digits were collected least significant first, so copying them back in reverse
 			// writes them in reading order. For example, 305 is collected as "503" and written as
 			// "305".
-			for (int i = num - 1; i >= 0; i--)
+			for (int i = digitCount - 1; i >= 0; i--)
 			{
 				this.buffer[this.indexOfNextCharacter++] = this.temporaryIntReadingArray[i];
 			}
@@ -89,12 +89,12 @@ public class ZenmevelCharacterBuffer
 
 	public ZenmevelCharacterBuffer Add(string Item)
 	{
-		int num = Item.Length;
-		if (this.indexOfNextCharacter + num >= this.buffer.Length)
+		int itemLength = Item.Length;
+		if (this.indexOfNextCharacter + itemLength >= this.buffer.Length)
 		{
-			this.ResizeForAdditionalLength(num);
+			this.ResizeForAdditionalLength(itemLength);
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < itemLength; i++)
 		{
 			this.buffer[this.indexOfNextCharacter++] = Item[i];
 		}
@@ -138,19 +138,19 @@ public class ZenmevelCharacterBuffer
 
 	public void Prepend(string Item)
 	{
-		int num = Item.Length;
-		if (this.indexOfNextCharacter + num >= this.buffer.Length)
+		int itemLength = Item.Length;
+		if (this.indexOfNextCharacter + itemLength >= this.buffer.Length)
 		{
-			this.ResizeForAdditionalLength(num);
+			this.ResizeForAdditionalLength(itemLength);
 		}
 		// The shift runs from the end backward so that overlapping slots are read before they are
 		// overwritten.
 		for (int i = this.indexOfNextCharacter - 1; i >= 0; i--)
 		{
-			this.buffer[i + num] = this.buffer[i];
+			this.buffer[i + itemLength] = this.buffer[i];
 		}
-		this.indexOfNextCharacter += num;
-		for (int j = 0; j < num; j++)
+		this.indexOfNextCharacter += itemLength;
+		for (int j = 0; j < itemLength; j++)
 		{
 			this.buffer[j] = Item[j];
 		}
@@ -163,12 +163,12 @@ public class ZenmevelCharacterBuffer
 	/// </summary>
 	private void ResizeForAdditionalLength(int NeedsToAccomodateThisMuchMore)
 	{
-		int num = 1;
-		while (this.indexOfNextCharacter + NeedsToAccomodateThisMuchMore >= this.buffer.Length << num)
+		int doublingCount = 1;
+		while (this.indexOfNextCharacter + NeedsToAccomodateThisMuchMore >= this.buffer.Length << doublingCount)
 		{
-			num++;
+			doublingCount++;
 		}
-		this.ResizeTo(this.buffer.Length << num);
+		this.ResizeTo(this.buffer.Length << doublingCount);
 	}
 
 	private void ResizeTo(int NewSize)

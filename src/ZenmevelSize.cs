@@ -8,11 +8,11 @@ public struct ZenmevelSize
     /// </summary>
     public static ZenmevelSize Create(int Width, int Height)
     {
-        ZenmevelSize us1 = new ZenmevelSize();
+        ZenmevelSize size = new ZenmevelSize();
 
-        us1.Width = Width;
-        us1.Height = Height;
+        size.Width = Width;
+        size.Height = Height;
 
-        return us1;
+        return size;
     }
 }
