@@ -40,7 +40,7 @@ public sealed class AILoop {
     public readonly ZenmevelSparseLookup<ForegroundObjectType, int> unitTypeCountsForSpecialTypesOnly = ZenmevelSparseLookup<ForegroundObjectType, int>.Create();
     
     public readonly AIPlayer[] players = new AIPlayer[10];
-    private MersenneTwister air = null;
+    private MersenneTwister aiRandom = null;
 
     private ReaderWriterLock aicLock = new ReaderWriterLock(); //Need to lock List<AICommand> aic with this
     private List<AICommand> aic = new List<AICommand>(); //Filled by main thread, parsed by background thread
@@ -85,8 +85,8 @@ public sealed class AILoop {
 
     public MersenneTwister AIRandom {
         get {
-            if ( this.air == null ) this.air = new MersenneTwister(Configuration.NonSimRandomSeedBase);
-            return this.air;
+            if ( this.aiRandom == null ) this.aiRandom = new MersenneTwister(Configuration.NonSimRandomSeedBase);
+            return this.aiRandom;
         }
     }
 
