@@ -266,7 +266,7 @@ public class AchievementsWindow : AbstractZenmevelWindow {
   private void AddAchievementsGridColumn(ZenmevelGridRow HeaderRow, string HeaderText, int Width, bool IsHighlighted) {
     ZenmevelGridCell cell = HeaderRow.AddCell(HeaderText, true);
     if (IsHighlighted) {
-      cell.ForegoundColor = ColorMath.LightYellow;
+      cell.ForegroundColor = ColorMath.LightYellow;
       cell.BackgroundColor = UnityEngine.Color.black;
     }
     ZenmevelGridColumnDefinition column = achievementsGrid.AddColumn();
@@ -281,7 +281,7 @@ public class AchievementsWindow : AbstractZenmevelWindow {
     if (headerText == "")
       headerText = ColumnHeadLabelLocaKey;
     ZenmevelGridCell cell = HeaderRow.AddCell(headerText, true);
-    cell.ForegoundColor = ColorMath.LightYellow;
+    cell.ForegroundColor = ColorMath.LightYellow;
     cell.BackgroundColor = UnityEngine.Color.black;
     ZenmevelGridColumnDefinition column = HeaderRow.Table.AddColumn();
     column.MinimumWidth = 20;
@@ -329,7 +329,7 @@ public class AchievementsWindow : AbstractZenmevelWindow {
       else
         resultText = Language.Current.GetValue("HighScores_Loss");
       ZenmevelGridCell cell = row.AddCell(resultText, false);
-      cell.ForegoundColor = result.IsGameOver ? (result.IsVictory ? ColorMath.LightGreen : ColorMath.Red) : ColorMath.LightYellow;
+      cell.ForegroundColor = result.IsGameOver ? (result.IsVictory ? ColorMath.LightGreen : ColorMath.Red) : ColorMath.LightYellow;
 
       row.AddCell(result.MapSeed.ToString(), false);
       row.AddCell(result.PScoreOverTime.ToString("#,##0"), false);
@@ -340,9 +340,9 @@ public class AchievementsWindow : AbstractZenmevelWindow {
       cell = row.AddCell(result.PlayerKillToLossRatio.ToString("#,##0") + "%", false);
       // Ratios are percentages; only above 100% (more kills than losses) shows green, and exactly
       // 100 shows orange.
-      cell.ForegoundColor = result.PlayerKillToLossRatio > 100 ? ColorMath.LightGreen : ColorMath.Orange;
+      cell.ForegroundColor = result.PlayerKillToLossRatio > 100 ? ColorMath.LightGreen : ColorMath.Orange;
       cell = row.AddCell(result.TeamKillToLossRatio.ToString("#,##0") + "%", false);
-      cell.ForegoundColor = result.TeamKillToLossRatio > 100 ? ColorMath.LightGreen : ColorMath.Orange;
+      cell.ForegroundColor = result.TeamKillToLossRatio > 100 ? ColorMath.LightGreen : ColorMath.Orange;
 
       // Difficulty is rounded to 2 places and printed without trailing zeros, e.g. 7.50 shows as
       // "7.5".
@@ -477,16 +477,16 @@ public class AchievementsWindow : AbstractZenmevelWindow {
 
       ZenmevelGridCell cell = row.AddCell(status.Complete ? status.CompletionDate.ToShortDateString() : "", false);
       if (status.Complete)
-        cell.ForegoundColor = ColorMath.LightGreen;
+        cell.ForegroundColor = ColorMath.LightGreen;
       if (SteamworksController.IsRunning)
         row.AddCell(status.SteamComplete ? Language.Yes : "", true);
       row.AddCell(status.Icon);
       cell = row.AddCell(status.Name, false);
       if (status.Complete)
-        cell.ForegoundColor = ColorMath.LightGreen;
+        cell.ForegroundColor = ColorMath.LightGreen;
       cell = row.AddCell(status.Description, false);
       if (status.Complete)
-        cell.ForegoundColor = ColorMath.LightGreen;
+        cell.ForegroundColor = ColorMath.LightGreen;
     }
   }
 

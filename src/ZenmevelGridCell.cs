@@ -63,7 +63,7 @@ public class ZenmevelGridCell {
 	}
 
 	public Color BackgroundColor = Color.blue;
-	public Color ForegoundColor = Color.white;
+	public Color ForegroundColor = Color.white;
 	public ZenmevelButtonClickDelegate ClickDelegate = null;
 	public bool ShouldDrawAsButton = false;
 
@@ -204,10 +204,10 @@ public class ZenmevelGridCell {
 					this.FontDrawOffset = ZenmevelPoint.Create(Mathf.RoundToInt((ourRect.width - Size.Width) / 2), Mathf.RoundToInt((ourRect.height - Size.Height) / 2));
 				}
 				Game.Instance.renderer.DrawGUIText( this.text, Mathf.RoundToInt(ourRect.x + this.FontDrawOffset.X), Mathf.RoundToInt(ourRect.y + this.FontDrawOffset.Y), 
-                    CellInnerRect.width, CellInnerRect.height, this.ForegoundColor, fontType );
+                    CellInnerRect.width, CellInnerRect.height, this.ForegroundColor, fontType );
 			} else {
 				Game.Instance.renderer.DrawGUIText( this.text, x, y, 
-                    CellInnerRect.width, CellInnerRect.height, this.ForegoundColor, fontType ); 
+                    CellInnerRect.width, CellInnerRect.height, this.ForegroundColor, fontType ); 
 			}
 		} else if (this.images != null && this.images.Count > 0) {
 			// The positions come from RecalculateSize. Indexing by i assumes a recalculation has
