@@ -272,7 +272,7 @@ public partial class ForegroundObject {
 				}
 			}
 		}
-		if ( this.LastDamagedByMineGameSecond > 0 && LastDamagedByMineGameSecond >= Game.Instance.GameSecond - OLD_TARGET_LIST_THRESHOLD_IN_SECONDS )
+		if ( this.LastDamagedByMineGameSecond > 0 && LastDamagedByMineGameSecond >= Game.Instance.GameSecond - 10 )
 			AddStateStringValue( Builder, originalBuilderLength, "51", this.LastDamagedByMineGameSecond );
 		if ( this.TransportUnloadQueue != null && this.TransportUnloadQueue.Count > 0 ) {
 			isFirstValueForVariableField = true;
@@ -295,9 +295,8 @@ public partial class ForegroundObject {
 			AddStateStringValue( Builder, originalBuilderLength, "53", TargetOfGalaxyWideChase.FGObjectNumber );
 		if ( this.AbilityRechargeSeconds > 0 )
 			AddStateStringValue( Builder, originalBuilderLength, "54", AbilityRechargeSeconds );
-		// The window is 6 seconds for non-AI players and three times
-		// OLD_TARGET_LIST_THRESHOLD_IN_SECONDS for AI players.
-		if ( this.LastDamagedGameSecond > 0 && LastDamagedGameSecond >= Game.Instance.GameSecond - ( UnitData.Player.Type != PlayerType.AI ? 6 : OLD_TARGET_LIST_THRESHOLD_IN_SECONDS * 3 ) )
+		// The window is 6 seconds for non-AI players and 30 seconds for AI players.
+		if ( this.LastDamagedGameSecond > 0 && LastDamagedGameSecond >= Game.Instance.GameSecond - ( UnitData.Player.Type != PlayerType.AI ? 6 : 30 ) )
 			AddStateStringValue( Builder, originalBuilderLength, "55", this.LastDamagedGameSecond );
 		//armor damage
 		if ( this.ArmorDamage > 0 )

@@ -960,8 +960,8 @@
           {
             int count = cap / unitTypeCap;
             count = count << 1;
-            if (count > OLD_TARGET_LIST_THRESHOLD_IN_SECONDS)
-              count = OLD_TARGET_LIST_THRESHOLD_IN_SECONDS;
+            if (count > 10)
+              count = 10;
             baseToReturn = baseToReturn << count;
           }
         }

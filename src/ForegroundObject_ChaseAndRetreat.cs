@@ -94,7 +94,7 @@ public partial class ForegroundObject
                 if (Dist < BufferDist)
                 {
                     ZenmevelPoint Destination;
-                    if(Dist < OLD_TARGET_LIST_THRESHOLD_IN_SECONDS)
+                    if(Dist < 10)
                     {
                         //the line code is so poor for very near values, resulting in apparently no movement, so use this fallback
                         FInt AngleRadians = Mat.AngleBetweenPointsRadians( ObjectToKill.LocationCenter, this.LocationCenter );

@@ -304,8 +304,8 @@ public partial class ForegroundObject
 				#endregion
 				#region relocate
 				// Spreading only happens once the number of other units sharing this exact point
-				// is larger than this constant; smaller groups keep the plain destination.
-				if (sameDestinationObjects.Count > OLD_TARGET_LIST_THRESHOLD_IN_SECONDS)
+				// is larger than 10; smaller groups keep the plain destination.
+				if (sameDestinationObjects.Count > 10)
 				{
 					sameDestinationObjects.Add(this);
 

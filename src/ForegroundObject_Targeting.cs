@@ -166,7 +166,7 @@ public partial class ForegroundObject
 			{
 				SetObjectToKill( null, false, "eds2", true );
 			}
-			else if ( ObjectToKill.ParalysisSeconds > OLD_TARGET_LIST_THRESHOLD_IN_SECONDS )
+			else if ( ObjectToKill.ParalysisSeconds > 10 )
 			{
 				SetObjectToKill( null, false, "par", true );
 			}
