@@ -25,11 +25,11 @@ public static class AITactics
     private const int GUARD_LEASH_RANGE = 2000;
     /// <summary>
     /// AI sync cycles a unit may go unmentioned before the AI assumes it is gone. An unchanged
-    /// unit is sent again only once its last sync is Game.LAYER_NORMAL (20) cycles old, and the
+    /// unit is sent again only once its last sync is 20 cycles old, and the
     /// update carries the cycle of the send before it, so a live unit's lag reaches about two
     /// such rounds (up to 60 seen); four rounds leave room for a stalled budget.
     /// </summary>
-    private const int SYNC_CYCLES_BEFORE_LATENT_REMOVAL = 4 * Game.LAYER_NORMAL;
+    private const int SYNC_CYCLES_BEFORE_LATENT_REMOVAL = 4 * 20;
 
     private static readonly List<AIUnit> tempUnitList = new List<AIUnit>();
     private static readonly StringBuilder tempBuilder = new StringBuilder();

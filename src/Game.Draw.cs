@@ -1392,7 +1392,7 @@ public partial class Game {
 						//calculate the horizontal center of the text
 						int estimatedTextLength = renderer.MeasureGUIText( planetName, FontType.SmallInfo ).Width;
 
-						int xOffset = ( estimatedTextLength - MAX_ONSCREEN_ALERTS ) / 2;
+						int xOffset = ( estimatedTextLength - 32 ) / 2;
 						// Keep the label on screen: clamp at the right edge first, then keep its
 						// left at 40 or more.
 						if ( planet.DisplayOnly_EffectiveGalaxyLocationCenter.X + estimatedTextLength > ViewportBaseWidth )
@@ -1733,7 +1733,7 @@ public partial class Game {
 								alreadyDidAMessage = true;
 								int messageOffset = gb.DrawBuyTypeText((ForegroundUnitType)gb.Tag, renderer, selectedObjs, false, true, -1);
 
-								renderer.DrawDelayedGUIText(Language.ShipPlacement, LAYER_HIDDEN, messageOffset - 18, Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.White, FontType.MediumInfo,
+								renderer.DrawDelayedGUIText(Language.ShipPlacement, 31, messageOffset - 18, Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.White, FontType.MediumInfo,
 									DrawIn.ScreenUnits);
 								break;
 							}

@@ -31,20 +31,18 @@ public partial class Game {
             ExpansionNumber,
             CompressionType.None,
             TextureWrapMode.Clamp);
-        // The 32-pixel variants are keyed off MAX_ONSCREEN_ALERTS as the size limit, so any icon
-        // larger than that value also loads a second Icon32/Border32 pair at that size. Changing
-        // that constant changes which icons get the extra pair.
-        if (SizeWidthHeight > MAX_ONSCREEN_ALERTS)
+        // Any icon larger than 32 pixels also loads a second Icon32/Border32 pair at 32 pixels.
+        if (SizeWidthHeight > 32)
         {
             LoadImage(
                 ImageName + "/Icon32",
-                MAX_ONSCREEN_ALERTS,
+                32,
                 ExpansionNumber,
                 CompressionType.None,
                 TextureWrapMode.Clamp);
             LoadImage(
                 ImageName + "/Border32",
-                MAX_ONSCREEN_ALERTS,
+                32,
                 ExpansionNumber,
                 CompressionType.None,
                 TextureWrapMode.Clamp);

@@ -689,12 +689,12 @@ public partial class Game
             ButtonRows = new List<GameButton[]>();
             ButtonRows.Add(new GameButton[18]);
             ButtonRows.Add(new GameButton[15]);
-            ButtonRows.Add(new GameButton[Game.LAYER_NORMAL]);
-            ButtonRows.Add(new GameButton[Game.LAYER_NORMAL]);
-            ButtonRows.Add(new GameButton[Game.LAYER_NORMAL]);
-            ButtonRows.Add(new GameButton[Game.LAYER_NORMAL]);
-            ButtonRows.Add(new GameButton[Game.LAYER_NORMAL]);
-            ButtonRows.Add(new GameButton[Game.LAYER_NORMAL]);
+            ButtonRows.Add(new GameButton[20]);
+            ButtonRows.Add(new GameButton[20]);
+            ButtonRows.Add(new GameButton[20]);
+            ButtonRows.Add(new GameButton[20]);
+            ButtonRows.Add(new GameButton[20]);
+            ButtonRows.Add(new GameButton[20]);
             ButtonRows.Add(new GameButton[3]);
 
 

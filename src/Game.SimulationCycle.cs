@@ -764,7 +764,7 @@ public partial class Game
 
                 // At most 2 stored units per cycle may run collision checks.
                 int maxColdStorageBreakouts = 2;
-                int realPlanetIndex = this.CurrentAISyncCycleNonSim - LAYER_NORMAL;
+                int realPlanetIndex = this.CurrentAISyncCycleNonSim - 20;
                 // Recalculations run only on the last cycle of the turn.
                 bool runEvenDisabled = ProcessCycle >= CurrentCyclesPerTurn - 1;
                 bool mayReleaseFromColdStorage = true;
@@ -1066,7 +1066,7 @@ public partial class Game
                                 if ( mayReleaseFromColdStorage )
                                 {
                                     FInt referenceStrength = DatabaseContent.UnitTypes[(int)ForegroundObjectType.Fighter].Strength;
-                                    int releaseThreshold = ( referenceStrength * LAYER_NORMAL ).IntValue * ( Instance.GameSecond / 3600 );
+                                    int releaseThreshold = ( referenceStrength * 20 ).IntValue * ( Instance.GameSecond / 3600 );
                                     if ( EnemyAttackingStrengthSim + EnemyThreateningStrengthSim < releaseThreshold &&
                                          planet.FgColdStorageUnits.Count > ( hadAIShip ? maxColdStorageCountHomeCore : maxColdStorageCountNormal ) )
                                     {
@@ -1395,7 +1395,7 @@ public partial class Game
                             //for moving objects, you will want to do it as part of movement to get good "ghosting" behavior
                             if ( !fg.IsSettledAtLocation && fg.DestinationPoint.X == 0 && fg.DestinationPoint.Y == 0 )
                             {
-                                int throttleLayerNumber = playerLayer + LAYER_NORMAL;
+                                int throttleLayerNumber = playerLayer + 20;
                                 int playerLayerPlanetDiff = i - PerformanceThrottling.PlanetIDAtWhichToResumeByPlayerAndCategory[throttleLayerNumber];
                                 if ( PerformanceThrottling.RemainingThrottlingPointsByPlayerAndCategory[throttleLayerNumber] > 0 &&
                                      ( playerLayerPlanetDiff > 0 ||

@@ -81,8 +81,8 @@ public partial class Game
                 {
                     // Roll sets both how many minor objects surround this capsule and, through
                     // Scatter, how far they spread.
-                    Roll = LocalRand.NextNewOrOld( LAYER_NORMAL, 150, UseOldRandom );
-                    Scatter = Roll * LocalRand.NextNewOrOld( 5, LAYER_NORMAL, UseOldRandom );
+                    Roll = LocalRand.NextNewOrOld( 20, 150, UseOldRandom );
+                    Scatter = Roll * LocalRand.NextNewOrOld( 5, 20, UseOldRandom );
                     if (Planet.OnLoadOnly_MetalDepositPoints != null && Planet.OnLoadOnly_MetalDepositPoints.Count > index1)
                     {
                         Sample = Planet.OnLoadOnly_MetalDepositPoints[index1];
@@ -198,7 +198,7 @@ public partial class Game
                 }
                 // This pass uses a smaller spread than the first loop. Roll is at most 50 and the
                 // multiplier is 3 to 6.
-                Roll = LocalRand.NextNewOrOld( LAYER_NORMAL, 50, UseOldRandom );
+                Roll = LocalRand.NextNewOrOld( 20, 50, UseOldRandom );
                 Scatter = Roll * LocalRand.NextNewOrOld( 3, 6, UseOldRandom );
                 Sample = LocationCenter;
                 LocationCenter = Sample;

@@ -24,17 +24,6 @@ public partial class Game
     public const int GameVersionInternal = 1;
     /// <summary>The base screen width every scale is worked out against (and the 1 KB unit of StretchTheGC).</summary>
     public const int MIN_WIDTH = 1024;
-    /// <summary>
-    /// Width of the standard button rows, the margin of the galaxy map, and the first AI sync
-    /// cycle index that maps to a planet; also the throttle slot of stationary collision checks.
-    /// </summary>
-    public const int LAYER_NORMAL = 20;
-    /// <summary>Key-bind slot of the third mark-level selection filter (FilterMarkLevel2).</summary>
-    public const int LAYER_SECONDARY = 26;
-    /// <summary>Key-bind slot that reverses the engine-damage filter; also the left margin of the placement hint.</summary>
-    public const int LAYER_HIDDEN = 31;
-    /// <summary>Pixel size limit of the small alert icons, and the alert text's centring allowance.</summary>
-    public const int MAX_ONSCREEN_ALERTS = 32;
     /// <summary>Player numbers from here up are the AI side (8 and 9, then the minor factions).</summary>
     public const int EXPANSION_PLAYER_NUM_START = 8;
     #endregion

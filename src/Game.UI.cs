@@ -896,7 +896,7 @@ public partial class Game
             this.HeightScaleF = Mat.One;
         }
 
-        this.WidthScaleFGalaxy = (FInt)Game.MIN_WIDTH / (FInt)( ActualWidth - Game.LAYER_NORMAL );
+        this.WidthScaleFGalaxy = (FInt)Game.MIN_WIDTH / (FInt)( ActualWidth - 20 );
         this.HeightScaleFGalaxy = (FInt)768 / (FInt)( ActualHeight - 90 );
 
         // This simplifies to the lobby window's x or y rounded down, so the lobby area ends where
