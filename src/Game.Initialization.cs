@@ -289,9 +289,9 @@ public partial class Game
     public void StretchTheGC(int MegabytesToAllocate)
     {
         System.GC.Collect();
-        object[] bytes = new object[MIN_WIDTH * MegabytesToAllocate];
+        object[] bytes = new object[1024 * MegabytesToAllocate];
         for (int i = 0; i < bytes.Length; i++)
-            bytes[i] = new byte[MIN_WIDTH];
+            bytes[i] = new byte[1024];
         bytes = null;
         System.GC.Collect();
     }

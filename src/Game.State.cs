@@ -22,7 +22,7 @@ public partial class Game
     /// in every save header.
     /// </summary>
     public const int GameVersionInternal = 1;
-    /// <summary>The base screen width every scale is worked out against (and the 1 KB unit of StretchTheGC).</summary>
+    /// <summary>The base screen width every scale is worked out against.</summary>
     public const int MIN_WIDTH = 1024;
     /// <summary>Player numbers from here up are the AI side (8 and 9, then the minor factions).</summary>
     public const int EXPANSION_PLAYER_NUM_START = 8;
