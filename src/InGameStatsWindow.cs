@@ -12,7 +12,7 @@ public partial class InGameStatsWindow : AbstractZenmevelWindow
     /// One button per tab, indexed by (int)StatsWindowTab. An enum value of 12 or more would throw
     /// IndexOutOfRangeException in SwitchToTab.
     /// </summary>
-    private readonly ZenmevelButton[] tabButtons = new ZenmevelButton[12];
+    private readonly ZenmevelButton[] tabButtons = new ZenmevelButton[(int)StatsWindowTab.Length];
     private Dictionary<StatsWindowTab, List<AbstractZenmevelControl>> tabSpecificControls = new Dictionary<StatsWindowTab, List<AbstractZenmevelControl>>();
     private StatsWindowTab tabCurrentlyAddingControlsTo = DEFAULT_TAB;
     private StatsWindowTab externallyRequestedTab = DEFAULT_TAB;
