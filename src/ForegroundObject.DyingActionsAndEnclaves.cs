@@ -40,9 +40,7 @@ public partial class ForegroundObject
                         // The cost is written into shotsNeeded through the ref argument. The unit
                         // being fired at is passed by ref through a local copy so that `this` is
                         // never reassigned.
-                        ScrappedType oldScrapped = this.WasScrapped;
                         ObjectFiring.ComputeShotDamage( ref objectBeingFiredAt, null, ref shieldDrainAmount, ref shieldContribution, ref isHacked, ref shotsNeeded, false, true );
-                        this.WasScrapped = oldScrapped;
                     }
                     // A module with too little counter energy is skipped, and the search moves on
                     // to the next module or the next counter.

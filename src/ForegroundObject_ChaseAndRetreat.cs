@@ -641,14 +641,15 @@ public partial class ForegroundObject
             // Twice the current health, so the shot kills even if something reduces its damage.
             ShotDamage = ObjectToFireAt.Health + ObjectToFireAt.Health;
             IsInstaKilling = true;
-            // A warhead killed by a unit that does not insta-kill warheads keeps its death
-            // effects.
-            if ( UnitData.Immutable.InstaKillsWarheads || ObjectToFireAt.UnitData.Immutable.ShipType != ShipType.Launched_Missile )
-                ObjectToFireAt.WasScrapped = ScrappedType.DeathEffectsDisabled;
-            // Only primary fire drops the target here. Calls that only compute damage leave it
-            // alone.
+            // Only primary fire marks the target scrapped and drops it here. Calls that only
+            // compute damage leave both alone. A warhead killed by a unit that does not
+            // insta-kill warheads keeps its death effects.
             if ( IsPrimaryFiring )
+            {
+                if ( UnitData.Immutable.InstaKillsWarheads || ObjectToFireAt.UnitData.Immutable.ShipType != ShipType.Launched_Missile )
+                    ObjectToFireAt.WasScrapped = ScrappedType.DeathEffectsDisabled;
                 SetObjectToKill( null, false, "ghp", true );
+            }
         }
 
         if ( CareAboutCounterShots )
@@ -763,9 +764,7 @@ public partial class ForegroundObject
                         int Dummy2 = 0;
                         int Dummy3 = 0;
                         bool Dummy4 = false;
-                        var OldScrapped = WasScrapped;
                         ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref MissilesNeededToCounterThis, false, true ); //to get the numberOfCounterShotsNeededToStop
-                        WasScrapped = OldScrapped;
                     }
                     if ( FM.InternalBuildPoints < MissilesNeededToCounterThis )
                         continue;
@@ -803,9 +802,7 @@ public partial class ForegroundObject
                         int Dummy2 = 0;
                         int Dummy3 = 0;
                         bool Dummy4 = false;
-                        var OldScrapped = WasScrapped;
                         ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref ShellsNeededToCounterThis, false, true ); //to get the numberOfCounterShotsNeededToStop
-                        WasScrapped = OldScrapped;
                     }
                     if ( FM.InternalBuildPoints < ShellsNeededToCounterThis )
                         continue;
@@ -843,9 +840,7 @@ public partial class ForegroundObject
                         int Dummy2 = 0;
                         int Dummy3 = 0;
                         bool Dummy4 = false;
-                        var OldScrapped = WasScrapped;
                         ObjectFiring.ComputeShotDamage( ref Dummy1, null, ref Dummy2, ref Dummy3, ref Dummy4, ref LasersNeededToCounterThis, false, true ); //to get the numberOfCounterShotsNeededToStop
-                        WasScrapped = OldScrapped;
                     }
                     if ( FM.InternalBuildPoints < LasersNeededToCounterThis )
                         continue;
