@@ -89,8 +89,7 @@ public class ZenmevelButtonToggleSet<ItemType> : AbstractZenmevelControl
     public void RemoveSelectedItem( ItemType NewSelectedItem )
     {
         for ( int i = 0; i < items.Count; i++ )
-            if ( (items[i] == null && NewSelectedItem == null) ||
-                 (items[i] != null && NewSelectedItem != null && items[i].Equals( NewSelectedItem )) )
+            if ( object.Equals( items[i], NewSelectedItem ) )
                 selectionStates[i] = false;
     }
 
