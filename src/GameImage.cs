@@ -76,13 +76,10 @@ public class GameImage : IGameImage
                 clampTexture = new Texture2D( rootTexture.width, rootTexture.height, TextureFormat.ARGB32, false );
                 clampTexture.SetPixels( rootTexture.GetPixels() );
                 clampTexture.Apply();
-                clampTexture.wrapMode = TextureWrapMode.Clamp;
             }
             else
-            {
                 clampTexture = rootTexture;
-                clampTexture.wrapMode = TextureWrapMode.Clamp;
-            }
+            clampTexture.wrapMode = TextureWrapMode.Clamp;
             return clampTexture;
         }
         public void UnloadTextureRaw()
