@@ -1610,7 +1610,7 @@ public partial class Game
         }
 
         //we do this even for context menu use, as it will auto-fail, plus gives some suggeestions on potential scrolling
-        if (Instance.GameSettings.Bindings.Bindings.ContainsKey(Bind) && Instance.GameSettings.Bindings.Bindings[Bind].TriesToAutoCloseContextMenu)
+        if (binding != null && binding.TriesToAutoCloseContextMenu)
             Instance.CheckForContextMenuAutoClose();
     }
 }
