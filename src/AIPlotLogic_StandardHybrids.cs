@@ -218,10 +218,10 @@ public class AIPlotLogic_StandardHybrids
                         BuyShip.Fill( -1, ( int )Type, 8, P.PlanetNumber, Configuration.NonSimRandom.Next( 4000, 10000 ), Configuration.NonSimRandom.Next( 4000, 10000 ), -1);
                         Game.Instance.RequestGameCommand( BuyShip );
                     }
-                }
 
-                //subtract the cost
-                AccumulatedCentralBankMaturityPoints -= SpendAmount;
+                    //subtract the cost
+                    AccumulatedCentralBankMaturityPoints -= SpendAmount;
+                }
             }
         }
     }
