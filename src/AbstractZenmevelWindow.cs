@@ -116,20 +116,20 @@ public abstract class AbstractZenmevelWindow
 		SubclassInit();
 	}
 	/// <summary>
-	/// After this the controls are gone, the size trackers are zero and both within-row coordinates
-	/// are back at INVALID_COORDINATE_VALUE, because the last two assignments run after Init.
+	/// Clears the controls and resets the size trackers and layout cursors, then runs Init, so the
+	/// content is laid out again from the top-left.
 	/// </summary>
 	public void ClearAndResetWindowContent()
 	{
 		controls.Clear();
 		freestandingButtons.Clear();
-		Init();
 		controlXMax = 0;
 		controlYMax = 0;
 		nextRowOfControlsXMin = 0; 
 		nextRowOfControlsYMin = 0;
 		nextControlWithinRowXMin = INVALID_COORDINATE_VALUE;
 		nextControlWithinRowYMin = INVALID_COORDINATE_VALUE;
+		Init();
 	}
 	protected abstract void SubclassInit();
 	
