@@ -699,11 +699,11 @@ public partial class ForegroundObject
                         if ( other1.EngineDamage < engineDamageThreshold.IntValue &&
                             other2.EngineDamage >= engineDamageThreshold.IntValue )
                             return 1;
-                        // After the engine check, the higher health fraction sorts first, so
-                        // RemoveRange drops the most damaged units beyond the cap.
-                        if ( other1.WorkingHealthPercent.RawValue > other2.WorkingHealthPercent.RawValue )
-                            return -1;
+                        // After the engine check, the lower health fraction sorts first, so
+                        // RemoveRange drops the least damaged units beyond the cap.
                         if ( other1.WorkingHealthPercent.RawValue < other2.WorkingHealthPercent.RawValue )
+                            return -1;
+                        if ( other1.WorkingHealthPercent.RawValue > other2.WorkingHealthPercent.RawValue )
                             return 1;
                         return 0;
                     } );
