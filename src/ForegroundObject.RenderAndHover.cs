@@ -214,15 +214,14 @@ public partial class ForegroundObject {
                 case MinorFactionStance.NeverAMinorFaction:
                     switch (OtherShip.UnitData.Immutable.MinorFactionStance) {
                         case MinorFactionStance.AIAlly:
-                            return true;
+                            return (this.UnitData.Player.Type != PlayerType.AI);
                         case MinorFactionStance.AllyToAll:
                             return false;
                         case MinorFactionStance.EnemyToAll:
                             return true;
                         case MinorFactionStance.PlayerAlly:
-                            // This rule is not symmetric with the AIAlly case. A player ally is
-                            // hostile to a non-minor unit only when this unit's own player is the
-                            // AI.
+                            // A player ally is hostile to a non-minor unit only when this unit's
+                            // own player is the AI.
                             return (this.UnitData.Player.Type == PlayerType.AI);
                     }
                     break;
