@@ -520,9 +520,9 @@ public partial class Game
 					Instance.FindShortestPathBetweenPlanetsSimOrNonSim( Ship.CurrentPlanet,
 						eachPlanet,
 						Ship.UnitData.PlayerNumber,
-						RequireVisibility,
-						false,
 						true,
+						false,
+						RequireVisibility,
 						false,
 						false);
 				if ( pathOption.Count == 0 )
