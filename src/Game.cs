@@ -327,8 +327,7 @@ public partial class Game
                     else
                     {
                         // With the add modifier held, the selected members of the group are sent
-                        // as an unset. The command is built inside the loop, so one is sent per
-                        // matching member, each carrying the list built so far.
+                        // as one unset.
                         StringBuilder nums = new StringBuilder();
                         foreach (ForegroundObject f in ctrlGroup)
                         {
@@ -338,19 +337,19 @@ public partial class Game
                                     nums.Append(",");
                                 nums.Append(f.FGObjectNumber);
                             }
-                            if (nums.Length > 0)
+                        }
+                        if (nums.Length > 0)
+                        {
+                            GameCommand command = GameCommand.Create(GameCommandType.UnsetControlGroup);
+                            command.Fill(new object[2]
                             {
-                                GameCommand command = GameCommand.Create(GameCommandType.UnsetControlGroup);
-                                command.Fill(new object[2]
-                                {
-                                    ctrlID,
-                                    nums.ToString()
-                                }//notice that we do not really need to set a group count.  
-                                 //    If a single unit gets missed, it probably will be picked up 
-                                 //    by the group count check in the client reaction to the command.
-                                );
-                                Instance.RequestGameCommand(command);
-                            }
+                                ctrlID,
+                                nums.ToString()
+                            }//notice that we do not really need to set a group count.  
+                             //    If a single unit gets missed, it probably will be picked up 
+                             //    by the group count check in the client reaction to the command.
+                            );
+                            Instance.RequestGameCommand(command);
                         }
                     }
                 }
