@@ -98,9 +98,9 @@ public class PlayerGameResult
             if ( Options.AIMods[1] ) result = result * 7 / 6; //stronger AI ships
             
 
-            // HandicapDiff is compared as FInt but used through IntValue, so differences with a
-            // zero integer part divide by zero.
-            if ( HandicapDiff > 0 ) result = result * 100 / HandicapDiff.IntValue; //if the player has a higher average handicap, they get less score
+            // HandicapDiff is used through IntValue, so a positive difference below one whole unit
+            // leaves the score unchanged.
+            if ( HandicapDiff.IntValue > 0 ) result = result * 100 / HandicapDiff.IntValue; //if the player has a higher average handicap, they get less score
             else if ( HandicapDiff < 0 ) result = result * -HandicapDiff.IntValue / 100; //if the ai has a higher average handicap, the player gets a little more score
 
             // Games shorter than an hour are capped at 100000 after all multipliers.
