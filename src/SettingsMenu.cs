@@ -980,10 +980,10 @@ public class SettingsMenu : AbstractZenmevelWindow
             this.fullscreenResolutionDropdown.SetItems( ScreenResolutionData.List );
             this.fullscreenResolutionDropdown.SetSelectedItem( this.currentlySelectedFullscreenResolutionData );
             this.fullscreenRefreshSlider.SetSelectedItem( settings.FullscreenPreferredRefreshRate );
-            this.gameWindowWidthTextbox.SetText(settings.WindowWidth.ToString());
-            this.gameWindowHeightTextbox.SetText(settings.WindowHeight.ToString());
-            this.showShipRechargeBarsToggle.SetIsOn( settings.ShowShipRechargeBars );
         }
+        this.gameWindowWidthTextbox.SetText(settings.WindowWidth.ToString());
+        this.gameWindowHeightTextbox.SetText(settings.WindowHeight.ToString());
+        this.showShipRechargeBarsToggle.SetIsOn( settings.ShowShipRechargeBars );
         this.DisableNewTitleScreenToggle.SetIsOn( settings.DisableNewTitleScreen );
         this.disableStarBackgroundsToggle.SetIsOn( settings.DisableStarfields );
         this.disableNebulaBackgroundsToggle.SetIsOn( settings.DisableNebulae );
