@@ -174,8 +174,8 @@ public class SpecialLogic_CoreGameShenanigans
 
 	private void CheckForHomeworldDefenseExos(int PlayerNumber, ref int Timer, ref int NextExoBudget)
 	{
-		// Returns when this AIMods flag is set, without touching the timer.
-		if (Game.Instance.Options.AIMods[(int)AIModifier.HuntersHomeworldDefenseExo])
+		// Returns when this AIMods flag is not set, without touching the timer.
+		if (!Game.Instance.Options.AIMods[(int)AIModifier.HuntersHomeworldDefenseExo])
 			return; //nothing to do if this is turned off!
 		if (MinorFactionLogic_ShowdownDevices.Instance.GetIsWarpGridShutDown())
 		{
