@@ -367,8 +367,8 @@ public partial class ForegroundObject
 		}
 		
 		// Forcefield modules become capital-ship shield generators on spire capital ships, and on
-		// every human-owned module whatever the parent.
-		if (moduleIsSpireCapitalShipModule || playerIsHumanPlayer)
+		// human-owned modules whose parent is not known yet.
+		if (moduleIsSpireCapitalShipModule || (parentFG == null && playerIsHumanPlayer))
 		{
 			switch (Type)
 			{
