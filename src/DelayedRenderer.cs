@@ -1523,10 +1523,11 @@ public class DelayedRenderer : ISpriteDrawer
 
 
             // The pass is only re-bound when the image or shader changes from the previous
-            // DrawMeshNow call; HSV draws always re-bind because each one may carry its own hue
-            // shift. Any code that binds a different pass between calls must reset
-            // LastGameImageIDForDrawMeshNow to -1, or the next draw reuses the stale pass.
-            if (this.GameImageID != DelayedRenderer.LastGameImageIDForDrawMeshNow || this.FinalShaderType != DelayedRenderer.LastShaderTypeForDrawMeshNow || this.SetsHSV)
+            // DrawMeshNow call; HSV and inverse-additive draws always re-bind because each one may
+            // carry its own hue shift or diffuse colour. Any code that binds a different pass
+            // between calls must reset LastGameImageIDForDrawMeshNow to -1, or the next draw
+            // reuses the stale pass.
+            if (this.GameImageID != DelayedRenderer.LastGameImageIDForDrawMeshNow || this.FinalShaderType != DelayedRenderer.LastShaderTypeForDrawMeshNow || this.SetsHSV || this.FinalShaderType == FinalShaderType.InverseAdditive)
             {
                 DelayedRenderer.LastGameImageIDForDrawMeshNow = this.GameImageID;
 
