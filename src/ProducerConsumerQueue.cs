@@ -61,15 +61,14 @@ public class ProducerConsumerQueue
     }
 
     /// <summary>
-    /// Waits at most 1 ms for the lock. If the lock is not obtained in time, the exception is
-    /// swallowed and the task is dropped without notice.
+    /// Waits for the lock, so no task is dropped while the main thread runs the queued ones.
     /// </summary>
     public void EnqueueGeneralTask( GeneralParameterlessQueueItem Task )
     {
         List<GeneralParameterlessQueueItem> d_Internal = null;
         try
         {
-            d_Internal = AcquireTasksGeneral( true, 1 );
+            d_Internal = AcquireTasksGeneral( true, Timeout.Infinite );
         }
         catch
         {
@@ -85,7 +84,7 @@ public class ProducerConsumerQueue
         List<RequestAICommandsQueueItem> d_Internal = null;
         try
         {
-            d_Internal = AcquireTasksCommands( true, 1 );
+            d_Internal = AcquireTasksCommands( true, Timeout.Infinite );
         }
         catch
         {
