@@ -1733,7 +1733,7 @@ public partial class Game {
 								alreadyDidAMessage = true;
 								int messageOffset = gb.DrawBuyTypeText((ForegroundUnitType)gb.Tag, renderer, selectedObjs, false, true, -1);
 
-								renderer.DrawDelayedGUIText(Language.ShipPlacement, 31, messageOffset - 18, Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.White, FontType.MediumInfo,
+								renderer.DrawDelayedGUIText(Language.ShipPlacement, (int)BuyTypeDetailWindow.Instance.Bounds.xMin, messageOffset - 18, Circle.UseAltColorForBuilding ? ColorMath.LightGreen : ColorMath.White, FontType.MediumInfo,
 									DrawIn.ScreenUnits);
 								break;
 							}
