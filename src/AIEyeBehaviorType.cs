@@ -3,9 +3,11 @@ using System.Linq;
 
 
 /// <summary>
-/// Values are treated as bit flags. Any sets every bit, so it contains every value.
+/// Values are bit flags, so a behavior can combine them. Any sets every bit, so it contains every
+/// value.
 /// </summary>
-public enum AIEyeBehaviorType
+[Flags]
+public enum AIEyeBehaviorType : int
 {
     None            = 0,
     StandardSpawning = 1,

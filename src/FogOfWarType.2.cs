@@ -1,6 +1,0 @@
-public enum FogOfWarType {
-    None,
-    PlanetOwnershipAlwaysVisible,
-    Full,
-    Extra
-}
