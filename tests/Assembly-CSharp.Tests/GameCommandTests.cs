@@ -133,5 +133,44 @@ namespace AssemblyCSharp.Tests
                 game.MainMenu();
             }
         }
+
+        /// <summary>
+        /// The control group key pressed with the add modifier (shift) held and three of the group's
+        /// members selected: one unset command is requested for the group, carrying all three.
+        /// </summary>
+        [Fact]
+        public void ControlGroupKeyWithAddModifierRequestsOneUnsetForEverySelectedMember()
+        {
+            game.StartGame();
+            ForegroundObject first = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.MoveSpeed > 0 && o.CurrentPlanet != null);
+            ForegroundObject[] ships = Enumerable.Range(0, 3).Select(i => Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), first.LocationCenter.X + 2000, first.LocationCenter.Y,
+                first.CurrentPlanet, first.UnitData.Immutable.Type, 0, true, false, false, false, true, true, true, ActionStatus.Normal, null)).ToArray();
+            try
+            {
+                Game.Instance.SetCurrentPlanet(first.CurrentPlanet);
+                GameCommand assign = GameCommand.Create(GameCommandType.SetControlGroup, false);
+                assign.Fill(1, string.Join(",", ships.Select(s => s.FGObjectNumber)), false);
+                Game.Instance.RequestGameCommand(assign);
+                // At least a second of play: the loading window closes and key bindings are read.
+                for (int frame = 0; frame < 60 || Game.Instance.GetLocalPlayer(GetLocalPlayerCallType.WhichPlayerIsThisProcessShowingTheUIFor).HumanControlGroups[1].Count < 3; frame++)
+                {
+                    Assert.True(frame < 60 * 5, "the ships did not join group 1");
+                    game.Frame();
+                }
+                foreach (ForegroundObject ship in ships)
+                    ship.IsSelectedNonSim = true;
+                UnityEngine.Event.current = new UnityEngine.Event { type = UnityEngine.EventType.KeyDown, keyCode = UnityEngine.KeyCode.LeftShift };
+                game.Frame();
+                Game.Instance.OnKeyDownFirst(KeyBind.ControlGroup_1);
+                GameCommand unset = Assert.Single(Game.Instance.ClientRequestedCommands, c => c.Type == GameCommandType.UnsetControlGroup);
+                Assert.Equal(1, unset.GetInt(0));
+                Assert.Equal(ships.Select(s => s.FGObjectNumber).OrderBy(n => n), unset.GetString(1).Split(',').Select(int.Parse).OrderBy(n => n));
+            }
+            finally
+            {
+                UnityEngine.Event.current = new UnityEngine.Event { type = UnityEngine.EventType.KeyUp, keyCode = UnityEngine.KeyCode.LeftShift };
+                game.MainMenu();
+            }
+        }
     }
 }
