@@ -43,7 +43,7 @@ public partial class Game {
 		try {
 			string UpdateCheckFilenameWithoutExtension = "AIWarBetaUpdates4";
 			if ( Game.Instance.GameSettings != null ) UpdateCheckFilenameWithoutExtension = Game.Instance.GameSettings.UpdateCheckFilenameWithoutExtension;
-			string WWWURL = "http://updates.example/newupdates/" + UpdateCheckFilenameWithoutExtension + ".xml";
+			string WWWURL = "https://updates.example/newupdates/" + UpdateCheckFilenameWithoutExtension + ".xml";
 			Debug.Log( "Forming www call for updates check..." );
 			WWW www = new WWW( WWWURL );
 			try {
@@ -97,6 +97,7 @@ public partial class Game {
         foreach ( XmlNode node in top.GetElementsByTagName( "update" ) ) {
             try {
                 string[] Values = node.InnerText.Split(new char[] { '|' });
+                if ( !Values[1].StartsWith( "https://", StringComparison.OrdinalIgnoreCase ) ) continue; //Nothing but https vouches for a package; skip it like a malformed entry
                 IsBeta = Values[0].StartsWith( "B" );
                 VersionNumber = Convert.ToInt32( Values[0].Replace( "B", "" ) );
                 if ( VersionNumber > GameVersion ) {
