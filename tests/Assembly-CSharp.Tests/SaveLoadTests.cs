@@ -85,6 +85,38 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(3, Game.Instance.players[ai.Number].MimeSalvagedTypes[ForegroundObjectType.Fighter]);
         }
 
+        /// <summary>
+        /// A player's modular fortress carrying a forcefield module: after a save and load the
+        /// module is still a forcefield module, not a spire capital ship's shield generator.
+        /// </summary>
+        [Fact]
+        public void ForcefieldModuleOnAFortressLoadsBackAsAForcefieldModule()
+        {
+            game.StartGame();
+            ForegroundUnitTypeImmutable fortressType = Game.Instance.players[0].UnitTypes[(int)ForegroundObjectType.ModularHumanFortress].Immutable;
+            ShipAttachmentPoint[] points = fortressType.ShipAttachmentPoints;
+            // No hardpoint in the built data takes a forcefield module, so the fortress is given one that does.
+            fortressType.ShipAttachmentPoints = new[] { new ShipAttachmentPoint(0, 0, new[] { ForegroundObjectType.ForcefieldModule }) };
+            try
+            {
+                ForegroundObject home = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.Immutable.Type == ForegroundObjectType.OrbitalCommandStationHome);
+                ForegroundObject fortress = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), home.LocationCenter.X + 3000, home.LocationCenter.Y, home.CurrentPlanet,
+                    ForegroundObjectType.ModularHumanFortress, 0, true, false, false, false, true, true, true, ActionStatus.Normal, null);
+                ForegroundObject module = Game.Instance.AddFgObject(Game.Instance.GetNextFGObjectNumber(), fortress.LocationCenter.X, fortress.LocationCenter.Y, home.CurrentPlanet,
+                    ForegroundObjectType.ForcefieldModule, 0, true, false, false, false, true, true, true, ActionStatus.Normal, fortress);
+                string file = Path.Combine(GameFixture.DataFolder, "Save", "forcefield module.sav");
+                Game.Instance.DoSaveGame(file);
+
+                Game.Instance.DoLoadGame(file);
+                game.RunProcess();
+                Assert.Equal(ForegroundObjectType.ForcefieldModule, Game.Instance.globalFgObjectsInternal[module.FGObjectNumber].UnitData.Immutable.Type);
+            }
+            finally
+            {
+                fortressType.ShipAttachmentPoints = points;
+            }
+        }
+
         [Fact]
         public void SaveFromANewerVersionIsRefused()
         {
