@@ -23,14 +23,7 @@ namespace AssemblyCSharp.Tests
             game.StartGame();
             try
             {
-                ForegroundObject human = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.AttackPower > 0);
-                foreach (Planet home in Game.Instance.planets.Where(p => p.PlayerHomePlanet >= 8 && p.OrbitalCommandStation != null).ToList())
-                    home.OrbitalCommandStation.Die(DeathCause.KilledFromShotHit, human);
-                for (int frame = 0; !Game.Instance.IsGameOver; frame++)
-                {
-                    Assert.True(frame < 600, "the game did not end");
-                    game.Frame();
-                }
+                DestroyTheAIHomes();
                 Assert.True(Game.Instance.players[0].HasWon);
                 Assert.True(JournalEntry.CheckForExistenceOfJournalEntry(JournalEntryType.VanillaGuerilla));
                 Assert.Contains(Game.Instance.GameSettings.CurrentProfile.BestMapResults.Values, r => r.IsVictory && r.IsGameOver);
@@ -57,14 +50,7 @@ namespace AssemblyCSharp.Tests
                 Game.Instance.players[9].HandicapInteger = 0;
                 // The first result on this map, whatever an earlier test logged for the same seed.
                 Game.Instance.GameSettings.CurrentProfile.BestMapResults.Remove(Game.Instance.MapRandomSeed);
-                ForegroundObject human = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.AttackPower > 0);
-                foreach (Planet home in Game.Instance.planets.Where(p => p.PlayerHomePlanet >= 8 && p.OrbitalCommandStation != null).ToList())
-                    home.OrbitalCommandStation.Die(DeathCause.KilledFromShotHit, human);
-                for (int frame = 0; !Game.Instance.IsGameOver; frame++)
-                {
-                    Assert.True(frame < 600, "the game did not end");
-                    game.Frame();
-                }
+                DestroyTheAIHomes();
                 PlayerGameResult result = Game.Instance.GameSettings.CurrentProfile.BestMapResults[Game.Instance.MapRandomSeed];
                 Assert.Equal(FInt.FromParts(0, 500), result.HandicapDiff);
                 Assert.True(result.AdjustedScore > 0);
@@ -72,6 +58,19 @@ namespace AssemblyCSharp.Tests
             finally
             {
                 game.MainMenu();
+            }
+        }
+
+        /// <summary>A human ship shoots down the AI home command stations; the frames run until the game ends.</summary>
+        private void DestroyTheAIHomes()
+        {
+            ForegroundObject human = Game.Instance.globalFgObjectsInternal.Values.First(o => o.UnitData.PlayerNumber == 0 && o.UnitData.AttackPower > 0);
+            foreach (Planet home in Game.Instance.planets.Where(p => p.PlayerHomePlanet >= 8 && p.OrbitalCommandStation != null).ToList())
+                home.OrbitalCommandStation.Die(DeathCause.KilledFromShotHit, human);
+            for (int frame = 0; !Game.Instance.IsGameOver; frame++)
+            {
+                Assert.True(frame < 600, "the game did not end");
+                game.Frame();
             }
         }
     }
